@@ -1,0 +1,243 @@
+using System.Collections.Generic;
+using PrinoTo.MetrologyBase.Temperatures.Conversions;
+using Selbera.Domain.Electricity;
+using Selbera.Domain.Formulae.Temperature.TCS;
+using Selbera.Domain.Thermology;
+using Selbera.Domain.Formulae.Temperature;
+using System.Linq;
+
+namespace PrinoTo.MetrologyBase.Conversions
+{
+    /// <summary>
+    /// Static catalogue of thermocouple and resistance-thermometer converters, looked up by numeric
+    /// type ID or by name. The TC and RTD type IDs do not overlap, and GetConverterBase relies on
+    /// that.
+    /// </summary>
+    public class TSensorConverterHelper
+    {
+        static List<TCConverter> tcConversionList;
+        static List<RTDConverterBase> rtdConversionList;
+
+        /// <summary>
+        /// Runs once, on first use of the class. If anything here throws, for example a duplicate
+        /// key in the TC dictionary, every later use of the class fails with
+        /// TypeInitializationException.
+        /// </summary>
+        static TSensorConverterHelper()
+        {
+            #region 热电偶
+
+            tcConversionList = new List<TCConverter>();
+            rtdConversionList = new List<RTDConverterBase>();
+            Dictionary<int, TC> dic = new Dictionary<int, TC>()
+            {
+                {20000001, TC.S }, {20000002, TC.R }, {20000003, TC.B }, {20010001, TC.K },{20010002, TC.N }, {20010003, TC.E }, {20010004, TC.J }, {20010005, TC.T }, {20011002, TC.C },{20011003, TC.D }, {20011004, TC.G }, {20011006, TC.LR }, {20011005, TC.L }, {20011007, TC.U }, {20011001,TC.A}
+            };
+
+            // Each dictionary key becomes the converter's TypeID. Limits come from the TC
+            // definition, with EMF in mV and temperature in °C.
+            tcConversionList.AddRange(dic.Select(d => new TCConverter
+                (
+                    typeID: d.Key,
+                    name: d.Value.Name,
+                    officialName: d.Value.OfficalName, emin: d.Value.EMin, emax: d.Value.EMax, eUnit: VoltageUnit.mV,
+                    tmin: d.Value.TMin, tmax: d.Value.TMax, tUnit: TemperatureUnit.C,
+                    enabled: true, precision: 0.0000001)));
+
+            #endregion
+
+            #region 铂电阻
+
+            // rmin and rmax are the resistances at tmin and tmax. For example, Pt100(385) spans
+            // -200..850 °C and 18.0786..390.7737 Ω. IDs are grouped by element: 2002xxxx for Pt,
+            // 20022xxx for Cu, 20023xxx for Ni.
+            IEnumerable<RTDConverterBase> rtds = new List<RTDConverterBase>()
+            {
+                new RTD_Pt3850_Converter(typeID:20020000,name:"Pt100(385)", officialName:"Pt100(385)",
+                                        rmin:18.0786, rmax: 390.7737, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3910_Converter(typeID:20020020,name:"Pt100(3910)", officialName:"Pt100(3910)",
+                                        rmin:18.8213, rmax: 395.4168, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001),
+                new RTD_Pt3910_Converter(typeID:20020025,name:"Pt100(3911)", officialName:"Pt100(3911)",
+                                        rmin:18.8213, rmax: 395.4168, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001),
+                new RTD_Pt3916_Converter(typeID:20020030,name:"Pt100(3916)", officialName:"Pt100(3916)",
+                                        rmin:16.5563, rmax:396.5959, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001),
+                new RTD_Pt3926_Converter(typeID:20020040,name:"Pt100(3926)", officialName:"Pt100(3926)",
+                                        rmin:16.8049, rmax:395.4613, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001),
+                new RTD_Pt3850_Converter(typeID:20021010,name:"Pt10(385)", officialName:"Pt10(385)",
+                                        rmin:1.8088, rmax: 39.0774, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 10, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021015,name:"Pt25(385)", officialName:"Pt50(385)",
+                                        rmin:11, rmax: 100, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 25, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021020,name:"Pt50(385)", officialName:"Pt50(385)",
+                                        rmin:9.044, rmax: 195.387, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 50, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021030,name:"Pt200(385)", officialName:"Pt200(385)",
+                                        rmin:36.176, rmax: 781.548, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 200, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021040,name:"Pt300(385)", officialName:"Pt300(385)",
+                                        rmin:56.8567, rmax: 1170.5652, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 300, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021050,name:"Pt400(385)", officialName:"Pt400(385)",
+                                        rmin:72.352, rmax: 1563.096, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 400, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021060,name:"Pt500(385)", officialName:"Pt500(385)",
+                                        rmin:90.4378, rmax: 1953.8687, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 500, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021070,name:"Pt1000(385)", officialName:"Pt1000",
+                                        rmin:180.8756, rmax: 3907.7373, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 1000, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021080,name:"Pt2000(385)", officialName:"Pt2000(385)",
+                                        rmin:379.0446, rmax: 7803.7682, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 2000, enabled: true, precision:0.0000001) ,
+                new RTD_Cu428_Converter_94(typeID:20022010,name:"Cu50(428)", officialName:"Cu50(428)",
+                                        rmin:39.026, rmax: 82.3497, rUnit: ResistanceUnit.Ohm, tmin:-50, tmax:150, tUnit: TemperatureUnit.C, r0: 50, enabled: true, precision:0.0000001) ,
+                new RTD_Cu428_Converter_94(typeID:20022020,name:"Cu100(428)", officialName:"Cu100(428)",
+                                        rmin:78.052, rmax: 164.6993, rUnit: ResistanceUnit.Ohm, tmin:-50, tmax:150, tUnit: TemperatureUnit.C, r0: 100, enabled: true, precision:0.0000001) ,
+                new RTD_Cu427_Converter(typeID:20022030,name:"Cu10(427)", officialName:"Cu10(427)",
+                                        rmin:1.0161, rmax:19.1547, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:260, tUnit: TemperatureUnit.C, r0: 9.035, enabled: true, precision:0.0000001) ,
+
+                new RTD_Ni617_Converter(typeID:20023010,name:"Ni100(617)", officialName:"Ni100(617)",
+                                        rmin:68.9863, rmax:224.0565, rUnit: ResistanceUnit.Ohm, tmin:-60, tmax:180, tUnit: TemperatureUnit.C, r0:100, enabled: true, precision:0.0000001) ,
+                new RTD_Ni618_Converter(typeID:20023020,name:"Ni100(618)", officialName:"Ni100(618)",
+                                        rmin:51.6749, rmax:300.8433, rUnit: ResistanceUnit.Ohm, tmin:-100, tmax:260, tUnit: TemperatureUnit.C, r0:100, enabled: true, precision:0.0000001) ,
+                new RTD_Ni672_Converter(typeID:20023030,name:"Ni120(617)", officialName:"Ni120(617)",
+                                        rmin:65.9499, rmax:381.7089, rUnit: ResistanceUnit.Ohm, tmin:-80, tmax:260, tUnit: TemperatureUnit.C, r0: 120, enabled: true, precision:0.0000001) ,
+                new RTD_Ni500_Converter(typeID:20023040, name:"Ni1000", officialName:"Ni1000",
+                                        rmin:786.900, rmax:1805.600, rUnit: ResistanceUnit.Ohm, tmin:-50, tmax:150, tUnit: TemperatureUnit.C, r0: 1000, enabled: true, precision:0.0000001) ,
+
+                new CVDEquation(typeID:20029999,name:"CVD", officialName:"CVD", rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, enabled: true, precision:0.0000001)
+            };
+
+            rtdConversionList.AddRange(rtds);
+
+            #endregion
+        }
+
+        /// <summary>
+        /// Returns a copy made by Clone, so callers can change its settings without touching the
+        /// shared catalogue entry. Returns null for an unknown ID.
+        /// </summary>
+        public static TCConverter GetTCConversion(int subDUTTypeID)
+        {
+            var data = tcConversionList.FirstOrDefault(t => t.TypeID == subDUTTypeID);
+            if (data == null) return null;
+
+            data = data.Clone() as TCConverter;
+
+            return data;
+        }
+
+        /// <summary>
+        /// Same as GetTCConversion, but for the RTD catalogue. Returns a cloned copy, or null if
+        /// the ID is not found.
+        /// </summary>
+        public static RTDConverterBase GetRTDConversion(int subDUTTypeID)
+        {
+            var data = rtdConversionList.FirstOrDefault(t => t.TypeID == subDUTTypeID);
+            if (data == null) return null;
+
+            data = data.Clone() as RTDConverterBase;
+
+            return data;
+        }
+
+        /// <summary>
+        /// 是否是热电偶
+        /// </summary>
+        /// <param name="subDUTTypeID"></param>
+        /// <returns></returns>
+        public static bool IsTC(int subDUTTypeID)
+        {
+            // Only the TC list is checked. RTD IDs and unknown IDs both return false.
+            var data = tcConversionList.FirstOrDefault(t => t.TypeID == subDUTTypeID);
+            if (data == null)
+            {
+                return false;
+            }
+
+            return true;
+        }
+
+        /// <summary>
+        /// Returns the shared static list itself, not a copy. Adding, removing or changing entries
+        /// affects every later lookup.
+        /// </summary>
+        public static List<TCConverter> GetTCConverterList()
+        {
+            return tcConversionList;
+        }
+
+        /// <summary>
+        /// Returns the RTD catalogue without the types listed below. The instances in the list
+        /// exist only to supply names to remove. Of the 22 catalogue entries, 11 remain: the five
+        /// Pt100 variants, Pt10, Pt25, Pt50, and the three Cu types.
+        /// </summary>
+        public static List<RTDConverterBase> GetRTDConverterList()
+        {
+            List<RTDConverterBase> rtds = new List<RTDConverterBase>()
+                {
+                     new RTD_Pt3850_Converter(typeID:20021030,name:"Pt200(385)", officialName:"Pt200(385)",
+                                        rmin:36.176, rmax: 781.548, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 200, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021040,name:"Pt300(385)", officialName:"Pt300(385)",
+                                        rmin:56.8567, rmax: 1170.5652, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 300, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021050,name:"Pt400(385)", officialName:"Pt400(385)",
+                                        rmin:72.352, rmax: 1563.096, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 400, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021060,name:"Pt500(385)", officialName:"Pt500(385)",
+                                        rmin:90.4378, rmax: 1953.8687, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 500, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021070,name:"Pt1000(385)", officialName:"Pt1000",
+                                        rmin:180.8756, rmax: 3907.7373, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 1000, enabled: true, precision:0.0000001) ,
+                new RTD_Pt3850_Converter(typeID:20021080,name:"Pt2000(385)", officialName:"Pt2000(385)",
+                                        rmin:379.0446, rmax: 7803.7682, rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, r0: 2000, enabled: true, precision:0.0000001) ,
+
+                  new RTD_Ni617_Converter(typeID:20023010,name:"Ni100(617)", officialName:"Ni100(617)",
+                                        rmin:68.9863, rmax:224.0565, rUnit: ResistanceUnit.Ohm, tmin:-60, tmax:180, tUnit: TemperatureUnit.C, r0:100, enabled: true, precision:0.0000001) ,
+                new RTD_Ni618_Converter(typeID:20023020,name:"Ni100(618)", officialName:"Ni100(618)",
+                                        rmin:51.6749, rmax:300.8433, rUnit: ResistanceUnit.Ohm, tmin:-100, tmax:260, tUnit: TemperatureUnit.C, r0:100, enabled: true, precision:0.0000001) ,
+                new RTD_Ni672_Converter(typeID:20023030,name:"Ni120(617)", officialName:"Ni120(617)",
+                                        rmin:65.9499, rmax:381.7089, rUnit: ResistanceUnit.Ohm, tmin:-80, tmax:260, tUnit: TemperatureUnit.C, r0: 120, enabled: true, precision:0.0000001) ,
+                new RTD_Ni500_Converter(typeID:20023040, name:"Ni1000", officialName:"Ni1000",
+                                        rmin:786.900, rmax:1805.600, rUnit: ResistanceUnit.Ohm, tmin:-50, tmax:150, tUnit: TemperatureUnit.C, r0: 1000, enabled: true, precision:0.0000001) ,
+
+                new CVDEquation(typeID:20029999,name:"CVD", officialName:"CVD", rUnit: ResistanceUnit.Ohm, tmin:-200, tmax:850, tUnit: TemperatureUnit.C, enabled: true, precision:0.0000001)
+                };
+
+            // Pt200, Pt300, Pt400, Pt500, Pt1000, Pt2000, 
+
+            // Ni 618, 617, 672
+            List<RTDConverterBase> result = new List<RTDConverterBase>(rtdConversionList);
+            // Matching is by Name, not TypeID, so these names must stay identical to the catalogue
+            // names. If a name is not found, Remove(null) returns false and nothing is removed.
+            rtds.ForEach(p =>
+            {
+                // Only the first entry with this name is removed.
+                var data = result.Where(q => q.Name == p.Name).FirstOrDefault();
+                var removeRes = result.Remove(data);
+            });
+
+            // The list is new, but its entries are the shared catalogue instances, not clones.
+            return result;
+        }
+
+        /// <summary>
+        /// RTDs are searched before TCs. Returns the shared instance, not a clone, so changes
+        /// persist for all callers. Returns null if the ID is in neither list.
+        /// </summary>
+        public static TSensorConverterBase GetConverterBase(int subDUTTypeID)
+        {
+            TSensorConverterBase converter = rtdConversionList.FirstOrDefault(t => t.TypeID == subDUTTypeID);
+            if (converter == null)
+            {
+                converter = tcConversionList.FirstOrDefault(t => t.TypeID == subDUTTypeID);
+            }
+
+            return converter;
+        }
+
+        public static TSensorConverterBase GetConverterBase(string sensorName)
+        {
+            // Matches by case-sensitive substring, and the first hit in list order wins. "Pt10"
+            // finds Pt100(385), because that entry comes before Pt10(385). A null sensorName
+            // throws ArgumentNullException.
+            TSensorConverterBase converter = rtdConversionList.FirstOrDefault(t => t.Name.Contains(sensorName));
+            if (converter == null)
+            {
+                // TCs are searched only if no RTD name contains the text.
+                converter = tcConversionList.FirstOrDefault(t => t.Name.Contains(sensorName));
+            }
+
+            return converter;
+        }
+    }
+}

@@ -1,0 +1,7 @@
+namespace ZALVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngSetToneToggle
+    {
+        public bool Enable { get; set; } = false; 
+    }
+}

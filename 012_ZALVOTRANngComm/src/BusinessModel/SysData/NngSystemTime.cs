@@ -1,0 +1,9 @@
+namespace ZALVOTRA.NngComm.BusinessModel.SysData
+{
+    public class NngSystemTime
+    {
+        public int Hour { get; set; }
+        public int Minute { get; set; }
+        public int Second { get; set; }
+    }
+}

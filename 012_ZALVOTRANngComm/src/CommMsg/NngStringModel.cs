@@ -1,0 +1,7 @@
+namespace ZALVOTRA.NngComm.CommMsg
+{
+    public class NngStringModel
+    {
+        public string StringValue { set; get; }
+    }
+}
