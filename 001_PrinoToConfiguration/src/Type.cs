@@ -1,5 +1,12 @@
 namespace PrinoTo.Configuration {
     /// <summary>
+    /// 测量类型
+    /// </summary>
+    public enum MeasureType {
+        Temperature,
+    }
+
+    /// <summary>
     /// Members take their default values 0 to 4 in declaration order, so reordering or inserting
     /// shifts every stored or bound value.
     /// </summary>
@@ -124,7 +131,14 @@ namespace PrinoTo.Configuration {
         UnKnown,
         IPC,
         PAD,
-        PC
+        PC,
+        DirectX,
+        RockyMusic,
+        BCH90,
+        Other,
+        ARM,
+        EDSIMS,
+        Target
     }
 
     public enum ThemeType

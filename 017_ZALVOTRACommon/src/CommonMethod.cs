@@ -238,9 +238,12 @@ namespace ZALVOTRA.Common
 
                 case SerializeType.Protobuf:
                     return ProtobufSerialize<T>(model);
+
+                case SerializeType.MessagePack:
+                    return MessagePack.MessagePackSerializer.Serialize(model, MessagePack.Resolvers.ContractlessStandardResolver.Options);
             }
-            // A SerializeType value other than Json or Protobuf, such as one cast from a byte,
-            // yields null.
+            // A SerializeType value other than Json, Protobuf or MessagePack, such as one cast from
+            // a byte, yields null.
             return null;
         }
 
@@ -260,6 +263,9 @@ namespace ZALVOTRA.Common
 
                 case SerializeType.Protobuf:
                     return ProtobufDeserialize<T>(bytes);
+
+                case SerializeType.MessagePack:
+                    return MessagePack.MessagePackSerializer.Deserialize<T>(bytes, MessagePack.Resolvers.ContractlessStandardResolver.Options);
             }
             // An unrecognized SerializeType yields null, since T is a class.
             return default(T);

@@ -28,10 +28,10 @@ namespace ZALVOTRA.Common
         public const int ConfigBackupMaxNumber = 20;
 
         /// <summary>
-        /// IsLocalService is a constant, so this is fixed at compile time. All connecting TCP URIs
-        /// below use this address, while the binding URIs listen on every interface ("*").
+        /// The environment variable ZALVOTRA_SERVICE_ADDRESS overrides the compile-time choice. All
+        /// connecting TCP URIs below use this address, while the binding URIs listen on every interface ("*").
         /// </summary>
-        private static readonly string ServiceAddress = IsLocalService ? LocalServiceAddress : RemoteServiceAddress;
+        private static readonly string ServiceAddress = Environment.GetEnvironmentVariable("ZALVOTRA_SERVICE_ADDRESS") ?? (IsLocalService ? LocalServiceAddress : RemoteServiceAddress);
 
         //uri
         public static string ModulePubInprocURI = "inproc://ModulePubInprocURI";

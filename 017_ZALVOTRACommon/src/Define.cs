@@ -25,8 +25,8 @@ namespace ZALVOTRA.Common
         GetTUnits,
         GetTUnitsByModuleId,
         SetFunctionItemIndex,
-        NngRemoteCommand,
-        ResetExtendInfo,
+        NngRemoteCommandExecute,
+        RestExtendInfo,
         GetModuleVersions,
         GetModuleByModuleId,
 
@@ -56,7 +56,7 @@ namespace ZALVOTRA.Common
 
         #endregion
 
-        SetEthernet,
+        SetEthernetAsync,
         SetPUnitConfig, //设置压力单位配置
         GetPUnitConfig,//获取压力单位配置
         SetTUnitConfig, //设置温度单位配置
@@ -83,9 +83,9 @@ namespace ZALVOTRA.Common
         #region WLAN.配置
 
         SetTempFilter,//温补滤波配置
-        ResetFilterConfig,//恢复滤波生产配置
-        SetTempStablility,//温补稳态配置
-        ResetStablilityConfig,//恢复稳态生产配置
+        RestFilterConfig,//恢复滤波生产配置
+        SetTempStability,//温补稳态配置
+        RestStablilityConfig,//恢复稳态生产配置
         SetTempReadingRate,//温补测量速率
         ResetReadingRateConfig,//恢复测量速率生产配置
 
@@ -180,28 +180,31 @@ namespace ZALVOTRA.Common
         GetProtocol,//获取协议
         SetProtocol,//设置协议
 
-        GetTestResult,
+        Mod_ReadTestResult,
 
-        SetTestResult,
+        Mod_WriteTestResult,
 
-        ShutdownScreenCheck,
-        StartUpScreenCheck,
-        MenuPage,
-        LightTest,//屏幕检测 亮度检测
-        AudioTest,//屏幕检测 音频检测
-        DeadPixelsTest,//屏幕检测 坏点检测
-        TouchTest,//屏幕检测 触摸检测
+        Mod_ShutdownScreenCheck,
+        Mod_StartUpScreenCheck,
+        Mod_GoBack,
+        Mod_LightTest,//屏幕检测 亮度检测
+        Mod_AudioTest,//屏幕检测 音频检测
+        Mod_DeadPixelsTest,//屏幕检测 坏点检测
+        Mod_TouchTest,//屏幕检测 触摸检测
 
         GetUDiskList,
         GetTimeZoneList,//获取时区列表
         GetTimeZone,//获取时区信息
         SetTimeZone,//设置时区信息
-        GetDeiveCount,//获取已绑定数量
+        GetDeviceMonitorCount,//获取已绑定数量
 
-        GetHeightCorrectedValue,//获取高度修正信息
+        GetHeightCorrectionValue,//获取高度修正信息
         SetPowerSavingMode,//设置节电模式
         GetGPIB,//获取GPIB信息
         SetGPIB,//设置GPIB信息
+        None,
+        AllModuleTurnOn,//打开所有模块（主界面）
+        OverrangeWarningSwitch,//超量程报警开关（主界面）
     }
 
     /// <summary>
@@ -231,7 +234,11 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// 湿度
         /// </summary>
-        Humidity = 30
+        Humidity = 30,
+        /// <summary>
+        /// 虚拟通道（主界面）
+        /// </summary>
+        Virtual = 40
     }
 
     /// <summary>
@@ -241,7 +248,7 @@ namespace ZALVOTRA.Common
     {
         /// <summary>
         /// Numbers here are explicit, so order does not matter, but a new topic needs an unused
-        /// number. Same-named members in MethodName, such as MenuPage, have unrelated positional
+        /// number. Same-named members in MethodName have unrelated positional
         /// numbers.
         /// </summary>
         Unkown = 0,
@@ -253,7 +260,7 @@ namespace ZALVOTRA.Common
         /// </summary>
         MoudelInfo = 3,
         Ethernet = 4,
-        ATMData = 5,//WLAN变化
+        ATMValueUpdateMsg = 5,//WLAN变化
         EthernetIPAddressChanged = 6,
 
         /// <summary>
@@ -290,48 +297,65 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// 电量
         /// </summary>
-        Power = 15,
-        PowerOn = 16,
+        SYS_POWER_UPDATE = 15,
+        SYS_POWER_ON = 16,
         PowerOff = 17,
 
         /// <summary>
         /// 公共系统信息
         /// </summary>
-        PubSystemInfo=18,
+        SYS_SYSTEM_INFO_UPDATED=18,
 
         /// <summary>
         /// 更新协议信息
         /// </summary>
-        UpdateProtocol=19,
+        SystemProtocolINfo=19,
         /// <summary>
         /// 更新RS232信息
         /// </summary>
-        UpdateR232=20,
+        SystemRS232INfo=20,
 
         /// <summary>
         /// 显示菜单
         /// </summary>
-        MenuPage=21,
+        ScreenCheckBack=21,
 
         /// <summary>
         /// 进入屏幕检测坏点
         /// </summary>
-        DeadPixelsTest=22,
+        ScreenCheckDeadPixels=22,
 
         /// <summary>
         /// 进入屏幕检测音频
         /// </summary>
-        AudioTest=23,
+        ScreenCheckAudio=23,
 
         /// <summary>
         /// 进入屏幕检测亮度
         /// </summary>
-        LightTest=24,
+        ScreenCheckLight=24,
     
         /// <summary>
         /// 进入屏幕检测触摸
         /// </summary>
-        TouchTest=25,
+        ScreenCheckTouch=25,
+        SYS_POWER_OFF = 26,
+        SYS_USB_INSERTED = 27,
+        SYS_USB_REMOVED = 28,
+        SYS_BATTERY_STATE_CHANGED = 29,
+        SYS_BATTERY_UPDATED = 30,
+        SYS_NET_ETHERNET_UPDATED = 31,
+        SystemPubLive = 32,
+        SystemPubEthernet = 33,
+        SystemPubWifi = 34,
+        SystemPubBattery = 35,
+        None = 36,
+        // 018 (Remote) subscribes to these screen-check topics; no server counterpart.
+        ScreenCheckStatus = 37,
+        ScreenCheckComplete = 38,
+        ScreenCheckData = 39,
+        ScreenCheckRunStatus = 40,
+        ScreenCheckChecked = 41,
     }
 
     /// <summary>
@@ -365,97 +389,97 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// 获取在线通道。
         /// </summary>
-        GetOnlineChannel,
+        GetOLChannel,
 
         /// <summary>
         /// 获取压力值。
         /// </summary>
-        GetOnlineChannelPV,
+        GetOLChannelPV,
 
         /// <summary>
         /// 获取通道的全部数据.
         /// </summary>
-        GetOnlineChannelAllValue,
+        GetOLChannel_AllValue,
 
         /// <summary>
         /// 获取分辨率。
         /// </summary>
-        GetOnlineChannelResolution,
+        GetOLChannel_Resolution,
 
         /// <summary>
         /// 设置分辨率。
         /// </summary>
-        SetOnlineChannelResolution,
+        SetOLChannel_Resolution,
 
         /// <summary>
         /// 获取单位类型。
         /// </summary>
-        GetOnlineChannelUnit,
+        GetOLChannel_Unit,
 
         /// <summary>
         /// 设置单位类型。
         /// </summary>
-        SetOnlineChannelUnit,
+        SetOLChannel_Unit,
 
         /// <summary>
         /// 获取滤波。
         /// </summary>
-        GetOnlineChannelFilter,
+        GetOLChannel_Filter,
 
         /// <summary>
         /// 设置滤波率。
         /// </summary>
-        SetOnlineChannelFilter,
+        SetOLChannel_Filter,
 
         /// <summary>
         /// 获取稳定性。
         /// </summary>
-        GetOnlineChannelStability,
+        GetOLChannel_Stability,
 
         /// <summary>
         /// 设置稳定性。
         /// </summary>
-        SetOnlineChannelStability,
+        SetOLChannel_Stability,
 
         /// <summary>
         /// 获取NULL。
         /// </summary>
-        GetOnlineChannelTare,
+        GetOLChannel_Tare,
 
         /// <summary>
         /// 设置NULL。
         /// </summary>
-        SetOnlineChannelTare,
+        SetOLChannel_Tare,
 
         /// <summary>
         /// 获取高度校准值。
         /// </summary>
-        GetOnlineChannelPressureHCorrection,
+        GetOLChannel_PressureHeightCorrection,
 
         /// <summary>
         /// 设置高度校准值。
         /// </summary>
-        SetOnlineChannelPressureHCorrection,
+        SetOLChannel_PressureHeightCorrection,
 
         /// <summary>
         /// 获取通道模块类型。
         /// </summary>
-        GetOnlineChannelModuleCategory,
+        GetOLChannel_ModuleType,
 
         /// <summary>
         /// 获取通道信息。
         /// </summary>
-        GetOnlineChannelInfo,
+        GetOLChannel_ChannelInfo,
 
         /// <summary>
         /// 获取通道附加配置。
         /// </summary>
-        GetOnlineChannelSupplementConfig,
+        GetOLChannel_SupplementConfig,
 
         /// <summary>
         /// 设置通道附加配置。
         /// </summary>
-        SetOnlineChannelSupplementConfig,
+        SetOLChannel_SupplementConfig,
 
         /// <summary>
         /// 获取压力类型(G,A,S,D)。
@@ -470,7 +494,7 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// 获取计算信息。
         /// </summary>
-        GetOnlineChannelMeasureInfo,
+        GetOLChannel_MeasurementInformation,
 
         /// <summary>
         /// 获取系统错误队列
@@ -495,9 +519,15 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// 获取电池信息
         /// </summary>
-        GetSystemBatteryInfomation,
+        GetSystemBatteryInformation,
 
         #endregion 系统
+
+        /// <summary>
+        /// 获取/设置压力类型(G,A,S,D)，服务端的名称。
+        /// </summary>
+        GetOLChannel_Type,
+        SetOLChannel_Type,
     }
 
     /// <summary>
@@ -600,7 +630,8 @@ namespace ZALVOTRA.Common
         CH4,
         CH5,
         Virtual,
-        NONE
+        NONE,
+        Atm,
     }
 
     public enum NngModuleSettingType
@@ -615,7 +646,13 @@ namespace ZALVOTRA.Common
         Tare,
         HeightCorrection,
         VirtualCHCalculate,
-        UpdateVirtualRange//更新虚拟量程
+        UpdateVirtualRange,//更新虚拟量程
+        None = Unkown,
+        Ptype = PType,
+        Stability = Stablility,
+        Filter = Filtering,
+        VirtualModule = VirtualCHCalculate,
+        VirtualChannelRange = UpdateVirtualRange,
     }
 
     public enum NngPressureType
@@ -623,7 +660,8 @@ namespace ZALVOTRA.Common
         /// <summary>
         /// Unkown is -1, so an unset or default value of this type is G (0), not Unkown.
         /// </summary>
-        Unkown = -1, G = 0, A = 1, D = 2, S = 3,
+        Unkown = -1, G = 0, A = 1, D = 2, S = 3, Absolute = A,
+        Gauge = G, GaugePressure = G,
     }
 
     public enum NngUnitsType
@@ -636,13 +674,19 @@ namespace ZALVOTRA.Common
     {
         Module,
         Fixed,
-        None
+        None,
+        Standard,
+        Barometer,
     }
 
     public enum NngFilterType
     {
         FirstOrder,
-        Average
+        Average,
+        FirstOrderFilter = FirstOrder,
+        QuickFollow = 2,
+        QuickFollowOnly = 3,
+        TimeBased = 4,
     }
 
     public enum NngCalibrationRole
@@ -661,7 +705,9 @@ namespace ZALVOTRA.Common
     public enum PasswordRole
     {
         //说明：可根据数字大小判断高低权限
-        User, Manufacturer, Engineer
+        User, Manufacturer, Engineer, TEe,
+        FACTORY = Manufacturer,
+        MNGR = Engineer,
     }
 
     public enum ExtendInfoType
@@ -673,6 +719,15 @@ namespace ZALVOTRA.Common
         TareValue,
         Temperature,
         Humidity,
+        Max = MaxValue,
+        MAX = MaxValue,
+        Min = MinValue,
+        MIN = MinValue,
+        Avg = Average,
+        AVG = Average,
+        RateMax = ChangeRate,
+        RateInterval = ChangeRate,
+        Tare = TareValue,
     }
 
     public enum GPIBChangedType
@@ -695,6 +750,11 @@ namespace ZALVOTRA.Common
         /// Protobuf。
         /// </summary>
         Protobuf = 0x01,
+
+        /// <summary>
+        /// MessagePack。
+        /// </summary>
+        MessagePack = 0x02,
     }
 
     /// <summary>
@@ -711,5 +771,7 @@ namespace ZALVOTRA.Common
         /// 差值
         /// </summary>
         Difference,
+        Differential = Difference,
+        Self_TwoParam,
     }
 }

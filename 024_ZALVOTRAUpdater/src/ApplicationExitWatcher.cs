@@ -2,7 +2,7 @@ using System;
 using System.Threading;
 using System.Threading.Tasks;
 
-namespace ZALVOTRA.Updater
+namespace Obdalio.OS
 {
     /// <summary>
     /// Three named events are shared by every process that uses the same app name, ignoring case.

@@ -9,7 +9,7 @@ namespace ZALVOTRA.NngComm.CommMsg
     [ProtoContract]
     public class NngReplyMsg
     {
-        [ProtoMember(1)]
+        [ProtoMember(1, IsRequired = true)]
         public bool IsOK = true;
         [ProtoMember(2)]
         public string Msg { get; set; } = string.Empty;

@@ -1,0 +1,9 @@
+namespace PrinoTo.Configuration
+{
+    public enum CalibrationPointType
+    {
+        Calibration = 0,
+        Verification = 1,
+        Correction = 2,
+    }
+}

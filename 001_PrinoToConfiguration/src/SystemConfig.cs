@@ -1,0 +1,53 @@
+using System.Xml.Serialization;
+
+namespace PrinoTo.Configuration
+{
+    /// <summary>
+    /// 系统配置 (Configs\SystemConfig.xml, read-only for the user): the board the program runs on,
+    /// the languages, handwriting languages and date formats offered. A missing file gives the
+    /// defaults below.
+    /// </summary>
+    public class SystemConfig
+    {
+        private const string FileName = "SystemConfig.xml";
+
+        private static SystemConfig _instance;
+        public static SystemConfig Instance => _instance ?? (_instance = ConfigFile.Load<SystemConfig>(FileName) ?? new SystemConfig());
+
+        /// <summary>
+        /// 目标主机
+        /// </summary>
+        public static TargetHost TargetHost => Instance.Host;
+
+        [XmlElement("TargetHost")]
+        public TargetHost Host { get; set; } = TargetHost.UnKnown;
+
+        public string DefaultCulture { get; set; } = "en-US";
+
+        public List<ExCultureInfo> Cultures { get; set; } = new List<ExCultureInfo>
+        {
+            new ExCultureInfo { SystemCode = "en-US", Name = "English", FontCode = "en-US", FontSize = "en-US" },
+            new ExCultureInfo { SystemCode = "zh-CN", Name = "简体中文", FontCode = "zh-CN", FontSize = "zh-CN" },
+        };
+
+        public List<ExHandWriteCultureInfo> HandWriteCultures { get; set; } = new List<ExHandWriteCultureInfo>
+        {
+            new ExHandWriteCultureInfo { CultureCode = "en-US", CultureName = "English", IsEnable = true },
+            new ExHandWriteCultureInfo { CultureCode = "zh-CN", CultureName = "简体中文", IsEnable = true },
+        };
+
+        public List<ExSeparatorInfo> DateSeparators { get; set; } = new List<ExSeparatorInfo>
+        {
+            new ExSeparatorInfo { Separator = "-", IsCurrent = true },
+            new ExSeparatorInfo { Separator = "/" },
+            new ExSeparatorInfo { Separator = "." },
+        };
+
+        public List<ExDateFormatInfo> DateFormats { get; set; } = new List<ExDateFormatInfo>
+        {
+            new ExDateFormatInfo { Code = "yyyyMMdd", IsCurrent = true },
+            new ExDateFormatInfo { Code = "MMddyyyy" },
+            new ExDateFormatInfo { Code = "ddMMyyyy" },
+        };
+    }
+}

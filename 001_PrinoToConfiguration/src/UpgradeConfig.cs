@@ -1,0 +1,39 @@
+using System.Text;
+
+namespace PrinoTo.Configuration
+{
+    /// <summary>
+    /// 升级参数：the "key=value;" argument text the updater parses (DeployRoot, Language,
+    /// HostApp, CH1..CH5).
+    /// </summary>
+    public class UpgradeConfig
+    {
+        public static UpgradeConfig Instance { get; } = new UpgradeConfig();
+
+        /// <summary>
+        /// 主程序当前版本
+        /// </summary>
+        public string HostApp { get; set; }
+        public string Language { get; set; }
+        public List<ChannelModuleInfo> ChannelModuleInfos { get; set; } = new List<ChannelModuleInfo>();
+
+        /// <summary>
+        /// The folder above this program's own folder (ui\), where bll\, ui\ and the updater lie.
+        /// </summary>
+        public string DeployRoot
+        {
+            get { return new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..")).FullName; }
+        }
+
+        public override string ToString()
+        {
+            var text = new StringBuilder();
+            text.Append($"DeployRoot={DeployRoot};Language={Language};HostApp={HostApp}");
+            foreach (var info in ChannelModuleInfos)
+            {
+                text.Append(";").Append(info);
+            }
+            return text.ToString();
+        }
+    }
+}

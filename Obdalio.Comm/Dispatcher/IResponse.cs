@@ -1,0 +1,6 @@
+namespace Obdalio.Comm.Dispatcher
+{
+    public interface IResponse
+    {
+    }
+}
