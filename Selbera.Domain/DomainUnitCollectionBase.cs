@@ -26,11 +26,7 @@ namespace Selbera.Domain
 
         protected DomainUnitCollectionBase(params Unit[] units)
         {
-            foreach (Unit unit in units)
-            {
-                unit.Collection = this;
-                _units.Add(unit);
-            }
+            _units.AddRange(units);
             lock (_all) _all.Add(this);
         }
 

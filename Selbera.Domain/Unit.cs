@@ -27,7 +27,18 @@ namespace Selbera.Domain
         public double Ratio { get; private set; }
         public double Offset { get; private set; }
         public string[] Aliases { get; private set; }
-        public DomainUnitCollectionBase Collection { get; internal set; }
+        /// <summary>
+        /// The known collection holding a unit of this Id (also for units read back from JSON).
+        /// </summary>
+        internal DomainUnitCollectionBase Collection
+        {
+            get { return DomainUnitCollectionBase.All.FirstOrDefault(c => c.Contains(this)); }
+        }
+
+        /// <summary>
+        /// The unit as text (its symbol).
+        /// </summary>
+        public string Value { get { return ToString(); } }
 
         public bool IsNamed(string text)
         {

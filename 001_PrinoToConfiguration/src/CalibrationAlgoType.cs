@@ -12,6 +12,7 @@ namespace PrinoTo.Configuration
         public static readonly CalibrationAlgoType CVD = new CalibrationAlgoType(3, "CVD");
         public static readonly CalibrationAlgoType Polyomial = new CalibrationAlgoType(4, "Polynomial");
         public static readonly CalibrationAlgoType BTypeTC = new CalibrationAlgoType(5, "BTypeTC");
+        public static readonly CalibrationAlgoType RefJoint = new CalibrationAlgoType(6, "RefJoint");
 
         public CalibrationAlgoType() { }
 

@@ -1,8 +1,17 @@
 namespace PrinoTo.Configuration
 {
-    public enum CalibrationResultSource
+    /// <summary>
+    /// Where a calibration result came from, by id and name.
+    /// </summary>
+    public class CalibrationResultSource
     {
-        Local = 0,
-        Download = 1,
+        public int ID { get; set; }
+
+        public string Name { get; set; }
+
+        public override string ToString()
+        {
+            return Name;
+        }
     }
 }

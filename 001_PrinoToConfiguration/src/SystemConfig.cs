@@ -12,7 +12,7 @@ namespace PrinoTo.Configuration
         private const string FileName = "SystemConfig.xml";
 
         private static SystemConfig _instance;
-        public static SystemConfig Instance => _instance ?? (_instance = ConfigFile.Load<SystemConfig>(FileName) ?? new SystemConfig());
+        public static SystemConfig Instance => _instance ?? (_instance = ConfigFile.Load<SystemConfig>(FileName) ?? CreateDefault());
 
         /// <summary>
         /// 目标主机
@@ -24,30 +24,45 @@ namespace PrinoTo.Configuration
 
         public string DefaultCulture { get; set; } = "en-US";
 
-        public List<ExCultureInfo> Cultures { get; set; } = new List<ExCultureInfo>
-        {
-            new ExCultureInfo { SystemCode = "en-US", Name = "English", FontCode = "en-US", FontSize = "en-US" },
-            new ExCultureInfo { SystemCode = "zh-CN", Name = "简体中文", FontCode = "zh-CN", FontSize = "zh-CN" },
-        };
+        public List<ExCultureInfo> Cultures { get; set; } = new List<ExCultureInfo>();
 
-        public List<ExHandWriteCultureInfo> HandWriteCultures { get; set; } = new List<ExHandWriteCultureInfo>
-        {
-            new ExHandWriteCultureInfo { CultureCode = "en-US", CultureName = "English", IsEnable = true },
-            new ExHandWriteCultureInfo { CultureCode = "zh-CN", CultureName = "简体中文", IsEnable = true },
-        };
+        public List<ExHandWriteCultureInfo> HandWriteCultures { get; set; } = new List<ExHandWriteCultureInfo>();
 
-        public List<ExSeparatorInfo> DateSeparators { get; set; } = new List<ExSeparatorInfo>
-        {
-            new ExSeparatorInfo { Separator = "-", IsCurrent = true },
-            new ExSeparatorInfo { Separator = "/" },
-            new ExSeparatorInfo { Separator = "." },
-        };
+        public List<ExSeparatorInfo> DateSeparators { get; set; } = new List<ExSeparatorInfo>();
 
-        public List<ExDateFormatInfo> DateFormats { get; set; } = new List<ExDateFormatInfo>
+        public List<ExDateFormatInfo> DateFormats { get; set; } = new List<ExDateFormatInfo>();
+
+        /// <summary>
+        /// Used when there is no SystemConfig.xml. (The lists start empty, because XmlSerializer adds
+        /// a file's entries to a list that already holds some.)
+        /// </summary>
+        private static SystemConfig CreateDefault()
         {
-            new ExDateFormatInfo { Code = "yyyyMMdd", IsCurrent = true },
-            new ExDateFormatInfo { Code = "MMddyyyy" },
-            new ExDateFormatInfo { Code = "ddMMyyyy" },
-        };
+            return new SystemConfig
+            {
+                Cultures = new List<ExCultureInfo>
+                {
+                    new ExCultureInfo { SystemCode = "en-US", Name = "English", FontCode = "en-US", FontSize = "en-US" },
+                    new ExCultureInfo { SystemCode = "zh-CN", Name = "简体中文", FontCode = "zh-CN", FontSize = "zh-CN" },
+                },
+                HandWriteCultures = new List<ExHandWriteCultureInfo>
+                {
+                    new ExHandWriteCultureInfo { CultureCode = "en-US", CultureName = "English", IsEnable = true },
+                    new ExHandWriteCultureInfo { CultureCode = "zh-CN", CultureName = "简体中文", IsEnable = true },
+                },
+                DateSeparators = new List<ExSeparatorInfo>
+                {
+                    new ExSeparatorInfo { Separator = "-", IsCurrent = true },
+                    new ExSeparatorInfo { Separator = "/" },
+                    new ExSeparatorInfo { Separator = "." },
+                },
+                DateFormats = new List<ExDateFormatInfo>
+                {
+                    new ExDateFormatInfo { Code = "yyyyMMdd", IsCurrent = true },
+                    new ExDateFormatInfo { Code = "MMddyyyy" },
+                    new ExDateFormatInfo { Code = "ddMMyyyy" },
+                },
+            };
+        }
     }
 }

@@ -94,6 +94,7 @@ namespace PrinoTo.Configuration {
     public enum SensorType {
         RTD = 1,
         TC = 2,
+        WZP = 3,
     }
     /// <summary>
     /// 语音提供商

@@ -2,7 +2,7 @@ using System;
 using System.Linq;
 using System.Windows;
 using System.Text.RegularExpressions;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using PrinoTo.Configuration;
 
 namespace PrinoTo.Framework

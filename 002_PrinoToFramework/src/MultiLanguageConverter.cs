@@ -1,4 +1,4 @@
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using System;
 using System.Windows.Data;
 

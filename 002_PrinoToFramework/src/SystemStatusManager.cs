@@ -679,7 +679,7 @@ namespace PrinoTo.Framework
                 else if (NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity.Count > 1)
                 {
                     //获取以太网状态
-                    bool ethernet1IsOnline = NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity[1].IPEnabled;
+                    bool ethernet1IsOnline = NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity[0].IPEnabled;
 
                     if (!EthernetIsOnline && ethernet1IsOnline)
                     {
@@ -688,7 +688,7 @@ namespace PrinoTo.Framework
                     EthernetIsOnline = ethernet1IsOnline;
                     EthernetConnection = EthernetIsOnline ? "internet1_CC_DrawingImage" : "internet1Disconnected_CC_DrawingImage";
 
-                    bool ethernet2IsOnline = NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity[0].IPEnabled;
+                    bool ethernet2IsOnline = NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity[1].IPEnabled;
 
                     if (!Ethernet2IsOnline && ethernet2IsOnline)
                     {

@@ -140,6 +140,8 @@ namespace PrinoTo.MaterialDesignThemesBase
         IndicationCalibrationTaskSN = 6001,
         UserCalibrationTaskSN = 6002,
         AuditSearch = 7001,
+        General,
+        Private,
     }
 
     public class KeyboardHelper

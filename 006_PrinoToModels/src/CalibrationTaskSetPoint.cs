@@ -3,7 +3,7 @@ using System.Collections.Generic;
 using PrinoTo.Windows.Mvvm;
 using Cal2.Core.Interfaces;
 using PrinoTo.Configuration;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 using Newtonsoft.Json;
 using PrinoTo.Utils;
 

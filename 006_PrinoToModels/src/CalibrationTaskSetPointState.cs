@@ -105,7 +105,7 @@ namespace PrinoTo.Models
         /// </summary>
         public static List<CalibrationTaskSetPointState> GetTypeList()
         {
-            return new List<CalibrationTaskSetPointState>() { _ToBeExecuted, _UnDone, _Done, _Passed, _UnPass };
+            return new List<CalibrationTaskSetPointState>() { _ToBeExecuted, _Executing, _UnDone, _Done, _Passed, _UnPass };
         }
 
         public override string ToString()

@@ -1,4 +1,3 @@
-using PrinoTo.Core.EntitiesWorker;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
 using PrinoTo.Utils;
 using PrinoTo.Windows.Mvvm;

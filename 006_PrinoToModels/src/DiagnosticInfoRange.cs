@@ -1,4 +1,4 @@
-using PrinoTo.Util;
+using PrinoTo.Framework;
 
 namespace PrinoTo.Models
 {

@@ -558,7 +558,13 @@ namespace PrinoTo.Models
 				IPCVDIMMVoltage,
 				IPCVSB3VVoltage,
 				IPCCPUTemperature,
-				IPCChipsetTemperature
+				IPCChipsetTemperature,
+				ZigbeeBuildingCreateInstance,
+				ZigbeeBuildingGetConfig,
+				ZigbeeBuildingSetConfig,
+				ZigbeeBuildingResetChip,
+				Embed485CreateInstance,
+				External485CreateInstance
 			};
 		}
 
@@ -569,8 +575,7 @@ namespace PrinoTo.Models
 		public static List<DiagnosticModuleParameters> GetTypeList()
 		{
 			// This list is also the lookup table for Parse, so an entry left out here cannot be
-			// parsed. It holds 1000–1026 only, and the communication entries are not listed, so
-			// Parse finds nothing for ids 2000 and above.
+			// parsed.
 			return new List<DiagnosticModuleParameters>
 			{
 				AllModuleParameters,
@@ -599,7 +604,13 @@ namespace PrinoTo.Models
 				IPCVDIMMVoltage,
 				IPCVSB3VVoltage,
 				IPCCPUTemperature,
-				IPCChipsetTemperature
+				IPCChipsetTemperature,
+				ZigbeeBuildingCreateInstance,
+				ZigbeeBuildingGetConfig,
+				ZigbeeBuildingSetConfig,
+				ZigbeeBuildingResetChip,
+				Embed485CreateInstance,
+				External485CreateInstance
 			};
 		}
 

@@ -3,7 +3,8 @@ using System.Collections.ObjectModel;
 using System.Linq;
 using PrinoTo.Configuration;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
-using PrinoTo.Util;
+using PrinoTo.Framework;
+using Selbera.Domain.Formulae.Temperature.SPRTS;
 using Newtonsoft.Json;
 
 namespace PrinoTo.Models

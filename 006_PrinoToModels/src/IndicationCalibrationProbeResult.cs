@@ -5,7 +5,7 @@ using System;
 using System.Collections.ObjectModel;
 using System.Linq;
 using PrinoTo.Configuration;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 using Newtonsoft.Json;
 
 namespace PrinoTo.Models

@@ -6,7 +6,7 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Log;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 
 namespace PrinoTo.Models
 {
@@ -188,7 +188,7 @@ namespace PrinoTo.Models
                     if (EnabledPeriod is true)
                     {
                         // Counted from completion in local time. A PeriodType not listed leaves
-                        // DueDate unchanged. Example: Season with UnderTestPeriod 2 gives now plus
+                        // DueDate unchanged. Example: Quarter with UnderTestPeriod 2 gives now plus
                         // 6 months.
                         switch (PeriodType)
                         {
@@ -203,7 +203,7 @@ namespace PrinoTo.Models
                                 // month gives 28 or 29 February.
                                 DueDate = DateTime.Now.AddMonths(UnderTestPeriod);
                                 break;
-                            case PeriodType.Season:
+                            case PeriodType.Quarter:
                                 DueDate = DateTime.Now.AddMonths(UnderTestPeriod * 3);
                                 break;
                             case PeriodType.Year:

@@ -1,7 +1,7 @@
 using PrinoTo.Configuration;
 using PrinoTo.MetrologyBase.Conversions;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 using Selbera.Log;
 using System;
 using System.Linq;

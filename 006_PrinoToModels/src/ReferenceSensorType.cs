@@ -21,10 +21,10 @@ namespace PrinoTo.Models
 
         static ReferenceSensorType()
         {
-            _SPRT = new ReferenceSensorType("10001", "SPRT", SensorType.标准铂电阻温度计);
-            _CVD = new ReferenceSensorType("10002", "CVD", SensorType.标准铂电阻温度计);
-            _STC = new ReferenceSensorType("10003", "STC", SensorType.标准热电偶);
-            _BTC = new ReferenceSensorType("10004", "BTC", SensorType.标准热电偶);
+            _SPRT = new ReferenceSensorType("10001", "SPRT", SensorType.RTD);
+            _CVD = new ReferenceSensorType("10002", "CVD", SensorType.RTD);
+            _STC = new ReferenceSensorType("10003", "STC", SensorType.TC);
+            _BTC = new ReferenceSensorType("10004", "BTC", SensorType.TC);
         }
 
         public string ID

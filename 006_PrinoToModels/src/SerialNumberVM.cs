@@ -6,8 +6,6 @@ namespace PrinoTo.Models
     using PrinoTo.Core;
     using PrinoTo.Core.Extensions;
     using PrinoTo.Util;
-    using PrinoTo.Wpf.Helpers;
-    using AutoMapper;
 
     /// <summary>
     /// SerialNumberVM 的摘要说明
@@ -711,14 +709,13 @@ namespace PrinoTo.Models
                         }
                     }
 
-                    // Same rollover check for the suffix date value; here too the reset follows
-                    // PreReset.
+                    // Same rollover check for the suffix date value, reset by SuffReset.
                     if (this.SuffStyleID != null && string.IsNullOrEmpty(this.SuffIndentifierValue) == false)
                     {
                         if (this.SuffIndentifierValue != DateTime.Now.ToString(this.CurrentSuffIdentifierStyle.Name))
                         {
                             SuffIndentifierValue = DateTime.Now.ToString(this.CurrentSuffIdentifierStyle.Name);
-                            if (PreReset == true)
+                            if (SuffReset == true)
                             {
                                 this.DataBegin = DataBeginOrigin;
                             }

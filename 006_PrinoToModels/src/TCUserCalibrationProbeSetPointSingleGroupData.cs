@@ -1,7 +1,7 @@
 using PrinoTo.Configuration;
 using PrinoTo.MetrologyBase.Conversions;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 using Selbera.Log;
 using System;
 using System.Linq;
@@ -243,7 +243,7 @@ namespace PrinoTo.Models
         }
 
         /// <summary>
-        /// Chooses the curve by sensor type: WZP gets a polynomial and ThermalResistance gets
+        /// Chooses the curve by sensor type: WZP gets a polynomial and RTD gets
         /// ITS-90. Any other type leaves CalibrationParameter unchanged and still returns true.
         /// </summary>
         public override bool Calculate()
@@ -282,7 +282,7 @@ namespace PrinoTo.Models
                     };
                     CalibrationParameter = polynomialParameter;
                 }
-                else if (SensorType == SensorType.ThermalResistance)
+                else if (SensorType == SensorType.RTD)
                 {
 
                     //取得0.01点结果作为参比电势

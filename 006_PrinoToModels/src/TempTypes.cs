@@ -4,9 +4,7 @@ using System.Linq;
 using PrinoTo.Configuration;
 using PrinoTo.MetrologyBase;
 using PrinoTo.Utils;
-using PrinoTo.Wpf.Helpers;
 using Selbera.Domain;
-using Selbera.Domain.WebService;
 using Selbera.Log;
 using System;
 

@@ -1,5 +1,4 @@
 using PrinoTo.Devices.Common;
-using PrinoTo.Models.Devices.TemperatureSource;
 using System;
 using System.Collections.Generic;
 using System.Linq;

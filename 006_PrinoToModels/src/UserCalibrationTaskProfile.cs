@@ -1,5 +1,5 @@
 using PrinoTo.Configuration;
-using PrinoTo.Util;
+using PrinoTo.Framework;
 using Newtonsoft.Json;
 using System.Collections.Generic;
 using System.Linq;

@@ -1,4 +1,4 @@
-using ZALVOTRA.BLL.Nng.NngService;
+using ZALVOTRA.BLL.Nng;
 using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;

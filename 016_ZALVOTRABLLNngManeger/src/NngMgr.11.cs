@@ -41,7 +41,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     nngModuleInfo.CalculateType = virtualModuleConfig.CalculateType;
                     nngModuleInfo.InvolvedDiffChannels = virtualModuleConfig.InvolvedDiffChannels;
                     nngModuleInfo.InvolvedAverageChannels = virtualModuleConfig.InvolvedAverageChannels;
-                    ZALVOTRA.BLL.Nng.NngService.Entity.RepSend<NngModuleInfo>(msg.GetMethodName(), nngModuleInfo, SerializeType.JsonString);
+                    ZALVOTRA.BLL.Nng.NngService.Entity.RepSend<NngModuleInfo>(msg.GetMethodName(), nngModuleInfo, SerializeType.Json);
                     return;
                 }
                 // An unknown id is answered with an error, and no setter runs.
@@ -106,7 +106,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 // The reply is sent from finally, so every path sends it: early returns, setter
                 // failures and exceptions. The caller always gets an NngModuleInfo with either the
                 // refreshed module state or IsOK false and a message.
-                ZALVOTRA.BLL.Nng.NngService.Entity.RepSend<NngModuleInfo>(msg.GetMethodName(), nngModuleInfo, SerializeType.JsonString);
+                ZALVOTRA.BLL.Nng.NngService.Entity.RepSend<NngModuleInfo>(msg.GetMethodName(), nngModuleInfo, SerializeType.Json);
             }
         }
         private static void SetPressureModuleInfo(NngModuleInfo nngModuleInfo, NngModuleInfo paras, Obdalio.Business.PressureModule.TelveriaPressureModule pm)

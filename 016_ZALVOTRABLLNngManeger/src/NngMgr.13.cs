@@ -170,7 +170,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetStability nngSetStability = new NngSetStability();
+                NngSetStability nngSetStability = msg.GetNngModel<NngSetStability>();
                 string mId = nngSetStability.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
@@ -225,7 +225,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetStability nngSetStability = new NngSetStability();
+                NngSetStability nngSetStability = msg.GetNngModel<NngSetStability>();
                 string mId = nngSetStability.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
@@ -262,7 +262,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetFilter nngSetFilter = new NngSetFilter();
+                NngSetFilter nngSetFilter = msg.GetNngModel<NngSetFilter>();
                 string mId = nngSetFilter.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
@@ -311,7 +311,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetStability nngSetStability = new NngSetStability();
+                NngSetStability nngSetStability = msg.GetNngModel<NngSetStability>();
                 string mId = nngSetStability.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
@@ -348,7 +348,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetReadingRate nngSetReadingRate = new NngSetReadingRate();
+                NngSetReadingRate nngSetReadingRate = msg.GetNngModel<NngSetReadingRate>();
                 string mId = nngSetReadingRate.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
@@ -385,7 +385,7 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetReadingRate nngSetReadingRate = new NngSetReadingRate();
+                NngSetReadingRate nngSetReadingRate = msg.GetNngModel<NngSetReadingRate>();
                 string mId = nngSetReadingRate.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);

@@ -2,7 +2,6 @@ using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.Remote;
 using ZALVOTRA.NngComm.CommMsg;
-using ZALVOTRA.NngComm.Commu;
 using System;
 using System.Collections.Generic;
 using System.Linq;

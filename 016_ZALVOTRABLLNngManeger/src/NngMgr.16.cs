@@ -1,6 +1,5 @@
 using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.BLL.Nng;
-using ZALVOTRA.BLL.Nng.BusinessModel;
 using ZALVOTRA.BLLCommon;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;
@@ -8,11 +7,9 @@ using ZALVOTRA.ConfigCenter.Config;
 using ZALVOTRA.ConfigCenter.Config.System;
 using ZALVOTRA.NngComm;
 using ZALVOTRA.NngComm.BusinessModel.Calibration;
-using ZALVOTRA.NngComm.BusinessModel.History;
 using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.Remote;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
-using ZALVOTRA.NngComm.BusinessModel.TestData;
 using ZALVOTRA.NngComm.CommMsg;
 using Obdalio.Business;
 using Obdalio.Business.PressureModule;
@@ -23,8 +20,6 @@ using Obdalio.OS;
 using Obdalio.OS.WIFI;
 using Obdalio.OS.WIFI.Win_32.Interop;
 using Obdalio.Platform.Aaeon;
-using Obdalio.Platform.Aaeon.BLL;
-using Obdalio.Platform.Aaeon.Interface;
 using System;
 using System.Collections.Generic;
 using System.Diagnostics;
@@ -183,9 +178,7 @@ namespace ZALVOTRA.BLL.NngManeger
                         HTModule ht = (HTModule)module.Module as HTModule;
                         ht.HTMCommands.ForwardCommand(command, out raw1, out raw2);
                         response.ResponseData.Add(raw1);
-                        // For humidity modules the first raw string is sent twice and raw2 is not
-                        // returned, matching the serial path.
-                        response.ResponseData.Add(raw1);
+                        response.ResponseData.Add(raw2);
                     }
                     else
                     {
@@ -498,6 +491,6 @@ namespace ZALVOTRA.BLL.NngManeger
         /// <summary>
         /// 监控屏幕检测程序启动的信号
         /// </summary>
-        public static EventWaitHandle WatchSCREENCHECKStarted = new EventWaitHandle(false, EventResetMode.AutoReset, "ZALVOTRA_SCREENCHECK_START");
+        public static EventWaitHandle WatchSCREENCHECKStarted = new EventWaitHandle(false, EventResetMode.AutoReset, OperatingSystem.IsWindows() ? "ZALVOTRA_SCREENCHECK_START" : null);
     }
 }

@@ -5,10 +5,8 @@ using ZALVOTRA.ConfigCenter;
 using ZALVOTRA.ConfigCenter.Config;
 using ZALVOTRA.NngComm.BusinessModel.Calibration;
 using ZALVOTRA.NngComm.BusinessModel.ConfigBackup;
-using ZALVOTRA.NngComm.BusinessModel.Modules;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
-using ZALVOTRA.Platform;
 using System;
 using System.Linq;
 using System.Net.NetworkInformation;
@@ -424,6 +422,8 @@ namespace ZALVOTRA.BLL.NngManeger
             InitRemoteCommands();
 
             InitScreenCheckNngMsg();
+
+            InitUINngMsg();
         }
     }
 }

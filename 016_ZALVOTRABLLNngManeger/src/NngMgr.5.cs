@@ -2,12 +2,9 @@ using Microsoft.Win32;
 using ZALVOTRA.ConfigCenter;
 using ZALVOTRA.ConfigCenter.Config;
 using ZALVOTRA.Common;
-using ZALVOTRA.Common.CommData;
-using ZALVOTRA.Common.CommPM11Data;
 using ZALVOTRA.NngComm.BusinessModel.SetUp;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
-using ZALVOTRA.Platform;
 using System.Collections.Generic;
 using System;
 using System.Linq;
@@ -19,8 +16,7 @@ using Obdalio.OS.Network;
 using Obdalio.OS.WIFI.Win_32;
 using Obdalio.OS.WIFI.Win_32.Interop;
 using Obdalio.OS.WLAN;
-using ZALVOTRA.BLL.Nng.NngService;
-using ZALVOTRA.Platform.Comm;
+using static ZALVOTRA.BLL.Nng.NngService;
 using Obdalio.Comm;
 using Obdalio.OS.WIFI;
 using Obdalio.Business.HTModule;
@@ -158,7 +154,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), replayMsg, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), replayMsg, SerializeType.MessagePack);
             }
         }
 
@@ -191,7 +187,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), model, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), model, SerializeType.MessagePack);
             }
         }
 
@@ -272,7 +268,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -304,7 +300,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -337,7 +333,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -369,7 +365,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -426,7 +422,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
         #endregion
@@ -455,7 +451,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -493,7 +489,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -532,7 +528,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -554,7 +550,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -580,7 +576,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -608,7 +604,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -644,7 +640,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -678,7 +674,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -705,7 +701,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -734,7 +730,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -763,7 +759,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -793,7 +789,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -818,7 +814,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
 
@@ -842,7 +838,7 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             finally
             {
-                Entity.RepSend(msg.GetMethodName(), res, SerializeType.Binary);
+                Entity.RepSend(msg.GetMethodName(), res, SerializeType.MessagePack);
             }
         }
         #endregion

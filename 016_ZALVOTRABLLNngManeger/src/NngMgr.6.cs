@@ -5,7 +5,6 @@ using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using System;
 using ZALVOTRA.NngComm.CommMsg;
-using ZALVOTRA.Platform;
 using ZALVOTRA.ConfigCenter;
 
 using System.Collections.Generic;
@@ -17,7 +16,6 @@ using System.Text;
 using ZALVOTRA.ConfigCenter.Config.System;
 using Obdalio.Business.PressureModule;
 using System.Net.NetworkInformation;
-using Obdalio.OS.FileSystem;
 using Obdalio.OS.DeviceDriver;
 using Obdalio.OS.Network;
 using System.Linq;

@@ -24,14 +24,10 @@ using System.Security.Cryptography;
 using System.Text;
 using System.Text.Json;
 using System.Threading.Tasks;
-using System.Windows.Forms;
-using Obdalio.Communication;
-using ZALVOTRA.Platform;
 using Obdalio.Business.PressureModule.Configisiton;
 using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.BLL.Nng;
 using System.Threading;
-using ZALVOTRA.BLL.ConfigHelp;
 
 namespace ZALVOTRA.BLL.NngManeger
 {
@@ -336,7 +332,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     new NngLiveData{ Name="CH3", IsOnline = false},
                     new NngLiveData{ Name="CH4", IsOnline = false},
                     new NngLiveData{ Name="CH5", IsOnline = false},
-                    new NngLiveData{ Name= ChannelName.VirtualChannel.ToString(), IsOnline = false},
+                    new NngLiveData{ Name= ChannelName.Virtual.ToString(), IsOnline = false},
                 };
 
                 // The virtual channel must exist before the first loop pass adds its data.

@@ -1,6 +1,6 @@
 using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.BLL.Nng;
-using ZALVOTRA.BLL.Nng.NngService;
+using static ZALVOTRA.BLL.Nng.NngService;
 using ZALVOTRA.BLLCommon;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;

@@ -2,15 +2,9 @@ using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.BLL.Nng;
 using ZALVOTRA.ConfigCenter;
 using ZALVOTRA.ConfigCenter.Config;
-using ZALVOTRA.Log;
-using ZALVOTRA.NngComm.BusinessModel.Measure;
-using ZALVOTRA.NngComm.BusinessModel.PrefabCalibration;
-using ZALVOTRA.NngComm.BusinessModel.Prefabricate;
 using ZALVOTRA.NngComm.BusinessModel.SetUp;
-using ZALVOTRA.NngComm.BusinessModel.Status;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
-using ZALVOTRA.Products.Business;
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -20,7 +14,6 @@ using Obdalio.Business.Pressure;
 using Obdalio.Business.PressureModule;
 using Obdalio.Business.THModule;
 using Obdalio.Core;
-using SystemReplyStatus = ZALVOTRA.NngComm.BusinessModel.Status.SystemReplyStatus;
 namespace ZALVOTRA.BLL.NngManeger
 {
     public partial class NngMgr

@@ -147,9 +147,8 @@ namespace ZALVOTRA.BLL.NngManeger
                     return;
                 }
                 var htModule = (Obdalio.Business.THModule.HTModule)module.Module;
-                // The out order here is (measure, standard, date). ReadCalData below uses
-                // (standard, measure, date). Both methods map RefValue to the measured value and
-                // CalValue to the standard one, so the same field is filled the same way.
+                // The out order here is (measure, standard, date), as in ReadCalData below. Both
+                // methods map RefValue to the measured value and CalValue to the standard one.
                 if (!htModule.HTMCommands.ReadDefaultCal(out var meansureDatas, out var stdDatas, out var calDate))
                 {
                     reply.IsOK = false;
@@ -197,8 +196,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     return;
                 }
                 var htModule = (Obdalio.Business.THModule.HTModule)module.Module;
-                // Note the out order: standard values first, then measured values.
-                if (!htModule.HTMCommands.ReadCalData(out var stdDatas, out var meansureDatas, out var calDate))
+                if (!htModule.HTMCommands.ReadCalData(out var meansureDatas, out var stdDatas, out var calDate))
                 {
                     reply.IsOK = false;
                     reply.Msg = "Read Error";

@@ -661,7 +661,7 @@ namespace ZALVOTRA.Common
         /// Unkown is -1, so an unset or default value of this type is G (0), not Unkown.
         /// </summary>
         Unkown = -1, G = 0, A = 1, D = 2, S = 3, Absolute = A,
-        Gauge = G, GaugePressure = G,
+        Gauge = G, GaugePressure = G, Total = 4, Ambient = 5,
     }
 
     public enum NngUnitsType

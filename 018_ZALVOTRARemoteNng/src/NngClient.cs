@@ -6,7 +6,7 @@ using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.NngComm.Protocols;
 using ZALVOTRA.Remot.Nng;
-using ZALVOTRA.Remot.Nng.NngModelDefine;
+using NngInteractiveFramework;
 using Obdalio.Core.MsgReceiver;
 
 namespace ZALVOTRA.Remote.Nng
@@ -64,17 +64,17 @@ namespace ZALVOTRA.Remote.Nng
 
                         // 启动系统模块
                         NngFunction.Check(SystemSub.SubDial(ConfigDefine.SystemSubTcpURI));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.SerialPort.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.SerialPortProtocol.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.Ethernet.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.EthernetIPAddressChanged.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.Wifi.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemDi.ToString()));
-                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemInfo.ToString()));
-                        // The HSLiveData subscribe is redundant, because SubscribeAll above
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemRS232INfo.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemProtocolINfo.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubEthernet.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SYS_NET_ETHERNET_UPDATED.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubWifi.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubLive.ToString()));
+                        NngFunction.Check(SystemSub.Subscribe(Topic.SYS_SYSTEM_INFO_UPDATED.ToString()));
+                        // The LiveData subscribe is redundant, because SubscribeAll above
                         // already takes every topic on ModuleSub. ModuleSubExecute still drops
-                        // everything except HSLiveData.
-                        NngFunction.Check(ModuleSub.Subscribe(Topic.HSLiveData.ToString()));
+                        // everything except LiveData.
+                        NngFunction.Check(ModuleSub.Subscribe(Topic.LiveData.ToString()));
 
                         // Screen-check topics are subscribed, but SystemSubExecute has no case for
                         // them, so they fall into default.
@@ -143,7 +143,7 @@ namespace ZALVOTRA.Remote.Nng
             var topic = msg.GetTopic();
             switch (topic)
             {
-                case Topic.HSLiveData:
+                case Topic.LiveData:
                     LiveDataListRecv(msg);
                     break;
                 default:
@@ -160,7 +160,7 @@ namespace ZALVOTRA.Remote.Nng
             // Hands the deserialized list to shared state as is, including null when the payload
             // cannot be read as a list.
             List<ZALVOTRA.NngComm.BusinessModel.Module.NngLiveData>? nngLiveDatas = msg.GetNngModel<List<ZALVOTRA.NngComm.BusinessModel.Module.NngLiveData>>();
-            ZALVOTRA.Remot.Nng.NngModelDefine.Entity.UpdataLiveDataList(nngLiveDatas);
+            NngModelDefine.Entity.UpdataLiveDataList(nngLiveDatas);
         }
 
         private void SubscribeScreenCheckMsg()
@@ -244,25 +244,25 @@ namespace ZALVOTRA.Remote.Nng
             var topic = msg.GetTopic();
             switch (topic)
             {
-                case Topic.SerialPort:
+                case Topic.SystemRS232INfo:
                     NngData.UpdateR232(msg);
                     break;
-                case Topic.SerialPortProtocol:
+                case Topic.SystemProtocolINfo:
                     NngData.UpdateProtocol(msg);
                     break;
-                case Topic.Ethernet:
+                case Topic.SystemPubEthernet:
                     EthernetExecute(msg); break;
-                case Topic.EthernetIPAddressChanged:
+                case Topic.SYS_NET_ETHERNET_UPDATED:
                     EthernetIPAddressChangedExecute(msg);
                     break;
-                case Topic.Wifi:
+                case Topic.SystemPubWifi:
                     WifiExecute(msg);
                     break;
-                case Topic.SystemDi:
-                    ZALVOTRA.Remot.Nng.NngModelDefine.Entity.UpdateNngDIO(msg);
+                case Topic.SystemPubLive:
+                    NngModelDefine.Entity.UpdateNngDIO(msg);
                     break;
-                case Topic.SystemInfo:
-                    ZALVOTRA.Remot.Nng.NngModelDefine.Entity.UpdateSystemInfoHandle(msg);
+                case Topic.SYS_SYSTEM_INFO_UPDATED:
+                    NngModelDefine.Entity.UpdateSystemInfoHandle(msg);
                     break;
                 default:
                     break;
@@ -277,8 +277,8 @@ namespace ZALVOTRA.Remote.Nng
                 // replaces the list and then raises the change handler, so the handler always sees
                 // the new list.
                 NngEthernets aEthernets = msg.GetNngModel<NngEthernets>();
-                ZALVOTRA.Remot.Nng.NngModelDefine.Entity.NngEthernetListEntity = aEthernets.Enthernets;
-                ZALVOTRA.Remot.Nng.NngModelDefine.Entity.OnIPAddressChangedHandle();
+                NngModelDefine.Entity.NngEthernetListEntity = aEthernets.Enthernets;
+                NngModelDefine.Entity.OnIPAddressChangedHandle();
             }
             catch (Exception)
             {
@@ -292,7 +292,7 @@ namespace ZALVOTRA.Remote.Nng
             try
             {
                 NngEthernets aEthernets = msg.GetNngModel<NngEthernets>();
-                ZALVOTRA.Remot.Nng.NngModelDefine.Entity.NngEthernetListEntity = aEthernets.Enthernets;
+                NngModelDefine.Entity.NngEthernetListEntity = aEthernets.Enthernets;
             }
             catch (Exception)
             {
@@ -305,13 +305,13 @@ namespace ZALVOTRA.Remote.Nng
                 NngWifi aDerivedWifi = msg.GetNngModel<NngWifi>();
                 // Reads the connection state before the entity is replaced. The value is not used
                 // afterwards.
-                bool wifiIsConnectBefore = ZALVOTRA.Remot.Nng.NngModelDefine.Entity.NngWifiEntity.WiFiIsConnected;
+                bool wifiIsConnectBefore = NngModelDefine.Entity.NngWifiEntity.WiFiIsConnected;
 
 
                 // Replace the entity first, then raise the handler, so that handlers reading
                 // NngWifiEntity see the new value.
-                ZALVOTRA.Remot.Nng.NngModelDefine.Entity.NngWifiEntity = aDerivedWifi;
-                ZALVOTRA.Remot.Nng.NngModelDefine.Entity.OnWifiReceivedChangeHandle(aDerivedWifi);
+                NngModelDefine.Entity.NngWifiEntity = aDerivedWifi;
+                NngModelDefine.Entity.OnWifiReceivedChangeHandle(aDerivedWifi);
             }
             catch (Exception)
             {

@@ -8,7 +8,7 @@ using ZALVOTRA.NngComm.BusinessModel.SetUp;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.Remot.Nng;
-using ZALVOTRA.Remot.Nng.NngModelDefine.Entity;
+using NngInteractiveFramework;
 using System.Diagnostics;
 using System.Text;
 using Obdalio.Core;
@@ -20,7 +20,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannel(out List<string> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlineChannle);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel);
 
             var reply = Execute(request);
             if (reply.IsOK)
@@ -39,7 +39,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelPV(out List<(string channel, string range, string unit)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinchannelPv);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannelPV);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -66,7 +66,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelAllValue(out List<(string channel, List<string> value)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlineChannleAllValue);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_AllValue);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -104,7 +104,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelResolution(out List<(string channel, string resolutionIndex)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlineChannleResolutionIndex);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Resolution);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -123,7 +123,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetOnlineChannelResolution(string channelNumber, string resolution)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlineChannleresolutionIndex);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Resolution);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(resolution);
 
@@ -138,7 +138,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelUnit(out List<(string channel, string unit)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlineChannleunit);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Unit);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -157,7 +157,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetOnlineChannelUnit(string channelNumber, string unit)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlineChannleunit);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Unit);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(unit);
 
@@ -176,7 +176,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelFilter(out List<(string channel, string enable, string type, string factor, string time)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelFilter);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Filter);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -198,7 +198,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetOnlineChannelFilter(string channelNumber, string enable, string filterType, string filterFactor, string filterTime)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlinechannelFilter);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Filter);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(enable);
             request.CommandParameter.Add(filterType);
@@ -220,7 +220,7 @@ namespace ZALVOTRA.Remote.Nng
             string stabilityValue, string stabilityTime)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelStability);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Stability);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -244,7 +244,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool SetOnlineChannelStability(string channelNumber, string enable, string isStabilityValueInPercent, string stabilityValueInPercent,
             string stabilityValue, string stabilityTime)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlinechannelStability);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Stability);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(enable);
             request.CommandParameter.Add(isStabilityValueInPercent);
@@ -265,7 +265,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelTare(out List<(string channel, string enable, string tareValue, string tareUnit)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelTare);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Tare);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -286,7 +286,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetOnlineChannelTare(string channelNumber, string enable, string tareValue, string tareUnit)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlinechannelTare);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Tare);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(enable);
             request.CommandParameter.Add(tareValue);
@@ -307,7 +307,7 @@ namespace ZALVOTRA.Remote.Nng
             string density, string gravity, string temeratureValue)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelPressureHCorrection);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_PressureHeightCorrection);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -332,7 +332,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool SetOnlineChannelPressureHCorrection(string channelNumber, string enable, string unitsType, string height,
             string density, string gravity, string temperatureValuee)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlinechannelPressureHCorrection);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_PressureHeightCorrection);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(enable);
             request.CommandParameter.Add(unitsType);
@@ -355,7 +355,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelModuleCategory(out List<(string register, string type)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelModuleCategory);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_ModuleType);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -380,7 +380,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelInfo(out List<(string channel, List<string> info)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelInfo);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_ChannelInfo);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -415,7 +415,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetModuleChannelInfo(out List<ChannelInfo> channels)
         {
             channels = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelInfo);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_ChannelInfo);
             var reply = Execute(request);
             if (reply.IsOK&&reply.ResponseData.Count>3)
             {
@@ -469,7 +469,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             result = new();
 
-            NngRemoteRequest request = new(NngRemoteCommand.GetChannelMeasureInfo);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_MeasurementInformation);
             request.CommandParameter.Add(channel.ToString());
 
             var reply = Execute(request);
@@ -491,7 +491,7 @@ namespace ZALVOTRA.Remote.Nng
         {
 
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlinechannelSupplysetting);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_SupplementConfig);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -521,7 +521,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool SetOnlineChannelSupplementConfig(string channelNumber, List<string> supplementInfo)
         {
 
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlinechannelSupplysetting);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_SupplementConfig);
             request.CommandParameter.Add(channelNumber);
             foreach (var item in supplementInfo)
             {
@@ -543,7 +543,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetUserUnit1Config(out (int id,double factor,string unitName) userUnit)
         {
             userUnit = new() {id=0,factor=0};
-            var userUnitList = NngClient.Entity.ReqSendAndyRecv(MethodName.GetUserUnit1).GetNngModel<NngCustomPressureUnitList>();
+            var userUnitList = NngClient.Entity.ReqSendAndyRecv(MethodName.GetCustomPressurUnitList).GetNngModel<NngCustomPressureUnitList>();
             if (userUnitList != null && userUnitList.List.Count > 0)
             {
                 var unit = userUnitList.List[0];
@@ -572,7 +572,7 @@ namespace ZALVOTRA.Remote.Nng
             {
                 IsOK = false,
             };
-            var userUnitList = NngClient.Entity.ReqSendAndyRecv(MethodName.GetUserUnit1).GetNngModel<NngCustomPressureUnitList>();
+            var userUnitList = NngClient.Entity.ReqSendAndyRecv(MethodName.GetCustomPressurUnitList).GetNngModel<NngCustomPressureUnitList>();
             if (userUnitList != null && userUnitList.List.Count > 0)
             {
                 var unit = userUnitList.List[0];
@@ -581,7 +581,7 @@ namespace ZALVOTRA.Remote.Nng
                 unit.RefName = PressureUnit.psi.Name;
                 unit.Factor = 1;
                 unit.Name = name;
-                replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.SetUserUnit1, unit).GetNngModel<NngReplyMsg>();
+                replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.SetCustomPressurUnit, unit).GetNngModel<NngReplyMsg>();
             }
 
 
@@ -595,7 +595,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetTemUnitConfig(out int id)
         {
             id = -1;
-            var recv = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetNngUnits, new());
+            var recv = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetTUnitConfig, new());
             var data = recv.GetNngModel<NngUnits>();
             if (data!=null)
             {
@@ -608,7 +608,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetTemUnitConfig(int id)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetNngUnits, new());
+            var recv = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetTUnitConfig, new());
             var data = recv.GetNngModel<NngUnits>();
             // Only 0 and 1 are accepted. Any other id returns false before anything is sent.
             if (data != null&&id>=0&&id<=1)
@@ -618,7 +618,7 @@ namespace ZALVOTRA.Remote.Nng
                 else return false;
                 NngSetUpParameters nngP = new NngSetUpParameters();
                 nngP.Parameters.Add("Id", data.SelectedId.ToString());
-                var recv1 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetNngUnit, nngP);
+                var recv1 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemTemperatureUnit, nngP);
                 var reply = recv1.GetNngModel<NngReplyMsg>();
                 return reply.IsOK;
             }
@@ -632,7 +632,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetOnlineChannelPType(out List<(string channel, string pType)> result)
         {
             result = new();
-            NngRemoteRequest request = new(NngRemoteCommand.GetOnlineChannelPType);
+            NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_Type);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -647,7 +647,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetOlineChanelPressureType(string channelNumber,string pType)
         {
-            NngRemoteRequest request = new(NngRemoteCommand.SetOnlineChannelPType);
+            NngRemoteRequest request = new(NngRemoteCommand.SetOLChannel_Type);
             request.CommandParameter.Add(channelNumber);
             request.CommandParameter.Add(pType);
             var reply = Execute(request);
@@ -660,7 +660,7 @@ namespace ZALVOTRA.Remote.Nng
             result = new NngModuleInfo();
             NngSetUpParameters nngP = new NngSetUpParameters();
             nngP.Parameters.Add("Id", channelNumber);
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleSettingById, nngP);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleByModuleId, nngP);
             if (recv.IsOK)
             {
                 result = recv.GetNngModel<NngModuleInfo>();
@@ -681,8 +681,8 @@ namespace ZALVOTRA.Remote.Nng
                 {
                     nng.Channel.ModuleParameters.ReadRate = readRate;
                     // ModuleSettingType tells the receiver which part of the module info to apply.
-                    nng.ModuleSettingType=NngModuleSettingType.ReadRate;
-                    var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetModuleSetting, nng);
+                    nng.ModuleSettingType=NngModuleSettingType.ReadingRate;
+                    var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetModuleInfo, nng);
                     var reply = recv.GetNngModel<NngModuleInfo>();
                     isOK = reply.IsOK;
                 }
@@ -694,7 +694,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             NngSetUpParameters nngP = new NngSetUpParameters();
             nngP.Parameters.Add("Id", channelNumber);
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.AutoAZero, nngP);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetZeroByModuleId, nngP);
             var reply = recv.GetNngModel<NngReplyMsg>();
             return reply?.IsOK ?? false;
         }
@@ -707,7 +707,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             try
             {
-                var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.RemoteRequest, request);
+                var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.NngRemoteCommandExecute, request);
                 var data = recv.GetNngModel<NngRemoteResponse>();
                 return data;
             }
@@ -728,7 +728,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             data = string.Empty;
             responseData = string.Empty;
-            var request = new NngRemoteRequest(NngRemoteCommand.Forward);
+            var request = new NngRemoteRequest(NngRemoteCommand.ForwardCommand);
             request.CommandParameter.Add(cmd);
             request.CommandParameter.Add(moduleIndex.ToString());
             var reply = Execute(request);
@@ -745,7 +745,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticSN(out string SN)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             SN = string.Empty;
             if (data.IsOK)
@@ -761,12 +761,12 @@ namespace ZALVOTRA.Remote.Nng
         /// </summary>
         public static bool SetDiagnosticSN(string SN)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 data.ProductSN = SN;
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -774,7 +774,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticModel(out string Model)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             Model = string.Empty;
             if (data.IsOK)
@@ -786,12 +786,12 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticModel(string Model)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 data.ProductModel = Model;
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -799,7 +799,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticTag(out string Tag)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             Tag = string.Empty;
             if (data.IsOK)
@@ -811,12 +811,12 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticTag(string Tag)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 data.ProductTag = Tag;
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -824,7 +824,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticName(out string Name)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             Name = string.Empty;
             if (data.IsOK)
@@ -836,12 +836,12 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticName(string Name)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 data.ProductName = Name;
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -849,7 +849,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticFactory(out string Factory)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             Factory = string.Empty;
             if (data.IsOK)
@@ -861,12 +861,12 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticFactory(string Factory)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 data.ProductFactory = Factory;
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -874,7 +874,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetDiagnosticID(out string Factory)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             Factory = string.Empty;
             if (data.IsOK)
@@ -886,7 +886,7 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticID(string Factory)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             // Only "PPIa" and "PPIb" are accepted, compared case-sensitively. A null argument
             // throws.
@@ -894,7 +894,7 @@ namespace ZALVOTRA.Remote.Nng
             {
                 data.ProductID = Factory;
                 {
-                    var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                    var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                     return recv2.IsOK;
                 }
             }
@@ -906,7 +906,7 @@ namespace ZALVOTRA.Remote.Nng
         /// </summary>
         public static bool GetDiagnosticManufactureDate(out string ManufactureDate)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             ManufactureDate = string.Empty;
             if (data.IsOK)
@@ -918,14 +918,14 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetDiagnosticManufactureDate(int year, int mon, int day)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             if (data.IsOK)
             {
                 // An impossible date such as month 13 throws from the DateTime constructor. This
                 // call does not catch it.
                 data.ProductManufactureDate = new DateTime(year, mon, day);
-                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductAbout, data);
+                var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                 return recv2.IsOK;
             }
             return false;
@@ -1035,7 +1035,7 @@ namespace ZALVOTRA.Remote.Nng
             var configNames = new string[] { "Languages", "PresChange", "PresType" };
             if (configNames.Contains(key))
             {
-                var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetFeatureConfig);
+                var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetFeatrueConfig);
                 var data = recv.GetNngModel<NngFeatrueConfig>();
                 if (data.IsOK)
                 {
@@ -1070,7 +1070,7 @@ namespace ZALVOTRA.Remote.Nng
             {
                 if (configNames.Contains(key))
                 {
-                    var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetFeatureConfig);
+                    var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetFeatrueConfig);
                     var data = recv.GetNngModel<NngFeatrueConfig>();
                     if (data.IsOK)
                     {
@@ -1096,7 +1096,7 @@ namespace ZALVOTRA.Remote.Nng
                             data.DefaultPressureType = value;
                         }
 
-                        var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetFeatureConfig, data);
+                        var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetFeatrueConfig, data);
                         var result = recv2.GetNngModel<NngFeatrueConfig>();
                         return result.IsOK;
                     }
@@ -1117,7 +1117,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             productInfo = new NngProductAbout();
 
-            var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout);
+            var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             productInfo = recv2.GetNngModel<NngProductAbout>();
             return productInfo.IsOK;
         }
@@ -1126,7 +1126,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             result = string.Empty;
 
-            var request = new NngRemoteRequest(NngRemoteCommand.QuerrySN);
+            var request = new NngRemoteRequest(NngRemoteCommand.GetSN);
             var reply = Execute(request);
 
             if (reply.IsOK)
@@ -1142,7 +1142,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             result = string.Empty;
 
-            var request = new NngRemoteRequest(NngRemoteCommand.QuerySoftVersion);
+            var request = new NngRemoteRequest(NngRemoteCommand.GetVersion);
             var reply = Execute(request);
 
             if (reply.IsOK)
@@ -1173,7 +1173,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetSystemScreenLock(bool IsScreenLock)
         {
-            var request = new NngRemoteRequest(NngRemoteCommand.SetScreenLock);
+            var request = new NngRemoteRequest(NngRemoteCommand.SetSystemScreenLock);
             request.CommandParameter.Add(IsScreenLock.ToString());
 
             var reply = Execute(request);
@@ -1213,7 +1213,7 @@ namespace ZALVOTRA.Remote.Nng
         {
             moduleVersions = new List<string>();
 
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleVsersion);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleVersions);
             var modudle = recv.GetNngModel<NngModuleVsersions>();
             if (modudle.IsOK)
             {
@@ -1302,11 +1302,11 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetSystemTime(out string result)
         {
             StringBuilder sbr = new StringBuilder();
-            sbr.Append(NngSystemInfoEntity.DateTimeNow.Hour.ToString());
+            sbr.Append(NngModelDefine.Entity.NngSystemInfoEntity.DateTimeNow.Hour.ToString());
             sbr.Append(",");
-            sbr.Append(NngSystemInfoEntity.DateTimeNow.Minute.ToString());
+            sbr.Append(NngModelDefine.Entity.NngSystemInfoEntity.DateTimeNow.Minute.ToString());
             sbr.Append(",");
-            sbr.Append(NngSystemInfoEntity.DateTimeNow.Second.ToString());
+            sbr.Append(NngModelDefine.Entity.NngSystemInfoEntity.DateTimeNow.Second.ToString());
             result = sbr.ToString();
             return true;
         }
@@ -1333,12 +1333,12 @@ namespace ZALVOTRA.Remote.Nng
 
             var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetDateTimeFormat);
             var datetime = recv.GetNngModel<NngDateTimeFormat>();
-            var recvUTC = NngClient.Entity.ReqSendAndyRecv(MethodName.GetTimeZones);
+            var recvUTC = NngClient.Entity.ReqSendAndyRecv(MethodName.GetTimeZoneList);
             var temUTC = recvUTC.GetNngModel<NngTimeZoneList>();
             if (datetime.IsOK && temUTC.IsOK)
             {
                 result = datetime.TimeFormat.StartsWith("HH") ? "1," : "0,";
-                string systemId = NngSystemInfoEntity.TimeZoneId;
+                string systemId = NngModelDefine.Entity.NngSystemInfoEntity.TimeZoneId;
                 var t = temUTC.TimeZoneList.FirstOrDefault(o => o.Code == temUTC.SelectCode)?.UTC;
                 result = result + (t ?? string.Empty);
                 return true;
@@ -1365,7 +1365,7 @@ namespace ZALVOTRA.Remote.Nng
                 var result2 = recv2.GetNngModel<NngReplyMsg>();
             }
             {
-                var recv1 = NngClient.Entity.ReqSendAndyRecv(MethodName.GetTimeZones);
+                var recv1 = NngClient.Entity.ReqSendAndyRecv(MethodName.GetTimeZoneList);
                 var temUTC = recv1.GetNngModel<NngTimeZoneList>();
                 Func<NngTimeZone, bool> func = (p =>
                 {
@@ -1422,7 +1422,7 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool GetSystemLanguage(out string language)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetLanguage);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetSystemLanguage);
             var l = recv.GetNngModel<NngLanguage>();
             language = string.Empty;
 
@@ -1438,13 +1438,13 @@ namespace ZALVOTRA.Remote.Nng
         {
             var nla = new NngLanguage();
             nla.Language = language;
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetLanguage, nla);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemLanguage, nla);
             return recv.IsOK;
         }
 
         public static bool GetSystemLanguageConfig(out string languages)
         {
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetLanguageConfig);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetSystemLanguageConfig);
             var l = recv.GetNngModel<NngLanguages>();
             languages = string.Empty;
 
@@ -1460,14 +1460,14 @@ namespace ZALVOTRA.Remote.Nng
         {
             var nla = new NngLanguages();
             nla.Languages = languages;
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetLanguageConfig, nla);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemLanguageConfig, nla);
             return recv.IsOK;
         }
 
         public static bool GetSystemBrightness(out int brightness)
         {
             brightness = 0;
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetBrightness);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetBright);
             var nla = recv.GetNngModel<NngBright>();
             if (nla.IsOK)
             {
@@ -1480,7 +1480,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool SetSystemBrightness(int brightness)
         {
             var nname = new NngBright() { BrightValue = brightness };
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetBrightness, nname);
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetBright, nname);
             return recv.IsOK;
         }
 
@@ -1491,7 +1491,7 @@ namespace ZALVOTRA.Remote.Nng
         public static bool GetSystemBatteryOnline(out int isOnline)
         {
             isOnline = 0;
-            var request = new NngRemoteRequest(NngRemoteCommand.IsBatteryOnLine);
+            var request = new NngRemoteRequest(NngRemoteCommand.GetSystemBatteryOnline);
             var reply = Execute(request);
             if (reply.IsOK)
             {
@@ -1515,7 +1515,7 @@ namespace ZALVOTRA.Remote.Nng
             remainingCapacity = 0;
             voltage = 0;
             current = 0;
-            var request = new NngRemoteRequest(NngRemoteCommand.GetBatteryInfo);
+            var request = new NngRemoteRequest(NngRemoteCommand.GetSystemBatteryInformation);
             var reply = Execute(request);
             if (reply.IsOK)
             {

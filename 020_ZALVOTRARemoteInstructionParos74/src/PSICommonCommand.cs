@@ -132,7 +132,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
 
         }
 
-        public void Initialize(Paros745.Protocol.PSI psi)
+        public void Initialize(PSI psi)
         {
             psi.Commands.AddCommand(// Command List
                             new PSICommand[]
@@ -218,14 +218,14 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
             {
                 if (channelList != null)
                 {
-                    // The channel's third field holds the number of ranges, and each range's full
-                    // scale value is at field i*4+4. The reply is the largest value that parses,
+                    // The channel's fourth field holds the number of ranges, and each range's full
+                    // scale value is at field i*4+5. The reply is the largest value that parses,
                     // or 0 when none does.
-                    if (channelList.Count > 0 && int.TryParse(channelList[0].Item2[2], out int count))
+                    if (channelList.Count > 0 && int.TryParse(channelList[0].Item2[3], out int count))
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            if (double.TryParse(channelList[0].Item2[i * 4 + 4], out double temp))
+                            if (double.TryParse(channelList[0].Item2[i * 4 + 5], out double temp))
                             {
                                 result = temp > result ? temp : result;
                             }
@@ -415,7 +415,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
             return CommandResponse.NoResponse;
         }
 
-        public void UnInitialize(Paros745.Protocol.PSI psi)
+        public void UnInitialize(PSI psi)
         {
             psi.Commands.Clear();
         }
@@ -424,7 +424,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
         {
             string result = string.Empty;
             (int, double, string) ConfigTuple1 = default;
-            if (NngCommonCommand.GetUserUnit1Config(ref ConfigTuple1))
+            if (NngCommonCommand.GetUserUnit1Config(out ConfigTuple1))
             {
                 result = ConfigTuple1.Item3;
                 // The label is only written when the backend config could be read, because the
@@ -598,7 +598,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
             var result = string.Empty;
             var _label = string.Empty;
             (int, double, string) user1Config = default;
-            if (NngCommonCommand.GetUserUnit1Config(ref user1Config))
+            if (NngCommonCommand.GetUserUnit1Config(out user1Config))
             {
                 _label = user1Config.Item3;
                 result = user1Config.Item2.ToString();
@@ -744,7 +744,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
                 // Channel "1" is pressure. Its Item2 is the value and Item3 the backend unit ID,
                 // which is mapped to a label through PRESSURE_UNITS. An unknown ID gives no label.
                 var item = values.Where(o => o.Item1.Equals("1")).FirstOrDefault();
-                if (item != null)
+                if (item.Item1 != null)
                 {
                     int unitID = int.Parse(item.Item3.Trim().ToString());
                     Tuple<int, string> m = PRESSURE_UNITS.Where(O => O.Item1 == unitID).FirstOrDefault();
@@ -776,7 +776,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
             if (NngCommonCommand.GetOnlineChannelPV(out var values) && values.Count > 2)
             {
                 var item = values.Where(o => o.Item1.Equals("3")).FirstOrDefault();
-                if (item != null)
+                if (item.Item1 != null)
                 {
                     var tempString = string.Empty;
                     Unit u = Units.GetUnitById(int.Parse(item.Item3));

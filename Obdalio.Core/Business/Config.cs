@@ -24,7 +24,7 @@ namespace Obdalio.Business.Config
         public bool IsStabilityValueInPercent { get; set; }
         /// <summary>Percent of the range's span.</summary>
         public double StabilityValueInPercent { get; set; } = 0.01;
-        public int StabilityTimeSeconds { get; set; } = 10;
+        public double StabilityTimeSeconds { get; set; } = 10;
     }
 
     public class TareConfig

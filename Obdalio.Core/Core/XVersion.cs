@@ -44,6 +44,17 @@ namespace Obdalio.Core
             return 0;
         }
 
+        /// <summary>Versions are equal when their four numbers are.</summary>
+        public override bool Equals(object obj) => obj is XVersion v && CompareTo(v) == 0;
+        public override int GetHashCode() => ((Major * 397 ^ Minor) * 397 ^ Build) * 397 ^ Revision;
+
+        public static bool operator ==(XVersion a, XVersion b) => ReferenceEquals(a, b) || (!ReferenceEquals(a, null) && a.Equals(b));
+        public static bool operator !=(XVersion a, XVersion b) => !(a == b);
+        public static bool operator >(XVersion a, XVersion b) => a != null && a.CompareTo(b) > 0;
+        public static bool operator <(XVersion a, XVersion b) => b > a;
+        public static bool operator >=(XVersion a, XVersion b) => !(a < b);
+        public static bool operator <=(XVersion a, XVersion b) => !(a > b);
+
         public override string ToString() => Text;
     }
 }

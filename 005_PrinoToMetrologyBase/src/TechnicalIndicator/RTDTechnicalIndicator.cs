@@ -1,7 +1,6 @@
 using PrinoTo.MetrologyBase.Temperatures;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
 using PrinoTo.MetrologyBase.Temperatures.Conversions.Arguments;
-using PrinoTo.Windows.Core;
 using System;
 using System.Xml.Serialization;
 using Selbera.Domain;

@@ -1,7 +1,7 @@
 using PrinoTo.MetrologyBase.Temperatures;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;
-using PrinoTo.Windows.Core;
 using System;
+using Selbera.Domain.Formulae.Temperature.SPRTS;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
 

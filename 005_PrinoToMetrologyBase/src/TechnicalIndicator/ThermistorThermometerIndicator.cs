@@ -3,7 +3,6 @@ using System.Linq.Expressions;
 using System.Xml.Serialization;
 using Selbera.Domain;
 using Selbera.Domain.Electricity;
-using PrinoTo.Windows.Core;
 using PrinoTo.MetrologyBase.Temperatures;
 using PrinoTo.MetrologyBase.Temperatures.Conversions.Arguments;
 using PrinoTo.MetrologyBase.Temperatures.Conversions;

@@ -1,5 +1,6 @@
 using System;
 using Selbera.Domain;
+using Selbera.Domain.Formulae.Temperature.SPRTS;
 using Selbera.Domain.Thermology;
 using Selbera.Domain.Electricity;
 using PrinoTo.MetrologyBase.Temperatures;

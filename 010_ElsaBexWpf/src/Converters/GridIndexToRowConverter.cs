@@ -22,7 +22,7 @@ namespace ElsaBex.Wpf.Converters
             int num = 0;
             // A column count that is missing, not numeric or zero leaves cols at 1, giving one
             // item per row.
-            if (values[2] != null && int.TryParse(values[2].ToString(), out num) && num != 0)
+            if (values.Length > 2 && values[2] != null && int.TryParse(values[2].ToString(), out num) && num != 0)
             {
                 cols = num;
             }

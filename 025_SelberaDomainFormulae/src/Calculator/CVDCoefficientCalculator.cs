@@ -159,10 +159,8 @@ namespace Selbera.Domain.Formulae.Calculator
             }
             return false;
         }
-        public static bool CalculationOfCoefficients(PointValue[] r0Points, PointValue[] r100Points, PointValue[] posPoints, PointValue[] negPoints, List<ParamDescription> paramDes, out CVDEquation cvdSensor)
+        public static bool CalculationOfCoefficients(PointValue[] r0Points, PointValue[] r100Points, PointValue[] posPoints, PointValue[] negPoints, out List<ParamDescription> paramDes, out CVDEquation cvdSensor)
         {
-            // paramDes is passed by value, so this new list is never seen by the caller and the
-            // caller's list is left untouched.
             paramDes = new List<ParamDescription>();
             cvdSensor = null;
             PointValue r0Point = GetPointValueAvg(r0Points);
@@ -202,6 +200,13 @@ namespace Selbera.Domain.Formulae.Calculator
                 allPoints.AddRange(posPoints);
                 allPoints.AddRange(negPoints);
                 cvdSensor = new CVDEquation(string.Empty, string.Empty, string.Empty, R0, alpha, delta, beta);
+                paramDes.Add(new ParamDescription("R0", R0));
+                paramDes.Add(new ParamDescription("A", alpha));
+                paramDes.Add(new ParamDescription("B", delta));
+                paramDes.Add(new ParamDescription("C", beta));
+                paramDes.Add(new ParamDescription("α", B));
+                paramDes.Add(new ParamDescription("δ", C));
+                paramDes.Add(new ParamDescription("β", A));
                 return true;
             }
             return false;

@@ -24,7 +24,7 @@ namespace Selbera.Domain.Formulae.Calculator
         /// <param name="paramDes">参数信息</param>
         /// <param name="sprtSensor">温度传感器</param>
         /// <returns>计算成功True</returns>
-        public static bool GetCoefficients(PointValue[] allPoints, int[] rtpPointIndex, int[] posPointIndex, int[] negPointIndex, SRPT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out SPRT sprtSensor)
+        public static bool GetCoefficients(PointValue[] allPoints, int[] rtpPointIndex, int[] posPointIndex, int[] negPointIndex, SPRT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out SPRT sprtSensor)
         {
             // Indices outside allPoints are skipped without any error, so a bad index only
             // shortens the list handed to the array overload.
@@ -72,7 +72,7 @@ namespace Selbera.Domain.Formulae.Calculator
         /// <param name="paramDes">参数信息</param>
         /// <param name="sprtSensor">温度传感器</param>
         /// <returns>计算成功True</returns>
-        public static bool GetCoefficients(PointValue[] rtpPoints, PointValue[] posPoints, PointValue[] negPoints, SRPT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out SPRT sprtSensor)
+        public static bool GetCoefficients(PointValue[] rtpPoints, PointValue[] posPoints, PointValue[] negPoints, SPRT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out SPRT sprtSensor)
         {
             // The out values are set first so that every return path leaves paramDes non-null and
             // sprtSensor either null or built.
@@ -143,7 +143,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 {
                     // This range needs at least three points at or below 665.323 and at least one
                     // above it; see GetFourPointsCoefficients.
-                    case SRPT_HR_Type.A6B6C6DW660_323:
+                    case SPRT_HR_Type.A6B6C6DW660_323:
                         if (GetFourPointsCoefficients(posPoints, rtp, out a, out b, out c, out d, out w660))
                         {
                             paramDes.Add(new ParamDescription("a6", a));
@@ -158,7 +158,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             r = false;
                         }
                         break;
-                    case SRPT_HR_Type.A7B7C7:
+                    case SPRT_HR_Type.A7B7C7:
                         // w660 is also written here, but only the four-point branch adds W(Al) to
                         // paramDes.
                         if (GetThreePointsCoefficients(posPoints, rtp, out a, out b, out c, out w660))
@@ -173,20 +173,20 @@ namespace Selbera.Domain.Formulae.Calculator
                             r = false;
                         }
                         break;
-                    case SRPT_HR_Type.A8B8:
-                    case SRPT_HR_Type.A9B9:
-                    case SRPT_HR_Type.A5B5:
+                    case SPRT_HR_Type.A8B8:
+                    case SPRT_HR_Type.A9B9:
+                    case SPRT_HR_Type.A5B5:
                         // A8B8, A9B9 and A5B5 share the same two-term fit and differ only in the
                         // names they report and in the upper limit.
                         if (GetTwoPointsCoefficients(posPoints, rtp, out a, out b))
                         {
-                            if (hrType == SRPT_HR_Type.A8B8)
+                            if (hrType == SPRT_HR_Type.A8B8)
                             {
                                 paramDes.Add(new ParamDescription("a8", a));
                                 paramDes.Add(new ParamDescription("b8", b));
                                 hMaxTemp = 419.527;
                             }
-                            else if (hrType == SRPT_HR_Type.A9B9)
+                            else if (hrType == SPRT_HR_Type.A9B9)
                             {
                                 paramDes.Add(new ParamDescription("a9", a));
                                 paramDes.Add(new ParamDescription("b9", b));
@@ -199,14 +199,18 @@ namespace Selbera.Domain.Formulae.Calculator
                                 hMaxTemp = 29.7646;
                             }
                         }
+                        else
+                        {
+                            r = false;
+                        }
                         break;
-                    case SRPT_HR_Type.A10:
-                    case SRPT_HR_Type.A11:
+                    case SPRT_HR_Type.A10:
+                    case SPRT_HR_Type.A11:
                         // A10 and A11 share the one-term fit and differ only in the name they
                         // report and in the upper limit.
                         if (GetOnePointCoefficient(posPoints, rtp, out a))
                         {
-                            if (hrType == SRPT_HR_Type.A10)
+                            if (hrType == SPRT_HR_Type.A10)
                             {
                                 paramDes.Add(new ParamDescription("a10", a));
                                 hMaxTemp = 156.5985;
@@ -252,7 +256,7 @@ namespace Selbera.Domain.Formulae.Calculator
         /// <param name="sprtSensor">温度传感器</param>
         /// <returns>计算成功True</returns>
         public static bool GetFixedCoefficients(PointValue[] allPoints, List<int> rtpPIndex, List<int> posPIndex, List<int> negPIndex, 
-            SRPT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out List<ParamDescription> paramWDes, 
+            SPRT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes, out List<ParamDescription> paramWDes, 
             out SPRT sprtSensor)
         {
             // The out values are set first so that every return path leaves both lists non-null.
@@ -437,7 +441,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 #region 计算高温区参数
                 switch (hrType)
                 {
-                    case SRPT_HR_Type.A6B6C6DW660_323:
+                    case SPRT_HR_Type.A6B6C6DW660_323:
                         if (GetFourPointsCoefficients(posSetTest, out a, out b, out c, out d, out w660))
                         {
                             paramDes.Add(new ParamDescription("a6", a));
@@ -452,7 +456,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             r = false;
                         }
                         break;
-                    case SRPT_HR_Type.A7B7C7:
+                    case SPRT_HR_Type.A7B7C7:
                         if (GetThreePointsCoefficients(posSetTest, out a, out b, out c, out w660))
                         {
                             paramDes.Add(new ParamDescription("a7", a));
@@ -465,20 +469,18 @@ namespace Selbera.Domain.Formulae.Calculator
                             r = false;
                         }
                         break;
-                    case SRPT_HR_Type.A8B8:
-                    case SRPT_HR_Type.A9B9:
-                    case SRPT_HR_Type.A5B5:
-                        // Unlike the array overload, a failed two-term fit here sets the result to
-                        // false.
+                    case SPRT_HR_Type.A8B8:
+                    case SPRT_HR_Type.A9B9:
+                    case SPRT_HR_Type.A5B5:
                         if (GetTwoPointsCoefficients(posSetTest, out a, out b))
                         {
-                            if (hrType == SRPT_HR_Type.A8B8)
+                            if (hrType == SPRT_HR_Type.A8B8)
                             {
                                 paramDes.Add(new ParamDescription("a8", a));
                                 paramDes.Add(new ParamDescription("b8", b));
                                 hMaxTemp = 419.527;
                             }
-                            else if (hrType == SRPT_HR_Type.A9B9)
+                            else if (hrType == SPRT_HR_Type.A9B9)
                             {
                                 paramDes.Add(new ParamDescription("a9", a));
                                 paramDes.Add(new ParamDescription("b9", b));
@@ -496,11 +498,11 @@ namespace Selbera.Domain.Formulae.Calculator
                             r = false;
                         }
                         break;
-                    case SRPT_HR_Type.A10:
-                    case SRPT_HR_Type.A11:
+                    case SPRT_HR_Type.A10:
+                    case SPRT_HR_Type.A11:
                         if (GetOnePointCoefficient(posSetTest, out a))
                         {
-                            if (hrType == SRPT_HR_Type.A10)
+                            if (hrType == SPRT_HR_Type.A10)
                             {
                                 paramDes.Add(new ParamDescription("a10", a));
                                 hMaxTemp = 156.5985;
@@ -547,7 +549,7 @@ namespace Selbera.Domain.Formulae.Calculator
         /// <param name="paramDes">参数信息</param>
         /// <param name="sprtSensor">温度传感器</param>
         /// <returns>计算成功True</returns>
-        public static bool GetZeroPowerFixedCoefficients(PointValue[] pointsAt1mA, PointValue[] pointsAtRoot2mA, List<int> rtpPointIndex, List<int> posPointIndex, List<int> negPointIndex, SRPT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes,out List<ParamDescription> paramWDes, out SPRT sprtSensor)
+        public static bool GetZeroPowerFixedCoefficients(PointValue[] pointsAt1mA, PointValue[] pointsAtRoot2mA, List<int> rtpPointIndex, List<int> posPointIndex, List<int> negPointIndex, SPRT_HR_Type hrType, SPRT_LR_Type lrType, out List<ParamDescription> paramDes,out List<ParamDescription> paramWDes, out SPRT sprtSensor)
         {
             // Zero-power readings are built first; the fixed-point calculation then treats them
             // like ordinary readings, using the same indices.
@@ -613,10 +615,9 @@ namespace Selbera.Domain.Formulae.Calculator
             }
             double wrRtp = wrSumRtp / psRtp.Length;
             double wrRtpRoot = wrSumRtpRoot / psRtpRoot.Length;
-            // Same slope as in GetSelfHeatCelsius. Any millikelvin scaling would have to come from
-            // the caller, because no factor of 1000 is applied here.
+            // Same slope as in GetSelfHeatCelsius; the result is scaled to millikelvin.
             double deltaRDelatT = (GetWr(0.011) - GetWr(0.009000000000000001)) / 0.002;
-            double tResult = (wrRtpRoot - wrRtp) / wrRtp/ deltaRDelatT;
+            double tResult = (wrRtpRoot - wrRtp) / wrRtp/ deltaRDelatT * 1000;
             return tResult;
         }
         #endregion

@@ -30,12 +30,11 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 			double c2 = RTD_CA[1, 0];
 			double a2 = 1.641145;
 			double c3A = RTD_CA[2, 0], c3B = RTD_CA[2, 1];
-			double m = 7.1041;
-			double p = 14.8277;
+			double m = 1.0 - 50.0 * c2;
+			double p = a2;
 
-			// The segment thresholds m and p are compared against raw resistance, not against
-			// r/R0.
-			if (r < m)
+			// The segment thresholds m and p are r/R0 at -50 and 150.
+			if (r / R0 < m)
 			{
 				double A = c1B;
 				double B = 400.0 * c1B + c1A;
@@ -44,7 +43,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 				// which is expanded around -200.
 				dblTemp = (Math.Sqrt(B * B - 4.0 * A * C) - B) / (2.0 * A);
 			}
-			else if (r >= m && r <= p)
+			else if (r / R0 >= m && r / R0 <= p)
 			{
 				dblTemp = (r / R0 - 1.0) / c2;
 			}

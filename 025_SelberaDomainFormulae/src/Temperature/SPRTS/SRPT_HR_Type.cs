@@ -1,6 +1,6 @@
 namespace Selbera.Domain.Formulae.Temperature.SPRTS
 {
-    public enum SRPT_HR_Type
+    public enum SPRT_HR_Type
     {
         /// <summary>
         /// None is 0xff, so the default value is A6B6C6DW660_323.

@@ -1,0 +1,105 @@
+using System.Collections.Concurrent;
+using Obdalio.Comm.Server;
+using Paros745.Protocol.Command;
+
+namespace Paros745.Protocol
+{
+    /// <summary>
+    /// Paros 745 command engine: a line holds one or more frames "*ttssCC[=param]" (e.g.
+    /// "*0100EW*0100UN=2"); frames addressed to this device run in order on one worker, and each
+    /// answer goes back as "*sstt" + value.
+    /// </summary>
+    public class PSI
+    {
+        BlockingCollection<IRequest> _Queue;
+
+        public PSICommandCollection Commands { get; } = new PSICommandCollection();
+
+        /// <summary>
+        /// The device address; empty answers every target address.
+        /// </summary>
+        public string Address { get; set; }
+
+        public void Initialize()
+        {
+            if (_Queue != null)
+                return;
+            var queue = new BlockingCollection<IRequest>();
+            _Queue = queue;
+            new Thread(() =>
+            {
+                foreach (var request in queue.GetConsumingEnumerable())
+                {
+                    try
+                    {
+                        Execute(request);
+                    }
+                    catch (Exception ex)
+                    {
+                        Obdalio.Log.LogHelper.Error("PSI: " + ex.Message);
+                    }
+                }
+            })
+            { IsBackground = true, Name = "PSI" }.Start();
+        }
+
+        public void Uninitialize()
+        {
+            _Queue?.CompleteAdding();
+            _Queue = null;
+        }
+
+        public void WriteToRequestQueue(IEnumerable<IRequest> requests)
+        {
+            var queue = _Queue;
+            if (queue == null)
+                return;
+            foreach (var request in requests)
+            {
+                try
+                {
+                    queue.Add(request);
+                }
+                catch (InvalidOperationException)
+                {
+                }
+            }
+        }
+
+        public void Execute(IRequest request)
+        {
+            foreach (string frame in request.Message.Split(new[] { '*' }, StringSplitOptions.RemoveEmptyEntries))
+            {
+                string f = frame.Trim();
+                if (f.Length < 6)
+                    continue;
+                string target = f.Substring(0, 2);
+                string source = f.Substring(2, 2);
+                if (!IsForMe(target))
+                    continue;
+                string name = f.Substring(4, 2);
+                int eq = f.IndexOf('=', 6);
+                string param = eq < 0 ? string.Empty : f.Substring(eq + 1).Trim();
+                PSICommand command = Commands.Find(name);
+                if (command == null)
+                {
+                    Obdalio.Log.LogHelper.Error("PSI: unknown command " + f);
+                    continue;
+                }
+                var cr = new CommandRequest(request, target, source, name, command.HasParam ? param : string.Empty);
+                CommandResponse response = command.Handler(cr);
+                if (response?.OutputString != null)
+                    request.Send("*" + source + target + response.OutputString);
+            }
+        }
+
+        bool IsForMe(string target)
+        {
+            if (string.IsNullOrWhiteSpace(Address))
+                return true;
+            if (int.TryParse(target, out int t) && int.TryParse(Address, out int a))
+                return t == a;
+            return string.Equals(target, Address.Trim(), StringComparison.OrdinalIgnoreCase);
+        }
+    }
+}

@@ -1,0 +1,67 @@
+using System;
+using Selbera.Domain.Formulae.Calculator;
+using Selbera.Domain.Formulae.MathMethod;
+using Selbera.Domain.Thermology;
+
+namespace Selbera.Domain.Formulae.Temperature.NTCS
+{
+    /// <summary>
+    /// Thermistor by polynomials: 1/T = Σ a[i]·(ln R)^i and ln R = Σ b[i]·(1/T)^i, T in kelvin. When
+    /// the b series is all zero, R is found from the a series by Newton's method.
+    /// </summary>
+    public class NTC_Steinhart_Hart3 : TemperatureSensor
+    {
+        public NTC_Steinhart_Hart3(string id, string sn, string name, string officalName, int electricalUnitId, double tMin, double tMax, double[] a, double[] b)
+        {
+            Id = id;
+            Sn = sn;
+            Name = name;
+            OfficalName = officalName;
+            ElectricalUnitId = electricalUnitId;
+            TemperatureUnitId = TemperatureUnit.C.Id;
+            TMin = tMin;
+            TMax = tMax;
+            CoefficientsA = a;
+            CoefficientsB = b;
+            IsTemperatureConvertible = true;
+        }
+
+        public double[] CoefficientsA { get; private set; }
+        public double[] CoefficientsB { get; private set; }
+
+        private static double Series(double[] coefficients, double x)
+        {
+            double sum = 0;
+            for (int i = coefficients.Length - 1; i >= 0; i--)
+                sum = sum * x + coefficients[i];
+            return sum;
+        }
+
+        public override double ConvertToTemperature(double elecParam)
+        {
+            return 1 / Series(CoefficientsA, Math.Log(elecParam)) + FixedPoints.AbsoluteZero;
+        }
+
+        public override double ConvertToTemperature(params double[] value)
+        {
+            return ConvertToTemperature(value[0]);
+        }
+
+        public override double ConvertToElectrical(double celsius)
+        {
+            double inverseT = 1 / (celsius - FixedPoints.AbsoluteZero);
+            if (CoefficientsB != null && CoefficientsB.Any(v => v != 0))
+                return Math.Exp(Series(CoefficientsB, inverseT));
+            int count;
+            double lnR = NonlinearEquation.NewtonIterativeMethod(Math.Log(1E4), 100, 1E-12, out count,
+                x => Series(CoefficientsA, x) - inverseT,
+                x => (Series(CoefficientsA, x + 1E-6) - Series(CoefficientsA, x - 1E-6)) / 2E-6);
+            return Math.Exp(lnR);
+        }
+
+        public override double ConvertToElectrical(params double[] value)
+        {
+            return ConvertToElectrical(value[0]);
+        }
+    }
+}

@@ -1,0 +1,9 @@
+namespace Obdalio.Business.THModule
+{
+    /// <summary>Which calibration dates a probe keeps.</summary>
+    public enum THModuleCalDateSupportType
+    {
+        OnlyOne,
+        Both,
+    }
+}

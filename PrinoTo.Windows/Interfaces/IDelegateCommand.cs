@@ -1,0 +1,9 @@
+using System.Windows.Input;
+
+namespace PrinoTo.Windows.Interfaces
+{
+    public interface IDelegateCommand : ICommand
+    {
+        void RaiseCanExecuteChanged();
+    }
+}

@@ -1,0 +1,20 @@
+using System.Collections.Generic;
+
+namespace ZALVOTRA.ConfigCenter.Config.System
+{
+    /// <summary>
+    /// 远程协议设置（User/System/Protocol）：选中的指令集与各指令集的地址设置。
+    /// </summary>
+    public class ProtocolConfig
+    {
+        public string Seleced { get; set; } = "SCPI";
+        public List<ProtocolSetting> Settings { get; set; } = new List<ProtocolSetting>();
+    }
+
+    public class ProtocolSetting
+    {
+        public string Name { get; set; }
+        public bool EnableSetting { get; set; }
+        public string Address { get; set; } = string.Empty;
+    }
+}

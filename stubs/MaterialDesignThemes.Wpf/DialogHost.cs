@@ -1,0 +1,119 @@
+// Stand-in for MaterialDesignThemes.Wpf.DialogHost (MaterialDesignThemes package, not served here):
+// a ContentControl that shows one dialog at a time; Show awaits until CloseDialog closes it.
+using System.Windows;
+using System.Windows.Controls;
+using System.Windows.Input;
+
+namespace MaterialDesignThemes.Wpf
+{
+    public delegate void DialogOpenedEventHandler(object sender, DialogOpenedEventArgs eventArgs);
+    public delegate void DialogClosingEventHandler(object sender, DialogClosingEventArgs eventArgs);
+
+    public class DialogHost : ContentControl
+    {
+        private static readonly List<DialogHost> LoadedInstances = new List<DialogHost>();
+
+        public static readonly RoutedCommand CloseDialogCommand = new RoutedCommand();
+
+        public static readonly DependencyProperty IdentifierProperty =
+            DependencyProperty.Register(nameof(Identifier), typeof(object), typeof(DialogHost), new PropertyMetadata(null));
+        public object Identifier { get => GetValue(IdentifierProperty); set => SetValue(IdentifierProperty, value); }
+
+        public static readonly DependencyProperty IsOpenProperty =
+            DependencyProperty.Register(nameof(IsOpen), typeof(bool), typeof(DialogHost), new PropertyMetadata(false));
+        public bool IsOpen { get => (bool)GetValue(IsOpenProperty); set => SetValue(IsOpenProperty, value); }
+
+        public static readonly DependencyProperty DialogContentProperty =
+            DependencyProperty.Register(nameof(DialogContent), typeof(object), typeof(DialogHost), new PropertyMetadata(null));
+        public object DialogContent { get => GetValue(DialogContentProperty); set => SetValue(DialogContentProperty, value); }
+
+        public bool CloseOnClickAway { get; set; }
+
+        internal DialogSession CurrentSession { get; private set; }
+        private TaskCompletionSource<object> _result;
+        private DialogClosingEventHandler _closing;
+
+        public DialogHost()
+        {
+            Loaded += (s, e) => { if (!LoadedInstances.Contains(this)) LoadedInstances.Add(this); };
+            Unloaded += (s, e) => LoadedInstances.Remove(this);
+            CommandBindings.Add(new CommandBinding(CloseDialogCommand, (s, e) => InternalClose(e.Parameter)));
+        }
+
+        public static Task<object> Show(object content) => Show(content, null, null, null);
+        public static Task<object> Show(object content, DialogOpenedEventHandler openedEventHandler, DialogClosingEventHandler closingEventHandler) => Show(content, null, openedEventHandler, closingEventHandler);
+        public static Task<object> Show(object content, object dialogIdentifier) => Show(content, dialogIdentifier, null, null);
+        public static Task<object> Show(object content, object dialogIdentifier, DialogOpenedEventHandler openedEventHandler, DialogClosingEventHandler closingEventHandler, bool closeOnClickAway = false)
+        {
+            DialogHost host = GetInstance(dialogIdentifier);
+            if (host.IsOpen)
+                throw new InvalidOperationException("DialogHost is already open.");
+            host.CloseOnClickAway = closeOnClickAway;
+            host._result = new TaskCompletionSource<object>();
+            host._closing = closingEventHandler;
+            host.CurrentSession = new DialogSession(host);
+            host.DialogContent = content;
+            host.IsOpen = true;
+            openedEventHandler?.Invoke(host, new DialogOpenedEventArgs(host.CurrentSession));
+            return host._result.Task;
+        }
+
+        public static void CloseDialog(object dialogIdentifier) => CloseDialog(dialogIdentifier, null);
+        public static void CloseDialog(object dialogIdentifier, object parameter)
+        {
+            GetInstance(dialogIdentifier).InternalClose(parameter);
+        }
+
+        public static bool IsDialogOpen(object dialogIdentifier) => GetInstance(dialogIdentifier).IsOpen;
+
+        internal void InternalClose(object parameter)
+        {
+            if (!IsOpen)
+                return;
+            var args = new DialogClosingEventArgs(CurrentSession, parameter);
+            _closing?.Invoke(this, args);
+            if (args.IsCancelled)
+                return;
+            CurrentSession.IsEnded = true;
+            IsOpen = false;
+            DialogContent = null;
+            _result.TrySetResult(parameter);
+        }
+
+        private static DialogHost GetInstance(object dialogIdentifier)
+        {
+            var targets = LoadedInstances.Where(h => dialogIdentifier == null || Equals(dialogIdentifier, h.Identifier)).ToList();
+            if (targets.Count == 0)
+                throw new InvalidOperationException("No loaded DialogHost instances.");
+            if (targets.Count > 1)
+                throw new InvalidOperationException("Multiple viable DialogHosts. Specify a unique Identifier on each DialogHost.");
+            return targets[0];
+        }
+    }
+
+    public class DialogSession
+    {
+        private readonly DialogHost _owner;
+        internal DialogSession(DialogHost owner) { _owner = owner; }
+        public bool IsEnded { get; internal set; }
+        public object Content => _owner.DialogContent;
+        public void UpdateContent(object content) => _owner.DialogContent = content;
+        public void Close() => _owner.InternalClose(null);
+        public void Close(object parameter) => _owner.InternalClose(parameter);
+    }
+
+    public class DialogOpenedEventArgs : RoutedEventArgs
+    {
+        public DialogOpenedEventArgs(DialogSession session) { Session = session; }
+        public DialogSession Session { get; }
+    }
+
+    public class DialogClosingEventArgs : RoutedEventArgs
+    {
+        public DialogClosingEventArgs(DialogSession session, object parameter) { Session = session; Parameter = parameter; }
+        public DialogSession Session { get; }
+        public object Parameter { get; }
+        public bool IsCancelled { get; private set; }
+        public void Cancel() => IsCancelled = true;
+    }
+}

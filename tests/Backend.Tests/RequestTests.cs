@@ -1,0 +1,107 @@
+using System;
+using System.Linq;
+using Xunit;
+using ZALVOTRA.Common;
+using ZALVOTRA.ConfigCenter;
+using ZALVOTRA.NngComm.BusinessModel.ConfigBackup;
+using ZALVOTRA.NngComm.BusinessModel.SysData;
+using ZALVOTRA.NngComm.CommMsg;
+
+namespace Backend.Tests
+{
+    public class RequestTests
+    {
+        [Fact]
+        public void ProductInfo_IsStoredAndReadBack()
+        {
+            var set = Backend.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout
+            {
+                ProductSN = "SN-0042", ProductModel = "M1", ProductName = "Calibrator", ProductTag = "T", ProductFactory = "F",
+                ProductID = "PPIb", ProductManufactureDate = new DateTime(2024, 5, 6),
+            });
+            Assert.True(set.IsOK, set.Msg);
+
+            var reply = Backend.Request(MethodName.GetProductInfo, string.Empty);
+            Assert.Equal(nameof(MethodName.GetProductInfo), reply.MethodNameStr);
+            var info = reply.GetNngModel<NngProductAbout>();
+            Assert.True(info.IsOK, info.Msg);
+            Assert.Equal("SN-0042", info.ProductSN);
+            Assert.Equal("PPIb", info.ProductID);
+            Assert.Equal(new DateTime(2024, 5, 6), info.ProductManufactureDate);
+        }
+
+        [Fact]
+        public void ProductInfo_KeepsIdOtherThanPPIaOrPPIb()
+        {
+            var before = MfrConfigManager.GetProductInfoConfig().ProductID;
+            var set = Backend.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout { ProductSN = "X", ProductID = "Other" });
+            Assert.True(set.IsOK, set.Msg);
+            Assert.Equal(before, MfrConfigManager.GetProductInfoConfig().ProductID);
+        }
+
+        [Fact]
+        public void Brightness_IsPersistedAndClampedToTen()
+        {
+            var set = Backend.Request<NngBright, NngBright>(MethodName.SetBright, new NngBright { BrightValue = 5 });
+            Assert.True(set.IsOK, set.Msg);
+            Assert.Equal(10, UserConfigManager.GetPersonalizationConfig().BrightValue);
+            Assert.Equal(10, Backend.Request<string, NngBright>(MethodName.GetBright, string.Empty).BrightValue);
+        }
+
+        [Fact]
+        public void Language_NotInListIsRefused()
+        {
+            var reply = Backend.Request<NngLanguage, NngReplyMsg>(MethodName.SetSystemLanguage, new NngLanguage { Language = "xx-XX" }, SerializeType.MessagePack);
+            Assert.False(reply.IsOK);
+        }
+
+        [Fact]
+        public void UnknownMethod_GetsErrorReply()
+        {
+            var reply = Backend.Request(MethodName.CalHighpoint, string.Empty).GetNngModel<NngReplyMsg>();
+            Assert.False(reply.IsOK);
+            Assert.Contains(nameof(MethodName.CalHighpoint), reply.Msg);
+        }
+
+        [Fact]
+        public void RS232Settings_ArePublishedWithThePort()
+        {
+            var set = Backend.Request<NngRS232, NngReplyMsg>(MethodName.SetRS232, new NngRS232 { BaudRate = 19200, DataBits = 7, COMStopBits = 2, COMParity = 1 });
+            Assert.True(set.IsOK, set.Msg);
+            Assert.Equal(19200, Backend.Request<string, NngRS232>(MethodName.GetRS232, string.Empty).BaudRate);
+
+            var published = Backend.WaitSystemTopic<NngRS232>(Topic.SystemRS232INfo, o => o.BaudRate == 19200);
+            Assert.NotNull(published);
+            Assert.Equal("/dev/ttyTEST0", published.PortName);
+            Assert.Equal(2, published.COMStopBits);
+        }
+
+        [Fact]
+        public void Protocol_OnlyEnabledInstructionSetIsSelectedAndPublished()
+        {
+            var unknown = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = "NoSuchProtocol" });
+            Assert.False(unknown.IsOK);
+
+            var set = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " SCPI " });
+            Assert.True(set.IsOK, set.Msg);
+            Assert.True(Backend.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "SCPI").IsSelected);
+            Assert.NotNull(Backend.WaitSystemTopic<NngProtocolInfo>(Topic.SystemProtocolINfo, o => o.Name == "SCPI"));
+        }
+
+        [Fact]
+        public void ConfigBackup_RestoreBringsBackSavedSettings()
+        {
+            var volume = Backend.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 30 });
+            Assert.True(volume.IsOK, volume.Msg);
+            var backup = Backend.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigBackup, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
+            Assert.True(backup.IsOK, backup.Msg);
+
+            Backend.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 70 });
+            Assert.Equal(70, UserConfigManager.GetPersonalizationConfig().VolumeValue);
+
+            var restore = Backend.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigRestore, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
+            Assert.True(restore.IsOK, restore.Msg);
+            Assert.Equal(30, UserConfigManager.GetPersonalizationConfig().VolumeValue);
+        }
+    }
+}

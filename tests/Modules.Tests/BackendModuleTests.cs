@@ -1,0 +1,124 @@
+using Obdalio.Business;
+using Obdalio.Business.PressureModule;
+using Xunit;
+using ZALVOTRA.BLL.Modules;
+using ZALVOTRA.BLL.NngManeger;
+using ZALVOTRA.Common;
+using ZALVOTRA.NngComm.BusinessModel.Remote;
+
+namespace Modules.Tests
+{
+    /// <summary>
+    /// The backend's module side in this process (no sockets): ModuleManager with its default two
+    /// simulated pressure modules (CH1 gauge -100..700 kPa, CH2 absolute), config under a temporary
+    /// folder. The tests share CH1, so they run one after another.
+    /// </summary>
+    /// <summary>Config of the test run under a temporary folder (ConfigDefine's paths are process-wide).</summary>
+    public static class TestConfig
+    {
+        private static readonly object LockObj = new object();
+        private static bool _Done;
+
+        public static void Use()
+        {
+            lock (LockObj)
+            {
+                if (_Done) return;
+                var root = Path.Combine(Path.GetTempPath(), "zalvotra-modules-tests-" + Environment.ProcessId);
+                ConfigDefine.ConfigPath = root;
+                ConfigDefine.ConfigPath_Current = Path.Combine(root, ConfigDefine.ConfigCurrentPath);
+                ConfigDefine.ConfigPath_Backup = Path.Combine(root, ConfigDefine.ConfigBackupPath);
+                ConfigDefine.ConfigPath_Last = Path.Combine(root, ConfigDefine.ConfigLastPath);
+                ConfigDefine.ConfigPath_Current_Mfr = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_Mfr);
+                ConfigDefine.ConfigPath_Current_User_Default = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Default);
+                ConfigDefine.ConfigPath_Current_User_Custom = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Custom);
+                _Done = true;
+            }
+        }
+    }
+
+    [Collection("backend")]
+    public class BackendModuleTests
+    {
+        private static PMDirectConnectionService CH1()
+        {
+            TestConfig.Use();
+            var service = ModuleManager.Instance.GetServices().OfType<PMDirectConnectionService>().First(o => o.Module.Name == "CH1");
+            for (int i = 0; i < 50 && double.IsNaN(service.PModule.Channel.SelectedFunctionalItem?.VarMgr.Ref.PV.Value ?? double.NaN); i++)
+                Thread.Sleep(100);
+            return service;
+        }
+
+        /// <summary>Waits for the next reading (the modules read once a second by default).</summary>
+        private static double NextReading(PMDirectConnectionService service)
+        {
+            var pv = service.PModule.Channel.SelectedFunctionalItem.VarMgr.Ref.PV;
+            var old = pv.Value;
+            for (int i = 0; i < 30 && (pv.Value.Equals(old) || double.IsNaN(pv.Value)); i++)
+            {
+                Thread.Sleep(100);
+                pv = service.PModule.Channel.SelectedFunctionalItem.VarMgr.Ref.PV;
+            }
+            return pv.Value;
+        }
+
+        private static NngRemoteResponse Remote(Func<NngRemoteRequest, NngRemoteResponse> handler, params string[] parameters)
+        {
+            var request = new NngRemoteRequest();
+            request.CommandParameter.AddRange(parameters);
+            return handler(request);
+        }
+
+        [Fact]
+        public void LiveData_OfAPressureModule_CarriesItsReadingRangeAndExtendInfo()
+        {
+            var data = NngMgr.GetPMLiveData(CH1());
+
+            Assert.Equal("CH1", data.Name);
+            Assert.True(data.IsOnline);
+            Assert.Equal(ModuleType.Pressure, data.MType);
+            Assert.Equal(NngPressureType.G, data.PType);
+            Assert.InRange(data.Value, 200, 300);
+            Assert.Contains("-100~700", data.RangeText);
+            Assert.Contains(data.NngExtendInfos, o => o.Tag == ExtendInfoType.MaxValue);
+        }
+
+        [Fact]
+        public void RemoteUnit_SetToPsi_ConvertsTheLiveReading()
+        {
+            var service = CH1();
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelUnit, "1", "1141").IsOK);
+                NextReading(service);
+                var data = NngMgr.GetPMLiveData(service);
+                Assert.Equal("psi", data.UnitName);
+                Assert.InRange(data.Value, 200 / 6.894757, 300 / 6.894757);
+                var units = Remote(NngMgr.GetOnlineChannelUnit);
+                Assert.Equal(new[] { "1", "1141" }, units.ResponseData.Take(2));
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelUnit, "1", "1133");
+                NextReading(service);
+            }
+        }
+
+        [Fact]
+        public void RemoteTare_InBar_IsTakenOffTheReading()
+        {
+            var service = CH1();
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelTare, "1", "1", "2", "1137").IsOK);
+                Assert.InRange(NextReading(service), 0, 100);
+                Assert.False(Remote(NngMgr.SetOnlineChannelTare, "1", "1", "2", "99999").IsOK);
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelTare, "1", "0", "0", "1133");
+                NextReading(service);
+            }
+        }
+    }
+}

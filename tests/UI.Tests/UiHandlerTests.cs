@@ -1,0 +1,46 @@
+using System.Collections.Generic;
+using Xunit;
+using ZALVOTRA.Common;
+using ZALVOTRA.ConfigCenter;
+using ZALVOTRA.NngComm.CommMsg;
+using Obdalio.OS;
+
+namespace UI.Tests
+{
+    /// <summary>
+    /// The handlers written for the UI's own requests (016 NngMgr.UI.cs).
+    /// </summary>
+    public class UiHandlerTests
+    {
+        [Fact]
+        public void AllModuleTurnOn_EnablesTheVirtualModuleKeepingItsSettings()
+        {
+            UiBackend.Start();
+            var involved = new List<ChannelName> { ChannelName.CH1, ChannelName.CH2 };
+            UserConfigManager.SetVirtualModuleConfig(false, VirtualCHCalculateType.Difference, involved, involved, 200, -100);
+
+            var reply = UiBackend.Request(MethodName.AllModuleTurnOn, new object()).GetNngModel<NngReplyMsg>();
+
+            Assert.True(reply.IsOK);
+            var config = UserConfigManager.GetVirtualModuleConfig();
+            Assert.True(config.Enabled);
+            Assert.Equal(VirtualCHCalculateType.Difference, config.CalculateType);
+            Assert.Equal(200, config.VirtualUrv_kPa);
+            Assert.Equal(-100, config.VirtualLrv_kPa);
+        }
+
+        [Fact]
+        public void OverrangeWarningSwitch_OffSilencesASoundingAlarm()
+        {
+            UiBackend.Start();
+            SoundManager.OverRangeAlarmEnable = true;
+            SoundManager.StartOverRangeAlarm();
+
+            var reply = UiBackend.Request(MethodName.OverrangeWarningSwitch, new NngBoolModel(false)).GetNngModel<NngReplyMsg>();
+
+            Assert.True(reply.IsOK);
+            Assert.False(SoundManager.OverRangeAlarmEnable);
+            Assert.False(SoundManager.IsOverRangeAlarming);
+        }
+    }
+}
