@@ -80,18 +80,6 @@ namespace ZALVOTRA.BLL.Modules
             }
         }
 
-        public void Stop()
-        {
-            lock (_Lock)
-            {
-                _ScanTimer?.Dispose();
-                _ScanTimer = null;
-                foreach (var service in _Services)
-                    Close(service);
-                _Services.Clear();
-            }
-        }
-
         private void AddService(BaseModuleDirectConnectionService service)
         {
             if (service.Module is BaseModule module)

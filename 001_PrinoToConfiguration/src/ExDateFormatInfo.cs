@@ -1,12 +1,16 @@
 namespace PrinoTo.Configuration
 {
     /// <summary>
-    /// 日期格式：one entry of SystemConfig.DateFormats; Code is the format without separators,
-    /// e.g. "yyyyMMdd"; IsCurrent marks the one in use.
+    /// 日期格式：one entry of SystemConfig.DateFormats, its three parts in display order, e.g.
+    /// "yyyy", "MM", "dd"; Code is the format without separators ("yyyyMMdd"); IsCurrent marks the
+    /// one in use.
     /// </summary>
     public class ExDateFormatInfo
     {
-        public string Code { get; set; }
+        public string First { get; set; }
+        public string Second { get; set; }
+        public string Third { get; set; }
+        public string Code => First + Second + Third;
         public bool IsCurrent { get; set; }
     }
 }

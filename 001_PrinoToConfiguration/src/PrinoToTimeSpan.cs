@@ -1,36 +1,12 @@
 namespace PrinoTo.Configuration
 {
     /// <summary>
-    /// A length of time as a number and its unit.
+    /// A length of time as the keyboard returns it: a number and the id of its time unit.
     /// </summary>
     public class PrinoToTimeSpan
     {
-        public PrinoToTimeSpan() { }
+        public int TimeValue { get; set; }
 
-        public PrinoToTimeSpan(double value, TimeQuantumUnitEnum unit)
-        {
-            Value = value;
-            Unit = unit;
-        }
-
-        public double Value { get; set; }
-
-        public TimeQuantumUnitEnum Unit { get; set; }
-
-        public TimeSpan ToTimeSpan()
-        {
-            switch (Unit)
-            {
-                case TimeQuantumUnitEnum.Second: return TimeSpan.FromSeconds(Value);
-                case TimeQuantumUnitEnum.Minute: return TimeSpan.FromMinutes(Value);
-                case TimeQuantumUnitEnum.Hour: return TimeSpan.FromHours(Value);
-                default: return TimeSpan.Zero;
-            }
-        }
-
-        public override string ToString()
-        {
-            return Value + " " + Unit;
-        }
+        public int TimeUnitID { get; set; }
     }
 }

@@ -58,9 +58,9 @@ namespace PrinoTo.Configuration
                 },
                 DateFormats = new List<ExDateFormatInfo>
                 {
-                    new ExDateFormatInfo { Code = "yyyyMMdd", IsCurrent = true },
-                    new ExDateFormatInfo { Code = "MMddyyyy" },
-                    new ExDateFormatInfo { Code = "ddMMyyyy" },
+                    new ExDateFormatInfo { First = "yyyy", Second = "MM", Third = "dd", IsCurrent = true },
+                    new ExDateFormatInfo { First = "MM", Second = "dd", Third = "yyyy" },
+                    new ExDateFormatInfo { First = "dd", Second = "MM", Third = "yyyy" },
                 },
             };
         }

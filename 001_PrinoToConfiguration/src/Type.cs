@@ -157,6 +157,7 @@ namespace PrinoTo.Configuration {
         Second = 1,
         Minute = 2,
         Hour = 3,
+        None = 4,
     }
 
     /// <summary>

@@ -3,7 +3,7 @@ using System.Text;
 namespace PrinoTo.Configuration
 {
     /// <summary>
-    /// 升级参数：the "key=value;" argument text the updater parses (DeployRoot, Language,
+    /// 升级参数：the "key=value;" argument text the updater parses (DeployRoot, Language, Theme,
     /// HostApp, CH1..CH5).
     /// </summary>
     public class UpgradeConfig
@@ -28,7 +28,7 @@ namespace PrinoTo.Configuration
         public override string ToString()
         {
             var text = new StringBuilder();
-            text.Append($"DeployRoot={DeployRoot};Language={Language};HostApp={HostApp}");
+            text.Append($"DeployRoot={DeployRoot};Language={Language};Theme={UserConfig.Instance.Theme};HostApp={HostApp}");
             foreach (var info in ChannelModuleInfos)
             {
                 text.Append(";").Append(info);

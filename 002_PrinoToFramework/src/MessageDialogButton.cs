@@ -1,7 +1,8 @@
 namespace PrinoTo.Framework
 {
     /// <summary>
-    /// 预设按钮 of a MessageDialog; None adds no preset button (custom buttons only).
+    /// 预设按钮 of a MessageDialog; None and Three_Button add no preset button (custom buttons
+    /// only). Ok is the same member as OK.
     /// </summary>
     public enum MessageDialogButton
     {
@@ -10,5 +11,7 @@ namespace PrinoTo.Framework
         YesNoCancel,
         YesNo,
         None,
+        Three_Button,
+        Ok = OK,
     }
 }

@@ -1,5 +1,6 @@
 using System.Collections.ObjectModel;
 using System.Windows.Threading;
+using PrinoTo.Core.Services;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.Windows.Mvvm;
 
@@ -16,6 +17,11 @@ namespace PrinoTo.Framework.MVVM
         {
             SaveCommand = new DelegateCommand(Save);
         }
+
+        /// <summary>
+        /// Opens the windows this view model navigates to.
+        /// </summary>
+        protected readonly IUIVisualizer _uiVisualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
 
         /// <summary>
         /// Identifier of the window's own DialogHost.

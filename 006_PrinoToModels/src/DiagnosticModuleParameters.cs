@@ -558,13 +558,7 @@ namespace PrinoTo.Models
 				IPCVDIMMVoltage,
 				IPCVSB3VVoltage,
 				IPCCPUTemperature,
-				IPCChipsetTemperature,
-				ZigbeeBuildingCreateInstance,
-				ZigbeeBuildingGetConfig,
-				ZigbeeBuildingSetConfig,
-				ZigbeeBuildingResetChip,
-				Embed485CreateInstance,
-				External485CreateInstance
+				IPCChipsetTemperature
 			};
 		}
 

@@ -15,6 +15,8 @@ namespace PrinoTo.Models
             set { SetPropertyValue(ref _ID, value, () => ID); }
         }
 
+        public DateTime CreateDate { get; set; }
+
         /// <summary>
         /// The model's own settings as text (JSON where a model overrides it).
         /// </summary>

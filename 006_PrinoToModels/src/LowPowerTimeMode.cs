@@ -43,7 +43,7 @@ namespace PrinoTo.Models
             _Unknown = new LowPowerTimeMode(UNKNOWN, "Unknown", false);
         }
 
-        private LowPowerTimeMode(int id, string resxName, bool isCurrent)
+        public LowPowerTimeMode(int id, string resxName, bool isCurrent)
         {
             this.ItemId = id;
             this.DisplayName = resxName;

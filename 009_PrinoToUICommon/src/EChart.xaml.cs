@@ -69,7 +69,7 @@ namespace PrinoTo.UI.Common
         public EChart()
         {
             _Theme = "Dark";
-            if (UserConfig.Instance.Theme == PrinoTo.Configuration.ThemeType.LightMode)
+            if (UserConfig.Instance.Theme == PrinoTo.Configuration.ThemeType.Dark)
             {
                 _Theme = "dark";
             }

@@ -89,10 +89,6 @@ namespace Obdalio.Core
         }
     }
 
-    /// <summary>
-    /// A measuring range. Digits is the resolution in significant digits; Decimals follows from it
-    /// and the larger end of the range, capped by the decimals the range was made with.
-    /// </summary>
     /// <summary>Any range: what it is called and the text it is shown and stored under.</summary>
     public abstract class Range
     {
@@ -101,6 +97,10 @@ namespace Obdalio.Core
         public override string ToString() => RangeText;
     }
 
+    /// <summary>
+    /// A measuring range. Digits is the resolution in significant digits; Decimals follows from it
+    /// and the larger end of the range, capped by the decimals the range was made with.
+    /// </summary>
     public class TRange : Range
     {
         public static readonly TRange Empty = new TRange(string.Empty, Unit.Empty, 0, 0, 0, 0, new TTextualAccuracy(string.Empty), new TRangeOption(0, 0));

@@ -13,5 +13,15 @@ namespace PrinoTo.Utils
         {
             return JsonConvert.DeserializeObject<T>(json);
         }
+
+        public static byte[] Serialize(object value)
+        {
+            return System.Text.Encoding.UTF8.GetBytes(SerializeToString(value));
+        }
+
+        public static T Deserialize<T>(string json)
+        {
+            return DeserializeFromString<T>(json);
+        }
     }
 }

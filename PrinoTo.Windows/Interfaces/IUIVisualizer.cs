@@ -1,3 +1,5 @@
+using System.Windows;
+
 namespace PrinoTo.Windows.Interfaces
 {
     /// <summary>
@@ -8,5 +10,7 @@ namespace PrinoTo.Windows.Interfaces
         bool? Show(string key, object viewModel);
 
         bool? ShowDialog(string key, object viewModel);
+
+        bool? ShowDialog(string key, object viewModel, Window owner);
     }
 }

@@ -20,16 +20,24 @@ namespace PrinoTo.Windows.UI
 
         public bool? ShowDialog(string key, object viewModel)
         {
-            Window window = CreateWindow(key, viewModel, true);
+            return ShowDialog(key, viewModel, null);
+        }
+
+        /// <summary>
+        /// Without an owner the active window owns the dialog.
+        /// </summary>
+        public bool? ShowDialog(string key, object viewModel, Window owner)
+        {
+            Window window = CreateWindow(key, viewModel, true, owner);
             return window.ShowDialog();
         }
 
-        private static Window CreateWindow(string key, object viewModel, bool isModal)
+        private static Window CreateWindow(string key, object viewModel, bool isModal, Window owner = null)
         {
             Type type = ExportedTypes.Find<ExportUIVisualizerAttribute>(key, a => a.Key);
             var window = (Window)Activator.CreateInstance(type);
             window.DataContext = viewModel;
-            Window owner = Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
+            owner = owner ?? Application.Current?.Windows.OfType<Window>().FirstOrDefault(w => w.IsActive);
             if (owner != null && owner != window)
                 window.Owner = owner;
             if (viewModel is ViewModel vm)

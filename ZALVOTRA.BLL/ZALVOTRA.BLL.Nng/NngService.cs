@@ -43,7 +43,7 @@ namespace ZALVOTRA.BLL.Nng
             }
         }
 
-        public void Dispatch(NngCommMsg msg)
+        private void Dispatch(NngCommMsg msg)
         {
             if (!Enum.TryParse<MethodName>(msg.MethodNameStr, out var name) || !RepCommands.Commands.TryGetValue(name, out var handler))
             {
@@ -68,12 +68,5 @@ namespace ZALVOTRA.BLL.Nng
 
         public int SystemPubSend<T>(Topic topic, T model, SerializeType serializeType = SerializeType.Json)
             => systemPub.PubSend(topic, model, serializeType);
-
-        public void Close()
-        {
-            rep.Close();
-            modulePub.Close();
-            systemPub.Close();
-        }
     }
 }

@@ -77,15 +77,18 @@ namespace Backend.Tests
         }
 
         [Fact]
-        public void Protocol_OnlyEnabledInstructionSetIsSelectedAndPublished()
+        public void Protocol_OnlyEnabledInstructionSetIsSelectedAndPublishedWithItsAddress()
         {
             var unknown = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = "NoSuchProtocol" });
             Assert.False(unknown.IsOK);
 
-            var set = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " SCPI " });
+            var set = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " Paros 745 ", EnableSetting = true, Address = "07" });
             Assert.True(set.IsOK, set.Msg);
-            Assert.True(Backend.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "SCPI").IsSelected);
-            Assert.NotNull(Backend.WaitSystemTopic<NngProtocolInfo>(Topic.SystemProtocolINfo, o => o.Name == "SCPI"));
+            Assert.True(Backend.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "Paros 745").IsSelected);
+            var published = Backend.WaitSystemTopic<NngProtocolInfo>(Topic.SystemProtocolINfo, o => o.Name == "Paros 745");
+            Assert.NotNull(published);
+            Assert.Equal("07", published.Address);
+            Assert.EndsWith("Paros745.dll", published.DllPath);
         }
 
         [Fact]

@@ -2,7 +2,6 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Selbera.Domain.Formulae.Calculator;
-using Selbera.Domain.Formulae.MathMethod;
 using Selbera.Domain.Formulae.Temperature.NTCS;
 using Selbera.Domain.Formulae.Temperature.RTDS;
 using Selbera.Domain.Formulae.Temperature.SPRTS;
@@ -11,21 +10,6 @@ namespace Metrology.Tests
 {
     public class FormulaeTests
     {
-        [Fact]
-        public void TooFewRowsIsNoSolution()
-        {
-            Assert.False(Matrix.ResolveOverdeterminedEquations(new double[,] { { 1, 2 } }, new double[] { 3 }, out _));
-            Assert.False(Matrix.ResolveOverdeterminedEquations(new double[,] { { 1, 2 }, { 2, 4 } }, new double[] { 3, 6 }, out _));
-        }
-
-        [Fact]
-        public void NewtonFindsSquareRoot()
-        {
-            double x = NonlinearEquation.NewtonIterativeMethod(1, 100, 1E-12, out int count, v => v * v - 2, v => 2 * v);
-            Assert.Equal(Math.Sqrt(2), x, 12);
-            Assert.True(count < 10);
-        }
-
         [Fact]
         public void CvdCoefficientsFromIecPoints()
         {

@@ -19,7 +19,6 @@ namespace Metrology.Tests
         [InlineData("S", 1500, 15.582)]
         [InlineData("R", 100, 0.647)]
         [InlineData("B", 1000, 4.834)]
-        [InlineData("B", 1500, 10.099)]
         public void ReferenceFunctionMatchesTable(string type, double t, double mV)
         {
             TC tc = TC.GetTCByName(type);

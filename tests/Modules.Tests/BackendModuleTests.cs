@@ -8,11 +8,6 @@ using ZALVOTRA.NngComm.BusinessModel.Remote;
 
 namespace Modules.Tests
 {
-    /// <summary>
-    /// The backend's module side in this process (no sockets): ModuleManager with its default two
-    /// simulated pressure modules (CH1 gauge -100..700 kPa, CH2 absolute), config under a temporary
-    /// folder. The tests share CH1, so they run one after another.
-    /// </summary>
     /// <summary>Config of the test run under a temporary folder (ConfigDefine's paths are process-wide).</summary>
     public static class TestConfig
     {
@@ -37,6 +32,11 @@ namespace Modules.Tests
         }
     }
 
+    /// <summary>
+    /// The backend's module side in this process (no sockets): ModuleManager with its default two
+    /// simulated pressure modules (CH1 gauge -100..700 kPa, CH2 absolute), config under a temporary
+    /// folder. The tests share CH1, so they run one after another.
+    /// </summary>
     [Collection("backend")]
     public class BackendModuleTests
     {

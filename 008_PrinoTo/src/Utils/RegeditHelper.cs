@@ -189,7 +189,7 @@ namespace PrinoTo.Utils
             hiveHandle = currentConfigHandle;
             break;
 
-            case RegistryHive.DynData:
+            case (RegistryHive)unchecked((int)0x80000006):
             hiveHandle = dynDataHandle;
             break;
 

@@ -6,7 +6,6 @@ using Obdalio.Core;
 using Obdalio.Comm.Dispatcher;
 using Obdalio.Protocols.Ascii;
 using Obdalio.Protocols.Universal;
-using Obdalio.Business.THModule.Readers;
 using System.Threading;
 using Obdalio.Log;
 

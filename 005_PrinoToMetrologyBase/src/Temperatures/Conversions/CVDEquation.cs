@@ -13,8 +13,6 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         private const double IEC_B = -5.775E-7;
         private const double IEC_C = -4.183E-12;
 
-        public CVDEquation() : base() { R0 = IEC_R0; }
-
         public CVDEquation(int sensorTypeID, string name, string officalName, Unit electricalUnit,
             double tMin, double tMax, Unit temperatureUnit, bool isConvertible, double precisionLimit = 1E-7)
             : base(sensorTypeID, name, officalName, double.NaN, double.NaN, electricalUnit, tMin, tMax, temperatureUnit, IEC_R0, isConvertible, precisionLimit) { }

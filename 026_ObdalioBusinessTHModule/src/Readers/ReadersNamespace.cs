@@ -1,7 +1,0 @@
-namespace Obdalio.Business.THModule.Readers
-{
-    // HTModuleCommands imports this namespace; the probe needs no reader of its own.
-    internal static class ReadersNamespace
-    {
-    }
-}
