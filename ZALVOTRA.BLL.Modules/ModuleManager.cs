@@ -20,12 +20,15 @@ namespace ZALVOTRA.BLL.Modules
     /// </summary>
     public class ModuleManager
     {
-        public const string ChannelsSetting = "ZALVOTRA_CHANNELS";
+        private const string ChannelsSetting = "ZALVOTRA_CHANNELS";
         private const string DefaultChannels = "CH1=sim;CH2=sim";
 
         public static ModuleManager Instance { get; } = new ModuleManager(Environment.GetEnvironmentVariable(ChannelsSetting) ?? DefaultChannels);
 
         public TelveriaPressureModule VirtualPressureModule { get; set; }
+
+        /// <summary>A module's status changed (an online module's stored settings are already in force).</summary>
+        public event EventHandler<ModuleStatus> OnModuleStatusChanged;
 
         private readonly List<IModuleDirectConnectionService> _Services = new List<IModuleDirectConnectionService>();
         private readonly List<COMInfo> _COMs = new List<COMInfo>();
@@ -90,14 +93,13 @@ namespace ZALVOTRA.BLL.Modules
 
         private void Module_OnMoudleStatusChanged(object sender, ModuleStatus status)
         {
-            if (status != ModuleStatus.Online)
-                return;
             try
             {
-                if (sender is TelveriaPressureModule pm)
+                if (status == ModuleStatus.Online && sender is TelveriaPressureModule pm)
                     PMConfigHelper.LoadPMConfig(pm);
-                else if (sender is HTModule ht)
+                else if (status == ModuleStatus.Online && sender is HTModule ht)
                     PMConfigHelper.LoadHTConfig(ht);
+                OnModuleStatusChanged?.Invoke(sender, status);
             }
             catch (Exception ex)
             {

@@ -285,11 +285,11 @@ public partial class NngMgr
                     if (item != null && item.IsOnline)
                     {
                         var value = Units.Convert(item.Value, Units.GetUnitById(item.UnitID), PressureUnit.kPa);
-                        // Gauge readings are shifted by the atmospheric value before combining,
-                        // e.g. 250 kPa gauge with ATM at 100 kPa gives 150 kPa.
+                        // Gauge readings are made absolute before combining,
+                        // e.g. 250 kPa gauge with ATM at 100 kPa gives 350 kPa.
                         if (item.PType == NngPressureType.GaugePressure)
                         {
-                            value -= GetATM_Value_kPa();
+                            value += GetATM_Value_kPa();
                         }
 
                         ValueList.Add(value);
@@ -323,7 +323,7 @@ public partial class NngMgr
                         double value = Units.Convert(item.Value, Units.GetUnitById(item.UnitID), PressureUnit.kPa);
                         if (item.PType == NngPressureType.GaugePressure)
                         {
-                            value -= GetATM_Value_kPa();
+                            value += GetATM_Value_kPa();
                         }
 
                         ValueList.Add(value);
@@ -334,9 +334,8 @@ public partial class NngMgr
                     }
                 }
 
-                // An empty channel list leaves ValueList empty, and Average() then throws
-                // InvalidOperationException to the caller.
-                result = ValueList.Average();
+                // An empty channel list leaves the result null.
+                if (ValueList.Count > 0) result = ValueList.Average();
 
                 break;
         }

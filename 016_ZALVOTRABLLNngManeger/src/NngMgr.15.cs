@@ -503,7 +503,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 var nngHCorrection = new NngHeightCorrection()
                 {
                     Enable = NngMgr.GetBooleanFromStr(request.CommandParameter[1]),
-                    IsMetric = NngMgr.GetBooleanFromStr(request.CommandParameter[2]),
+                    IsMetric = !NngMgr.GetBooleanFromStr(request.CommandParameter[2]),
                 };
                 // All four numbers must parse before anything is applied. If any one fails, the
                 // module keeps its previous correction.

@@ -12,7 +12,6 @@ using System.Linq;
 using System.Net.NetworkInformation;
 using System.Text;
 using System.Threading.Tasks;
-using Obdalio.Business.HTModule;
 using Obdalio.Business.Pressure;
 using Obdalio.Business.PressureModule;
 using Obdalio.Core;

@@ -19,7 +19,6 @@ using Obdalio.OS.WLAN;
 using static ZALVOTRA.BLL.Nng.NngService;
 using Obdalio.Comm;
 using Obdalio.OS.WIFI;
-using Obdalio.Business.HTModule;
 using Obdalio.Platform.Aaeon;
 
 namespace ZALVOTRA.BLL.NngManeger

@@ -98,9 +98,9 @@ namespace ZALVOTRA.BLL.NngManeger
                 var dv = Obdalio.Core.Units.Convert(data.Value, Units.GetUnitById(data.UnitID), PressureUnit.kPa);
                 if (data.PType == NngPressureType.Gauge)//表压需要转换为绝压
                 {
-                    // A gauge reading has the current atmosphere value, in kPa, subtracted from
-                    // it. For example, 50 kPa gauge with an atmosphere of 101.3 kPa gives -51.3.
-                    dv = dv - GetATM_Value_kPa();
+                    // A gauge reading has the current atmosphere value, in kPa, added to it.
+                    // For example, 50 kPa gauge with an atmosphere of 101.3 kPa gives 151.3.
+                    dv = dv + GetATM_Value_kPa();
                 }
 
                 if (dv < virmin) virmin = dv;

@@ -772,6 +772,6 @@ namespace ZALVOTRA.Common
         /// </summary>
         Difference,
         Differential = Difference,
-        Self_TwoParam,
+        Self_TwoParam = Difference,
     }
 }

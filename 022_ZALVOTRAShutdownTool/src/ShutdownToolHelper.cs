@@ -17,7 +17,7 @@ namespace ZALVOTRA.ShutdownTool
     {
         public const string LanguageFileFormat = @"lang";
         public const string ResourceFileFormat = @"resx";
-        public const string MainProgramName = @"ZALVOTRA.UI";
+        public const string MainProgramName = @"ZALVOTRA";
         public const string StartScreenProgramName = @"PrinoTo.StartupScreen";
         public const string EshellProgramName = @"eshell";
 
@@ -153,7 +153,7 @@ namespace ZALVOTRA.ShutdownTool
         }
 
         /// <summary>
-        /// Starts the UI executable in path, using path as the working directory. Any start failure
+        /// Starts ZALVOTRA.exe in path, using path as the working directory. Any start failure
         /// is shown in a message box, and the method then waits 1000 ms.
         /// </summary>
         public static void StartMainProgram(string path)
@@ -166,7 +166,7 @@ namespace ZALVOTRA.ShutdownTool
                 using (Process p = new Process())
                 {
                     p.StartInfo.UseShellExecute = false;
-                    p.StartInfo.FileName = Path.Combine(path, @"ZALVOTRA.UI.exe");
+                    p.StartInfo.FileName = Path.Combine(path, @"ZALVOTRA.exe");
                     p.StartInfo.WorkingDirectory = path;
                     p.StartInfo.CreateNoWindow = true;
                     p.Start();

@@ -22,7 +22,7 @@ using ZALVOTRA.ViewModels;
 using ZALVOTRA.Views;
 using ZALVOTRA.Views.Dialog;
 using NngClient = Nng.NngClient;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using System.Reflection.Emit;
 using System.Windows.Markup;
 using Selbera.Log;

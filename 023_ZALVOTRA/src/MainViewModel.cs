@@ -7,6 +7,7 @@ using Newtonsoft.Json;
 using ZALVOTRA.Common;
 using ZALVOTRA.Helper;
 using ZALVOTRA.Models;
+using ZALVOTRA.Backup;
 using ZALVOTRA.MultiMessageBox;
 using ZALVOTRA.MultiMessageBox.ViewModels;
 using ZALVOTRA.MultiMessageBox.Views;
@@ -655,21 +656,21 @@ namespace ZALVOTRA
                             case ExtendInfoType.ChangeRate:
                                 switch (module.MeasureType)
                                 {
-                                    case ModuleType.None:
+                                    case ModuleType.Unkown:
                                         break;
                                     case ModuleType.Virtual:
                                         break;
-                                    case ModuleType.P:
+                                    case ModuleType.Pressure:
                                         tag = "PressureChangeRate";
                                         name = CombineMultiLanguage(new List<string> { resource["Rate"].ToString(), resource["Colon"].ToString() });
                                         fullName = CombineMultiLanguage(new List<string> { resource["Pressure"].ToString(), resource["Change"].ToString(), resource["Rate"].ToString() });
                                         break;
-                                    case ModuleType.T:
+                                    case ModuleType.Temperature:
                                         tag = "TemperatureChangeRate";
                                         name = CombineMultiLanguage(new List<string> { resource["Rate"].ToString(), resource["Colon"].ToString() });
                                         fullName = CombineMultiLanguage(new List<string> { resource["Temperature"].ToString(), resource["Change"].ToString(), resource["Rate"].ToString() });
                                         break;
-                                    case ModuleType.Hum:
+                                    case ModuleType.Humidity:
                                         tag = "HumidityChangeRate";
                                         name = CombineMultiLanguage(new List<string> { resource["Rate"].ToString(), resource["Colon"].ToString() });
                                         fullName = CombineMultiLanguage(new List<string> { resource["Humidity"].ToString(), resource["Change"].ToString(), resource["Rate"].ToString() });
@@ -697,7 +698,7 @@ namespace ZALVOTRA
                                 fullName = resource["Avg"].ToString();
                                 SortIndex = 3;
                                 break;
-                            case ExtendInfoType.Peel:
+                            case ExtendInfoType.Tare:
                                 tag = "Peel";
                                 name = CombineMultiLanguage(new List<string> { resource["Peel"].ToString(), resource["Colon"].ToString() });
                                 fullName = resource["Peel"].ToString();
@@ -826,6 +827,8 @@ namespace ZALVOTRA
                     {
                         if ((liveData.Name == "CH1" && IsShowCH1) || (liveData.Name == "CH2" && IsShowCH2) || (liveData.Name == "CH3" && IsShowCH3) || (liveData.Name == "CH4" && IsShowCH4) || (liveData.Name == "CH5" && IsShowCH5) || (liveData.Name == "Virtual" && IsShowCHVirtual))
                         {
+                            // A card of another module under this channel name is replaced, not looked up again.
+                            ModuleInfoList.Remove(ModuleInfoList.FirstOrDefault(o => o.ChannelName == liveData.Name));
                             ModuleOnOrOff(liveData);
                         }
                     }
@@ -882,11 +885,11 @@ namespace ZALVOTRA
             
             switch (module.MType)
             {
-                case ModuleType.None:
+                case ModuleType.Unkown:
                     break;
                 case ModuleType.Virtual:
                     break;
-                case ModuleType.P:
+                case ModuleType.Pressure:
                     moduleInfo.IsPModule = true;
                     if (module.Name == "CH1")
                     {
@@ -935,8 +938,8 @@ namespace ZALVOTRA
                         moduleInfo.IsShowExtendInfos = true;
                     }
                     break;
-                case ModuleType.T:
-                case ModuleType.Hum:
+                case ModuleType.Temperature:
+                case ModuleType.Humidity:
                     moduleInfo.IsPModule = false;
                     if (module.Name == "CH1")
                     {
@@ -984,8 +987,7 @@ namespace ZALVOTRA
 
         /// <summary>
         /// When connected, the dialog gets a deep copy of the cards so its edits do not touch the
-        /// live list. When not connected, it gets the first five live cards themselves, which
-        /// requires at least five entries or indexing throws ArgumentOutOfRangeException.
+        /// live list. When not connected, it gets the live cards themselves, at most five.
         /// </summary>
         public override void SystemSettings()
         {
@@ -998,11 +1000,7 @@ namespace ZALVOTRA
             }
             else
             {
-                modules.Add(ModuleInfoList[0]);
-                modules.Add(ModuleInfoList[1]);
-                modules.Add(ModuleInfoList[2]);
-                modules.Add(ModuleInfoList[3]);
-                modules.Add(ModuleInfoList[4]);
+                modules.AddRange(ModuleInfoList.Take(5));
             }
 
             // If no card Id contains "Virtual", the virtual channel is added from the live list.
@@ -1034,11 +1032,7 @@ namespace ZALVOTRA
             }
             else
             {
-                modules.Add(ModuleInfoList[0]);
-                modules.Add(ModuleInfoList[1]);
-                modules.Add(ModuleInfoList[2]);
-                modules.Add(ModuleInfoList[3]);
-                modules.Add(ModuleInfoList[4]);
+                modules.AddRange(ModuleInfoList.Take(5));
             }
             if (modules.FindIndex(o => o.Id.Contains(ChannelName.Virtual.ToString())) == -1)
             {
@@ -1101,7 +1095,7 @@ namespace ZALVOTRA
             nng.Parameters.Add("Id", moduleInfo.Id);
             // Blocks the caller until the reply arrives. A rejected reset plays the error sound
             // and shows a modal tip.
-            var zeroresult = NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.ResetZero, nng);
+            var zeroresult = NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.SetZeroByModuleId, nng);
             var zeroinfo= zeroresult.GetNngModel<NngReplyMsg>();
             if (!zeroinfo.IsOK)
             {
@@ -1131,16 +1125,16 @@ namespace ZALVOTRA
         private void SelectUnit(int param)
         {
             bool isCustomUnitButtonVisible = false;
-            MethodName reqUnitCommand = MethodName.ModuleSwitchPressureUnit;
+            MethodName reqUnitCommand = MethodName.GetPUnitsByModuleId;
             var module = ModuleInfoList.FirstOrDefault(m => m.ModuleId == param);
-            if (module.MeasureType == ModuleType.P)
+            if (module.MeasureType == ModuleType.Pressure)
             {
-                reqUnitCommand = MethodName.ModuleSwitchPressureUnit;
+                reqUnitCommand = MethodName.GetPUnitsByModuleId;
                 isCustomUnitButtonVisible = true;
             }
-            else if (module.MeasureType == ModuleType.T)
+            else if (module.MeasureType == ModuleType.Temperature)
             {
-                reqUnitCommand = MethodName.ModuleSwitchTemperatureUnit;
+                reqUnitCommand = MethodName.GetTUnitsByModuleId;
             }
             else
             {
@@ -1166,12 +1160,12 @@ namespace ZALVOTRA
                 // Read-modify-write: the module's current settings are fetched, only the unit of
                 // the currently selected functional item is changed, and everything else is sent
                 // back as it was read.
-                var result1 = NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.GetModuleInfo, sendParam);
+                var result1 = NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.GetModuleByModuleId, sendParam);
                 var moduleInfo = result1.GetNngModel<NngModuleInfo>();
                 moduleInfo.Channel.FunctionalItems[moduleInfo.Channel.selectIndex].Range.UnitId = module.UnitId;
                 moduleInfo.Channel.FunctionalItems[moduleInfo.Channel.selectIndex].Range.Unit = module.MeasureUnit;
                 moduleInfo.ModuleSettingType = NngModuleSettingType.Unit;
-                var result2 = NngClient.Entity.ReqSendAndyRecv<NngModuleInfo>(MethodName.ChangeModuleSetting, moduleInfo);
+                var result2 = NngClient.Entity.ReqSendAndyRecv<NngModuleInfo>(MethodName.SetModuleInfo, moduleInfo);
                 var nngResult = result2.GetNngModel<NngModuleInfo>();
                 if (!nngResult.IsOK)
                 {
@@ -1201,7 +1195,7 @@ namespace ZALVOTRA
                 NngSetUpParameters param = new NngSetUpParameters();
                 param.Parameters.Add("Id", moduleInfo.Id);
                 param.Parameters.Add("SelectIndex", selectIndex.ToString());
-                NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.ModuleChangeRangeIndex, param);
+                NngClient.Entity.ReqSendAndyRecv<NngSetUpParameters>(MethodName.SetFunctionItemIndex, param);
             }
         }
 
@@ -1232,20 +1226,20 @@ namespace ZALVOTRA
                 {
                     case NngModuleSettingType.None:
                         break;
-                    case NngModuleSettingType.Pressure:
+                    case NngModuleSettingType.Ptype:
                         module.Channel.FunctionalItems[module.Channel.selectIndex].Range.PType = (NngPressureType)moduleInfo.PressureType;
                         break;
                     case NngModuleSettingType.Unit:
                         module.Channel.FunctionalItems[module.Channel.selectIndex].Range.UnitId = moduleInfo.UnitId;
                         module.Channel.FunctionalItems[module.Channel.selectIndex].Range.Unit = moduleInfo.MeasureUnit;
                         break;
-                    case NngModuleSettingType.Resolving:
+                    case NngModuleSettingType.Resolution:
                         // The text fields hold a number followed by a unit, and the unit is
                         // stripped before parsing. Text that still does not parse throws
                         // FormatException.
                         module.Channel.FunctionalItems[module.Channel.selectIndex].Range.Digits = int.Parse(moduleInfo.CurrentResolving);
                         break;
-                    case NngModuleSettingType.Rate:
+                    case NngModuleSettingType.ReadingRate:
                         module.Channel.ModuleParameters.ReadRate = int.Parse(moduleInfo.Rate);
                         break;
                     case NngModuleSettingType.Stability:
@@ -1266,7 +1260,7 @@ namespace ZALVOTRA
                         if (moduleInfo.Filtering.CurrentFilteringType == FilteringType.FirstOrderFiltering)
                             module.Channel.ModuleParameters.Filter.FilterType = NngFilterType.FirstOrderFilter;
                         else if (moduleInfo.Filtering.CurrentFilteringType == FilteringType.AverageFiltering)
-                            module.Channel.ModuleParameters.Filter.FilterType = NngFilterType.MA;
+                            module.Channel.ModuleParameters.Filter.FilterType = NngFilterType.Average;
                         module.Channel.ModuleParameters.Filter.FirstOrderFilterFactor = double.Parse(moduleInfo.Filtering.FilterCoefficient);
                         module.Channel.ModuleParameters.Filter.FilterTime = int.Parse(moduleInfo.Filtering.FilterSamplingTime.Replace("s","").Trim());
                         break;
@@ -1289,7 +1283,7 @@ namespace ZALVOTRA
                         module.Channel.ModuleParameters.HeightCorrection.Temperature = double.Parse(moduleInfo.HeadHeightCorrection.Temperature.Replace(moduleInfo.HeadHeightCorrection.TemperatureUnit,"").Trim());
                         break;
                 }
-                var result = NngClient.Entity.ReqSendAndyRecv<NngModuleInfo>(MethodName.ChangeModuleSetting, module);
+                var result = NngClient.Entity.ReqSendAndyRecv<NngModuleInfo>(MethodName.SetModuleInfo, module);
                 var nngResult = result.GetNngModel<NngModuleInfo>();
                 if (!nngResult.IsOK)
                 {
@@ -1534,7 +1528,7 @@ namespace ZALVOTRA
             {
                 NngInteractiveFramework.NngModelDefine.Entity.IsScreenLock = controlCenterVM.IsLockScreen;
                 if (NngClient.Entity.IsInitialize)
-                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.ScreenLock, new NngScreenLock() { IsLocked = controlCenterVM.IsLockScreen });
+                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.SetScreenLock, new NngScreenLock() { IsLocked = controlCenterVM.IsLockScreen });
                 if (IsLockScreen == false && lockscreenVM == null && controlCenterVM.IsLockScreen == true)
                 {
                     IsLockScreen = controlCenterVM.IsLockScreen;
@@ -1547,7 +1541,7 @@ namespace ZALVOTRA
                         if ((bool)result2)
                         {
                             if (NngClient.Entity.IsInitialize)
-                                NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.ScreenLock, new NngScreenLock() { IsLocked = false });
+                                NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.SetScreenLock, new NngScreenLock() { IsLocked = false });
                             IsLockScreen = false;
                             lockscreenVM = null;
                         }
@@ -1593,7 +1587,7 @@ namespace ZALVOTRA
             if ((bool)result2)
             {
                 if (NngClient.Entity.IsInitialize)
-                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.ScreenLock, new NngScreenLock() { IsLocked = false });
+                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.SetScreenLock, new NngScreenLock() { IsLocked = false });
                 IsLockScreen = false;
                 lockscreenVM = null;
             }
@@ -1608,7 +1602,7 @@ namespace ZALVOTRA
             if ((bool)result2)
             {
                 if (NngClient.Entity.IsInitialize)
-                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.ScreenLock, new NngScreenLock() { IsLocked = false });
+                    NngClient.Entity.ReqSendAndyRecv<NngScreenLock>(MethodName.SetScreenLock, new NngScreenLock() { IsLocked = false });
                 IsLockScreen = false;
                 lockscreenVM = null;
             }

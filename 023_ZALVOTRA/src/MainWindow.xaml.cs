@@ -5,6 +5,7 @@ using System.Windows;
 using System.Windows.Controls;
 using System.Windows.Input;
 using System.Windows.Interop;
+using Obdalio.OS.Native;
 using PrinoTo.Framework;
 using PrinoTo.Framework.AppServices;
 using PrinoTo.Framework.Helper;

@@ -9,6 +9,7 @@ using PrinoTo.Windows.Interfaces;
 using PrinoTo.Core.Helpers;
 using ZALVOTRA.UI.Helper;
 using System.Threading;
+using Obdalio.OS;
 
 namespace ZALVOTRA
 {
@@ -67,7 +68,7 @@ namespace ZALVOTRA
 
         private static void CurrentDomain_UnhandledException(object sender, UnhandledExceptionEventArgs e)
         {
-            LogHelper.Fatal(e);
+            LogHelper.Fatal((Exception)e.ExceptionObject);
         }
 
         private static void TaskScheduler_UnobservedTaskException(object sender, System.Threading.Tasks.UnobservedTaskExceptionEventArgs e)

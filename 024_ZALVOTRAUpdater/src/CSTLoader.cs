@@ -44,7 +44,7 @@ namespace ZALVOTRA.Updater
             var now = DateTime.Now;
             if (!this._Client.IsOpen)
             {
-                this._Client = new XSerialClient(this._Client.Client.PortName, 115200, Parity.None, 8, StopBits.Two);
+                this._Client.Client.BaudRate = 115200;
                 this._Client.Connect();
             }
             while (true)

@@ -189,8 +189,7 @@ namespace ZALVOTRA.Updater
         {
             if (!this._ComClient.IsOpen)
             {
-                this._ComClient = new XSerialClient(_ComClient.Client.PortName, LoaderInitialBaudRate, Parity.None, 8, StopBits.Two);
-                Dispatcher = new CSTLoaderV2Dispatcher(_ComClient);
+                this._ComClient.Client.BaudRate = LoaderInitialBaudRate;
                 Dispatcher.Client.Connect();
             }
             // The rate is sent as a big-endian 32-bit int. For example, 115200 becomes 00 01 C2
@@ -204,11 +203,9 @@ namespace ZALVOTRA.Updater
             // rate. Both sides have to end up at the same rate or later commands will get no
             // answer.
             System.Threading.Thread.Sleep(200);
-            // Replaces the client and dispatcher, so any other holder of the old client or
-            // dispatcher is left with a closed port. The new dispatcher also gets no
-            // DefaultPolicy.
-            this._ComClient = new XSerialClient(_ComClient.Client.PortName, baudRate, Parity.None, 8, StopBits.Two);
-            Dispatcher = new CSTLoaderV2Dispatcher(_ComClient);
+            // Reopens the one shared client at the new rate, so the upgrader's Close closes the
+            // real port and the dispatcher keeps its DefaultPolicy.
+            this._ComClient.Client.BaudRate = baudRate;
             Dispatcher.Client.Connect();
             return true;
         }
@@ -296,8 +293,7 @@ namespace ZALVOTRA.Updater
                 try
                 {
                     LogHelper.Logger.Info("!this.Dispatcher.Client.IsOpen");
-                    this._ComClient = new XSerialClient(_ComClient.Client.PortName, LoaderInitialBaudRate, Parity.None, 8, StopBits.Two);
-                    Dispatcher = new CSTLoaderV2Dispatcher(_ComClient);
+                    this._ComClient.Client.BaudRate = LoaderInitialBaudRate;
                     Dispatcher.Client.Connect();
                 }
                 catch (Exception ex)

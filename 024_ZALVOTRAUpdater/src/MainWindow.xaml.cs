@@ -16,7 +16,7 @@ namespace ZALVOTRA.Updater
     /// <summary>
     /// MainWindow.xaml 的交互逻辑
     /// </summary>
-    public partial class MainWindow : UI.MaterialDesignDialogHostWindow
+    public partial class MainWindow : PrinoTo.Framework.MaterialDesignDialogHostWindow
     {
         private const string _updateSuccessStr = "√";
         private const string _updateFailStr = "×";
@@ -135,10 +135,10 @@ namespace ZALVOTRA.Updater
             {
                 // If the direct kill reports false, a notification-based kill is tried. Any
                 // exception is logged and the update goes ahead anyway.
-                bool killRes = UpgradeHelper.KillLoadingProgram();
+                bool killRes = ShutdownTool.ShutdownToolHelper.KillLoadingProgram();
                 if (!killRes)
                 {
-                    bool killLoadRes = UpgradeHelper.KillLoadingProgramWithNotify();// 使用消息通知的方式结束程序
+                    bool killLoadRes = ShutdownTool.ShutdownToolHelper.KillLoadingProgramWithNotify();// 使用消息通知的方式结束程序
                     if (killLoadRes) LogHelper.Info("already kill main with Notify");
                 }
             }

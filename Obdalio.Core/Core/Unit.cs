@@ -51,11 +51,16 @@ namespace Obdalio.Core
 
     public static class Units
     {
-        private static readonly ConcurrentDictionary<int, Unit> _Registry = new ConcurrentDictionary<int, Unit>();
+        // Kept in a class of its own: the unit classes register while Units is still being
+        // initialized (Mono runs them before Units' own field initializers).
+        private static class Registry
+        {
+            internal static readonly ConcurrentDictionary<int, Unit> Items = new ConcurrentDictionary<int, Unit>();
+        }
 
-        internal static void Register(Unit unit) => _Registry[unit.Id] = unit;
+        internal static void Register(Unit unit) => Registry.Items[unit.Id] = unit;
 
-        internal static void Unregister(Unit unit) => _Registry.TryRemove(unit.Id, out _);
+        internal static void Unregister(Unit unit) => Registry.Items.TryRemove(unit.Id, out _);
 
         static Units()
         {
@@ -68,7 +73,7 @@ namespace Obdalio.Core
 
         public static Unit GetUnitById(int id)
         {
-            _Registry.TryGetValue(id, out var unit);
+            Registry.Items.TryGetValue(id, out var unit);
             return unit;
         }
 

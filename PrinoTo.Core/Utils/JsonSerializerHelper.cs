@@ -9,11 +9,6 @@ namespace PrinoTo.Utils
             return JsonConvert.SerializeObject(value);
         }
 
-        public static T DeserializeFromString<T>(string json)
-        {
-            return JsonConvert.DeserializeObject<T>(json);
-        }
-
         public static byte[] Serialize(object value)
         {
             return System.Text.Encoding.UTF8.GetBytes(SerializeToString(value));
@@ -21,7 +16,7 @@ namespace PrinoTo.Utils
 
         public static T Deserialize<T>(string json)
         {
-            return DeserializeFromString<T>(json);
+            return JsonConvert.DeserializeObject<T>(json);
         }
     }
 }

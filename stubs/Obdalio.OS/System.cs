@@ -1,6 +1,6 @@
 // Stand-in for the rest of the Windows OS layer the backend calls: buzzer (prompt and over-range alarm
 // switches), system volume (kept in memory),
-// the local clock (SetLocalTime keeps the requested time but does not change this machine's clock),
+// the local clock (SetLocalTime reports success but does not change this machine's clock),
 // USB storage events (never raised), the monitor count, the serial port list (the port named by the
 // ZALVOTRA_RS232_PORT setting, e.g. a socat pseudo-terminal, else this machine's ports; named as Windows
 // lists them: "<name> (<port>)"), and the IPC-machine check.
@@ -73,8 +73,6 @@ namespace Obdalio.OS
 
     public static class TimeUtil
     {
-        public static DateTime? LastSetLocalTime { get; private set; }
-
         public static SystemTime DateTime2SystemTime(DateTime t)
         {
             return new SystemTime
@@ -89,11 +87,7 @@ namespace Obdalio.OS
             return new DateTime(t.year, t.month, t.day, t.hour, t.minute, t.second, t.milliseconds);
         }
 
-        public static bool SetLocalTime(SystemTime t)
-        {
-            LastSetLocalTime = SystemTime2DateTime(t);
-            return true;
-        }
+        public static bool SetLocalTime(SystemTime t) => true;
     }
 }
 

@@ -1,6 +1,6 @@
 // Stand-in for Obdalio.Platform.Aaeon (the instrument board's backlight, battery, DIO lines and power
-// button, power timers). This machine has no such board: values are kept in memory, the battery reports "not present",
-// the adapter reports "online", and the board events are never raised.
+// button, power timers). This machine has no such board: only the backlight level is kept in memory, the battery
+// reports "not present", the adapter reports "online", the timers never run, and the board events are never raised.
 using System;
 
 namespace Obdalio.Platform.Aaeon
@@ -15,15 +15,7 @@ namespace Obdalio.Platform.Aaeon
 
     public static class DIO
     {
-        private static readonly DIOLevel[] Levels = new DIOLevel[16];
-
-        public static DIOLevel GetLevel(int index) => Levels[index];
-
-        public static bool SetLevel(int index, DIOLevel level)
-        {
-            Levels[index] = level;
-            return true;
-        }
+        public static bool SetLevel(int index, DIOLevel level) => true;
     }
 
     public static class DIOs_T4P
@@ -38,11 +30,20 @@ namespace Obdalio.Platform.Aaeon
 
         public static void OpenBatteryPowerSupply() => IsBatteryPowerSupply = true;
         public static void CloseBatteryPowerSupply() => IsBatteryPowerSupply = false;
+
+        public static void StartRunning() { }
+        public static void StopRunning() { }
     }
 
     public static class Backlight
     {
-        public static int Brightness { get; private set; } = 100;
+        private static int Brightness = 100;
+
+        public static bool GetBrightness(out int percent)
+        {
+            percent = Brightness;
+            return true;
+        }
 
         public static bool SetBrightness(int percent)
         {
@@ -71,30 +72,25 @@ namespace Obdalio.Platform.Aaeon
         public static int AtRateTimeToEmpty => 0;
         public static int RemaiChargingTime => 0;
         public static int RemaiChargingTime_0x05 => 0;
+
+        public static void StartRunning() { }
+        public static void StopRunning() { }
     }
 }
 
 namespace Obdalio.Platform.Aaeon.Power
 {
     /// <summary>
-    /// Stand-in for the board's power timers (backlight off, sleep, power off): keeps the seconds,
-    /// never enters those states.
+    /// Stand-in for the board's power timers (backlight off, sleep, power off): never enters those states.
     /// </summary>
     public class PowerManager
     {
         public static PowerManager Instance { get; } = new PowerManager();
 
-        public int BacklightOffSeconds { get; private set; }
-        public int SleepSeconds { get; private set; }
-        public int PowerOffSeconds { get; private set; }
-        public bool IsBackgroudTaskRunning { get; private set; } = true;
+        public void Start() { }
+        public void Stop() { }
 
-        public void SetPowerManagerInfoSeconds(int backlightOffSeconds, int sleepSeconds, int powerOffSeconds)
-        {
-            BacklightOffSeconds = backlightOffSeconds;
-            SleepSeconds = sleepSeconds;
-            PowerOffSeconds = powerOffSeconds;
-        }
+        public void SetPowerManagerInfoSeconds(int backlightOffSeconds, int sleepSeconds, int powerOffSeconds) { }
 
         public void GetPowerManagerInfoState(out bool isInBacklightOffState, out bool isInAutoSleepState, out bool isInAutoPowerOffState)
         {
@@ -103,7 +99,7 @@ namespace Obdalio.Platform.Aaeon.Power
             isInAutoPowerOffState = false;
         }
 
-        public void SetIsBackgroudTaskRunning(bool running) => IsBackgroudTaskRunning = running;
+        public void SetIsBackgroudTaskRunning(bool running) { }
 
         public void StopAutoPowerOff() { }
     }

@@ -6,18 +6,8 @@ namespace Obdalio.Platform.Aaeon
 {
     public static class EApi
     {
-        public static bool IsInitialized { get; private set; }
+        public static EApiStatus EApiLibInitialize(bool force) => EApiStatus.Success;
 
-        public static EApiStatus EApiLibInitialize(bool force)
-        {
-            IsInitialized = true;
-            return EApiStatus.Success;
-        }
-
-        public static EApiStatus EApiLibUnInitialize()
-        {
-            IsInitialized = false;
-            return EApiStatus.Success;
-        }
+        public static EApiStatus EApiLibUnInitialize() => EApiStatus.Success;
     }
 }

@@ -1,13 +1,11 @@
 // Stand-in for Obdalio.Platform.Aaeon.HWMonitor, the board's hardware monitor (temperatures, voltages). No board
-// here: it only records whether it was started.
+// here: starting and stopping do nothing.
 namespace Obdalio.Platform.Aaeon
 {
     public static class HWMonitor
     {
-        public static bool IsRunning { get; private set; }
+        public static void Start() { }
 
-        public static void Start() => IsRunning = true;
-
-        public static void Stop() => IsRunning = false;
+        public static void Stop() { }
     }
 }

@@ -3,8 +3,7 @@ using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
 using Xunit;
-using ZALVOTRA.BLL.Nng;
-using ZALVOTRA.BLL.NngManeger;
+using ZALVOTRA.BLL;
 using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.NngComm.Protocols;
@@ -12,8 +11,8 @@ using ZALVOTRA.NngComm.Protocols;
 namespace Backend.Tests
 {
     /// <summary>
-    /// One backend per test run (the handler tables can be filled once): config under a temporary
-    /// folder, Rep on 6061, system topics on 6002, requests from a Req on 127.0.0.1.
+    /// One backend per test run, started by the host's own Main (the handler tables can be filled once):
+    /// config under a temporary folder, Rep on 6061, live data on 6001, system topics on 6002, clients on 127.0.0.1.
     /// </summary>
     public static class Backend
     {
@@ -35,10 +34,8 @@ namespace Backend.Tests
                 ConfigDefine.ConfigPath_Current_User_Custom = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Custom);
 
                 Environment.SetEnvironmentVariable("ZALVOTRA_RS232_PORT", "/dev/ttyTEST0");
-                NngMgr.InitCommands();
-                NngService.Entity.Start();
-                NngMgr.InitHWNngMsg();
-                Task.Run(() => NngService.Entity.Run());
+                // Main runs until the process ends; one that fails at start (e.g. a port in use) throws here.
+                Task.Run(() => Program.Main(Array.Empty<string>())).Wait(3000);
                 started = true;
             }
         }
@@ -52,7 +49,7 @@ namespace Backend.Tests
             var req = new Req();
             try
             {
-                NngFunction.Check(req.ReqDial("tcp://127.0.0.1:6061"));
+                Dial(() => req.ReqDial("tcp://127.0.0.1:6061"));
                 req.SetRecvOutTime(5000);
                 NngFunction.Check(req.ReqSend(name, model, type));
                 NngCommMsg reply = null;
@@ -71,28 +68,46 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Waits for the first message on a system topic that satisfies the condition.
+        /// Dials, retrying while the backend is still starting.
         /// </summary>
-        public static T WaitSystemTopic<T>(Topic topic, Func<T, bool> condition, int timeoutMs = 8000) where T : class, new()
+        private static void Dial(Func<int> dial)
+        {
+            var end = DateTime.Now.AddSeconds(10);
+            int result;
+            while ((result = dial()) != 0 && DateTime.Now < end)
+                Thread.Sleep(100);
+            NngFunction.Check(result);
+        }
+
+        /// <summary>
+        /// Waits for the first message on a topic (port 6001: module topics, 6002: system topics) that satisfies the condition.
+        /// </summary>
+        public static T WaitTopic<T>(int port, Topic topic, Func<T, bool> condition, int timeoutMs = 8000) where T : class, new()
         {
             Start();
             var sub = new Sub();
+            var closed = false;
             try
             {
                 sub.Subscribe(topic.ToString());
-                NngFunction.Check(sub.SubDial("tcp://127.0.0.1:6002"));
-                var end = DateTime.Now.AddMilliseconds(timeoutMs);
-                while (DateTime.Now < end)
+                Dial(() => sub.SubDial("tcp://127.0.0.1:" + port));
+                // The receive blocks; closing the socket at the time-out ends it.
+                var wait = Task.Run(() =>
                 {
-                    NngPubSubCommMsg msg = null;
-                    if (sub.SubRecv(ref msg) != 0) continue;
-                    var model = msg.GetNngModel<T>();
-                    if (condition(model)) return model;
-                }
-                return null;
+                    while (!closed)
+                    {
+                        NngPubSubCommMsg msg = null;
+                        if (sub.SubRecv(ref msg) != 0) continue;
+                        var model = msg.GetNngModel<T>();
+                        if (condition(model)) return model;
+                    }
+                    return null;
+                });
+                return wait.Wait(timeoutMs) ? wait.Result : null;
             }
             finally
             {
+                closed = true;
                 sub.Close();
             }
         }

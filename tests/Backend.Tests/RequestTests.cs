@@ -1,9 +1,11 @@
 using System;
+using System.Collections.Generic;
 using System.Linq;
 using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;
 using ZALVOTRA.NngComm.BusinessModel.ConfigBackup;
+using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
 
@@ -70,7 +72,7 @@ namespace Backend.Tests
             Assert.True(set.IsOK, set.Msg);
             Assert.Equal(19200, Backend.Request<string, NngRS232>(MethodName.GetRS232, string.Empty).BaudRate);
 
-            var published = Backend.WaitSystemTopic<NngRS232>(Topic.SystemRS232INfo, o => o.BaudRate == 19200);
+            var published = Backend.WaitTopic<NngRS232>(6002, Topic.SystemRS232INfo, o => o.BaudRate == 19200);
             Assert.NotNull(published);
             Assert.Equal("/dev/ttyTEST0", published.PortName);
             Assert.Equal(2, published.COMStopBits);
@@ -85,7 +87,7 @@ namespace Backend.Tests
             var set = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " Paros 745 ", EnableSetting = true, Address = "07" });
             Assert.True(set.IsOK, set.Msg);
             Assert.True(Backend.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "Paros 745").IsSelected);
-            var published = Backend.WaitSystemTopic<NngProtocolInfo>(Topic.SystemProtocolINfo, o => o.Name == "Paros 745");
+            var published = Backend.WaitTopic<NngProtocolInfo>(6002, Topic.SystemProtocolINfo, o => o.Name == "Paros 745");
             Assert.NotNull(published);
             Assert.Equal("07", published.Address);
             Assert.EndsWith("Paros745.dll", published.DllPath);
@@ -105,6 +107,45 @@ namespace Backend.Tests
             var restore = Backend.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigRestore, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
             Assert.True(restore.IsOK, restore.Msg);
             Assert.Equal(30, UserConfigManager.GetPersonalizationConfig().VolumeValue);
+        }
+
+        private static double Absolute_kPa(NngLiveData data) => data.Value + (data.PType == NngPressureType.G ? 100 : 0);
+
+        private static NngModuleInfo SetVirtualAverage(params ChannelName[] channels)
+        {
+            return Backend.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, new NngModuleInfo
+            {
+                Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualCHCalculate, CalculateType = VirtualCHCalculateType.Average,
+                InvolvedAverageChannels = channels.ToList(), InvolvedDiffChannels = channels.ToList(),
+                Channel = new ModuleChannel { FunctionalItems = { new ModuleFunctionalItem { Range = new NngModuleRange { URV = 100 } } } },
+            });
+        }
+
+        [Fact]
+        public void LiveData_CarriesEverySlot_AndTheVirtualChannelAveragesInAbsolutePressure()
+        {
+            // kPa throughout; the standard atmosphere (100 kPa) turns gauge into absolute.
+            var data = Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && o[1].IsOnline && !double.IsNaN(o[5].Value));
+            Assert.NotNull(data);
+            Assert.Equal(new[] { "CH1", "CH2", "CH3", "CH4", "CH5", "Virtual" }, data.Select(o => o.Name));
+            Assert.InRange(data[0].Value, 200, 300);
+            Assert.InRange(Absolute_kPa(data[5]), (Absolute_kPa(data[0]) + Absolute_kPa(data[1])) / 2 - 0.01, (Absolute_kPa(data[0]) + Absolute_kPa(data[1])) / 2 + 0.01);
+        }
+
+        [Fact]
+        public void LiveData_KeepsComingWhenTheVirtualChannelListIsEmpty()
+        {
+            Assert.NotNull(Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline));
+            try
+            {
+                Assert.True(SetVirtualAverage().IsOK);
+                var data = Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && double.IsNaN(o[5].Value));
+                Assert.NotNull(data);
+            }
+            finally
+            {
+                SetVirtualAverage(ChannelName.CH1, ChannelName.CH2);
+            }
         }
     }
 }

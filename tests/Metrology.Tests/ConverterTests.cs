@@ -1,3 +1,4 @@
+using System;
 using System.Collections.Generic;
 using PrinoTo.MetrologyBase.Conversions;
 using PrinoTo.MetrologyBase.Temperatures;
@@ -77,6 +78,16 @@ namespace Metrology.Tests
             var ntc = new NTC_Converter(1, "NTC", "NTC", 0, 0, null, -40, 125, TemperatureUnit.C, true, 1E-7, 10000, 25, 3950, null);
             Assert.Equal(33620.6, ntc.TtoE(0), 1);
             Assert.Equal(0, ntc.EtoT(ntc.TtoE(0)), 9);
+        }
+
+        [Fact]
+        public void NtcBySteinhartHart()
+        {
+            // 1/T = A + B·ln R + C·(ln R)³ with ln R = 8: 1E-3 + 2.5E-4·8 + 1E-7·512 = 3.0512E-3 /K.
+            var ntc = new NTC_ConverterBySteinhartHart(1, "SH", "SH", 0, 0, null, -40, 125, TemperatureUnit.C, true, 1E-7, 1E-3, 2.5E-4, 1E-7);
+            double kOhm = Math.Exp(8) / 1000;
+            Assert.Equal(1 / 3.0512E-3 - 273.15, ntc.EtoT(kOhm), 9);
+            Assert.Equal(kOhm, ntc.TtoE(ntc.EtoT(kOhm)), 9);
         }
 
         [Fact]

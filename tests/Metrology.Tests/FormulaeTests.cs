@@ -61,6 +61,31 @@ namespace Metrology.Tests
         }
 
         [Fact]
+        public void SprtFixedPointsTakeOutTheTriplePointDrift()
+        {
+            SPRT sprt = Thermometer();
+            // The triple point read 25.500 Ω before and 25.502 Ω after the fixed points, which were read with Rtp 25.501 Ω.
+            Func<double, PointValue> at = t => new PointValue(t, sprt.ConvertToElectrical(t) / 25.5 * 25.501);
+            PointValue[] all = { new PointValue(0.01, 25.500), at(FixedPoints.Sn_FP), at(FixedPoints.Zn_FP), at(FixedPoints.Hg_TP), at(FixedPoints.Ar_TP), new PointValue(0.01, 25.502) };
+            Assert.True(SPRTCoefficientCalculator.GetFixedCoefficients(all, new List<int> { 0, 5 }, new List<int> { 1, 2 }, new List<int> { 3, 4 }, SPRT_HR_Type.A8B8, SPRT_LR_Type.A4B4, out var paramDes, out _, out _));
+            Assert.Equal(-1.2E-4, paramDes.First(p => p.Description == "a8").ParamValue, 7);
+            Assert.Equal(-4E-6, paramDes.First(p => p.Description == "b4").ParamValue, 7);
+        }
+
+        [Fact]
+        public void SprtZeroPowerRemovesSelfHeating()
+        {
+            SPRT sprt = Thermometer();
+            // Self-heating raises the resistance by 1E-5 of it at 1 mA and by twice that at √2 mA (twice the power).
+            double[] t = { 0.01, FixedPoints.Sn_FP, FixedPoints.Zn_FP, FixedPoints.Hg_TP, FixedPoints.Ar_TP };
+            PointValue[] at1mA = t.Select(x => new PointValue(x, sprt.ConvertToElectrical(x) * (1 + 1E-5))).ToArray();
+            PointValue[] atRoot2mA = t.Select(x => new PointValue(x, sprt.ConvertToElectrical(x) * (1 + 2E-5))).ToArray();
+            Assert.True(SPRTCoefficientCalculator.GetZeroPowerFixedCoefficients(at1mA, atRoot2mA, new List<int> { 0 }, new List<int> { 1, 2 }, new List<int> { 3, 4 }, SPRT_HR_Type.A8B8, SPRT_LR_Type.A4B4, out var paramDes, out _, out var fitted));
+            Assert.Equal(-1.2E-4, paramDes.First(p => p.Description == "a8").ParamValue, 7);
+            Assert.Equal(100, fitted.ConvertToTemperature(sprt.ConvertToElectrical(100)), 4);
+        }
+
+        [Fact]
         public void SprtFitFailsWithTooFewPoints()
         {
             SPRT sprt = Thermometer();

@@ -94,11 +94,14 @@ namespace Metrology.Tests
         [Fact]
         public void CollectorBecomesStable()
         {
-            var collector = new DataCollector(0.1, 3, TimeSpan.FromMilliseconds(300));
+            // Four readings 400 ms apart fill the 1 s window; a gap would have to exceed the whole
+            // window before the collector starts over, and the count limit keeps all four.
+            var collector = new DataCollector(0.1, 4, TimeSpan.FromSeconds(1));
             foreach (double v in new[] { 1.00, 1.05, 1.02, 1.03 })
             {
+                if (v != 1.00)
+                    Thread.Sleep(400);
                 collector.Add(v);
-                Thread.Sleep(120);
             }
             Assert.True(collector.IsStable);
             Assert.Equal(0.05, collector.ActualFluctuateValue, 9);

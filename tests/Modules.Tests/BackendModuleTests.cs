@@ -120,5 +120,75 @@ namespace Modules.Tests
                 NextReading(service);
             }
         }
+
+        [Fact]
+        public void RemoteOnlineChannels_ListBothModulesAndTheirValues()
+        {
+            CH1();
+            Assert.Equal(new[] { "1", "2" }, Remote(NngMgr.GetOnlineChannel).ResponseData);
+            var values = Remote(NngMgr.GetOnlineChannelPV).ResponseData;
+            Assert.Equal(new[] { "1", "1133" }, new[] { values[0], values[2] });
+            Assert.InRange(double.Parse(values[1], System.Globalization.CultureInfo.InvariantCulture), 200, 300);
+            Assert.Equal(new[] { "1", "G", "2", "A" }, Remote(NngMgr.GetOnlineChannelType).ResponseData);
+        }
+
+        [Fact]
+        public void RemoteResolution_OnlyWithinTheRangeOptions()
+        {
+            CH1();
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelResolution, "1", "6").IsOK);
+                Assert.Equal(new[] { "1", "6" }, Remote(NngMgr.GetOnlineChannelResolution).ResponseData.Take(2));
+                Assert.False(Remote(NngMgr.SetOnlineChannelResolution, "1", "9").IsOK);
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelResolution, "1", "5");
+            }
+        }
+
+        [Fact]
+        public void RemoteFilterAndStability_AreReadBackAsSet()
+        {
+            var service = CH1();
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelFilter, "1", "1", "0", "0.5", "2").IsOK);
+                Assert.Equal(new[] { "1", "1", "0", "0.5", "2" }, Remote(NngMgr.GetOnlineChannelFilter).ResponseData.Take(5));
+                Assert.True(Remote(NngMgr.SetOnlineChannelStability, "1", "1", "0", "0.01", "0.5", "3").IsOK);
+                Assert.Equal(new[] { "1", "1", "0", "0.01", "0.5", "3" }, Remote(NngMgr.GetOnlineChannelStability).ResponseData.Take(6));
+                Assert.Equal(0.5, service.PModule.Channel.SelectedFunctionalItem.FuncMgr.configHelper.GetFilterConfig().FirstOrderFilterFactor);
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelFilter, "1", "0", "0", "0.3", "1");
+                Remote(NngMgr.SetOnlineChannelStability, "1", "0", "0", "0.01", "0", "10");
+            }
+        }
+
+        [Fact]
+        public void RemoteInfoAndSupplement_DescribeTheModule()
+        {
+            CH1();
+            Assert.Equal(new[] { "1", "SIM001G", "1.0.0.0", "PM@SIM001G", "1", "-100", "700", "1133", "0.02%FS" }, Remote(NngMgr.GetOnlineChannelInfo).ResponseData.Take(9));
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelSupplementConfig, "1", "2", "Average", "0").IsOK);
+                Assert.Equal(new[] { "1", "2", "0", "2" }, Remote(NngMgr.GetOnlineChannelSupplementConfig).ResponseData.Take(4));
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelSupplementConfig, "1", "0");
+            }
+        }
+
+        [Fact]
+        public void RemoteForward_GoesToTheModuleOfThatChannel()
+        {
+            CH1();
+            Assert.Equal(new[] { "RDD", "RDD" }, Remote(NngMgr.ForwardCommand, "RDD", "1").ResponseData);
+            Assert.False(Remote(NngMgr.ForwardCommand, "RDD", "7").IsOK);
+        }
     }
 }

@@ -5,6 +5,7 @@ using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.BusinessModel;
 using ZALVOTRA.NngComm.BusinessModel.Calibration;
+using ZALVOTRA.NngComm.BusinessModel.ConfigBackup;
 using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.SetUp;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
@@ -22,6 +23,23 @@ namespace UI.Tests
         {
             var infos = UiBackend.Request(MethodName.InitModules, new object()).GetNngModel<NngModuleInfos>();
             return infos.Infos.FirstOrDefault()?.Id ?? string.Empty;
+        }
+
+        /// <summary>
+        /// As SelectExtendInfoViewModel.Save sends it: every name of each offered type, "True" or "False".
+        /// </summary>
+        private static NngSetUpParameters ExtendInfoChoice(string id)
+        {
+            var para = Parameters("Id", id);
+            var shown = new[] { ExtendInfoType.Max, ExtendInfoType.Avg };
+            foreach (var type in new[] { ExtendInfoType.Max, ExtendInfoType.Min, ExtendInfoType.Avg, ExtendInfoType.ChangeRate, ExtendInfoType.Tare })
+            {
+                foreach (var name in Enum.GetNames(typeof(ExtendInfoType)).Where(n => Enum.Parse(typeof(ExtendInfoType), n).Equals(type)))
+                {
+                    para.Parameters[name] = shown.Contains(type).ToString();
+                }
+            }
+            return para;
         }
 
         private static NngSetUpParameters Parameters(params string[] pairs)
@@ -73,7 +91,7 @@ namespace UI.Tests
             module.ModuleSettingType = NngModuleSettingType.Unit;
             var language = UiBackend.Request(MethodName.GetSystemInitialization, new object()).GetNngModel<NngSystemInitialization>().SytemInfo.Languages.First();
             var timeZone = UiBackend.Request(MethodName.GetTimeZoneList, new object()).GetNngModel<NngTimeZoneList>();
-            var ethernet = UiBackend.Request(MethodName.GetEthernets, new object()).GetNngModel<NngEthernets>().Enthernets.First();
+            var ethernet = UiBackend.Request(MethodName.GetEthernets, new object()).GetNngModel<NngEthernets>().Enthernets.FirstOrDefault() ?? new NngEthernet { AdapterName = "eth0" };
             // This machine has no Wi-Fi adapter and its address is not changed (stand-ins): those
             // handlers answer with their own refusal.
             rows.AddRange(new[]
@@ -88,6 +106,12 @@ namespace UI.Tests
                 ("WifiList", MethodName.DeleteProfilePoint, Parameters("Name", "lab"), SerializeType.Json, typeof(NngReplyMsg), false),
                 ("EthernetSettings", MethodName.SetEthernetAsync, new NngSetEthernet { AdapterName = ethernet.AdapterName, IsSelectedDHCP = true }, SerializeType.Json, typeof(NngEthernet), false),
                 ("WifiAdvancedSetup", MethodName.SetWLANEthernet, new NngSetEthernet { AdapterName = "wlan0", IsSelectedDHCP = true }, SerializeType.Json, typeof(NngWifi), false),
+                ("SelectExtendInfo", MethodName.SetExtendInfo, ExtendInfoChoice(id), SerializeType.Json, typeof(NngReplyMsg), true),
+                ("OverpressureRecord", MethodName.GetOverPressureModuleList, new object(), SerializeType.Json, typeof(NngOverPressureModuleList), true),
+                ("OverpressureRecord", MethodName.GetOverPressureRecords, Parameters("Id", id), SerializeType.Json, typeof(NngOverPressureRecordList), true),
+                ("SysCalMultipointHistory", MethodName.ReadCalPointList, new NngModuleCalibration { Id = id, Role = NngCalibrationRole.User }, SerializeType.Json, typeof(NngCalPointList), true),
+                ("BackupRestore", MethodName.ConfigBackup, new NngConfigBackup { Name = "ui-export", Role = PasswordRole.User }, SerializeType.Json, typeof(NngConfigBackup), true),
+                ("BackupRestore", MethodName.ConfigRestore, new NngConfigBackup { Name = "ui-export", Role = PasswordRole.User }, SerializeType.Json, typeof(NngConfigBackup), true),
                 ("BootEntryManager", MethodName.RestartZALVOTRA, new object(), SerializeType.Json, typeof(NngReplyMsg), false),
             });
             return rows.Select(r => new object[] { r.Item1, r.Item2, r.Item3, r.Item4, r.Item5, r.Item6 });

@@ -6,7 +6,7 @@ using ZALVOTRA.Common;
 using Selbera.Log;
 using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.NngComm.BusinessModel.Module;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.NngComm.BusinessModel.Exam;
 using System.Windows;
 using PrinoTo.Framework;
@@ -45,28 +45,28 @@ namespace Nng
                 SystemReq.SetSendOutTime(1000);
                 SystemReq.SetRecvOutTime(-1);
 
-                // ModuleSub takes every topic, but ModuleSubExecute handles only LiveDataUpdata.
+                // ModuleSub takes every topic, but ModuleSubExecute handles only LiveData.
                 NngFunction.Check(ModuleSub.SubDial(ConfigDefine.ModuleSubTcpURI));
                 NngFunction.Check(ModuleSub.SubscribeAll());
 
                 // Only the topics subscribed here reach SystemSubExecute. A new case there needs a
                 // matching Subscribe call.
                 NngFunction.Check(SystemSub.SubDial(ConfigDefine.SystemSubTcpURI));
-                NngFunction.Check(SystemSub.Subscribe(Topic.Ethernet.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.EthernetIPAddressChanged.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.BatteryInfoUpdated.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.BatteryOnlineStatusChanged.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.WiFi.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.UsbStorageInserted.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.UsbStorageRemoved.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.PowerOff.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.DIO.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.StatusPowerOn.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.StatusPowerOff.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.DeviceStatus.ToString()));
-                NngFunction.Check(SystemSub.Subscribe(Topic.RS232.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubEthernet.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_NET_ETHERNET_UPDATED.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubBattery.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_BATTERY_STATE_CHANGED.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubWifi.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_USB_INSERTED.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_USB_REMOVED.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_POWER_UPDATE.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SystemPubLive.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_POWER_ON.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_POWER_OFF.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SYS_SYSTEM_INFO_UPDATED.ToString()));
+                NngFunction.Check(SystemSub.Subscribe(Topic.SystemRS232INfo.ToString()));
 
-                NngFunction.Check(ModuleSub.Subscribe(Topic.LiveDataUpdata.ToString()));
+                NngFunction.Check(ModuleSub.Subscribe(Topic.LiveData.ToString()));
 
                 // The receive loops start before the request socket is dialed, so events can
                 // arrive before requests can be sent.
@@ -129,12 +129,12 @@ namespace Nng
         /// <param name="msg"></param>
         private void ModuleSubExecute(NngPubSubCommMsg msg)
         {
-            // Topics other than LiveDataUpdata are dropped.
+            // Topics other than LiveData are dropped.
             Topic topic = msg.GetTopic();
 
             switch(topic)
             {
-                case Topic.LiveDataUpdata:
+                case Topic.LiveData:
                     LiveDataListRecv(msg);
                     break;
             }
@@ -191,47 +191,47 @@ namespace Nng
             // Topics not listed here are ignored.
             switch (msg.GetTopic())
             {
-                case Topic.Ethernet:
+                case Topic.SystemPubEthernet:
                     EthernetExecute(msg);
                     break;
-                case Topic.EthernetIPAddressChanged:
+                case Topic.SYS_NET_ETHERNET_UPDATED:
                     EthernetIPAddressChangedExecute(msg);
                     break;
-                case Topic.BatteryInfoUpdated:
+                case Topic.SystemPubBattery:
                     BatteryInfoUpdatedExecute(msg);
                     break;
-                case Topic.BatteryOnlineStatusChanged:
+                case Topic.SYS_BATTERY_STATE_CHANGED:
                     BatteryOnlineStatusChangedExecute(msg);
                     break;
-                case Topic.WiFi:
+                case Topic.SystemPubWifi:
                     WifiExecute(msg);
                     break;
-                case Topic.UsbStorageInserted:
+                case Topic.SYS_USB_INSERTED:
                     UsbStorageInsertedExecute(msg);
                     break;
-                case Topic.UsbStorageRemoved:
+                case Topic.SYS_USB_REMOVED:
                     UsbStorageRemovedExecute(msg);
                     break;
-                case Topic.PowerOff:
+                case Topic.SYS_POWER_UPDATE:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateNngPower(msg);
                     break;
-                case Topic.DIO:
+                case Topic.SystemPubLive:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateNngDIO(msg);
                     break;
                 // Order: DIO state is refreshed before the power-on handler runs.
-                case Topic.StatusPowerOn:
+                case Topic.SYS_POWER_ON:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateNngDIO(msg);
                     NngInteractiveFramework.NngModelDefine.Entity.PowerOnHandle();
                     break;
                 // Order: DIO state is refreshed before the power-off handler runs.
-                case Topic.StatusPowerOff:
+                case Topic.SYS_POWER_OFF:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateNngDIO(msg);
                     NngInteractiveFramework.NngModelDefine.Entity.PowerOffHandle();
                     break;
-                case Topic.DeviceStatus:
+                case Topic.SYS_SYSTEM_INFO_UPDATED:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateSystemInfoHandle(msg);
                     break;
-                case Topic.RS232:
+                case Topic.SystemRS232INfo:
                     NngInteractiveFramework.NngModelDefine.Entity.UpdateRS232(msg);
                     break;
             }
@@ -376,7 +376,7 @@ namespace Nng
             {
                 NngEthernets nngEthernetList = msg.GetNngModel<NngEthernets>();
 
-                // Unlike EthernetIPAddressChanged, this updates state without raising a change
+                // Unlike SYS_NET_ETHERNET_UPDATED, this updates state without raising a change
                 // handler.
                 NngInteractiveFramework.NngModelDefine.Entity.NngEthernetListEntity = nngEthernetList.Enthernets;
             }

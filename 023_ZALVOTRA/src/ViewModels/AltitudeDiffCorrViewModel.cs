@@ -5,7 +5,7 @@ using PrinoTo.Framework.MVVM;
 using PrinoTo.Utils;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.Windows.Mvvm;
-using Nng.NngClient;
+using static Nng.NngClient;
 using ZALVOTRA.Common;
 using ZALVOTRA.Helper;
 using ZALVOTRA.Models;
@@ -349,7 +349,7 @@ namespace ZALVOTRA.ViewModels
             headHeightCorrection.Pressure = moduleInfo.FilterValue;
             headHeightCorrection.PressureUnitID = moduleInfo.UnitId;
 
-            var msg = Entity.ReqSendAndyRecv<NngHeightCorrection>(MethodName.nmtEditHeightCorrection, headHeightCorrection, SerializeType.Json);
+            var msg = Entity.ReqSendAndyRecv<NngHeightCorrection>(MethodName.GetHeightCorrectionValue, headHeightCorrection, SerializeType.Json);
             var result = msg.GetNngModel<NngStringModel>();
             // With no reply text, the previous corrected value stays on screen.
             if (result != null && result.StringValue != null)

@@ -8,11 +8,12 @@ using PrinoTo.Utils;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.Windows.Mvvm;
 using Nng;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.Common;
 using ZALVOTRA.Helper;
 using ZALVOTRA.MasterStyle;
 using ZALVOTRA.Models;
+using LowPowerTimeMode = PrinoTo.Models.LowPowerTimeMode;
 using ZALVOTRA.NngComm.BusinessModel.Peripherals;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using System;
@@ -261,7 +262,7 @@ namespace ZALVOTRA.ViewModels
         }
         private void InitValue()
         {
-            var lowPower = NngClient.Entity.ReqSendAndyRecv(MethodName.sys_low_power_config_get).GetNngModel<NngLowPower>();
+            var lowPower = NngClient.Entity.ReqSendAndyRecv(MethodName.GetLowPower).GetNngModel<NngLowPower>();
             List<LowPowerTimeMode> autoBackLightList = GetAutoBackLightList();
             // Unknown second counts from the device fall back to the default entry rather than
             // adding a new option to the list.
@@ -366,7 +367,7 @@ namespace ZALVOTRA.ViewModels
                     model.AutoBacklightOffTimeSeconds = BackLightValue.ItemId;
                     model.AutoSleepTimeoutSeconds = DormancyValue.ItemId;
                     model.AutoPowerOffSeconds = ShutDownValue.ItemId;
-                    NngClient.Entity.ReqSendAndyRecv(MethodName.sys_low_power_config_set, model);
+                    NngClient.Entity.ReqSendAndyRecv(MethodName.SetLowPower, model);
                 }
             }
         }
@@ -387,7 +388,7 @@ namespace ZALVOTRA.ViewModels
                     model.AutoBacklightOffTimeSeconds = BackLightValue.ItemId;
                     model.AutoSleepTimeoutSeconds = DormancyValue.ItemId;
                     model.AutoPowerOffSeconds = ShutDownValue.ItemId;
-                    NngClient.Entity.ReqSendAndyRecv(MethodName.sys_low_power_config_set, model);
+                    NngClient.Entity.ReqSendAndyRecv(MethodName.SetLowPower, model);
                 }
             }
         }
@@ -408,7 +409,7 @@ namespace ZALVOTRA.ViewModels
                     model.AutoBacklightOffTimeSeconds = BackLightValue.ItemId;
                     model.AutoSleepTimeoutSeconds = DormancyValue.ItemId;
                     model.AutoPowerOffSeconds = ShutDownValue.ItemId;
-                    NngClient.Entity.ReqSendAndyRecv(MethodName.sys_low_power_config_set, model);
+                    NngClient.Entity.ReqSendAndyRecv(MethodName.SetLowPower, model);
                 }
             }
         }
@@ -561,7 +562,7 @@ namespace ZALVOTRA.ViewModels
         private bool SetBackLightBrightness(int value)
         {
             var model = new NngBright() { BrightValue = value };
-            var reply = NngClient.Entity.ReqSendAndyRecv(MethodName.sys_brightness_set, model)?.GetNngModel<NngBright>();
+            var reply = NngClient.Entity.ReqSendAndyRecv(MethodName.SetBright, model)?.GetNngModel<NngBright>();
             // True only when the device replied and reported success; a missing reply counts as
             // failure.
             return reply != null && reply.IsOK;
@@ -571,7 +572,7 @@ namespace ZALVOTRA.ViewModels
         /// </summary>
         private int GetBackLightBrightness()
         {
-            var reply = NngClient.Entity.ReqSendAndyRecv(MethodName.sys_brightness_get)?.GetNngModel<NngBright>();
+            var reply = NngClient.Entity.ReqSendAndyRecv(MethodName.GetBright)?.GetNngModel<NngBright>();
             // Returns 0 when the device gives no reply.
             return reply?.BrightValue ?? 0;
         }

@@ -1,8 +1,7 @@
 using ZALVOTRA.MasterStyle;
 using PrinoTo.NngComm;
 using ZALVOTRA.NngComm.CommMsg;
-using NngInteractiveFramework.NngModelDefine;
-using NngInteractiveFramework.NngModelDefine.Type;
+using static NngInteractiveFramework.NngModelDefine;
 using PrinoTo.Framework.MVVM;
 using System.Windows;
 using PrinoTo.NngComm.DTOs;

@@ -32,7 +32,6 @@ using MessageBox = System.Windows.MessageBox;
 using PrinoTo.Configuration;
 using PrinoTo.NngComm.Enums;
 using ZALVOTRA.NngComm.CommMsg;
-using Webservice = NngInteractiveFramework.NngModelDefine.Webservice;
 
 
 namespace ZALVOTRA.ViewModels
@@ -225,7 +224,7 @@ namespace ZALVOTRA.ViewModels
             // shutdown. The reply's content is not checked.
             if (SystemConfig.TargetHost == TargetHost.BCH90)
             {
-                NngClient.Entity.ReqSendAndyRecv(MethodName.ResetProcess, SerializeType.Proto)
+                NngClient.Entity.ReqSendAndyRecv(MethodName.RestartZALVOTRA, SerializeType.Json)
                     .GetNngModel<NngReplyMsg>();
             }
 

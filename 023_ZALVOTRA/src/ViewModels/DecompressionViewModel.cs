@@ -1,7 +1,7 @@
 using PrinoTo.Configuration;
 using PrinoTo.Framework;
 using PrinoTo.Models;
-using PrinoTo.Util;
+using PrinoTo.Utils;
 using PrinoTo.Windows.Module.Dialog;
 using PrinoTo.Windows.Mvvm;
 using Nng;
@@ -299,7 +299,7 @@ namespace ZALVOTRA.ViewModels
         {
             var version = "------";
             var _aboutDataInfo = new NngProductAbout();
-            var _reqMsg = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.MNG_hFIR_QRY, new object());
+            var _reqMsg = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetProductInfo, new object());
             if (_reqMsg != null)
             {
                 _aboutDataInfo = _reqMsg.GetNngModel<NngProductAbout>();
@@ -310,7 +310,7 @@ namespace ZALVOTRA.ViewModels
 
         private void SetModuleUpgradeInfo()
         {
-            var _reqMsg = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.COMM_MNG_VERSION_QUERY, new object());
+            var _reqMsg = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetModuleVersions, new object());
             var vsersions = _reqMsg.GetNngModel<NngModuleVsersions>();
             if (vsersions == null || !vsersions.IsOK) return;
             if (vsersions?.Modules?.Count > 0)

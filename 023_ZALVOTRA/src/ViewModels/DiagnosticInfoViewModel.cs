@@ -1,4 +1,5 @@
 using PrinoTo.Models;
+using PrinoTo.Configuration;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.Windows.Mvvm;
 using ZALVOTRA.Models;

@@ -3,7 +3,7 @@ using PrinoTo.Framework;
 using PrinoTo.Framework.MVVM;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.Windows.Mvvm;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.Helper;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using System;

@@ -22,7 +22,7 @@ using System.Threading.Tasks;
 using System.Windows.Interop;
 using PrinoTo.Windows.Interfaces;
 using PrinoTo.ModelsData;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 
 namespace ZALVOTRA.ViewModels
 {
@@ -224,7 +224,7 @@ namespace ZALVOTRA.ViewModels
                     // after the reply is read, so later requests on the client get that setting
                     // again.
                     Nng.NngClient.Entity.SetReqReceiveOutTime(15000);
-                    NngCommMsg rMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Set_Ethernet, msg);
+                    NngCommMsg rMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.SetEthernetAsync, msg);
                     var recvEthernet = rMsg.GetNngModel<NngEthernet>();
                     Nng.NngClient.Entity.SetReqReceiveOutTime(-1);
                     // On success the reply becomes the adapter model, so a later reload shows what

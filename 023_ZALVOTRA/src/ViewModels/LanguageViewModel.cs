@@ -7,7 +7,7 @@ using PrinoTo.Windows.Mvvm;
 using ZALVOTRA.MasterStyle;
 using PrinoTo.Windows.Interfaces;
 using System.Net.NetworkInformation;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.Helper;
 using Nng;
 using MethodName = ZALVOTRA.Common.MethodName;
@@ -62,7 +62,7 @@ namespace ZALVOTRA.ViewModels
                 {
                     NngLanguage nngLanguage = new NngLanguage() { Language = obj.Code };
                     // This request is serialized as JSON.
-                    NngCommMsg nngMsg = NngClient.Entity.ReqSendAndyRecv<NngLanguage>(MethodName.ChangeLanguage, nngLanguage,ZALVOTRA.Common.SerializeType.NSerializedJSON);
+                    NngCommMsg nngMsg = NngClient.Entity.ReqSendAndyRecv<NngLanguage>(MethodName.SetSystemLanguage, nngLanguage,ZALVOTRA.Common.SerializeType.Json);
                     NngReplyMsg rsp = nngMsg.GetNngModel<NngReplyMsg>();
                     if (!rsp.IsOK)
                     {

@@ -2,7 +2,6 @@ using PrinoTo.Configuration;
 using PrinoTo.Framework;
 using PrinoTo.Framework.MVVM;
 using PrinoTo.Localization;
-using PrinoTo.Models;
 using PrinoTo.Models.LogModels;
 using PrinoTo.Resources.LanguageResources;
 using PrinoTo.Windows.Interfaces;
@@ -22,7 +21,7 @@ using System.Windows.Controls;
 using PrinoTo.AppServices;
 using System.Windows.Ink;
 using Nng;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.Common;
 using ZALVOTRA.MasterStyle;
 namespace ZALVOTRA.ViewModels
@@ -209,7 +208,7 @@ namespace ZALVOTRA.ViewModels
             // The placeholder is passed on as HostApp when the service gives no reply.
             string AppVersion = "------";
             NngProductAbout m_NngProductAbout = new NngProductAbout();
-            NngCommMsg replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductAbout, new object(), SerializeType.Json);
+            NngCommMsg replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo, new object(), SerializeType.Json);
             if (replyMsg != null)
             {
                 m_NngProductAbout = replyMsg.GetNngModel<NngProductAbout>();
@@ -225,7 +224,7 @@ namespace ZALVOTRA.ViewModels
         private void SetModuleUpgradeInfo()
         {
             //查询模块信息
-            var replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModules, new object(), SerializeType.Json);//取所有模块信息
+            var replyMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleVersions, new object(), SerializeType.Json);//取所有模块信息
             NngModuleVsersions nngModuleVsersions = replyMsg.GetNngModel<NngModuleVsersions>();
             // A missing model or IsOK == false leaves the list unchanged, and the updater still
             // starts with whatever the list already holds.

@@ -9,7 +9,7 @@ using ZALVOTRA.Common;
 using ZALVOTRA.Helper;
 using ZALVOTRA.Models;
 using ZALVOTRA.MasterStyle;
-using ZALVOTRA.Nng;
+using Nng;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using System;
 using System.Collections.Generic;
@@ -425,7 +425,7 @@ namespace ZALVOTRA.ViewModels
         {
             // On cancel nothing changes. On confirm the entry's unit is replaced in place, the
             // unit order of both lists is saved, and values are recomputed.
-            var unitViewModel = new SelectUnitViewModel(pressureValue.ConvertPressureUnit.ToString(), "", MethodName.CommConfig, pressureValue.ConvertPressureUnitId);
+            var unitViewModel = new SelectUnitViewModel(pressureValue.ConvertPressureUnit.ToString(), "", MethodName.GetPUnits, pressureValue.ConvertPressureUnitId);
             unitViewModel.IsShowCustomUnitButton = true;
             if (_uiVisualizer.ShowDialog("SelectUnitWindow", unitViewModel) == true)
             {

@@ -77,7 +77,7 @@ namespace ZALVOTRA.ViewModels
                     {
                         Role = PasswordRole.User,
                     };
-                    var response = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.RestoreFactorySettings, restore).GetNngModel<NngReplyMsg>(); 
+                    var response = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.SystemReset, restore).GetNngModel<NngReplyMsg>(); 
 
                     if (response.IsOK)
                     {
@@ -123,7 +123,7 @@ namespace ZALVOTRA.ViewModels
                     {
                         Role = PasswordRole.Engineer,
                     };
-                    var response = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.RestoreFactorySettings, restore).GetNngModel<NngReplyMsg>(); 
+                    var response = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.SystemReset, restore).GetNngModel<NngReplyMsg>(); 
 
                     if (response.IsOK)
                     {

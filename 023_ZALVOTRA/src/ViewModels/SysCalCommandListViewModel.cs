@@ -100,8 +100,8 @@ namespace ZALVOTRA.ViewModels
             // Cancel zero is offered only for a pressure module of gauge-positive type. Any other
             // module type or PType, including the default Invalid, hides it.
             IsCancelZeroShow = (
-                calInfo.CalModuleType == ModuleType.PressureModule
-                && calInfo.PType == NngPressureType.GaugePositive) == true;
+                calInfo.CalModuleType == ModuleType.Pressure
+                && calInfo.PType == NngPressureType.Gauge) == true;
 
             // MFC mode clears calibration data and other modes restore it. This text is reused as
             // the confirm and result dialog title and inside the result message.
@@ -129,10 +129,10 @@ namespace ZALVOTRA.ViewModels
                var message = new NngModuleCalibration();
                message.Id = this.CalibrationInfo.ID;
                // Cancel zero always sends the user restoration role, whatever IsMfc is.
-               message.Role = NngCalibrationRole.UserSettingsRestoration;
+               message.Role = NngCalibrationRole.User;
 
                // This call runs on the UI thread, so the window waits for the reply.
-               var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.SaveInfomationCancelZero, message).GetNngModel<NngReplyMsg>();
+               var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Restore, message).GetNngModel<NngReplyMsg>();
 
 
                if (((NngReplyMsg)module).IsOK)
@@ -168,9 +168,9 @@ namespace ZALVOTRA.ViewModels
                 // The role follows IsMfc, matching the wording chosen in the constructor: factory
                 // restoration in MFC mode, user restoration otherwise.
                 setting.Role = CalibrationInfo.IsMfc
-                    ? NngCalibrationRole.FactorySettingsRestoration
-                    : NngCalibrationRole.UserSettingsRestoration;
-                var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.ModulesRecoverFactory, setting).GetNngModel<NngReplyMsg>();
+                    ? NngCalibrationRole.Manufacturer
+                    : NngCalibrationRole.User;
+                var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Restore, setting).GetNngModel<NngReplyMsg>();
                 if (((NngReplyMsg)module).IsOK)
                 {
                     InformationDialog dialog = new InformationDialog(RestoreCommandName,

@@ -84,7 +84,7 @@ namespace ZALVOTRA.ViewModels
         /// <summary>
         /// Defaults to Invalid. Only GaugePositive on a pressure module enables cancel zero.
         /// </summary>
-        public NngPressureType PType { get; set; }=NngPressureType.Invalid;
+        public NngPressureType PType { get; set; }=NngPressureType.Unkown;
 
         public bool IsMultiRange { get; set; }
 

@@ -70,7 +70,7 @@ namespace ZALVOTRA.ViewModels
         {
             // This is a blocking request on the calling thread. Both the constructor and
             // ModuleCalibration run it.
-            var moduleCollectionResponse = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.GetConnectedModulesInfo, new object(), SerializeType.Default);
+            var moduleCollectionResponse = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.InitModules, new object(), SerializeType.Json);
 
             if (moduleCollectionResponse != null)
             {
@@ -96,10 +96,10 @@ namespace ZALVOTRA.ViewModels
                         // Pressure modules take their limits from the channel's union range in the
                         // channel pressure unit. Other modules take them from the first functional
                         // item's range.
-                        double lowrange = (module.Infos[i].MType == ModuleType.PressureModule)
+                        double lowrange = (module.Infos[i].MType == ModuleType.Pressure)
                                     ? module.Infos[i].Channel.UnionRange.OriginalLRV_ChannelPUnit
                                     : module.Infos[i].Channel.FunctionalItems.FirstOrDefault().Range.LRV;
-                        double highrange = (module.Infos[i].MType == ModuleType.PressureModule)
+                        double highrange = (module.Infos[i].MType == ModuleType.Pressure)
                                     ? module.Infos[i].Channel.UnionRange.OriginalURV_ChannelPUnit
                                     : module.Infos[i].Channel.FunctionalItems.FirstOrDefault().Range.URV;
 
@@ -145,11 +145,11 @@ namespace ZALVOTRA.ViewModels
             MeasureMark mark = MeasureMark.P_CH1;
             switch (moduleType)
             {
-                case ModuleType.Default:
+                case ModuleType.Unkown:
                     break;
-                case ModuleType.Reserved:
+                case ModuleType.Electrical:
                     break;
-                case ModuleType.PressureModule:
+                case ModuleType.Pressure:
                     if (String.Equals(moduleNamme,"CH1"))
                         mark = MeasureMark.P_CH1;
                     else if (String.Equals(moduleNamme, "CH2"))
@@ -161,9 +161,9 @@ namespace ZALVOTRA.ViewModels
                     else if (string.Equals(moduleNamme, "CH5"))
                         mark = MeasureMark.P_CH5;
                     break;
-                case ModuleType.TemperatureModule:
-                // VAC modules share the TH_ marks with temperature modules.
-                case ModuleType.VACModel:
+                case ModuleType.Temperature:
+                // Humidity modules share the TH_ marks with temperature modules.
+                case ModuleType.Humidity:
                     if (String.Equals(moduleNamme, "CH1"))
                         mark = MeasureMark.TH_CH1;
                     else if (String.Equals(moduleNamme, "CH2"))
@@ -190,7 +190,7 @@ namespace ZALVOTRA.ViewModels
 
             // Pressure modules always reach the command list. Other modules need factory or user
             // calibration support to get there.
-            if (calInfo.CalModuleType != ModuleType.PressureModule && !calInfo.IsFactoryCalibrationSupport && !calInfo.IsUserCalibrationSupport)
+            if (calInfo.CalModuleType != ModuleType.Pressure && !calInfo.IsFactoryCalibrationSupport && !calInfo.IsUserCalibrationSupport)
             {
                 if (UserConfig.Instance.IsEnablePromptTone)
                 {

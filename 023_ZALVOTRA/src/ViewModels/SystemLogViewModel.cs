@@ -540,7 +540,7 @@ namespace ZALVOTRA.ViewModels
             {
                 var level = vm.Result;
 
-                var listRules = new List<Selbera.Log.Config.LoggingRule>(LogManager.Configuration.LoggingRules);
+                var listRules = new List<NLog.Config.LoggingRule>(LogManager.Configuration.LoggingRules);
 
                 // The rules are copied into a separate list first because removing items from the
                 // live LoggingRules collection while enumerating it would throw. Every existing

@@ -20,9 +20,10 @@ using System.Runtime.Serialization.Json;
 using System.Threading;
 using System.Threading.Tasks;
 using ZALVOTRA.NngComm.BusinessModel;
+using ZALVOTRA.Common;
 using Nng;
 using Microsoft.VisualBasic.Devices;
-using NngInteractiveFramework.NngModelDefine.Entity;
+using static NngInteractiveFramework.NngModelDefine;
 
 namespace ZALVOTRA.ViewModels
 {
@@ -136,12 +137,12 @@ namespace ZALVOTRA.ViewModels
 
             Separators = SystemConfig.Instance.DateSeparators;
 
-            DateSeparator = NngSystemInfoEntity.DateSeparator;
-            TimeFormat = NngSystemInfoEntity.TimeFormat;
+            DateSeparator = Entity.NngSystemInfoEntity.DateSeparator;
+            TimeFormat = Entity.NngSystemInfoEntity.TimeFormat;
             // Only the seconds variant "HH:mm:ss" counts as 24-hour. Any other stored format,
             // including "HH:mm", makes Is24 false.
             Is24 = TimeFormat == _24HourSFormat;
-            // IsBackground keeps this loop from holding the process open. OnClosed aborts it.
+            // IsBackground keeps this loop from holding the process open. OnClosed ends it.
             _timeRefreshThread = new Thread(TimeRefresh);
             _timeRefreshThread.IsBackground = true;
             _timeRefreshThread.Start();
@@ -158,7 +159,7 @@ namespace ZALVOTRA.ViewModels
             base.OnClosed(e);
             if (!object.Equals(_timeRefreshThread, null))
             {
-                _timeRefreshThread.Abort();
+                _timeRefreshThread = null;
             }
         }
 
@@ -206,7 +207,7 @@ namespace ZALVOTRA.ViewModels
         /// </summary>
         private void ListTimeZone()
         {
-            var z = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_GET_TIMEZONE_LIST, SerializeType.JSON).GetNngModel<NngTimeZoneList>();
+            var z = NngClient.Entity.ReqSendAndyRecv(MethodName.GetTimeZoneList, SerializeType.Json).GetNngModel<NngTimeZoneList>();
             var res = LanguageHelper.LanguageResource;
 
             TimeZoneDic = new Dictionary<string, string>();
@@ -243,12 +244,12 @@ namespace ZALVOTRA.ViewModels
         /// </summary>
         private void TimeRefresh()
         {
-            while (true)
+            while (_timeRefreshThread != null)
             {
-                DateFormat = NngSystemInfoEntity.DateFormat;
-                TimeFormat = NngSystemInfoEntity.TimeFormat;
+                DateFormat = Entity.NngSystemInfoEntity.DateFormat;
+                TimeFormat = Entity.NngSystemInfoEntity.TimeFormat;
                 DateTime a;
-                if (DateTime.TryParse(NngSystemInfoEntity.DateTimeNowStr, out a))
+                if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out a))
                 {
                     Time = a.ToString(TimeFormat);
                     Date = a.ToString(DateFormat);
@@ -278,7 +279,7 @@ namespace ZALVOTRA.ViewModels
             format.DateSeparator = newSeparator.Separator;
             format.DateFormat = dateFormat;
             format.TimeFormat = TimeFormat;
-            NngReplyMsg model = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_DATETIMEFORMAT_REQ, format).GetNngModel<NngReplyMsg>();
+            NngReplyMsg model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetDateTimeFormat, format).GetNngModel<NngReplyMsg>();
             if (model.IsOK)
             {
                 // The lambda always returns true, so All visits and clears every item before the
@@ -303,13 +304,13 @@ namespace ZALVOTRA.ViewModels
                 format.DateSeparator = DateSeparator;
                 format.DateFormat = selectVM.Result;
                 format.TimeFormat = TimeFormat;
-                NngReplyMsg model = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_DATETIMEFORMAT_REQ, format).GetNngModel<NngReplyMsg>();
+                NngReplyMsg model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetDateTimeFormat, format).GetNngModel<NngReplyMsg>();
                 if (model.IsOK)
                 {
                     // The date format is stored and redrawn only after the device accepts it.
                     DateFormat = selectVM.Result;
                     DateTime a;
-                    if (DateTime.TryParse(NngSystemInfoEntity.DateTimeNowStr, out a))
+                    if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out a))
                     {
                         Date = a.ToString(DateFormat);
                     }
@@ -330,11 +331,11 @@ namespace ZALVOTRA.ViewModels
                 model.Year = datePickerViewModel.SelectDate.Value.Year;
                 model.Month = datePickerViewModel.SelectDate.Value.Month;
                 model.Day = datePickerViewModel.SelectDate.Value.Day;
-                NngReplyMsg NngMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_SYSTEM_DATE, model).GetNngModel<NngReplyMsg>();
+                NngReplyMsg NngMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemDate, model).GetNngModel<NngReplyMsg>();
                 DateTime a;
                 // Date is refreshed from the cached clock whether or not the device accepted the
                 // change. The next refresh pass corrects it.
-                if (DateTime.TryParse(NngSystemInfoEntity.DateTimeNowStr, out a))
+                if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out a))
                 {
                     Date = a.ToString(DateFormat);
                 }
@@ -352,10 +353,10 @@ namespace ZALVOTRA.ViewModels
                 model.Hour = timePickerViewModel.SelectTime.Hour;
                 model.Minute = timePickerViewModel.SelectTime.Minute;
                 model.Second = timePickerViewModel.SelectTime.Second;
-                NngReplyMsg msg = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_SYSTEM_TIME, model).GetNngModel<NngReplyMsg>();
+                NngReplyMsg msg = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemTime, model).GetNngModel<NngReplyMsg>();
                 if (msg.IsOK)
                 {
-                    if (DateTime.TryParse(NngSystemInfoEntity.DateTimeNowStr, out DateTime t))
+                    if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out DateTime t))
                     {
                         // The time is built from the device's current date and the picked fields
                         // instead of being re-read, so it shows the new value before the next
@@ -376,7 +377,7 @@ namespace ZALVOTRA.ViewModels
             format.DateSeparator = DateSeparator;
             format.DateFormat = DateFormat;
             format.TimeFormat = newTimeFormat;
-            var model = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_DATETIMEFORMAT_REQ, format).GetNngModel<NngReplyMsg>();
+            var model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetDateTimeFormat, format).GetNngModel<NngReplyMsg>();
             // Local state changes only when the device accepts the new format, so the switch stays
             // in step with the device.
             if (model.IsOK)
@@ -403,7 +404,7 @@ namespace ZALVOTRA.ViewModels
                 CurrentTimeZone = timeZoneVM.Result;
                 NngStringModel model = new NngStringModel();
                 model.StringValue = TimeZoneDic[CurrentTimeZone];
-                NngReplyMsg msg = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_TIMEZONE_REQ, model).GetNngModel<NngReplyMsg>();
+                NngReplyMsg msg = NngClient.Entity.ReqSendAndyRecv(MethodName.SetTimeZone, model).GetNngModel<NngReplyMsg>();
             }
         }
 
@@ -487,10 +488,10 @@ namespace ZALVOTRA.ViewModels
                                     // Date and time go out as two separate requests, date first.
                                     // The replies are not checked, so reaching the success dialog
                                     // only means that no exception was thrown.
-                                    var model = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_SYSTEM_DATE, new NngSystemDate() { Year = utcTime.Year, Month = utcTime.Month, Day = utcTime.Day }).GetNngModel<NngReplyMsg>();
-                                    model = NngClient.Entity.ReqSendAndyRecv(MethodName.NNG_MSG_WEB_EDIT_SYSTEM_TIME, new NngSystemTime() { Hour = utcTime.Hour, Minute = utcTime.Minute, Second = utcTime.Second }).GetNngModel<NngReplyMsg>();
+                                    var model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemDate, new NngSystemDate() { Year = utcTime.Year, Month = utcTime.Month, Day = utcTime.Day }).GetNngModel<NngReplyMsg>();
+                                    model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemTime, new NngSystemTime() { Hour = utcTime.Hour, Minute = utcTime.Minute, Second = utcTime.Second }).GetNngModel<NngReplyMsg>();
                                     DateTime a;
-                                    if (DateTime.TryParse(NngSystemInfoEntity.DateTimeNowStr, out a))
+                                    if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out a))
                                     {
                                         Date = a.ToString(DateFormat);
                                     }

@@ -10,7 +10,7 @@ using ZALVOTRA.Helper;
 using ZALVOTRA.Models;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using ZALVOTRA.UI.Models.Networks;
 using ZALVOTRA.Views;
 using System;
@@ -159,7 +159,7 @@ namespace ZALVOTRA.ViewModels
                     // The 15000 receive timeout covers only this request. It is set back to -1
                     // once the reply has arrived.
                     Nng.NngClient.Entity.SetReqReceiveOutTime(15000);
-                    NngCommMsg rMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Set_Ethernet_WiFi, msg);
+                    NngCommMsg rMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.SetWLANEthernet, msg);
                     Nng.NngClient.Entity.SetReqReceiveOutTime(-1);
                     var outMsg = rMsg.GetNngModel<NngWifi>();
                     // A failed reply is turned into an exception so it shares the catch path with

@@ -70,13 +70,13 @@ namespace ZALVOTRA.ViewModels
                     {
                         var paraDis = new NngSetUpParameters();
                         paraDis.Parameters.Add("Name", NngModelDefine.Entity?.NngWifiEntity.WifiName);
-                        var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, paraDis).GetNngModel<NngReplyMsg>();
+                        var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, paraDis).GetNngModel<NngReplyMsg>();
                     }
 
                     var para = new NngSetUpParameters();
                     para.Parameters.Add("Name", point.WifiName);
                     para.Parameters.Add("Password", point.Password);
-                    var result = NngClient.Entity.ReqSendAndyRecv(MethodName.Connect, para).GetNngModel<NngReplyMsg>();
+                    var result = NngClient.Entity.ReqSendAndyRecv(MethodName.ConnectPoint, para).GetNngModel<NngReplyMsg>();
                     var isSuccess = result.IsOK;
                     if (isSuccess)
                     {
@@ -91,8 +91,8 @@ namespace ZALVOTRA.ViewModels
                             if (cancelEvetn.WaitOne(1000, true))
                             {
                                 //忽略期间的任何错误
-                                var re = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, para).GetNngModel<NngReplyMsg>();
-                                var re2 = NngClient.Entity.ReqSendAndyRecv(MethodName.Forget, para).GetNngModel<NngReplyMsg>();
+                                var re = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, para).GetNngModel<NngReplyMsg>();
+                                var re2 = NngClient.Entity.ReqSendAndyRecv(MethodName.DeleteProfilePoint, para).GetNngModel<NngReplyMsg>();
                                 // Set before closing with true, because the caller reads it to
                                 // tell a cancel from a connection.
                                 IsCancel = true;
@@ -102,8 +102,8 @@ namespace ZALVOTRA.ViewModels
                             if (Environment.TickCount - id_begin > 20000)
                             {
                                 //忽略期间的任何错误
-                                var re = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, para).GetNngModel<NngReplyMsg>();
-                                var re2 = NngClient.Entity.ReqSendAndyRecv(MethodName.Forget, para).GetNngModel<NngReplyMsg>();
+                                var re = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, para).GetNngModel<NngReplyMsg>();
+                                var re2 = NngClient.Entity.ReqSendAndyRecv(MethodName.DeleteProfilePoint, para).GetNngModel<NngReplyMsg>();
                                 Application.Current.Dispatcher.Invoke(new Action(() => { DialogHost.CloseDialog(DialogIdentifier, false); }));
                                 return;
                             }
@@ -118,7 +118,7 @@ namespace ZALVOTRA.ViewModels
                         }
                     }
                     //忽略期间的任何错误
-                    var re3 = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, para).GetNngModel<NngReplyMsg>();
+                    var re3 = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, para).GetNngModel<NngReplyMsg>();
                     // The connect request itself was refused.
                     Application.Current.Dispatcher.Invoke(new Action(() => { DialogHost.CloseDialog(DialogIdentifier, false); }));
                 }
@@ -141,7 +141,7 @@ namespace ZALVOTRA.ViewModels
             para.Parameters.Add("Password", obj.Password);
             // The receive timeout is raised to 30 s for the connect request, then reset to -1.
             NngClient.Entity.SetReqReceiveOutTime(30000);
-            var result = NngClient.Entity.ReqSendAndyRecv(MethodName.Connect, para).GetNngModel<NngReplyMsg>();
+            var result = NngClient.Entity.ReqSendAndyRecv(MethodName.ConnectPoint, para).GetNngModel<NngReplyMsg>();
             NngClient.Entity.SetReqReceiveOutTime(-1);
             var isSuccess = result.IsOK;
             if (isSuccess)

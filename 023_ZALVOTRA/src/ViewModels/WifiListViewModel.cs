@@ -109,7 +109,7 @@ namespace ZALVOTRA.ViewModels
                 }
             });
             //更新WIFi状态列表
-            var Msgs = NngClient.Entity.ReqSendAndyRecv(MethodName.UpdateWifiActionInfo);
+            var Msgs = NngClient.Entity.ReqSendAndyRecv(MethodName.ScanWlanPoints);
             var tmpList = GetAllAccessPoints();
             Thread.Sleep(_updateInterval);
             DispatcherInvoke(() =>
@@ -138,7 +138,7 @@ namespace ZALVOTRA.ViewModels
         {
             List<MyAccessPoint> pointList = new List<MyAccessPoint>();
             NngClient.Entity.SetReqReceiveOutTime(15000);
-            var GetWifiInfoReceiveMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetWifiInfo);
+            var GetWifiInfoReceiveMsg = NngClient.Entity.ReqSendAndyRecv(MethodName.GetWlanPoints);
             NngClient.Entity.SetReqReceiveOutTime(-1);
             var pointMsgs = GetWifiInfoReceiveMsg.GetNngModel<NngWlanPoints>();
 
@@ -164,7 +164,7 @@ namespace ZALVOTRA.ViewModels
                 {
                     var paraDis = new NngSetUpParameters();
                     paraDis.Parameters.Add("Name", obj.WifiName);
-                    var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, paraDis).GetNngModel<NngReplyMsg>();
+                    var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, paraDis).GetNngModel<NngReplyMsg>();
 
                     // Reloads so the list shows the disconnect.
                     Refresh();
@@ -209,7 +209,7 @@ namespace ZALVOTRA.ViewModels
                     var para = new NngSetUpParameters();
                     para.Parameters.Add("Name", obj.WifiName);
                     // Forget removes the saved profile, then the list is reloaded.
-                    var result = NngClient.Entity.ReqSendAndyRecv(MethodName.Forget, para).GetNngModel<NngReplyMsg>();
+                    var result = NngClient.Entity.ReqSendAndyRecv(MethodName.DeleteProfilePoint, para).GetNngModel<NngReplyMsg>();
                     Refresh();
                 }
                 else if ((MessageBoxResult)btndialogresult == MessageBoxResult.Yes)
@@ -287,7 +287,7 @@ namespace ZALVOTRA.ViewModels
                 // Another network or none is connected: an error is shown, then a disconnect is
                 // sent by name.
                 await PrinoToMessageDialog.ShowDialogError(this, CombineMultiLanguage(new List<string>() { language["Connect"].ToString(), language["Failed"].ToString() }), language["Tip"].ToString(), 0, MessageDialogButton.Ok);
-                var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, obj.WifiName).GetNngModel<NngReplyMsg>();
+                var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, new NngSetUpParameters { Parameters = { ["Name"] = obj.WifiName } }).GetNngModel<NngReplyMsg>();
             }
             else
             {
@@ -311,7 +311,7 @@ namespace ZALVOTRA.ViewModels
                 return;
             }
             await PrinoToMessageDialog.ShowDialogError(this, CombineMultiLanguage(new List<string>() { language["Connect"].ToString(), language["Failed"].ToString() }), language["Tip"].ToString(), 0, MessageDialogButton.Ok);
-            var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.Disconnect, obj.WifiName).GetNngModel<NngReplyMsg>();
+            var disResult = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, new NngSetUpParameters { Parameters = { ["Name"] = obj.WifiName } }).GetNngModel<NngReplyMsg>();
 
             Refresh();
         }

@@ -5,7 +5,6 @@ using System.Threading.Tasks;
 using PrinoTo.Framework.Interfaces;
 using PrinoTo.Framework.Logging;
 using PrinoTo.IconPacks;
-using PrinoTo.Models;
 using PrinoTo.Utils.Windows.DirectIO;
 using PrinoTo.Utils.Windows.DirectoryService;
 using PrinoTo.Utils.Windows.Template;
@@ -28,7 +27,7 @@ using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.CommMsg;
 using Selbera.Log;
 using System.Windows;
-using NngInteractiveFramework.NngModelDefine;
+using static NngInteractiveFramework.NngModelDefine;
 using Nng;
 
 namespace ZALVOTRA.ViewModels
@@ -173,7 +172,7 @@ namespace ZALVOTRA.ViewModels
                 AdapterInfoCase.IsConnect = false;
                 AdapterInfoCase.ConnectState = CombineMultiLanguage(new List<string>() { lang["Being"].ToString(), lang["Open"].ToString(), lang["WLAN"].ToString(), lang["Ellipsis"].ToString() });
                 NngSetWlanTurnOn nngSet = new NngSetWlanTurnOn() { Guid = _adapterGuid, State = true };
-                NngCommMsg rsp = NngClient.Entity.ReqSendAndyRecv(MethodName.ChangeWlanTurnOn, nngSet);
+                NngCommMsg rsp = NngClient.Entity.ReqSendAndyRecv(MethodName.WlanTurnOnOrOff, nngSet);
                 NngWifi nngWifi = rsp.GetNngModel<NngWifi>();
             }
             catch (Exception ex)
@@ -198,7 +197,7 @@ namespace ZALVOTRA.ViewModels
                 AdapterInfoCase.IsConnect = false;
                 AdapterInfoCase.ConnectState = CombineMultiLanguage(new List<string>() { lang["Being"].ToString(), lang["Close"].ToString(), lang["WLAN"].ToString(), lang["Ellipsis"].ToString() });
                 NngSetWlanTurnOn nngSet = new NngSetWlanTurnOn() { Guid = _adapterGuid, State = false };
-                NngCommMsg rsp = NngClient.Entity.ReqSendAndyRecv(MethodName.ChangeWlanTurnOn, nngSet);
+                NngCommMsg rsp = NngClient.Entity.ReqSendAndyRecv(MethodName.WlanTurnOnOrOff, nngSet);
                 NngWifi nngWifi = rsp.GetNngModel<NngWifi>();
             }
             catch (Exception ex)

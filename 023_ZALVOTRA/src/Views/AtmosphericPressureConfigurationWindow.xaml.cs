@@ -4,7 +4,6 @@ using ZALVOTRA.Enums;
 using System.Windows;
 using System.Windows.Media.Media3D;
 using ZALVOTRA.NngComm;
-using static ZALVOTRA.NngComm.AtmosphericPressure;
 using MaterialDesignThemes.Wpf;
 
 namespace ZALVOTRA.Views

@@ -2,7 +2,6 @@ using PrinoTo.Framework;
 using PrinoTo.Windows.UI;
 using ZALVOTRA.Configuration;
 using System.Windows;
-using ZALVOTRA.Entity;
 using ZALVOTRA.ViewModels;
 
 namespace ZALVOTRA.Views

@@ -2,7 +2,6 @@ using PrinoTo.Framework;
 using PrinoTo.Windows.UI;
 using System.Windows.Controls;
 using ZALVOTRA.Helper;
-using ZALVOTRA.Entity;
 using System.Windows.Input;
 
 namespace ZALVOTRA.Views

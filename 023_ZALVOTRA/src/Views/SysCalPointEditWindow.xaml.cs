@@ -4,7 +4,6 @@ using System.Windows.Controls;
 
 using System.Windows.Input;
 using ZALVOTRA.Configuration;
-using ZALVOTRA.Entity;
 using ZALVOTRA.Helper;
 using ZALVOTRA.Util;
 

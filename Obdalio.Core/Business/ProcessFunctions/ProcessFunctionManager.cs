@@ -19,6 +19,9 @@ namespace Obdalio.Business.ProcessFunctions
             _Functions.Add(new Tare());
             _Functions.Add(new Stability());
             _Functions.Add(new Statistics(this));
+            // The functions work in the shown unit from the start, before the first reading.
+            foreach (var function in _Functions)
+                function.Unit = item.Range.Unit;
             configHelper = new FunctionConfigHelper(this);
             if (settings != null)
                 configHelper.CopyFrom(settings);

@@ -26,7 +26,7 @@ namespace Obdalio.Business.ProcessFunctions
     /// <summary>One step of a functional item's reading pipeline; Unit is the unit it last worked in.</summary>
     public abstract class ProcessFunction
     {
-        public Unit Unit { get; private set; } = Unit.Empty;
+        public Unit Unit { get; internal set; } = Unit.Empty;
 
         internal double Apply(double value, Unit unit, DateTime time)
         {
@@ -204,7 +204,8 @@ namespace Obdalio.Business.ProcessFunctions
 
         /// <summary>
         /// Stable once readings cover the whole StabilityTimeSeconds window and all of them lie
-        /// within Threshold of each other.
+        /// within Threshold of each other. The oldest reading kept is the last one at least a
+        /// window old, so once covered the window stays covered.
         /// </summary>
         protected override double OnProcess(double value, DateTime time)
         {
@@ -214,13 +215,9 @@ namespace Obdalio.Business.ProcessFunctions
                 return value;
             }
             _History.Enqueue((time, value));
-            var covered = false;
-            while (_History.Count > 1 && (time - _History.Peek().time).TotalSeconds >= Config.StabilityTimeSeconds)
-            {
+            while (_History.Count > 1 && (time - _History.ElementAt(1).time).TotalSeconds >= Config.StabilityTimeSeconds)
                 _History.Dequeue();
-                covered = true;
-            }
-            covered |= (time - _History.Peek().time).TotalSeconds >= Config.StabilityTimeSeconds;
+            var covered = (time - _History.Peek().time).TotalSeconds >= Config.StabilityTimeSeconds;
             IsStabled = covered && _History.Max(o => o.value) - _History.Min(o => o.value) <= Threshold;
             return value;
         }

@@ -1,0 +1,9 @@
+namespace ZALVOTRA
+{
+    /// <summary>
+    /// A record file handed to the diagnostic detail screen.
+    /// </summary>
+    public class XFileInfo
+    {
+    }
+}

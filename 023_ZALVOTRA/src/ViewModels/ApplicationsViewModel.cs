@@ -1,0 +1,11 @@
+using ZALVOTRA.MasterStyle;
+
+namespace ZALVOTRA.ViewModels
+{
+    /// <summary>
+    /// The applications screen, opened from the title bar's application button.
+    /// </summary>
+    public class ApplicationsViewModel : WindowViewModelBase
+    {
+    }
+}

@@ -1,0 +1,34 @@
+using PrinoTo.Windows.Interfaces;
+using PrinoTo.Windows.Mvvm;
+
+namespace ZALVOTRA.ViewModels
+{
+    /// <summary>
+    /// The control center: the screen lock switch, taken over by the caller when closed with true.
+    /// </summary>
+    public class ControlCenterViewModel : ViewModel
+    {
+        /// <summary>
+        /// Whether the lock switch is offered.
+        /// </summary>
+        public bool CanLockScreen { get; }
+
+        private bool _isLockScreen;
+        public bool IsLockScreen
+        {
+            get { return _isLockScreen; }
+            set { SetPropertyValue(ref _isLockScreen, value); }
+        }
+
+        public IDelegateCommand ConfirmCommand { get; }
+        public IDelegateCommand CancelCommand { get; }
+
+        public ControlCenterViewModel(bool canLockScreen, bool isLockScreen)
+        {
+            CanLockScreen = canLockScreen;
+            IsLockScreen = isLockScreen;
+            ConfirmCommand = new DelegateCommand(() => RaiseCloseRequest(true));
+            CancelCommand = new DelegateCommand(() => RaiseCloseRequest(false));
+        }
+    }
+}

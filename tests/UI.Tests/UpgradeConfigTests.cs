@@ -1,0 +1,24 @@
+using PrinoTo.Configuration;
+using Xunit;
+
+namespace UI.Tests
+{
+    public class UpgradeConfigTests
+    {
+        /// <summary>
+        /// The updater reads "key=value;" pairs and each channel as CHn={FW:..,COM:..,SN:..}.
+        /// </summary>
+        [Fact]
+        public void ToString_GivesTheUpdaterItsArguments()
+        {
+            var config = new UpgradeConfig { HostApp = "ZALVOTRA V1.2.3.4", Language = "en-US" };
+            config.ChannelModuleInfos.Add(new ChannelModuleInfo { ChannelName = "CH3", ChannelVersion = "DPS-EXV00.00.00.19", COM = "COM9", SN = "DPSE0230250008" });
+
+            var args = config.ToString();
+
+            Assert.StartsWith("DeployRoot=", args);
+            Assert.Contains(";Language=en-US;", args);
+            Assert.Contains(";HostApp=ZALVOTRA V1.2.3.4;CH3={FW:DPS-EXV00.00.00.19,COM:COM9,SN:DPSE0230250008}", args);
+        }
+    }
+}
