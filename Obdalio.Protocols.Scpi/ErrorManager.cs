@@ -31,15 +31,6 @@ namespace Obdalio.Protocols.Scpi
             }
         }
 
-        public int Count
-        {
-            get
-            {
-                lock (_Queue)
-                    return _Queue.Count;
-            }
-        }
-
         public void AddError(int code)
         {
             lock (_Queue)

@@ -130,7 +130,7 @@ namespace Obdalio.Protocols.Scpi
                 }
                 try
                 {
-                    CommandResponse response = command.Handler(new CommandRequest(this, request, header, parameters));
+                    CommandResponse response = command.Handler(new CommandRequest(this, parameters));
                     if (response?.OutputString != null)
                         answers.Add(response.OutputString);
                 }

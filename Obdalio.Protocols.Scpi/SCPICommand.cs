@@ -12,7 +12,6 @@ namespace Obdalio.Protocols.Scpi
 
         public SCPICommand(string pattern, SCPI.CommandHandler handler)
         {
-            Pattern = pattern;
             Handler = handler;
             string p = pattern.Trim();
             _IsQuery = p.EndsWith("?");
@@ -37,7 +36,6 @@ namespace Obdalio.Protocols.Scpi
             }
         }
 
-        public string Pattern { get; }
         public SCPI.CommandHandler Handler { get; }
 
         /// <summary>

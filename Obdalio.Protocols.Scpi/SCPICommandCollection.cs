@@ -18,11 +18,5 @@ namespace Obdalio.Protocols.Scpi
             lock (_Commands)
                 return _Commands.FirstOrDefault(c => c.IsMatch(header));
         }
-
-        public void Clear()
-        {
-            lock (_Commands)
-                _Commands.Clear();
-        }
     }
 }

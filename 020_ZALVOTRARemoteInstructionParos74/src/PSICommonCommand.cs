@@ -6,7 +6,6 @@ using System;
 using System.IO;
 using System.Security.Cryptography;
 using System.ComponentModel.Design;
-using Obdalio.Communication;
 using System.Runtime.CompilerServices;
 using System.Timers;
 using Obdalio.Core;

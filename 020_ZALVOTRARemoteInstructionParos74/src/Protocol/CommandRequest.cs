@@ -13,19 +13,17 @@ namespace Paros745.Protocol
         /// </summary>
         public static bool IsEnableWrite { get; set; }
 
-        public CommandRequest(IRequest request, string targetAddress, string sourseAddress, string command, string param)
+        public CommandRequest(IRequest request, string targetAddress, string sourseAddress, string param)
         {
             Request = request;
             TargetAddress = targetAddress;
             SourseAddress = sourseAddress;
-            Command = command;
             Param = param;
         }
 
         public IRequest Request { get; }
         public string TargetAddress { get; }
         public string SourseAddress { get; }
-        public string Command { get; }
         public string Param { get; }
     }
 }

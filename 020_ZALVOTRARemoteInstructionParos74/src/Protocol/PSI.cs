@@ -86,7 +86,7 @@ namespace Paros745.Protocol
                     Obdalio.Log.LogHelper.Error("PSI: unknown command " + f);
                     continue;
                 }
-                var cr = new CommandRequest(request, target, source, name, command.HasParam ? param : string.Empty);
+                var cr = new CommandRequest(request, target, source, command.HasParam ? param : string.Empty);
                 CommandResponse response = command.Handler(cr);
                 if (response?.OutputString != null)
                     request.Send("*" + source + target + response.OutputString);
