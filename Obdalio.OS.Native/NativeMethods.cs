@@ -1,4 +1,5 @@
 using System.Runtime.InteropServices;
+using Obdalio.OS.Native.Structures;
 
 namespace Obdalio.OS.Native
 {
@@ -9,19 +10,8 @@ namespace Obdalio.OS.Native
     {
         public const int WM_COPYDATA = 0x4A;
 
-        /// <summary>
-        /// WM_COPYDATA payload; lpData is the text as UTF-16 with its terminating zero, cbData its byte count.
-        /// </summary>
-        [StructLayout(LayoutKind.Sequential)]
-        public struct COPYDATASTRUCT
-        {
-            public IntPtr dwData;
-            public int cbData;
-            public IntPtr lpData;
-        }
-
         [DllImport("user32.dll", CharSet = CharSet.Unicode)]
-        private static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
+        public static extern IntPtr FindWindow(string lpClassName, string lpWindowName);
 
         [DllImport("user32.dll")]
         private static extern IntPtr SendMessage(IntPtr hWnd, int msg, IntPtr wParam, ref COPYDATASTRUCT lParam);
@@ -35,17 +25,9 @@ namespace Obdalio.OS.Native
             var hWnd = FindWindow(className, windowName);
             if (hWnd == IntPtr.Zero)
                 return false;
-            var data = Marshal.StringToHGlobalUni(text);
-            try
-            {
-                var cds = new COPYDATASTRUCT { dwData = IntPtr.Zero, cbData = (text.Length + 1) * 2, lpData = data };
-                SendMessage(hWnd, WM_COPYDATA, IntPtr.Zero, ref cds);
-                return true;
-            }
-            finally
-            {
-                Marshal.FreeHGlobal(data);
-            }
+            var cds = new COPYDATASTRUCT { dwData = IntPtr.Zero, cbData = text.Length + 1, lpData = text };
+            SendMessage(hWnd, WM_COPYDATA, IntPtr.Zero, ref cds);
+            return true;
         }
     }
 }

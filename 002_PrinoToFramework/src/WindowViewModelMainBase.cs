@@ -23,11 +23,6 @@ namespace PrinoTo.Framework.MVVM
         /// </summary>
         protected readonly IUIVisualizer _uiVisualizer = ServiceLocator.Instance.Resolve<IUIVisualizer>();
 
-        /// <summary>
-        /// Identifier of the window's own DialogHost.
-        /// </summary>
-        public string DialogHostIdentifier { get; } = Guid.NewGuid().ToString();
-
         public ObservableCollection<string> DialogHostIdentifiers { get; } = new ObservableCollection<string>();
 
         public IDelegateCommand SaveCommand { get; private set; }

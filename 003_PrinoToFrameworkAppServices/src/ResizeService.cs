@@ -21,11 +21,8 @@ namespace PrinoTo.Framework.AppServices
             return _instance;
         }
 
-        public Application Application { get; }
-
         private ResizeService(Application app)
         {
-            Application = app;
             if (SystemParameters.PrimaryScreenWidth >= 1280)
             {
                 _pageItemCount = 16;

@@ -1,6 +1,6 @@
 using System;
 using System.Runtime.InteropServices;
-using Obdalio.OS.Native;
+using Obdalio.OS.Native.Structures;
 
 namespace ZALVOTRA
 {
@@ -17,8 +17,7 @@ namespace ZALVOTRA
             {
                 return IntPtr.Zero;
             }
-            var data = Marshal.PtrToStructure<NativeMethods.COPYDATASTRUCT>(lParam);
-            string command = Marshal.PtrToStringUni(data.lpData);
+            string command = Marshal.PtrToStructure<COPYDATASTRUCT>(lParam).lpData;
             switch (command)
             {
                 case "RESTART":

@@ -203,8 +203,6 @@ namespace ZALVOTRA.Updater
             // rate. Both sides have to end up at the same rate or later commands will get no
             // answer.
             System.Threading.Thread.Sleep(200);
-            // Reopens the one shared client at the new rate, so the upgrader's Close closes the
-            // real port and the dispatcher keeps its DefaultPolicy.
             this._ComClient.Client.BaudRate = baudRate;
             Dispatcher.Client.Connect();
             return true;

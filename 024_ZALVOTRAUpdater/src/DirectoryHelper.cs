@@ -1,3 +1,4 @@
+using PrinoTo.Utils;
 using ZALVOTRA.Updater.Update;
 
 namespace ZALVOTRA.Updater
@@ -35,11 +36,9 @@ namespace ZALVOTRA.Updater
         /// <summary>
         /// Total bytes of all files below path; 0 when it does not exist.
         /// </summary>
-        public static long GetDirectorySize(string path)
+        public static double GetDirectorySize(string path)
         {
-            if (!Directory.Exists(path))
-                return 0;
-            return new DirectoryInfo(path).GetFiles("*", SearchOption.AllDirectories).Sum(o => o.Length);
+            return FileSysHelper.GetDirectorySize(path);
         }
 
         public static bool Copy(string sourcePath, string destPath)

@@ -13,7 +13,7 @@ namespace ZALVOTRA.Updater
         public const string FileName = "UpdateConfig.json";
 
         private static UpdateConfig _Instance;
-        public static UpdateConfig Instance => _Instance ?? (_Instance = Load(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName)));
+        public static UpdateConfig Instance => _Instance ?? (_Instance = Load<UpdateConfig>(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, FileName)));
 
         /// <summary>
         /// Offer only packages for the module's hardware.
@@ -60,9 +60,12 @@ namespace ZALVOTRA.Updater
                 || ForbidUpgradeVersions.Any(o => string.Equals(o, version.Text.Trim(), StringComparison.OrdinalIgnoreCase));
         }
 
-        public static UpdateConfig Load(string path)
+        /// <summary>
+        /// The settings in the JSON file over the defaults; a missing or unreadable file leaves the defaults.
+        /// </summary>
+        public static T Load<T>(string path) where T : new()
         {
-            var config = new UpdateConfig();
+            var config = new T();
             try
             {
                 if (File.Exists(path))
@@ -70,7 +73,7 @@ namespace ZALVOTRA.Updater
             }
             catch (Exception ex)
             {
-                LogHelper.Warn("UpdateConfig load failed," + ex.Message);
+                LogHelper.Warn(typeof(T).Name + " load failed," + ex.Message);
             }
             return config;
         }

@@ -4,6 +4,5 @@ namespace PrinoTo.Windows.Interfaces
 {
     public interface IDelegateCommand : ICommand
     {
-        void RaiseCanExecuteChanged();
     }
 }

@@ -1,61 +1,34 @@
-using System.Windows.Input;
 using PrinoTo.Windows.Interfaces;
 
 namespace PrinoTo.Windows.Mvvm
 {
     /// <summary>
-    /// Command over delegates. Unless automatic requery is disabled, WPF re-asks CanExecute whenever
-    /// the CommandManager suggests it; RaiseCanExecuteChanged asks at once.
+    /// Command over a delegate. No caller gives a CanExecute test, so the command can always run
+    /// and there is nothing to requery (isAutomaticRequeryDisabled changes nothing).
     /// </summary>
     public class DelegateCommand<T> : IDelegateCommand
     {
         private readonly Action<T> _execute;
-        private readonly Func<T, bool> _canExecute;
-        private readonly bool _isAutomaticRequeryDisabled;
-        private EventHandler _canExecuteChanged;
 
         public DelegateCommand(Action<T> execute, bool isAutomaticRequeryDisabled = false)
-            : this(execute, null, isAutomaticRequeryDisabled)
         {
-        }
-
-        public DelegateCommand(Action<T> execute, Func<T, bool> canExecute, bool isAutomaticRequeryDisabled = false)
-        {
-            _execute = execute ?? throw new ArgumentNullException(nameof(execute));
-            _canExecute = canExecute;
-            _isAutomaticRequeryDisabled = isAutomaticRequeryDisabled;
+            _execute = execute;
         }
 
         public event EventHandler CanExecuteChanged
         {
-            add
-            {
-                if (!_isAutomaticRequeryDisabled)
-                    CommandManager.RequerySuggested += value;
-                _canExecuteChanged += value;
-            }
-            remove
-            {
-                if (!_isAutomaticRequeryDisabled)
-                    CommandManager.RequerySuggested -= value;
-                _canExecuteChanged -= value;
-            }
+            add { }
+            remove { }
         }
 
         public bool CanExecute(object parameter)
         {
-            return _canExecute == null || _canExecute(Cast(parameter));
+            return true;
         }
 
         public void Execute(object parameter)
         {
-            if (CanExecute(parameter))
-                _execute(Cast(parameter));
-        }
-
-        public void RaiseCanExecuteChanged()
-        {
-            _canExecuteChanged?.Invoke(this, EventArgs.Empty);
+            _execute(Cast(parameter));
         }
 
         /// <summary>
@@ -84,16 +57,6 @@ namespace PrinoTo.Windows.Mvvm
 
         public DelegateCommand(Action<object> execute, bool isAutomaticRequeryDisabled = false)
             : base(execute, isAutomaticRequeryDisabled)
-        {
-        }
-
-        public DelegateCommand(Action execute, Func<bool> canExecute, bool isAutomaticRequeryDisabled = false)
-            : base(o => execute(), o => canExecute(), isAutomaticRequeryDisabled)
-        {
-        }
-
-        public DelegateCommand(Action<object> execute, Func<object, bool> canExecute, bool isAutomaticRequeryDisabled = false)
-            : base(execute, canExecute, isAutomaticRequeryDisabled)
         {
         }
     }

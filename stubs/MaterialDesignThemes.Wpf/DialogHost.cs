@@ -27,9 +27,6 @@ namespace MaterialDesignThemes.Wpf
             DependencyProperty.Register(nameof(DialogContent), typeof(object), typeof(DialogHost), new PropertyMetadata(null));
         public object DialogContent { get => GetValue(DialogContentProperty); set => SetValue(DialogContentProperty, value); }
 
-        public bool CloseOnClickAway { get; set; }
-
-        internal DialogSession CurrentSession { get; private set; }
         private TaskCompletionSource<object> _result;
         private DialogClosingEventHandler _closing;
 
@@ -40,41 +37,34 @@ namespace MaterialDesignThemes.Wpf
             CommandBindings.Add(new CommandBinding(CloseDialogCommand, (s, e) => InternalClose(e.Parameter)));
         }
 
-        public static Task<object> Show(object content) => Show(content, null, null, null);
         public static Task<object> Show(object content, DialogOpenedEventHandler openedEventHandler, DialogClosingEventHandler closingEventHandler) => Show(content, null, openedEventHandler, closingEventHandler);
-        public static Task<object> Show(object content, object dialogIdentifier) => Show(content, dialogIdentifier, null, null);
+
+        /// <summary>
+        /// closeOnClickAway: this stand-in closes only through CloseDialog or CloseDialogCommand.
+        /// </summary>
         public static Task<object> Show(object content, object dialogIdentifier, DialogOpenedEventHandler openedEventHandler, DialogClosingEventHandler closingEventHandler, bool closeOnClickAway = false)
         {
             DialogHost host = GetInstance(dialogIdentifier);
             if (host.IsOpen)
                 throw new InvalidOperationException("DialogHost is already open.");
-            host.CloseOnClickAway = closeOnClickAway;
             host._result = new TaskCompletionSource<object>();
             host._closing = closingEventHandler;
-            host.CurrentSession = new DialogSession(host);
             host.DialogContent = content;
             host.IsOpen = true;
-            openedEventHandler?.Invoke(host, new DialogOpenedEventArgs(host.CurrentSession));
+            openedEventHandler?.Invoke(host, new DialogOpenedEventArgs());
             return host._result.Task;
         }
 
-        public static void CloseDialog(object dialogIdentifier) => CloseDialog(dialogIdentifier, null);
         public static void CloseDialog(object dialogIdentifier, object parameter)
         {
             GetInstance(dialogIdentifier).InternalClose(parameter);
         }
 
-        public static bool IsDialogOpen(object dialogIdentifier) => GetInstance(dialogIdentifier).IsOpen;
-
-        internal void InternalClose(object parameter)
+        private void InternalClose(object parameter)
         {
             if (!IsOpen)
                 return;
-            var args = new DialogClosingEventArgs(CurrentSession, parameter);
-            _closing?.Invoke(this, args);
-            if (args.IsCancelled)
-                return;
-            CurrentSession.IsEnded = true;
+            _closing?.Invoke(this, new DialogClosingEventArgs());
             IsOpen = false;
             DialogContent = null;
             _result.TrySetResult(parameter);
@@ -91,29 +81,11 @@ namespace MaterialDesignThemes.Wpf
         }
     }
 
-    public class DialogSession
-    {
-        private readonly DialogHost _owner;
-        internal DialogSession(DialogHost owner) { _owner = owner; }
-        public bool IsEnded { get; internal set; }
-        public object Content => _owner.DialogContent;
-        public void UpdateContent(object content) => _owner.DialogContent = content;
-        public void Close() => _owner.InternalClose(null);
-        public void Close(object parameter) => _owner.InternalClose(parameter);
-    }
-
     public class DialogOpenedEventArgs : RoutedEventArgs
     {
-        public DialogOpenedEventArgs(DialogSession session) { Session = session; }
-        public DialogSession Session { get; }
     }
 
     public class DialogClosingEventArgs : RoutedEventArgs
     {
-        public DialogClosingEventArgs(DialogSession session, object parameter) { Session = session; Parameter = parameter; }
-        public DialogSession Session { get; }
-        public object Parameter { get; }
-        public bool IsCancelled { get; private set; }
-        public void Cancel() => IsCancelled = true;
     }
 }

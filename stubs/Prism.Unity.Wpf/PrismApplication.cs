@@ -16,8 +16,7 @@ namespace Prism
         protected override void OnStartup(StartupEventArgs e)
         {
             base.OnStartup(e);
-            var container = CreateContainerExtension();
-            container.RegisterInstance(typeof(IContainerProvider), container);
+            var container = new ContainerExtension();
             RegisterTypes(container);
             Container = container;
             Window shell = CreateShell();
@@ -27,8 +26,6 @@ namespace Prism
                 shell.Show();
             }
         }
-
-        protected virtual IContainerExtension CreateContainerExtension() => new ContainerExtension();
 
         protected abstract Window CreateShell();
 

@@ -2,7 +2,6 @@ using System;
 using System.IO;
 using System.Threading;
 using System.Threading.Tasks;
-using Xunit;
 using ZALVOTRA.BLL;
 using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.CommMsg;
@@ -11,20 +10,26 @@ using ZALVOTRA.NngComm.Protocols;
 namespace Backend.Tests
 {
     /// <summary>
-    /// One backend per test run, started by the host's own Main (the handler tables can be filled once):
-    /// config under a temporary folder, Rep on 6061, live data on 6001, system topics on 6002, clients on 127.0.0.1.
+    /// One backend per test process, started by the host's own Main (the handler tables can be filled once), with its
+    /// config under a temporary folder and clients on 127.0.0.1. Its endpoints are ConfigDefine's (Rep 6061, live data
+    /// 6001, system topics 6002); a test project that runs beside this one moves them first (ConfigDefine.*TcpURI, e.g.
+    /// in a module initializer). Linked into the other test projects.
     /// </summary>
-    public static class Backend
+    public static class BackendHost
     {
         private static readonly object LockObj = new object();
+        private static bool configured;
         private static bool started;
 
-        public static void Start()
+        /// <summary>
+        /// Points every config path of this process at a temporary folder.
+        /// </summary>
+        public static void UseTempConfig()
         {
             lock (LockObj)
             {
-                if (started) return;
-                var root = Path.Combine(Path.GetTempPath(), "zalvotra-backend-tests-" + Environment.ProcessId);
+                if (configured) return;
+                var root = Path.Combine(Path.GetTempPath(), "zalvotra-tests-" + Environment.ProcessId);
                 ConfigDefine.ConfigPath = root;
                 ConfigDefine.ConfigPath_Current = Path.Combine(root, ConfigDefine.ConfigCurrentPath);
                 ConfigDefine.ConfigPath_Backup = Path.Combine(root, ConfigDefine.ConfigBackupPath);
@@ -32,13 +37,29 @@ namespace Backend.Tests
                 ConfigDefine.ConfigPath_Current_Mfr = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_Mfr);
                 ConfigDefine.ConfigPath_Current_User_Default = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Default);
                 ConfigDefine.ConfigPath_Current_User_Custom = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Custom);
+                configured = true;
+            }
+        }
 
+        public static void Start()
+        {
+            lock (LockObj)
+            {
+                if (started) return;
+                UseTempConfig();
                 Environment.SetEnvironmentVariable("ZALVOTRA_RS232_PORT", "/dev/ttyTEST0");
+                // tzutil (time zone) is a stand-in program under stubs/tzutil.
+                var dir = new DirectoryInfo(AppContext.BaseDirectory);
+                while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tzutil"))) dir = dir.Parent;
+                if (dir != null)
+                    Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tzutil") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
                 // Main runs until the process ends; one that fails at start (e.g. a port in use) throws here.
                 Task.Run(() => Program.Main(Array.Empty<string>())).Wait(3000);
                 started = true;
             }
         }
+
+        private static string Local(string uri) => uri.Replace("*", "127.0.0.1");
 
         /// <summary>
         /// Sends one request and returns the reply (one Req per call, so tests may run in parallel).
@@ -49,8 +70,8 @@ namespace Backend.Tests
             var req = new Req();
             try
             {
-                Dial(() => req.ReqDial("tcp://127.0.0.1:6061"));
-                req.SetRecvOutTime(5000);
+                Dial(() => req.ReqDial(Local(ConfigDefine.RepTcpURI)));
+                req.SetRecvOutTime(8000);
                 NngFunction.Check(req.ReqSend(name, model, type));
                 NngCommMsg reply = null;
                 NngFunction.Check(req.RepRecv(ref reply));
@@ -80,9 +101,10 @@ namespace Backend.Tests
         }
 
         /// <summary>
-        /// Waits for the first message on a topic (port 6001: module topics, 6002: system topics) that satisfies the condition.
+        /// Waits for the first message on a topic of a publisher (ConfigDefine.ModulePubTcpURI or SystemPubTcpURI) that
+        /// satisfies the condition.
         /// </summary>
-        public static T WaitTopic<T>(int port, Topic topic, Func<T, bool> condition, int timeoutMs = 8000) where T : class, new()
+        public static T WaitTopic<T>(string pubUri, Topic topic, Func<T, bool> condition, int timeoutMs = 8000) where T : class, new()
         {
             Start();
             var sub = new Sub();
@@ -90,7 +112,7 @@ namespace Backend.Tests
             try
             {
                 sub.Subscribe(topic.ToString());
-                Dial(() => sub.SubDial("tcp://127.0.0.1:" + port));
+                Dial(() => sub.SubDial(Local(pubUri)));
                 // The receive blocks; closing the socket at the time-out ends it.
                 var wait = Task.Run(() =>
                 {

@@ -16,14 +16,14 @@ namespace Backend.Tests
         [Fact]
         public void ProductInfo_IsStoredAndReadBack()
         {
-            var set = Backend.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout
+            var set = BackendHost.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout
             {
                 ProductSN = "SN-0042", ProductModel = "M1", ProductName = "Calibrator", ProductTag = "T", ProductFactory = "F",
                 ProductID = "PPIb", ProductManufactureDate = new DateTime(2024, 5, 6),
             });
             Assert.True(set.IsOK, set.Msg);
 
-            var reply = Backend.Request(MethodName.GetProductInfo, string.Empty);
+            var reply = BackendHost.Request(MethodName.GetProductInfo, string.Empty);
             Assert.Equal(nameof(MethodName.GetProductInfo), reply.MethodNameStr);
             var info = reply.GetNngModel<NngProductAbout>();
             Assert.True(info.IsOK, info.Msg);
@@ -36,7 +36,7 @@ namespace Backend.Tests
         public void ProductInfo_KeepsIdOtherThanPPIaOrPPIb()
         {
             var before = MfrConfigManager.GetProductInfoConfig().ProductID;
-            var set = Backend.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout { ProductSN = "X", ProductID = "Other" });
+            var set = BackendHost.Request<NngProductAbout, NngReplyMsg>(MethodName.SetProductInfo, new NngProductAbout { ProductSN = "X", ProductID = "Other" });
             Assert.True(set.IsOK, set.Msg);
             Assert.Equal(before, MfrConfigManager.GetProductInfoConfig().ProductID);
         }
@@ -44,23 +44,23 @@ namespace Backend.Tests
         [Fact]
         public void Brightness_IsPersistedAndClampedToTen()
         {
-            var set = Backend.Request<NngBright, NngBright>(MethodName.SetBright, new NngBright { BrightValue = 5 });
+            var set = BackendHost.Request<NngBright, NngBright>(MethodName.SetBright, new NngBright { BrightValue = 5 });
             Assert.True(set.IsOK, set.Msg);
             Assert.Equal(10, UserConfigManager.GetPersonalizationConfig().BrightValue);
-            Assert.Equal(10, Backend.Request<string, NngBright>(MethodName.GetBright, string.Empty).BrightValue);
+            Assert.Equal(10, BackendHost.Request<string, NngBright>(MethodName.GetBright, string.Empty).BrightValue);
         }
 
         [Fact]
         public void Language_NotInListIsRefused()
         {
-            var reply = Backend.Request<NngLanguage, NngReplyMsg>(MethodName.SetSystemLanguage, new NngLanguage { Language = "xx-XX" }, SerializeType.MessagePack);
+            var reply = BackendHost.Request<NngLanguage, NngReplyMsg>(MethodName.SetSystemLanguage, new NngLanguage { Language = "xx-XX" }, SerializeType.MessagePack);
             Assert.False(reply.IsOK);
         }
 
         [Fact]
         public void UnknownMethod_GetsErrorReply()
         {
-            var reply = Backend.Request(MethodName.CalHighpoint, string.Empty).GetNngModel<NngReplyMsg>();
+            var reply = BackendHost.Request(MethodName.CalHighpoint, string.Empty).GetNngModel<NngReplyMsg>();
             Assert.False(reply.IsOK);
             Assert.Contains(nameof(MethodName.CalHighpoint), reply.Msg);
         }
@@ -68,11 +68,11 @@ namespace Backend.Tests
         [Fact]
         public void RS232Settings_ArePublishedWithThePort()
         {
-            var set = Backend.Request<NngRS232, NngReplyMsg>(MethodName.SetRS232, new NngRS232 { BaudRate = 19200, DataBits = 7, COMStopBits = 2, COMParity = 1 });
+            var set = BackendHost.Request<NngRS232, NngReplyMsg>(MethodName.SetRS232, new NngRS232 { BaudRate = 19200, DataBits = 7, COMStopBits = 2, COMParity = 1 });
             Assert.True(set.IsOK, set.Msg);
-            Assert.Equal(19200, Backend.Request<string, NngRS232>(MethodName.GetRS232, string.Empty).BaudRate);
+            Assert.Equal(19200, BackendHost.Request<string, NngRS232>(MethodName.GetRS232, string.Empty).BaudRate);
 
-            var published = Backend.WaitTopic<NngRS232>(6002, Topic.SystemRS232INfo, o => o.BaudRate == 19200);
+            var published = BackendHost.WaitTopic<NngRS232>(ConfigDefine.SystemPubTcpURI, Topic.SystemRS232INfo, o => o.BaudRate == 19200);
             Assert.NotNull(published);
             Assert.Equal("/dev/ttyTEST0", published.PortName);
             Assert.Equal(2, published.COMStopBits);
@@ -81,13 +81,13 @@ namespace Backend.Tests
         [Fact]
         public void Protocol_OnlyEnabledInstructionSetIsSelectedAndPublishedWithItsAddress()
         {
-            var unknown = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = "NoSuchProtocol" });
+            var unknown = BackendHost.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = "NoSuchProtocol" });
             Assert.False(unknown.IsOK);
 
-            var set = Backend.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " Paros 745 ", EnableSetting = true, Address = "07" });
+            var set = BackendHost.Request<NngProtocolInfo, NngReplyMsg>(MethodName.SetProtocol, new NngProtocolInfo { Name = " Paros 745 ", EnableSetting = true, Address = "07" });
             Assert.True(set.IsOK, set.Msg);
-            Assert.True(Backend.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "Paros 745").IsSelected);
-            var published = Backend.WaitTopic<NngProtocolInfo>(6002, Topic.SystemProtocolINfo, o => o.Name == "Paros 745");
+            Assert.True(BackendHost.Request<string, NngProtocolList>(MethodName.GetProtocolList, string.Empty).ProtocolList.Single(o => o.Name == "Paros 745").IsSelected);
+            var published = BackendHost.WaitTopic<NngProtocolInfo>(ConfigDefine.SystemPubTcpURI, Topic.SystemProtocolINfo, o => o.Name == "Paros 745");
             Assert.NotNull(published);
             Assert.Equal("07", published.Address);
             Assert.EndsWith("Paros745.dll", published.DllPath);
@@ -96,15 +96,15 @@ namespace Backend.Tests
         [Fact]
         public void ConfigBackup_RestoreBringsBackSavedSettings()
         {
-            var volume = Backend.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 30 });
+            var volume = BackendHost.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 30 });
             Assert.True(volume.IsOK, volume.Msg);
-            var backup = Backend.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigBackup, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
+            var backup = BackendHost.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigBackup, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
             Assert.True(backup.IsOK, backup.Msg);
 
-            Backend.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 70 });
+            BackendHost.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 70 });
             Assert.Equal(70, UserConfigManager.GetPersonalizationConfig().VolumeValue);
 
-            var restore = Backend.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigRestore, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
+            var restore = BackendHost.Request<NngConfigBackup, NngConfigBackup>(MethodName.ConfigRestore, new NngConfigBackup { Name = "roundtrip", Role = PasswordRole.User });
             Assert.True(restore.IsOK, restore.Msg);
             Assert.Equal(30, UserConfigManager.GetPersonalizationConfig().VolumeValue);
         }
@@ -113,7 +113,7 @@ namespace Backend.Tests
 
         private static NngModuleInfo SetVirtualAverage(params ChannelName[] channels)
         {
-            return Backend.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, new NngModuleInfo
+            return BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, new NngModuleInfo
             {
                 Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualCHCalculate, CalculateType = VirtualCHCalculateType.Average,
                 InvolvedAverageChannels = channels.ToList(), InvolvedDiffChannels = channels.ToList(),
@@ -125,7 +125,7 @@ namespace Backend.Tests
         public void LiveData_CarriesEverySlot_AndTheVirtualChannelAveragesInAbsolutePressure()
         {
             // kPa throughout; the standard atmosphere (100 kPa) turns gauge into absolute.
-            var data = Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && o[1].IsOnline && !double.IsNaN(o[5].Value));
+            var data = BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && o[1].IsOnline && !double.IsNaN(o[5].Value));
             Assert.NotNull(data);
             Assert.Equal(new[] { "CH1", "CH2", "CH3", "CH4", "CH5", "Virtual" }, data.Select(o => o.Name));
             Assert.InRange(data[0].Value, 200, 300);
@@ -135,11 +135,11 @@ namespace Backend.Tests
         [Fact]
         public void LiveData_KeepsComingWhenTheVirtualChannelListIsEmpty()
         {
-            Assert.NotNull(Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline));
+            Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline));
             try
             {
                 Assert.True(SetVirtualAverage().IsOK);
-                var data = Backend.WaitTopic<List<NngLiveData>>(6001, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && double.IsNaN(o[5].Value));
+                var data = BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline && double.IsNaN(o[5].Value));
                 Assert.NotNull(data);
             }
             finally

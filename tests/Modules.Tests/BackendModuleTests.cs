@@ -1,3 +1,4 @@
+using Backend.Tests;
 using Obdalio.Business;
 using Obdalio.Business.PressureModule;
 using Xunit;
@@ -8,30 +9,6 @@ using ZALVOTRA.NngComm.BusinessModel.Remote;
 
 namespace Modules.Tests
 {
-    /// <summary>Config of the test run under a temporary folder (ConfigDefine's paths are process-wide).</summary>
-    public static class TestConfig
-    {
-        private static readonly object LockObj = new object();
-        private static bool _Done;
-
-        public static void Use()
-        {
-            lock (LockObj)
-            {
-                if (_Done) return;
-                var root = Path.Combine(Path.GetTempPath(), "zalvotra-modules-tests-" + Environment.ProcessId);
-                ConfigDefine.ConfigPath = root;
-                ConfigDefine.ConfigPath_Current = Path.Combine(root, ConfigDefine.ConfigCurrentPath);
-                ConfigDefine.ConfigPath_Backup = Path.Combine(root, ConfigDefine.ConfigBackupPath);
-                ConfigDefine.ConfigPath_Last = Path.Combine(root, ConfigDefine.ConfigLastPath);
-                ConfigDefine.ConfigPath_Current_Mfr = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_Mfr);
-                ConfigDefine.ConfigPath_Current_User_Default = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Default);
-                ConfigDefine.ConfigPath_Current_User_Custom = Path.Combine(ConfigDefine.ConfigPath_Current, ConfigDefine.Config_Directory_User_Custom);
-                _Done = true;
-            }
-        }
-    }
-
     /// <summary>
     /// The backend's module side in this process (no sockets): ModuleManager with its default two
     /// simulated pressure modules (CH1 gauge -100..700 kPa, CH2 absolute), config under a temporary
@@ -42,7 +19,7 @@ namespace Modules.Tests
     {
         private static PMDirectConnectionService CH1()
         {
-            TestConfig.Use();
+            BackendHost.UseTempConfig();
             var service = ModuleManager.Instance.GetServices().OfType<PMDirectConnectionService>().First(o => o.Module.Name == "CH1");
             for (int i = 0; i < 50 && double.IsNaN(service.PModule.Channel.SelectedFunctionalItem?.VarMgr.Ref.PV.Value ?? double.NaN); i++)
                 Thread.Sleep(100);
@@ -164,6 +141,21 @@ namespace Modules.Tests
             {
                 Remote(NngMgr.SetOnlineChannelFilter, "1", "0", "0", "0.3", "1");
                 Remote(NngMgr.SetOnlineChannelStability, "1", "0", "0", "0.01", "0", "10");
+            }
+        }
+
+        [Fact]
+        public void RemoteHeightCorrection_IsReadBackAsSet()
+        {
+            CH1();
+            try
+            {
+                Assert.True(Remote(NngMgr.SetOnlineChannelPressureHCorrection, "1", "1", "0", "10", "1.205", "9.80665", "20").IsOK);
+                Assert.Equal(new[] { "1", "1", "0", "10" }, Remote(NngMgr.GetOnlineChannelPressureHCorrection).ResponseData.Take(4));
+            }
+            finally
+            {
+                Remote(NngMgr.SetOnlineChannelPressureHCorrection, "1", "0", "0", "0", "1.205", "9.80665", "20");
             }
         }
 

@@ -1,3 +1,4 @@
+using Backend.Tests;
 using Xunit;
 using ZALVOTRA.BLL.Modules;
 using ZALVOTRA.Common;
@@ -18,7 +19,7 @@ namespace Modules.Tests
         [Fact]
         public void Restore_BringsBackTheBackup_AndRestoreFromLastUndoesIt_MfrOnlyForTheFactory()
         {
-            TestConfig.Use();
+            BackendHost.UseTempConfig();
             var system = Write("User/Custom/System/Backup-Test.config", "saved");
             var mfr = Write("Mfr/Backup-Test.config", "mfr saved");
             Assert.True(ConfigBackupHelper.Backup("t1", true, true, true));

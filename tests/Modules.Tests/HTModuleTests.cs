@@ -1,3 +1,4 @@
+using Backend.Tests;
 using Obdalio.Business;
 using Obdalio.Business.THModule;
 using Obdalio.Business.THModule.Commands;
@@ -87,7 +88,7 @@ namespace Modules.Tests
         [Fact]
         public void LiveDataAndModuleInfo_OfAnOnlineProbe()
         {
-            TestConfig.Use();
+            BackendHost.UseTempConfig();
             using var pty = new ProbeOnPty();
             var client = pty.Connect();
             var service = new HTMDirectConnectionService("CH3", client, new XVersion("HC2A-S V1.7"));

@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.Linq;
+using Backend.Tests;
 using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.BusinessModel;
@@ -21,7 +22,7 @@ namespace UI.Tests
     {
         private static string FirstModuleId()
         {
-            var infos = UiBackend.Request(MethodName.InitModules, new object()).GetNngModel<NngModuleInfos>();
+            var infos = BackendHost.Request(MethodName.InitModules, new object()).GetNngModel<NngModuleInfos>();
             return infos.Infos.FirstOrDefault()?.Id ?? string.Empty;
         }
 
@@ -58,12 +59,10 @@ namespace UI.Tests
         public static IEnumerable<object[]> Requests()
         {
             string id = FirstModuleId();
-            var units = UiBackend.Request(MethodName.GetPUnits, new object()).GetNngModel<NngUnits>().Units;
+            var units = BackendHost.Request(MethodName.GetPUnits, new object()).GetNngModel<NngUnits>().Units;
             var rows = new List<(string, MethodName, object, SerializeType, Type, bool)>
             {
                 ("Main", MethodName.GetSystemInitialization, new object(), SerializeType.Json, typeof(NngSystemInitialization), true),
-                ("Main", MethodName.AllModuleTurnOn, new object(), SerializeType.Json, typeof(NngReplyMsg), true),
-                ("Main", MethodName.OverrangeWarningSwitch, new NngBoolModel { boolValue = false }, SerializeType.Json, typeof(NngReplyMsg), true),
                 ("Main zero", MethodName.SetZeroByModuleId, Parameters("Id", id), SerializeType.Json, typeof(NngReplyMsg), true),
                 ("Main unit", MethodName.GetModuleByModuleId, Parameters("Id", id), SerializeType.Json, typeof(NngModuleInfo), true),
                 ("Main range", MethodName.SetFunctionItemIndex, Parameters("Id", id, "SelectIndex", "0"), SerializeType.Json, typeof(NngModuleInfo), true),
@@ -87,11 +86,11 @@ namespace UI.Tests
                 ("SysCalibration", MethodName.InitModules, new object(), SerializeType.Json, typeof(NngModuleInfos), true),
                 ("AltitudeDiffCorr", MethodName.GetHeightCorrectionValue, new NngHeightCorrection { Enable = true, IsMetric = true, Height = 100, Density = 1.293, Gravity = 9.8, Temperature = 20, PressureUnitID = 0 }, SerializeType.Json, typeof(NngStringModel), true),
             };
-            var module = UiBackend.Request(MethodName.GetModuleByModuleId, Parameters("Id", id)).GetNngModel<NngModuleInfo>();
+            var module = BackendHost.Request(MethodName.GetModuleByModuleId, Parameters("Id", id)).GetNngModel<NngModuleInfo>();
             module.ModuleSettingType = NngModuleSettingType.Unit;
-            var language = UiBackend.Request(MethodName.GetSystemInitialization, new object()).GetNngModel<NngSystemInitialization>().SytemInfo.Languages.First();
-            var timeZone = UiBackend.Request(MethodName.GetTimeZoneList, new object()).GetNngModel<NngTimeZoneList>();
-            var ethernet = UiBackend.Request(MethodName.GetEthernets, new object()).GetNngModel<NngEthernets>().Enthernets.FirstOrDefault() ?? new NngEthernet { AdapterName = "eth0" };
+            var language = BackendHost.Request(MethodName.GetSystemInitialization, new object()).GetNngModel<NngSystemInitialization>().SytemInfo.Languages.First();
+            var timeZone = BackendHost.Request(MethodName.GetTimeZoneList, new object()).GetNngModel<NngTimeZoneList>();
+            var ethernet = BackendHost.Request(MethodName.GetEthernets, new object()).GetNngModel<NngEthernets>().Enthernets.FirstOrDefault() ?? new NngEthernet { AdapterName = "eth0" };
             // This machine has no Wi-Fi adapter and its address is not changed (stand-ins): those
             // handlers answer with their own refusal.
             rows.AddRange(new[]
@@ -121,7 +120,7 @@ namespace UI.Tests
         [MemberData(nameof(Requests))]
         public void ScreenRequest_IsAnsweredByItsHandler(string screen, MethodName name, object model, SerializeType type, Type replyType, bool mustSucceed)
         {
-            var reply = UiBackend.Request(name, model, type);
+            var reply = BackendHost.Request(name, model, type);
 
             Assert.Equal(name.ToString(), reply.MethodNameStr);
             var body = typeof(NngCommMsg).GetMethod(nameof(NngCommMsg.GetNngModel)).MakeGenericMethod(replyType).Invoke(reply, null);

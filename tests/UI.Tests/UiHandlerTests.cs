@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Backend.Tests;
 using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;
@@ -15,11 +16,11 @@ namespace UI.Tests
         [Fact]
         public void AllModuleTurnOn_EnablesTheVirtualModuleKeepingItsSettings()
         {
-            UiBackend.Start();
+            BackendHost.Start();
             var involved = new List<ChannelName> { ChannelName.CH1, ChannelName.CH2 };
             UserConfigManager.SetVirtualModuleConfig(false, VirtualCHCalculateType.Difference, involved, involved, 200, -100);
 
-            var reply = UiBackend.Request(MethodName.AllModuleTurnOn, new object()).GetNngModel<NngReplyMsg>();
+            var reply = BackendHost.Request(MethodName.AllModuleTurnOn, new object()).GetNngModel<NngReplyMsg>();
 
             Assert.True(reply.IsOK);
             var config = UserConfigManager.GetVirtualModuleConfig();
@@ -32,11 +33,11 @@ namespace UI.Tests
         [Fact]
         public void OverrangeWarningSwitch_OffSilencesASoundingAlarm()
         {
-            UiBackend.Start();
+            BackendHost.Start();
             SoundManager.OverRangeAlarmEnable = true;
             SoundManager.StartOverRangeAlarm();
 
-            var reply = UiBackend.Request(MethodName.OverrangeWarningSwitch, new NngBoolModel(false)).GetNngModel<NngReplyMsg>();
+            var reply = BackendHost.Request(MethodName.OverrangeWarningSwitch, new NngBoolModel(false)).GetNngModel<NngReplyMsg>();
 
             Assert.True(reply.IsOK);
             Assert.False(SoundManager.OverRangeAlarmEnable);

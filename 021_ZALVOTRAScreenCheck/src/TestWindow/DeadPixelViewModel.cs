@@ -6,7 +6,7 @@ namespace ZALVOTRA.ScreenCheck.TestWindow
 {
     /// <summary>
     /// Fills the screen with one plain colour after another so stuck or dead pixels show; a change
-    /// past the last colour ends the test as passed.
+    /// past the last colour ends the test.
     /// </summary>
     public class DeadPixelViewModel : TestViewModelBase
     {
@@ -28,7 +28,7 @@ namespace ZALVOTRA.ScreenCheck.TestWindow
         {
             if (_Index + 1 >= Colors.Length)
             {
-                End(true);
+                End();
                 return;
             }
             _Index++;

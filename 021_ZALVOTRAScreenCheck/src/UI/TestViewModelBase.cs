@@ -4,31 +4,22 @@ using CommunityToolkit.Mvvm.Input;
 namespace ZALVOTRA.ScreenCheck.UI
 {
     /// <summary>
-    /// A test ends with Pass or Fail, which records the result and closes the window.
+    /// A test window closes through CloseCommand (or its view model's End); the tester judges the screen.
     /// </summary>
     public abstract class TestViewModelBase : ObservableObject
     {
         private readonly Action _Close;
 
-        /// <summary>
-        /// Null until the test is ended.
-        /// </summary>
-        public bool? Result { get; private set; }
-
-        public RelayCommand PassCommand { get; }
-
-        public RelayCommand FailCommand { get; }
+        public RelayCommand CloseCommand { get; }
 
         protected TestViewModelBase(Action close)
         {
             _Close = close;
-            PassCommand = new RelayCommand(() => End(true));
-            FailCommand = new RelayCommand(() => End(false));
+            CloseCommand = new RelayCommand(End);
         }
 
-        protected void End(bool result)
+        protected void End()
         {
-            Result = result;
             _Close?.Invoke();
         }
     }

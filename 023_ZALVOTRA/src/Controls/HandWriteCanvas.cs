@@ -15,7 +15,7 @@ namespace ZALVOTRA.Controls
 
         public void SwitchLanguage(CultureInfo culture)
         {
-            RecognizerCulture = culture ?? throw new ArgumentNullException(nameof(culture));
+            RecognizerCulture = culture;
         }
     }
 }

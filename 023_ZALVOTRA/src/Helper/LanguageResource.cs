@@ -3,28 +3,13 @@ using System.Windows;
 namespace ZALVOTRA.Helper
 {
     /// <summary>
-    /// The texts of one language dictionary. A missing dictionary, key or non-text value gives an
-    /// empty string.
+    /// The texts of one language dictionary, read by key like 002's LanguageRes.
     /// </summary>
-    public class LanguageResource
+    public class LanguageResource : PrinoTo.Framework.LanguageRes
     {
-        private readonly ResourceDictionary _dictionary;
-
         public LanguageResource(ResourceDictionary dictionary)
+            : base(dictionary)
         {
-            _dictionary = dictionary;
-        }
-
-        public string this[string key]
-        {
-            get
-            {
-                if (_dictionary != null && _dictionary.Contains(key))
-                {
-                    return _dictionary[key] as string ?? string.Empty;
-                }
-                return string.Empty;
-            }
         }
     }
 }

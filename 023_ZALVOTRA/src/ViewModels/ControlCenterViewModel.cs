@@ -8,11 +8,6 @@ namespace ZALVOTRA.ViewModels
     /// </summary>
     public class ControlCenterViewModel : ViewModel
     {
-        /// <summary>
-        /// Whether the lock switch is offered.
-        /// </summary>
-        public bool CanLockScreen { get; }
-
         private bool _isLockScreen;
         public bool IsLockScreen
         {
@@ -25,7 +20,6 @@ namespace ZALVOTRA.ViewModels
 
         public ControlCenterViewModel(bool canLockScreen, bool isLockScreen)
         {
-            CanLockScreen = canLockScreen;
             IsLockScreen = isLockScreen;
             ConfirmCommand = new DelegateCommand(() => RaiseCloseRequest(true));
             CancelCommand = new DelegateCommand(() => RaiseCloseRequest(false));

@@ -13,7 +13,6 @@ namespace ZALVOTRA.ViewModels
     public class ModuleSettingViewModel : WindowViewModelBase
     {
         public ModuleInfo Module { get; }
-        public bool IsInitialize { get; }
 
         private string _title;
         public string Title
@@ -27,7 +26,6 @@ namespace ZALVOTRA.ViewModels
         public ModuleSettingViewModel(ModuleInfo module, bool isInitialize)
         {
             Module = module;
-            IsInitialize = isInitialize;
             OpenCommand = new DelegateCommand<string>(Open);
             RefreshItemTextShow();
         }

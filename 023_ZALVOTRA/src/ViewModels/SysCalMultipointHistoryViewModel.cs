@@ -11,14 +11,12 @@ namespace ZALVOTRA.ViewModels
     /// </summary>
     public class SysCalMultipointHistoryViewModel : WindowViewModelBase
     {
-        public SysCalModuleInfo CalibrationInfo { get; }
         public string CalDate { get; }
         public string UnitText { get; }
         public List<NngCalPoint> Points { get; } = new List<NngCalPoint>();
 
         public SysCalMultipointHistoryViewModel(SysCalModuleInfo calInfo)
         {
-            CalibrationInfo = calInfo;
             var request = new NngModuleCalibration
             {
                 Id = calInfo.ID,

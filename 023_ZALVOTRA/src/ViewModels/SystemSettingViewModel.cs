@@ -9,7 +9,6 @@ namespace ZALVOTRA.ViewModels
 {
     /// <summary>
     /// 系统设置: the channel cards it was opened with and the setting screens it opens by name.
-    /// The network pages (Wi-Fi, Ethernet) are parts of this screen.
     /// </summary>
     public class SystemSettingViewModel : WindowViewModelBase
     {
@@ -22,23 +21,11 @@ namespace ZALVOTRA.ViewModels
             set { SetPropertyValue(ref _modules, value); }
         }
 
-        /// <summary>
-        /// Whether the service connection is up; settings that need it are only offered then.
-        /// </summary>
-        public bool IsInitialize { get; }
-
-        private WifiManagerViewModel _wifiManager;
-        public WifiManagerViewModel WifiManager => _wifiManager ?? (_wifiManager = new WifiManagerViewModel());
-
-        private EthernetListViewModel _ethernetList;
-        public EthernetListViewModel EthernetList => _ethernetList ?? (_ethernetList = new EthernetListViewModel());
-
         public IDelegateCommand OpenCommand { get; }
 
         public SystemSettingViewModel(List<ModuleInfo> modules, bool isInitialize, Func<List<ModuleInfo>> getModuleInfos)
         {
             Modules = modules;
-            IsInitialize = isInitialize;
             _getModuleInfos = getModuleInfos;
             OpenCommand = new DelegateCommand<string>(Open);
         }

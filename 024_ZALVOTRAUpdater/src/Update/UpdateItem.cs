@@ -13,11 +13,6 @@ namespace ZALVOTRA.Updater.Update
 
         public string Name { get; private set; }
 
-        /// <summary>
-        /// True when the row has one fixed new version and nothing to choose.
-        /// </summary>
-        public bool IsSingleVersion { get; private set; }
-
         public ObservableCollection<string> Versions { get; } = new ObservableCollection<string>();
 
         public IUpdater Updater { get; private set; }
@@ -81,7 +76,6 @@ namespace ZALVOTRA.Updater.Update
         public UpdateItem(string name, bool isSingleVersion, string oldVersion, string newVersion, IUpdater updater)
         {
             Name = name;
-            IsSingleVersion = isSingleVersion;
             Updater = updater;
             OldVersion = oldVersion;
             Versions.Add(newVersion);

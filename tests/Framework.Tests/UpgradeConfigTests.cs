@@ -1,7 +1,7 @@
 using PrinoTo.Configuration;
 using Xunit;
 
-namespace UI.Tests
+namespace Framework.Tests
 {
     public class UpgradeConfigTests
     {

@@ -1,8 +1,10 @@
-// Stand-in for Obdalio.OS.Native.Structures.COPYDATASTRUCT, the user32 WM_COPYDATA payload layout.
 using System.Runtime.InteropServices;
 
 namespace Obdalio.OS.Native.Structures
 {
+    /// <summary>
+    /// WM_COPYDATA payload: lpData is the text as ANSI with its terminating zero, cbData its byte count.
+    /// </summary>
     [StructLayout(LayoutKind.Sequential)]
     public struct COPYDATASTRUCT
     {
