@@ -7,7 +7,6 @@ using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.NngComm.Protocols;
 using ZALVOTRA.Remot.Nng;
 using NngInteractiveFramework;
-using Obdalio.Core.MsgReceiver;
 
 namespace ZALVOTRA.Remote.Nng
 {

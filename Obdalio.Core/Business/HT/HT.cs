@@ -108,32 +108,3 @@ namespace Obdalio.Business.HT
         }
     }
 }
-
-namespace Obdalio.Business.HTModule
-{
-    // Namespace of the backend's humidity/temperature module helpers (imported by the backend).
-    internal static class HTModuleNamespace
-    {
-    }
-}
-
-namespace Obdalio.Business.Alarm
-{
-    internal static class AlarmNamespace
-    {
-    }
-}
-
-namespace Obdalio.Core.Expression
-{
-    internal static class ExpressionNamespace
-    {
-    }
-}
-
-namespace Obdalio.Core.MsgReceiver
-{
-    internal static class MsgReceiverNamespace
-    {
-    }
-}
