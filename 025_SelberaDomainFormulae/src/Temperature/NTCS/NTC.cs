@@ -10,19 +10,11 @@ namespace Selbera.Domain.Formulae.Temperature.NTCS
     public class NTC : TemperatureSensor
     {
         public NTC(string id, string sn, string name, string officalName, int electricalUnitId, double tMin, double tMax, double rn, double tn, double b)
+            : base(id, sn, name, officalName, 0, 0, electricalUnitId, tMin, tMax, TemperatureUnit.C.Id, true)
         {
-            Id = id;
-            Sn = sn;
-            Name = name;
-            OfficalName = officalName;
-            ElectricalUnitId = electricalUnitId;
-            TemperatureUnitId = TemperatureUnit.C.Id;
-            TMin = tMin;
-            TMax = tMax;
             Rn = rn;
             Tn = tn;
             B = b;
-            IsTemperatureConvertible = true;
         }
 
         public double Rn { get; private set; }

@@ -12,18 +12,10 @@ namespace Selbera.Domain.Formulae.Temperature.NTCS
     public class NTC_Steinhart_Hart3 : TemperatureSensor
     {
         public NTC_Steinhart_Hart3(string id, string sn, string name, string officalName, int electricalUnitId, double tMin, double tMax, double[] a, double[] b)
+            : base(id, sn, name, officalName, 0, 0, electricalUnitId, tMin, tMax, TemperatureUnit.C.Id, true)
         {
-            Id = id;
-            Sn = sn;
-            Name = name;
-            OfficalName = officalName;
-            ElectricalUnitId = electricalUnitId;
-            TemperatureUnitId = TemperatureUnit.C.Id;
-            TMin = tMin;
-            TMax = tMax;
             CoefficientsA = a;
             CoefficientsB = b;
-            IsTemperatureConvertible = true;
         }
 
         public double[] CoefficientsA { get; private set; }

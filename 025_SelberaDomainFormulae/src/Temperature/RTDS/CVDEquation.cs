@@ -12,22 +12,14 @@ namespace Selbera.Domain.Formulae.Temperature.RTDS
     public class CVDEquation : TemperatureSensor
     {
         public CVDEquation(string id, string sn, string name, double r0, double a, double b, double c)
+            : base(id, sn, name, name, 0, 0, ResistanceUnit.Ohm.Id, -200, 850, TemperatureUnit.C.Id, true)
         {
-            Id = id;
-            Sn = sn;
-            Name = name;
-            OfficalName = name;
             R0 = r0;
             A = a;
             B = b;
             C = c;
-            ElectricalUnitId = ResistanceUnit.Ohm.Id;
-            TemperatureUnitId = TemperatureUnit.C.Id;
-            TMin = -200;
-            TMax = 850;
             EMin = ConvertToElectrical(TMin);
             EMax = ConvertToElectrical(TMax);
-            IsTemperatureConvertible = true;
         }
 
         public double R0 { get; private set; }

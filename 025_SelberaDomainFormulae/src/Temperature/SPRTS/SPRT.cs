@@ -28,16 +28,8 @@ namespace Selbera.Domain.Formulae.Temperature.SPRTS
 
         public SPRT(string id, string sn, string name, string officalName, int electricalUnitId, double tMin, double tMax,
             double rtp, double w660, double a, double b, double c, double d, double a4, double b4, SPRT_LR_Type lrType, SPRT_HR_Type hrType)
+            : base(id, sn, name, officalName, 0, 0, electricalUnitId, tMin, tMax, TemperatureUnit.C.Id, true)
         {
-            Id = id;
-            Sn = sn;
-            Name = name;
-            OfficalName = officalName;
-            ElectricalUnitId = electricalUnitId;
-            TemperatureUnitId = TemperatureUnit.C.Id;
-            TMin = tMin;
-            TMax = tMax;
-            IsTemperatureConvertible = true;
             Rtp = rtp;
             W660 = w660;
             this.a = a;

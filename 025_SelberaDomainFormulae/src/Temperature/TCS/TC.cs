@@ -44,14 +44,8 @@ namespace Selbera.Domain.Formulae.Temperature.TCS
         private readonly double[] _exponential;
 
         private TC(string name, string officalName, double tMin, double tMax, Segment[] emf, Segment[] inverse, double[] exponential = null)
+            : base(name, officalName, 0, 0, VoltageUnit.mV.Id, tMin, tMax, TemperatureUnit.C.Id, emf != null)
         {
-            Name = name;
-            OfficalName = officalName;
-            TMin = tMin;
-            TMax = tMax;
-            ElectricalUnitId = VoltageUnit.mV.Id;
-            TemperatureUnitId = TemperatureUnit.C.Id;
-            IsTemperatureConvertible = emf != null;
             _emf = emf;
             _inverse = inverse;
             _exponential = exponential;
