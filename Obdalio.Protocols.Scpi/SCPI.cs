@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using System.Text;
 using Obdalio.Comm.Server;
 
@@ -17,14 +16,14 @@ namespace Obdalio.Protocols.Scpi
         public delegate bool ProcessCommandHandler(string message, IRequest request, out bool handled);
         public delegate CommandResponse CommandHandler(CommandRequest request);
 
-        BlockingCollection<IRequest> _Queue;
-        Thread _Worker;
+        readonly RequestQueue _Requests;
         LogFunctionHandler _InfoLog;
         LogFunctionHandler _ErrorLog;
         ProcessCommandHandler _ProcessCommand;
 
         public SCPI()
         {
+            _Requests = new RequestQueue("SCPI", Process);
             Commands.AddCommand(new SCPICommand("SYSTem:ERRor[:NEXT]?", r => new CommandResponse(ErrorMgr.GetNextError())));
         }
 
@@ -44,42 +43,17 @@ namespace Obdalio.Protocols.Scpi
 
         public void Initialize()
         {
-            if (_Worker != null)
-                return;
-            var queue = new BlockingCollection<IRequest>();
-            _Queue = queue;
-            _Worker = new Thread(() =>
-            {
-                foreach (var request in queue.GetConsumingEnumerable())
-                    Process(request);
-            })
-            { IsBackground = true, Name = "SCPI" };
-            _Worker.Start();
+            _Requests.Start();
         }
 
         public void Unitialize()
         {
-            _Queue?.CompleteAdding();
-            _Queue = null;
-            _Worker = null;
+            _Requests.Stop();
         }
 
         public void WriteToRequestQueue(IEnumerable<IRequest> requests)
         {
-            var queue = _Queue;
-            if (queue == null)
-                return;
-            foreach (var request in requests)
-            {
-                try
-                {
-                    queue.Add(request);
-                }
-                catch (InvalidOperationException)
-                {
-                    // Unitialize completed the queue meanwhile.
-                }
-            }
+            _Requests.Add(requests);
         }
 
         void Process(IRequest request)

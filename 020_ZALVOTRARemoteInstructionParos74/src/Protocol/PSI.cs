@@ -1,4 +1,3 @@
-using System.Collections.Concurrent;
 using Obdalio.Comm.Server;
 using Paros745.Protocol.Command;
 
@@ -11,7 +10,12 @@ namespace Paros745.Protocol
     /// </summary>
     public class PSI
     {
-        BlockingCollection<IRequest> _Queue;
+        readonly RequestQueue _Requests;
+
+        public PSI()
+        {
+            _Requests = new RequestQueue("PSI", Process);
+        }
 
         public PSICommandCollection Commands { get; } = new PSICommandCollection();
 
@@ -22,47 +26,28 @@ namespace Paros745.Protocol
 
         public void Initialize()
         {
-            if (_Queue != null)
-                return;
-            var queue = new BlockingCollection<IRequest>();
-            _Queue = queue;
-            new Thread(() =>
-            {
-                foreach (var request in queue.GetConsumingEnumerable())
-                {
-                    try
-                    {
-                        Execute(request);
-                    }
-                    catch (Exception ex)
-                    {
-                        Obdalio.Log.LogHelper.Error("PSI: " + ex.Message);
-                    }
-                }
-            })
-            { IsBackground = true, Name = "PSI" }.Start();
+            _Requests.Start();
         }
 
         public void Uninitialize()
         {
-            _Queue?.CompleteAdding();
-            _Queue = null;
+            _Requests.Stop();
         }
 
         public void WriteToRequestQueue(IEnumerable<IRequest> requests)
         {
-            var queue = _Queue;
-            if (queue == null)
-                return;
-            foreach (var request in requests)
+            _Requests.Add(requests);
+        }
+
+        void Process(IRequest request)
+        {
+            try
             {
-                try
-                {
-                    queue.Add(request);
-                }
-                catch (InvalidOperationException)
-                {
-                }
+                Execute(request);
+            }
+            catch (Exception ex)
+            {
+                Obdalio.Log.LogHelper.Error("PSI: " + ex.Message);
             }
         }
 
