@@ -9,25 +9,19 @@ namespace Selbera.Domain
     [Serializable]
     public abstract class DomainUnitCollectionBase : IEnumerable<Unit>
     {
-        private static readonly List<DomainUnitCollectionBase> _all = new List<DomainUnitCollectionBase>();
         private readonly List<Unit> _units = new List<Unit>();
 
         internal static IEnumerable<DomainUnitCollectionBase> All
         {
             get
             {
-                // Touching the known collections registers them.
-                var t = Thermology.TemperatureUnitCollection.Units;
-                var r = Electricity.ResistanceUnit.Collection;
-                var v = Electricity.VoltageUnit.Collection;
-                lock (_all) return _all.ToArray();
+                return new DomainUnitCollectionBase[] { Thermology.TemperatureUnitCollection.Units, Electricity.ResistanceUnit.Collection, Electricity.VoltageUnit.Collection };
             }
         }
 
         protected DomainUnitCollectionBase(params Unit[] units)
         {
             _units.AddRange(units);
-            lock (_all) _all.Add(this);
         }
 
         public Unit this[int index] { get { return _units[index]; } }

@@ -21,17 +21,9 @@ namespace Selbera.Domain.Formulae.Temperature.NTCS
         public double[] CoefficientsA { get; private set; }
         public double[] CoefficientsB { get; private set; }
 
-        private static double Series(double[] coefficients, double x)
-        {
-            double sum = 0;
-            for (int i = coefficients.Length - 1; i >= 0; i--)
-                sum = sum * x + coefficients[i];
-            return sum;
-        }
-
         public override double ConvertToTemperature(double elecParam)
         {
-            return 1 / Series(CoefficientsA, Math.Log(elecParam)) + FixedPoints.AbsoluteZero;
+            return 1 / Polynomial.Evaluate(CoefficientsA, Math.Log(elecParam)) + FixedPoints.AbsoluteZero;
         }
 
         public override double ConvertToTemperature(params double[] value)
@@ -43,11 +35,11 @@ namespace Selbera.Domain.Formulae.Temperature.NTCS
         {
             double inverseT = 1 / (celsius - FixedPoints.AbsoluteZero);
             if (CoefficientsB != null && CoefficientsB.Any(v => v != 0))
-                return Math.Exp(Series(CoefficientsB, inverseT));
+                return Math.Exp(Polynomial.Evaluate(CoefficientsB, inverseT));
             int count;
             double lnR = NonlinearEquation.NewtonIterativeMethod(Math.Log(1E4), 100, 1E-12, out count,
-                x => Series(CoefficientsA, x) - inverseT,
-                x => (Series(CoefficientsA, x + 1E-6) - Series(CoefficientsA, x - 1E-6)) / 2E-6);
+                x => Polynomial.Evaluate(CoefficientsA, x) - inverseT,
+                x => (Polynomial.Evaluate(CoefficientsA, x + 1E-6) - Polynomial.Evaluate(CoefficientsA, x - 1E-6)) / 2E-6);
             return Math.Exp(lnR);
         }
 

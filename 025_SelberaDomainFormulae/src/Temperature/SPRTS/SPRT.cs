@@ -40,9 +40,13 @@ namespace Selbera.Domain.Formulae.Temperature.SPRTS
             this.b4 = b4;
             LRType = lrType;
             HRType = hrType;
-            EMin = ConvertToElectrical(tMin);
-            EMax = ConvertToElectrical(tMax);
         }
+
+        /// <summary>
+        /// Resistances at TMin and TMax, worked out when read (each is a Newton solve).
+        /// </summary>
+        public override double EMin { get { return ConvertToElectrical(TMin); } }
+        public override double EMax { get { return ConvertToElectrical(TMax); } }
 
         public double Rtp { get; private set; }
         public double W660 { get; private set; }
@@ -62,7 +66,7 @@ namespace Selbera.Domain.Formulae.Temperature.SPRTS
         public static double TemperatureAboveZeroToWr(double celsius)
         {
             double x = (celsius + T273_15 - 754.15) / 481;
-            return Polynomial(C, x);
+            return Polynomial.Evaluate(C, x);
         }
 
         /// <summary>
@@ -71,25 +75,17 @@ namespace Selbera.Domain.Formulae.Temperature.SPRTS
         public static double TemperatureMinusToWr(double celsius)
         {
             double x = (Math.Log((celsius + T273_15) / T273_16) + 1.5) / 1.5;
-            return Math.Exp(Polynomial(A, x));
+            return Math.Exp(Polynomial.Evaluate(A, x));
         }
 
         public static double WrToTemperatureAboveZero(double wr)
         {
-            return Polynomial(D, (wr - 2.64) / 1.64);
+            return Polynomial.Evaluate(D, (wr - 2.64) / 1.64);
         }
 
         public static double WrToTemperatureMinus(double wr)
         {
-            return Polynomial(B, (Math.Pow(wr, 1.0 / 6) - 0.65) / 0.35) * T273_16 - T273_15;
-        }
-
-        private static double Polynomial(double[] coefficients, double x)
-        {
-            double sum = 0;
-            for (int i = coefficients.Length - 1; i >= 0; i--)
-                sum = sum * x + coefficients[i];
-            return sum;
+            return Polynomial.Evaluate(B, (Math.Pow(wr, 1.0 / 6) - 0.65) / 0.35) * T273_16 - T273_15;
         }
         #endregion
 

@@ -32,10 +32,7 @@ namespace Selbera.Domain.Formulae.Temperature.TCS
 
             public double Evaluate(double x)
             {
-                double sum = 0;
-                for (int i = Coefficients.Length - 1; i >= 0; i--)
-                    sum = sum * x + Coefficients[i];
-                return sum;
+                return Polynomial.Evaluate(Coefficients, x);
             }
         }
 
