@@ -34,14 +34,14 @@ namespace ZALVOTRA.BLL.Modules
             if (!File.Exists(archive))
                 return false;
             Directory.CreateDirectory(ConfigDefine.ConfigPath_Last);
-            Zip(Path.Combine(ConfigDefine.ConfigPath_Last, LastName + ConfigDefine.ConfigBackupSuffix), true, true, true);
+            Zip(LastFile(), true, true, true);
             Extract(archive, isFactory, system, module);
             return true;
         }
 
         public static bool RestoreFormLast(bool isFactory, bool system, bool module)
         {
-            var archive = Path.Combine(ConfigDefine.ConfigPath_Last, LastName + ConfigDefine.ConfigBackupSuffix);
+            var archive = LastFile();
             if (!File.Exists(archive))
                 return false;
             Extract(archive, isFactory, system, module);
@@ -84,6 +84,8 @@ namespace ZALVOTRA.BLL.Modules
         }
 
         private static string BackupFile(string name) => Path.Combine(ConfigDefine.ConfigPath_Backup, name + ConfigDefine.ConfigBackupSuffix);
+
+        private static string LastFile() => Path.Combine(ConfigDefine.ConfigPath_Last, LastName + ConfigDefine.ConfigBackupSuffix);
 
         private static string Relative(string root, string file) => Path.GetRelativePath(root, file).Replace('\\', '/');
 

@@ -134,8 +134,7 @@ namespace Obdalio.Core
         {
             get
             {
-                var max = Math.Max(Math.Abs(LRV), Math.Abs(URV));
-                var intDigits = max >= 1 ? (int)Math.Floor(Math.Log10(max)) + 1 : 1;
+                var intDigits = XConvert.IntegerDigits(Math.Max(Math.Abs(LRV), Math.Abs(URV)));
                 return Math.Max(0, Math.Min(MaxDecimals, Digits - intDigits));
             }
         }
@@ -183,9 +182,10 @@ namespace Obdalio.Core
         /// </summary>
         public bool IsQualifiedPressureUnit(PressureUnit unit)
         {
-            var max = Math.Max(Math.Abs(Units.Convert(LRV, PUnit, unit)), Math.Abs(Units.Convert(URV, PUnit, unit)));
-            var intDigits = max >= 1 ? (int)Math.Floor(Math.Log10(max)) + 1 : 1;
-            var span = Math.Abs(Units.Convert(URV, PUnit, unit) - Units.Convert(LRV, PUnit, unit));
+            var lrv = Units.Convert(LRV, PUnit, unit);
+            var urv = Units.Convert(URV, PUnit, unit);
+            var intDigits = XConvert.IntegerDigits(Math.Max(Math.Abs(lrv), Math.Abs(urv)));
+            var span = Math.Abs(urv - lrv);
             return intDigits <= Option.DigitsMax && span >= Math.Pow(10, intDigits - Option.DigitsMax);
         }
 

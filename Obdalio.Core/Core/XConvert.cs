@@ -13,12 +13,18 @@ namespace Obdalio.Core
         {
             if (double.IsNaN(value) || double.IsInfinity(value))
                 return value.ToString(CultureInfo.InvariantCulture);
-            var abs = Math.Abs(value);
-            var intDigits = abs >= 1 ? (int)Math.Floor(Math.Log10(abs)) + 1 : 1;
+            var intDigits = IntegerDigits(value);
             var dec = Math.Min(decimals, digits);
             if (maxDigits > 0 && intDigits + dec > maxDigits)
                 dec = maxDigits - intDigits;
             return ToString(value, dec < 0 ? 0 : dec, false);
+        }
+
+        /// <summary>Digits before the point (at least 1).</summary>
+        internal static int IntegerDigits(double value)
+        {
+            var abs = Math.Abs(value);
+            return abs >= 1 ? (int)Math.Floor(Math.Log10(abs)) + 1 : 1;
         }
 
         /// <summary>Fixed decimals; trimZero drops trailing zeros after the point.</summary>

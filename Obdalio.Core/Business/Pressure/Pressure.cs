@@ -62,13 +62,15 @@ namespace Obdalio.Business.Pressure
         internal void SetProcessValue(PressureType rawType, PressureUnit rawUnit, double raw, DateTime time)
         {
             var kPa = PressureUnit.ConverttoKPa(raw, rawUnit);
-            var rawAbsolute = rawType == PressureType.A || rawType == PressureType.Total || rawType == PressureType.Ambient;
+            var rawAbsolute = IsAbsolute(rawType);
             if (rawAbsolute) kPa += AbsDelta_kPa;
-            var shownAbsolute = PType == PressureType.A || PType == PressureType.Total || PType == PressureType.Ambient;
+            var shownAbsolute = IsAbsolute(PType);
             if (rawAbsolute && !shownAbsolute) kPa -= AtmosphericPressure.Value_kPa;
             else if (!rawAbsolute && shownAbsolute) kPa += AtmosphericPressure.Value_kPa;
             Process(kPa, PressureUnit.kPa, time);
         }
+
+        private static bool IsAbsolute(PressureType pType) => pType == PressureType.A || pType == PressureType.Total || pType == PressureType.Ambient;
     }
 
     public static class PressureHelper

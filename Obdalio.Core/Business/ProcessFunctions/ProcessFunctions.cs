@@ -94,10 +94,8 @@ namespace Obdalio.Business.ProcessFunctions
             if (Config.Enable && Unit is PressureUnit pu)
             {
                 var kPa = CalculateHeightCorrection(false, ZALVOTRA.Common.NngPressureType.G, PressureUnit.ConverttoKPa(value, pu),
-                    UnitsConverter.ToDensity(Config.Density, Config.UnitsType, UnitsType.Metric),
-                    UnitsConverter.ToGravity(Config.Gravity, Config.UnitsType, UnitsType.Metric),
-                    UnitsConverter.ToHeight(Config.Height, Config.UnitsType, UnitsType.Metric),
-                    Config.TemperatureValue, Pressure.AtmosphericPressure.Value_kPa, true);
+                    Config.Density, Config.Gravity, Config.Height,
+                    Config.TemperatureValue, Pressure.AtmosphericPressure.Value_kPa, Config.UnitsType == UnitsType.Metric);
                 _Correction = -PressureUnit.ConvertFromKPa(kPa, pu);
             }
             return value + _Correction;
