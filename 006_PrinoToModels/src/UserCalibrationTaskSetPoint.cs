@@ -62,7 +62,7 @@ namespace PrinoTo.Models
 
             // Skipped when either config is missing, leaving SetPointValue as it was.
             if (targetMeasureInfoConfig != null && MeasureConfig != null)
-                this.SetPointValue = new Temperature(this.DSetPointValue, this.MeasureConfig.Unit).ToOtherUnit_Span(targetMeasureInfoConfig.Unit).Value.ToString();
+                this.SetPointValue = new Temperature(this.DSetPointValue, this.MeasureConfig.Unit).ToOtherUnit(targetMeasureInfoConfig.Unit).Value.ToString();
         }
     }
 }

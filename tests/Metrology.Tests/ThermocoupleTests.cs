@@ -19,6 +19,11 @@ namespace Metrology.Tests
         [InlineData("S", 1500, 15.582)]
         [InlineData("R", 100, 0.647)]
         [InlineData("B", 1000, 4.834)]
+        // G (ASTM E1751) and D (OMEGA, IPTS-68) by Newton; A and LR: GOST R 8.585-2001 table values.
+        [InlineData("G", 1000, 14.392)]
+        [InlineData("D", 1000, 18.226)]
+        [InlineData("A", 2000, 29.186)]
+        [InlineData("LR", 600, 49.108)]
         public void ReferenceFunctionMatchesTable(string type, double t, double mV)
         {
             TC tc = TC.GetTCByName(type);
@@ -33,7 +38,7 @@ namespace Metrology.Tests
             // ASTM E988: 37.066 mV at 2315 °C; the two polynomials meet at 630.615 °C.
             Assert.Equal(37.066, TC.C.ConvertToElectrical(2315), 2);
             Assert.Equal(1500, TC.C.ConvertToTemperature(TC.C.ConvertToElectrical(1500)), 6);
-            Assert.True(double.IsNaN(TC.G.ConvertToElectrical(100)));
+            Assert.True(double.IsNaN(TC.L.ConvertToElectrical(100)));
         }
     }
 }

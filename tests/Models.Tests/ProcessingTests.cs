@@ -34,6 +34,16 @@ namespace Models.Tests
         }
 
         [Fact]
+        public void SetPointConvertsAsATemperature()
+        {
+            CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+            var point = new UserCalibrationTaskSetPoint { SetPointValue = "100" };
+            point.InitializeDataProcessing(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.C } });
+            point.UnitConvert(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.F } });
+            Assert.Equal(212, point.DSetPointValue, 9);
+        }
+
+        [Fact]
         public void FrameworkRounding()
         {
             Assert.Equal("2.35", DecimalDigitsRound.Round(2.346, 2));

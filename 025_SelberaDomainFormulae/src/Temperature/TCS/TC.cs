@@ -8,7 +8,8 @@ using Selbera.Domain.Thermology;
 namespace Selbera.Domain.Formulae.Temperature.TCS
 {
     /// <summary>
-    /// Thermocouple reference functions (ITS-90; NIST Monograph 175 coefficients, type C after ASTM E988): emf in mV of a
+    /// Thermocouple reference functions (ITS-90; NIST Monograph 175 coefficients, types C and G after ASTM E988 and E1751,
+    /// A and LR after GOST R 8.585-2001, D on IPTS-68): emf in mV of a
     /// thermocouple whose reference junction is at 0 °C, and the inverse functions. Outside the type's
     /// range both directions give NaN.
     /// </summary>
@@ -200,12 +201,57 @@ namespace Selbera.Domain.Formulae.Temperature.TCS
             },
             new Segment[0]);
 
+        // OMEGA's function (z202), on the IPTS-68 scale: no ITS-90 one is carried. No inverse polynomial: solved by Newton's method.
+        public static readonly TC D = new TC("D", "Type D (W3%Re-W25%Re)", 0, 2320,
+            new[]
+            {
+                new Segment(0, 783, 0, 9.5685256E-03, 2.0592621E-05, -1.8464573E-08, 7.9498033E-12, -1.4240735E-15),
+                new Segment(783, 2320, 0, 9.9109462E-03, 1.8666488E-05, -1.4935266E-08, 5.3743821E-12, -7.9026726E-16),
+            },
+            new Segment[0]);
+
+        // ASTM E1751 reference function; no inverse polynomial: solved by Newton's method.
+        public static readonly TC G = new TC("G", "Type G (W-W26%Re)", 0, 2315,
+            new[]
+            {
+                new Segment(0, 630.615, 0, 1.2792201E-03, 2.1634754E-05, -1.1393234E-08, 4.3850022E-12, -1.7089202E-15),
+                new Segment(630.615, 2315, -1.1064412E+00, 9.4962455E-03, -3.6467516E-06, 3.1141330E-08, -3.8615222E-11,
+                    2.4455012E-14, -8.9888053E-18, 1.8120237E-21, -1.5534591E-25),
+            },
+            new Segment[0]);
+
+        // GOST R 8.585-2001 type A-1.
+        public static readonly TC A = new TC("A", "Type A (W5%Re-W20%Re)", 0, 2500,
+            new[]
+            {
+                new Segment(0, 2500, 7.1564735E-04, 1.1951905E-02, 1.6672625E-05, -2.8287807E-08, 2.8397839E-11,
+                    -1.8505007E-14, 7.3632123E-18, -1.6148878E-21, 1.4901679E-25),
+            },
+            new[]
+            {
+                new Segment(0, 33.640, 9.643027E-01, 7.9495086E+01, -4.9990310E+00, 6.341776E-01, -4.7440967E-02,
+                    2.1811337E-03, -5.8324228E-05, 8.2433725E-07, -4.5928480E-09),
+            });
+
+        // GOST R 8.585-2001 type L.
+        public static readonly TC LR = new TC("LR", "Type L (NiCr-CuNi, GOST)", -200, 800,
+            new[]
+            {
+                new Segment(-200, 0, -5.8952244E-05, 6.3391502E-02, 6.7592964E-05, 2.0672566E-07, 5.5720884E-09,
+                    5.7133860E-11, 3.2995593E-13, 9.9232420E-16, 1.2079584E-18),
+                new Segment(0, 800, -1.8656953E-05, 6.3310975E-02, 6.0153091E-05, -8.0073134E-08, 9.6946071E-11,
+                    -3.6047289E-14, -2.4694775E-16, 4.2880341E-19, -2.0725297E-22),
+            },
+            new[]
+            {
+                new Segment(-9.488, 0, 1.1573067E-04, 1.5884573E+01, 4.0458554E-02, 3.170064E-01, 1.666128E-01,
+                    5.1946958E-02, 9.5288883E-03, 1.0301283E-03, 6.0654431E-05, 1.5131878E-06),
+                new Segment(0, 66.466, 7.2069422E-03, 1.5775525E+01, -2.261183E-01, 9.4286756E-03, -3.5394655E-04,
+                    1.0050886E-05, -1.9323678E-07, 2.3816891E-09, -1.7130654E-11, 5.4857331E-14),
+            });
+
         // Types whose reference functions are not carried here: named with their ranges, they convert to NaN.
-        public static readonly TC D = new TC("D", "Type D (W3%Re-W25%Re)", 0, 2315, null, null);
-        public static readonly TC G = new TC("G", "Type G (W-W26%Re)", 0, 2315, null, null);
-        public static readonly TC A = new TC("A", "Type A (W5%Re-W20%Re)", 0, 2500, null, null);
         public static readonly TC L = new TC("L", "Type L (Fe-CuNi, DIN 43710)", -200, 900, null, null);
-        public static readonly TC LR = new TC("LR", "Type L (NiCr-CuNi, GOST)", -200, 800, null, null);
         public static readonly TC U = new TC("U", "Type U (Cu-CuNi, DIN 43710)", -200, 600, null, null);
 
         private static readonly TC[] All = { S, R, B, K, N, E, J, T, C, D, G, A, L, LR, U };
