@@ -440,7 +440,7 @@ namespace PrinoTo.Models
             if (targetConfig == null || MeasureConfig == null) return;
 
             var temp1 = new Temperature(DSetPointValue, MeasureConfig.Unit);
-            SetPointValue = temp1.ToOtherUnit_Span(targetConfig.Unit).Value.ToString();
+            SetPointValue = temp1.ToOtherUnit(targetConfig.Unit).Value.ToString();
         }
     }
 

@@ -37,10 +37,12 @@ namespace Models.Tests
         public void SetPointConvertsAsATemperature()
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            var point = new UserCalibrationTaskSetPoint { SetPointValue = "100" };
-            point.InitializeDataProcessing(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.C } });
-            point.UnitConvert(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.F } });
-            Assert.Equal(212, point.DSetPointValue, 9);
+            foreach (var point in new CalibrationTaskSetPointBase[] { new UserCalibrationTaskSetPoint { SetPointValue = "100" }, new IndicationCalibrationTaskSetPoint { SetPointValue = "100" } })
+            {
+                point.InitializeDataProcessing(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.C } });
+                point.UnitConvert(new[] { new MeasureInfoConfig { MeasureType = MeasureType.Temperature, Unit = TemperatureUnit.F } });
+                Assert.Equal(212, point.DSetPointValue, 9);
+            }
         }
 
         [Fact]
