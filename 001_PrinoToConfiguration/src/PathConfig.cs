@@ -1,7 +1,7 @@
 namespace PrinoTo.Configuration
 {
     /// <summary>
-    /// Folders and files the programs use, all under the program's own folder (AppBinPath).
+    /// Folders and files the programs use, under the program's own folder (AppBinPath) or the install root.
     /// </summary>
     public class PathConfig
     {
@@ -22,9 +22,16 @@ namespace PrinoTo.Configuration
         public string CollapseLogPath => Path.Combine(AppBinPath, "CollapseLog");
 
         /// <summary>
-        /// 用户升级包解压目录
+        /// The install root, ending with a separator: the programs lie in root\program\current\(ui, bll, …),
+        /// beside root\program\recover, resources, tools, config and boot.
         /// </summary>
-        public string UserUpgradePackage => Path.Combine(AppBinPath, "UpgradePackage");
+        public string DeployRootPath => Path.GetFullPath(Path.Combine(AppBinPath, "../../../"));
+
+        /// <summary>
+        /// 用户升级包解压目录: under the install root, outside program\current, which the updater moves to
+        /// program\recover before it copies the package in.
+        /// </summary>
+        public string UserUpgradePackage => Path.Combine(DeployRootPath, "UpgradePackage");
 
         /// <summary>
         /// 数据库安装包与安装目录

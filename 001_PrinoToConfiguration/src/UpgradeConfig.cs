@@ -18,11 +18,12 @@ namespace PrinoTo.Configuration
         public List<ChannelModuleInfo> ChannelModuleInfos { get; set; } = new List<ChannelModuleInfo>();
 
         /// <summary>
-        /// The folder above this program's own folder (ui\), where bll\, ui\ and the updater lie.
+        /// The install root with its trailing separator: the updater joins program, resources, tools,
+        /// config and boot to it.
         /// </summary>
         public string DeployRoot
         {
-            get { return new DirectoryInfo(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..")).FullName; }
+            get { return PathConfig.Instance.DeployRootPath; }
         }
 
         public override string ToString()

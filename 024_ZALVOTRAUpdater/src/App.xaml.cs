@@ -164,6 +164,7 @@ namespace ZALVOTRA.Updater
             string fontPath = @"pack://application:,,,/fonts/font." + fontLanguage + ".xaml";
             string fontSizePath = "pack://application:,,,/fonts/fontsize." + fontLanguage + ".xaml";
             List<Uri> uris = new() { new Uri(lanPath), new Uri(fontPath), new Uri(fontSizePath) };
+            int languageIndex = Resources.MergedDictionaries.Count;
             for (int i = 0; i < uris.Count; i++)
             {
                 ResourceDictionary resourceDictionary = new ResourceDictionary();
@@ -172,7 +173,7 @@ namespace ZALVOTRA.Updater
 
                 Resources.MergedDictionaries.Add(resourceDictionary);
             }
-            LanguageHelper.SetLanguageResource(new LanguageResource(base.Resources.MergedDictionaries[0]));
+            LanguageHelper.SetLanguageResource(new LanguageResource(base.Resources.MergedDictionaries[languageIndex]));
         }
 
         /// <summary>
