@@ -40,10 +40,12 @@ namespace PrinoTo.Configuration
         {
             return new SystemConfig
             {
+                // The font dictionaries' names must not end in the language's "xx.xaml": the UI
+                // finds its language dictionary among the merged ones by that ending.
                 Cultures = new List<ExCultureInfo>
                 {
-                    new ExCultureInfo { SystemCode = "en-US", Name = "English", FontCode = "en-US", FontSize = "en-US" },
-                    new ExCultureInfo { SystemCode = "zh-CN", Name = "简体中文", FontCode = "zh-CN", FontSize = "zh-CN" },
+                    new ExCultureInfo { SystemCode = "en-US", Name = "English", FontCode = "font.en", FontSize = "fontsize.en" },
+                    new ExCultureInfo { SystemCode = "zh-CN", Name = "简体中文", FontCode = "font.zh", FontSize = "fontsize.zh" },
                 },
                 HandWriteCultures = new List<ExHandWriteCultureInfo>
                 {
