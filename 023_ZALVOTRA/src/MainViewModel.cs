@@ -1063,17 +1063,20 @@ namespace ZALVOTRA
 
         /// <summary>
         /// param is a ModuleId (1 to 5, or 99 for Virtual). The dialog edits a deep copy, so the
-        /// card itself does not change until live data updates it.
+        /// card itself does not change until live data updates it. On Save the settings edited in it
+        /// are sent one after another; the copy has a Channel only when the service gave one.
         /// </summary>
-        private void ModuleSetting(int param)
+        private async void ModuleSetting(int param)
         {
             var module = ModuleInfoList.FirstOrDefault(m => m.ModuleId == param);
             var ModuleSettingVM = new ModuleSettingViewModel((ModuleInfo)module.DeepClone(), NngClient.Entity.IsInitialize);
             LanguageHelper.LanguageChange += ModuleSettingVM.RefreshItemTextShow;
             var result = _uiVisualizer.ShowDialog("ModuleSettingWindow", ModuleSettingVM);
             LanguageHelper.LanguageChange -= ModuleSettingVM.RefreshItemTextShow;
-            if (result != null && (bool)result)
+            if (result != null && (bool)result && ModuleSettingVM.Module.Channel != null)
             {
+                foreach (var setting in ModuleSettingVM.EditedSettings)
+                    await SendModuleSettingInfo(ModuleSettingVM.Module, setting);
             }
         }
 
@@ -1209,7 +1212,7 @@ namespace ZALVOTRA
         /// Runs the request on a pool thread. ModuleParameters is replaced by a new object, and
         /// only the group matching settingType is filled in.
         /// </summary>
-        private async void SendModuleSettingInfo(ModuleInfo moduleInfo, NngModuleSettingType settingType)
+        private async Task SendModuleSettingInfo(ModuleInfo moduleInfo, NngModuleSettingType settingType)
         {
             var rd = LanguageHelper.LanguageResource;
             await Task.Run(() =>

@@ -227,11 +227,12 @@ namespace Obdalio.Core
         public double Value_kPa => PressureUnit.ConverttoKPa(Value, (PressureUnit)Unit);
     }
 
-    /// <summary>Height-correction inputs to SI.</summary>
+    /// <summary>Height-correction inputs to metric.</summary>
     public static class UnitsConverter
     {
-        // metric: m, kg/m³, m/s²; imperial/SAE: ft, lb/ft³, ft/s²
+        // metric: cm, kg/m³, m/s²; imperial/SAE: in, lb/ft³, ft/s² (the UI's units)
         private const double Foot = 0.3048;
+        private const double Inch = 2.54;
         private const double PoundPerCubicFoot = 16.018463373960138;
 
         private static double Convert(double value, UnitsType from, UnitsType to, double imperialInMetric)
@@ -241,7 +242,7 @@ namespace Obdalio.Core
             return from == UnitsType.Metric ? value / imperialInMetric : value * imperialInMetric;
         }
 
-        public static double ToHeight(double height, UnitsType from, UnitsType to) => Convert(height, from, to, Foot);
+        public static double ToHeight(double height, UnitsType from, UnitsType to) => Convert(height, from, to, Inch);
         public static double ToDensity(double density, UnitsType from, UnitsType to) => Convert(density, from, to, PoundPerCubicFoot);
         public static double ToGravity(double gravity, UnitsType from, UnitsType to) => Convert(gravity, from, to, Foot);
     }

@@ -109,6 +109,33 @@ namespace Backend.Tests
             Assert.Equal(30, UserConfigManager.GetPersonalizationConfig().VolumeValue);
         }
 
+        private static NngModuleInfo SetHeightCorrection(string id, NngHeightCorrection heightCorrection)
+        {
+            return BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, new NngModuleInfo
+            {
+                Id = id, ModuleSettingType = NngModuleSettingType.HeightCorrection,
+                Channel = new ModuleChannel { ModuleParameters = new NngModuleParameters { HeightCorrection = heightCorrection } },
+            });
+        }
+
+        [Fact]
+        public void HeightCorrection_TakesTheUIsCentimetresOrInches()
+        {
+            // As the UI's module setting sends it: a 100 cm water head (metric), then 50 cm given in in, lb/ft³, ft/s².
+            string id = BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline)[0].Id;
+            try
+            {
+                Assert.True(SetHeightCorrection(id, new NngHeightCorrection { Enable = true, IsMetric = true, Height = 100, Density = 1000, Gravity = 9.80665 }).IsOK);
+                Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => Math.Abs(o[0].HeightCorrectionValue.GetValueOrDefault() + 9.80665) < 0.001));
+                Assert.True(SetHeightCorrection(id, new NngHeightCorrection { Enable = true, IsMetric = false, Height = 50 / 2.54, Density = 1000 / 16.018463373960138, Gravity = 9.80665 / 0.3048 }).IsOK);
+                Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => Math.Abs(o[0].HeightCorrectionValue.GetValueOrDefault() + 4.903325) < 0.001));
+            }
+            finally
+            {
+                SetHeightCorrection(id, new NngHeightCorrection { Enable = false });
+            }
+        }
+
         private static double Absolute_kPa(NngLiveData data) => data.Value + (data.PType == NngPressureType.G ? 100 : 0);
 
         private static NngModuleInfo SetVirtualAverage(params ChannelName[] channels)

@@ -68,7 +68,7 @@ namespace Obdalio.Business.ProcessFunctions
         }
 
         /// <summary>
-        /// The head ρ·g·h in kPa (SI inputs: kg/m³, m/s², m). For a gas (isGas) the density given is
+        /// The head ρ·g·h in kPa (metric inputs: kg/m³, m/s², cm). For a gas (isGas) the density given is
         /// at 101.325 kPa absolute and 20 °C and is scaled to the absolute pressure and temperature_C
         /// (pressure_kPa is gauge for G, so atm_kPa is added). isSI false takes the inputs as imperial.
         /// </summary>
@@ -85,7 +85,7 @@ namespace Obdalio.Business.ProcessFunctions
                 var absolute = pressure_kPa + (pType == ZALVOTRA.Common.NngPressureType.A ? 0 : atm_kPa);
                 density *= absolute / 101.325 * 293.15 / (temperature_C + 273.15);
             }
-            return density * gravity * height / 1000;
+            return density * gravity * height / 100000;
         }
 
         protected override double OnProcess(double value, DateTime time)
