@@ -456,16 +456,17 @@ namespace ZALVOTRA.BLL.NngManeger
                 {                  
                     list.List.Add(new NngATMSetting() { Id = sc.ATMModuleId, ChannelId = sc.ATMModuleCh, Checked = true, SettingType = NngATMSettingType.Module, Range = sc.ATMModuleRangeText, ModuleSN = sc.ATMModuleSN, FixedValue = PressureUnit.ConvertFromKPa(sc.ATMModulePressure_KPa, sc.ATMModulePressureUnit), FixedValueUnit = "KPa", IsOnline = false });
                 }
-                // The Barometer and None entries are always appended after the module entries, so
-                // the list is never empty on success.
-                list.List.Add(new NngATMSetting() { SettingType = NngATMSettingType.Barometer, Id = string.Empty, Checked = sc.ATMSettingMode == ATMSettingType.Barometer, FixedValue = sc.ATMFixedValue_kPa , FixedValueUnit = "KPa", IsOnline = true });
-                list.List.Add(new NngATMSetting() { SettingType = NngATMSettingType.None, Id = string.Empty, Checked = sc.ATMSettingMode == ATMSettingType.Custom, FixedValue = 0, FixedValueUnit = "KPa",IsOnline=true });
-                // Guarantees exactly one checked entry when nothing else is selected: the None
-                // entry, which stands for the Custom mode, is checked as the fallback.
+                // The Fixed and Standard entries, in the types and modes SetATMSetting takes and
+                // saves, are always appended after the module entries, so the list is never empty
+                // on success.
+                list.List.Add(new NngATMSetting() { SettingType = NngATMSettingType.Fixed, Id = string.Empty, Checked = sc.ATMSettingMode == ATMSettingType.Fixed, FixedValue = sc.ATMFixedValue_kPa , FixedValueUnit = "KPa", IsOnline = true });
+                list.List.Add(new NngATMSetting() { SettingType = NngATMSettingType.Standard, Id = string.Empty, Checked = sc.ATMSettingMode == ATMSettingType.Standard, FixedValue = 0, FixedValueUnit = "KPa",IsOnline=true });
+                // Guarantees exactly one checked entry when nothing else is selected: the Standard
+                // entry is checked as the fallback.
                 if (list.List.FirstOrDefault(o => o.Checked) == null)
                 {
-                    //都没有，就把NonE打开
-                    NngATMSetting nngATMSetting = list.List.FirstOrDefault(o => o.SettingType == NngATMSettingType.None);
+                    //都没有，就把Standard打开
+                    NngATMSetting nngATMSetting = list.List.FirstOrDefault(o => o.SettingType == NngATMSettingType.Standard);
                     if (nngATMSetting != null) 
                     {
                         nngATMSetting.Checked = true;

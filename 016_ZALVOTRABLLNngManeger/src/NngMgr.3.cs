@@ -168,6 +168,7 @@ namespace ZALVOTRA.BLL.NngManeger
             Backlight.SetBrightnessByPercent(personalizationConfig.BrightValue);
             SoundManager.OverRangeAlarmEnable = personalizationConfig.EnableOverRangeAlarmTone;
             SoundManager.PromptSoundEnable = personalizationConfig.EnablePromptTone;
+            RegisterCustomPressureUnits(UserConfigManager.GetCustomPressureUnitConfig());
             ServiceConfig serviceConfig = UserConfigManager.GetServiceConfig();
             // All three power timeouts are applied in seconds, in this order: backlight off,
             // sleep, power off.

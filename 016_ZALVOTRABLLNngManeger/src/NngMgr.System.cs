@@ -487,20 +487,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 // unit's own id is excluded, so keeping the same name is allowed.
                 if (PressureUnit.Collection.FirstOrDefault(o => o.Id != para.Id && o.Name == para.Name) != null) { repMsg.IsOK = false; repMsg.Msg = "Unit Name Same"; return; }
                 cfg.CustomUnits[idx] = new CustomPressureUnit((short)para.Id, para.Name, (PressureUnit)Units.GetUnitById(para.RefId), para.Factor, para.RefFactor);
-                // The whole custom set is removed and registered again, so the unit registry holds
-                // exactly the units in the config.
-                PressureUnit.RemoveCustomUnits();
-                List<PressureUnit> customPressureUnits = new List<PressureUnit>();
-                foreach (CustomPressureUnit item in cfg.CustomUnits)
-                {
-                    // The registered factor is Factor / RefFactor. For example, Factor 2 and
-                    // RefFactor 4 register as 0.5 of the reference unit.
-                    customPressureUnits.Add(new PressureUnit(item.Id, item.Name, (PressureUnit)item.RefUnit, item.Factor / item.RefFactor)
-                    {
-                        IsCustomized = true,
-                    });
-                }
-                PressureUnit.RegisterCustomUnits(customPressureUnits.ToArray());
+                RegisterCustomPressureUnits(cfg);
                 // The config is saved only after the units register without error. A failure
                 // leaves the stored config unchanged.
                 UserConfigManager.SetCustomPressureUnitConfig(cfg);
@@ -514,6 +501,26 @@ namespace ZALVOTRA.BLL.NngManeger
             {
                 NngService.Entity.RepSend(msg.GetMethodName(), repMsg);
             }
+        }
+
+        /// <summary>
+        /// The whole custom set is removed and registered again, so the unit registry holds exactly
+        /// the units in the config (at start and after each edit).
+        /// </summary>
+        private static void RegisterCustomPressureUnits(CustomPressureUnitConfig cfg)
+        {
+            PressureUnit.RemoveCustomUnits();
+            List<PressureUnit> customPressureUnits = new List<PressureUnit>();
+            foreach (CustomPressureUnit item in cfg.CustomUnits)
+            {
+                // The registered factor is Factor / RefFactor. For example, Factor 2 and
+                // RefFactor 4 register as 0.5 of the reference unit.
+                customPressureUnits.Add(new PressureUnit(item.Id, item.Name, (PressureUnit)item.RefUnit, item.Factor / item.RefFactor)
+                {
+                    IsCustomized = true,
+                });
+            }
+            PressureUnit.RegisterCustomUnits(customPressureUnits.ToArray());
         }
 
         /// <summary>

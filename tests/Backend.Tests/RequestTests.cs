@@ -94,6 +94,56 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void AtmosphereSetting_ChosenEntryIsListedCheckedAndShown()
+        {
+            try
+            {
+                var set = BackendHost.Request<NngATMSetting, NngReplyMsg>(MethodName.SetATMSetting, new NngATMSetting { SettingType = NngATMSettingType.Fixed, FixedValue = 98.5 });
+                Assert.True(set.IsOK, set.Msg);
+                var list = BackendHost.Request<string, NngATMSettingList>(MethodName.GetATMSettingList, string.Empty).List;
+                var chosen = list.Single(o => o.Checked);
+                Assert.Equal(NngATMSettingType.Fixed, chosen.SettingType);
+                Assert.Equal(98.5, chosen.FixedValue);
+                Assert.Equal("98.5 KPa", BackendHost.Request<string, NngAdvancedConfig>(MethodName.GetAdvancedConfig, string.Empty).ATMConfig);
+
+                // A listed entry sent back as it is (as the screen does) selects it.
+                var standard = BackendHost.Request<NngATMSetting, NngReplyMsg>(MethodName.SetATMSetting, list.Single(o => o.SettingType == NngATMSettingType.Standard));
+                Assert.True(standard.IsOK, standard.Msg);
+                Assert.Equal(NngATMSettingType.Standard, BackendHost.Request<string, NngATMSettingList>(MethodName.GetATMSettingList, string.Empty).List.Single(o => o.Checked).SettingType);
+            }
+            finally
+            {
+                BackendHost.Request<NngATMSetting, NngReplyMsg>(MethodName.SetATMSetting, new NngATMSetting { SettingType = NngATMSettingType.Standard });
+            }
+        }
+
+        [Fact]
+        public void CustomPressureUnits_SlotsAreUnitsFromTheStartAndAnEditTakesEffect()
+        {
+            var slots = BackendHost.Request<string, NngCustomPressureUnitList>(MethodName.GetCustomPressurUnitList, string.Empty).List;
+            Assert.Equal(5, slots.Count);
+            var units = BackendHost.Request<string, NngUnits>(MethodName.GetPUnits, string.Empty).Units;
+            Assert.All(slots, slot => Assert.Contains(units, u => u.Id == slot.Id && u.IsCustomized));
+
+            var unit = slots[0];
+            unit.Name = "psiA";
+            unit.RefId = Obdalio.Core.PressureUnit.psi.Id;
+            unit.Factor = 1;
+            unit.RefFactor = 1;
+            var set = BackendHost.Request<NngCustomPressureUnit, NngReplyMsg>(MethodName.SetCustomPressurUnit, unit);
+            Assert.True(set.IsOK, set.Msg);
+            Assert.Equal("psiA", BackendHost.Request<string, NngCustomPressureUnitList>(MethodName.GetCustomPressurUnitList, string.Empty).List[0].Name);
+            var converted = BackendHost.Request<NngPUnitConverter, NngPUnitConverter>(MethodName.PUnitsConverter, new NngPUnitConverter
+            {
+                RefUnit = new NngConvertPUnitInfo { UnitId = Obdalio.Core.PressureUnit.psi.Id, Coefficient = 2 },
+                Units = new List<NngConvertPUnitInfo> { new NngConvertPUnitInfo { UnitId = unit.Id } },
+            });
+            Assert.True(converted.IsOK, converted.Msg);
+            Assert.Equal("psiA", converted.Units[0].UnitName);
+            Assert.Equal(2, converted.Units[0].Coefficient, 9);
+        }
+
+        [Fact]
         public void ConfigBackup_RestoreBringsBackSavedSettings()
         {
             var volume = BackendHost.Request<NngVolume, NngVolume>(MethodName.SetVolume, new NngVolume { SetVolume = 30 });

@@ -42,10 +42,11 @@ namespace ZALVOTRA.ConfigCenter.Config
     }
 
     /// <summary>
-    /// 自定义压力单位（User/System/CustomPressureUnit）。
+    /// 自定义压力单位（User/System/CustomPressureUnit）。出厂：五个用户单位 USER1…USER5（各为 1 kPa），
+    /// 可改名称与换算，不增不删（SetCustomPressurUnit 只改已有的 Id）。
     /// </summary>
     public class CustomPressureUnitConfig
     {
-        public List<CustomPressureUnit> CustomUnits { get; set; } = new List<CustomPressureUnit>();
+        public List<CustomPressureUnit> CustomUnits { get; set; } = Enumerable.Range(1, 5).Select(i => new CustomPressureUnit((short)(2900 + i), "USER" + i, PressureUnit.kPa, 1, 1)).ToList();
     }
 }
