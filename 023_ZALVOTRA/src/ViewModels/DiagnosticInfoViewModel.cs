@@ -70,6 +70,11 @@ namespace ZALVOTRA.ViewModels
         /// </summary>
         public IDelegateCommand ValidityTimeToCommand { get; private set; }
 
+        /// <summary>
+        /// 查看详情命令
+        /// </summary>
+        public IDelegateCommand ShowDetailCommand { get; private set; }
+
 
         /// <summary>
         /// 是否显示搜索面板
@@ -182,6 +187,7 @@ namespace ZALVOTRA.ViewModels
             ResetSearchCommand = new DelegateCommand(ResetSearch);
             ValidityTimeFromCommand = new DelegateCommand(ValidityTimeFrom);
             ValidityTimeToCommand = new DelegateCommand(ValidityTimeTo);
+            ShowDetailCommand = new DelegateCommand<DiagnosticInfoVM>(ShowDetail);
             ModuleType = new ObservableCollection<DiagnosticModule>(DiagnosticModule.GetTypeList());
             Refresh();
         }
@@ -255,6 +261,12 @@ namespace ZALVOTRA.ViewModels
         }
 
         public void SearchPanelShowToogle() => IsShowSearchPanel = !IsShowSearchPanel;
+
+        private void ShowDetail(DiagnosticInfoVM info)
+        {
+            var detail = new DiagnosticInfoDetailViewModel(new XFileInfo()) { DiagnosticInfo = info, CumulativeIsEmpty = info.CumulativeValue.Count == 0 };
+            _uiVisualizer.ShowDialog("DiagnosticInfoDetailWindow", detail);
+        }
 
 
         public void RefreshData()

@@ -48,6 +48,7 @@ namespace ZALVOTRA.ViewModels
 
         private async void OpenNetworkUpgrade()
         {
+            this._uiVisualizer.ShowDialog("OnlineUpgradeWindow", new WindowViewModelBase());
         }
     }
 }

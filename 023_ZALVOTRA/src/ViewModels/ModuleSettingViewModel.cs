@@ -8,7 +8,7 @@ namespace ZALVOTRA.ViewModels
 {
     /// <summary>
     /// 模块设置 of one channel card (a copy of it): its title and the setting screens of the card
-    /// (tare, stability, extend info).
+    /// (tare, stability, extend info, head-height correction, virtual channel calculation).
     /// </summary>
     public class ModuleSettingViewModel : WindowViewModelBase
     {
@@ -47,6 +47,15 @@ namespace ZALVOTRA.ViewModels
                 case "PeelWindow": viewModel = new PeelViewModel(Module.Tare); break;
                 case "StabilityJudgmentWindow": viewModel = Module.StabilityJudgment; break;
                 case "SelectExtendInfoWindow": viewModel = new SelectExtendInfoViewModel(Module); break;
+                case "CalculateTypeWindow": viewModel = new CalculateTypeViewModel(Module.Id); break;
+                case "AltitudeDiffCorrWindow":
+                    // The screen edits a copy of the correction; a confirmed one replaces the card's.
+                    var altitudeDiffCorr = new AltitudeDiffCorrViewModel(Module);
+                    if (_uiVisualizer.ShowDialog(windowKey, altitudeDiffCorr) == true)
+                    {
+                        Module.HeadHeightCorrection = altitudeDiffCorr.HeadHeightCorrection;
+                    }
+                    return;
                 default: return;
             }
             _uiVisualizer.ShowDialog(windowKey, viewModel);

@@ -4,12 +4,11 @@ using PrinoTo.Windows.Mvvm;
 using ZALVOTRA.Common;
 using ZALVOTRA.MasterStyle;
 using ZALVOTRA.NngComm.BusinessModel.Module;
-using ZALVOTRA.NngComm.BusinessModel.SetUp;
 
 namespace ZALVOTRA.ViewModels
 {
     /// <summary>
-    /// 超压记录: the modules that keep overpressure records, and the records of the chosen one.
+    /// 超压记录: the modules that keep overpressure records; choosing one shows its records.
     /// </summary>
     public class OverpressureRecordViewModel : WindowViewModelBase
     {
@@ -18,13 +17,6 @@ namespace ZALVOTRA.ViewModels
         {
             get { return _modules; }
             set { SetPropertyValue(ref _modules, value); }
-        }
-
-        private List<NngOverPressureRecord> _records = new List<NngOverPressureRecord>();
-        public List<NngOverPressureRecord> Records
-        {
-            get { return _records; }
-            set { SetPropertyValue(ref _records, value); }
         }
 
         public IDelegateCommand SelectModuleCommand { get; }
@@ -41,10 +33,7 @@ namespace ZALVOTRA.ViewModels
 
         private void SelectModule(NngOverPressureModule module)
         {
-            var para = new NngSetUpParameters();
-            para.Parameters.Add("Id", module.Id);
-            var reply = NngClient.Entity.ReqSendAndyRecv(MethodName.GetOverPressureRecords, para).GetNngModel<NngOverPressureRecordList>();
-            Records = reply != null && reply.IsOK ? reply.Records : new List<NngOverPressureRecord>();
+            _uiVisualizer.ShowDialog("ModuleOverpressureRecordWindow", new ModuleOverpressureRecordViewModel(module));
         }
     }
 }

@@ -14,7 +14,12 @@ namespace ZALVOTRA.ViewModels
     /// </summary>
     public class SelectUnitViewModel : WindowViewModelBase
     {
-        public List<NngUnit> Units { get; } = new List<NngUnit>();
+        private List<NngUnit> _units = new List<NngUnit>();
+        public List<NngUnit> Units
+        {
+            get { return _units; }
+            private set { SetPropertyValue(ref _units, value); }
+        }
 
         public string SelectUnit { get; private set; }
         public int SelectUnitID { get; private set; }
@@ -25,6 +30,11 @@ namespace ZALVOTRA.ViewModels
         public bool IsShowCustomUnitButton { get; set; }
 
         public IDelegateCommand SelectUnitCommand { get; }
+
+        /// <summary>
+        /// Opens 自定义压力单位; the units are read again when it closes (a custom unit may be renamed).
+        /// </summary>
+        public IDelegateCommand CustomUnitCommand { get; }
 
         public SelectUnitViewModel(string currentUnit, string moduleId, MethodName unitRequest, int unitId)
         {
@@ -37,6 +47,16 @@ namespace ZALVOTRA.ViewModels
             {
                 para.Parameters.Add("Id", moduleId);
             }
+            LoadUnits(unitRequest, para);
+            CustomUnitCommand = new DelegateCommand(() =>
+            {
+                _uiVisualizer.ShowDialog("CustomUnitSettingWindow", new CustomUnitSettingViewModel());
+                LoadUnits(unitRequest, para);
+            });
+        }
+
+        private void LoadUnits(MethodName unitRequest, NngSetUpParameters para)
+        {
             var reply = NngClient.Entity.ReqSendAndyRecv(unitRequest, para).GetNngModel<NngUnits>();
             if (reply != null && reply.IsOK)
             {
