@@ -12,9 +12,9 @@ namespace ZALVOTRA.ViewModels
 {
     /// <summary>
     /// 模块设置 of one channel card (a copy of it): its title and the setting screens of the card
-    /// (tare, stability, extend info). When connected, the copy takes the module's channel and its
-    /// tare and stability settings from the service; Save closes with true, and the caller sends
-    /// the settings whose screens were opened (EditedSettings).
+    /// (tare, stability, extend info, head-height correction, virtual channel calculation). When
+    /// connected, the copy takes the module's channel and its tare and stability settings from the
+    /// service; Save closes with true, and the caller sends the settings edited here (EditedSettings).
     /// </summary>
     public class ModuleSettingViewModel : WindowViewModelBase
     {
@@ -74,6 +74,17 @@ namespace ZALVOTRA.ViewModels
                 case "PeelWindow": viewModel = new PeelViewModel(Module.Tare); setting = NngModuleSettingType.Tare; break;
                 case "StabilityJudgmentWindow": viewModel = Module.StabilityJudgment; setting = NngModuleSettingType.Stability; break;
                 case "SelectExtendInfoWindow": viewModel = new SelectExtendInfoViewModel(Module); break;
+                case "CalculateTypeWindow": viewModel = new CalculateTypeViewModel(Module.Id); break;
+                case "AltitudeDiffCorrWindow":
+                    // The screen edits a copy of the correction; a confirmed one replaces the card's.
+                    var altitudeDiffCorr = new AltitudeDiffCorrViewModel(Module);
+                    if (_uiVisualizer.ShowDialog(windowKey, altitudeDiffCorr) == true)
+                    {
+                        Module.HeadHeightCorrection = altitudeDiffCorr.HeadHeightCorrection;
+                        if (!EditedSettings.Contains(NngModuleSettingType.HeightCorrection))
+                            EditedSettings.Add(NngModuleSettingType.HeightCorrection);
+                    }
+                    return;
                 default: return;
             }
             _uiVisualizer.ShowDialog(windowKey, viewModel);
