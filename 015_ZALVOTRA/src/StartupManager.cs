@@ -48,6 +48,7 @@ namespace ZALVOTRA
                 //增加0.1s启动延时
                 await Task.Delay(100);
 
+                s_StartupItems.Clear();
                 s_StartupItems.AddRange(new[]
                 {
                     new StartupItem("bll", @"bll\ZALVOTRA.BLL.exe", 0),

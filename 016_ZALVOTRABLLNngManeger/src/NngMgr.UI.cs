@@ -45,8 +45,8 @@ namespace ZALVOTRA.BLL.NngManeger
         }
 
         /// <summary>
-        /// 超量程报警开关：switches the live over-range alarm for this run (the saved tone setting is
-        /// not changed; SetEnableOverRangeAlarmTone saves it). Off also stops a sounding alarm.
+        /// 超量程报警开关：off silences the alarm that sounds now; the saved tone setting
+        /// (EnableOverRangeAlarmTone, set by SetEnableOverRangeAlarmTone) stays in force.
         /// </summary>
         private static void OverrangeWarningSwitch(NngCommMsg msg)
         {
@@ -54,7 +54,6 @@ namespace ZALVOTRA.BLL.NngManeger
             try
             {
                 var paras = msg.GetNngModel<NngBoolModel>();
-                SoundManager.OverRangeAlarmEnable = paras.boolValue;
                 if (!paras.boolValue)
                 {
                     SoundManager.StopOverRangeAlarm();

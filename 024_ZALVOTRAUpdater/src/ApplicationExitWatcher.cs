@@ -1,4 +1,6 @@
 using System;
+using System.Collections.Generic;
+using Microsoft.Win32.SafeHandles;
 using System.Threading;
 using System.Threading.Tasks;
 
@@ -30,9 +32,9 @@ namespace Obdalio.OS
         {
             try
             {
-                _ExitNotifyEvent = new EventWaitHandle(false, EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
-                _ExitWatcherStartEvent = new EventWaitHandle(false, EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
-                _ExitWatcherStopEvent = new EventWaitHandle(false, EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
+                _ExitNotifyEvent = OpenEvent(EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
+                _ExitWatcherStartEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
+                _ExitWatcherStopEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
             }
             catch
             {
@@ -80,6 +82,31 @@ namespace Obdalio.OS
 
         # region 静态方法
 
+        private static readonly Dictionary<string, EventWaitHandle> s_LocalEvents = new Dictionary<string, EventWaitHandle>();
+
+        /// <summary>
+        /// Opens the named event. Where the runtime has no named events (.NET on Linux), a name stands
+        /// for one event of this process; each call gets its own handle to it, so closing a handle
+        /// leaves the event.
+        /// </summary>
+        private static EventWaitHandle OpenEvent(EventResetMode mode, string name)
+        {
+            try
+            {
+                return new EventWaitHandle(false, mode, name);
+            }
+            catch (PlatformNotSupportedException)
+            {
+                EventWaitHandle local;
+                lock (s_LocalEvents)
+                {
+                    if (!s_LocalEvents.TryGetValue(name, out local))
+                        s_LocalEvents[name] = local = new EventWaitHandle(false, mode);
+                }
+                return new EventWaitHandle(false, mode) { SafeWaitHandle = new SafeWaitHandle(local.SafeWaitHandle.DangerousGetHandle(), false) };
+            }
+        }
+
         /// <summary>
         /// Returns true for any non-empty name, whether or not a watcher exists. The auto-reset Set
         /// releases one waiter. If no other handle holds the event, closing it here destroys the
@@ -93,7 +120,7 @@ namespace Obdalio.OS
             {
                 if (!string.IsNullOrEmpty(appName))
                 {
-                    hEvent = new EventWaitHandle(false, EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
+                    hEvent = OpenEvent(EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
                     hEvent?.Set();
                     result = true;
                 }
@@ -121,7 +148,7 @@ namespace Obdalio.OS
             {
                 if (!string.IsNullOrEmpty(appName))
                 {
-                    startEvent = new EventWaitHandle(false, EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
+                    startEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
                     running = startEvent.WaitOne(0);
                 }
             }
@@ -150,8 +177,8 @@ namespace Obdalio.OS
             {
                 if (!string.IsNullOrEmpty(appName))
                 {
-                    startEvent = new EventWaitHandle(false, EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
-                    stopEvent = new EventWaitHandle(false, EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
+                    startEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
+                    stopEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
                     bool isStarted = startEvent.WaitOne(0);
                     bool isStopped = stopEvent.WaitOne(0);
                     exited = !isStarted && isStopped;

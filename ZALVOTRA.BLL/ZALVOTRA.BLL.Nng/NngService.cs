@@ -28,19 +28,37 @@ namespace ZALVOTRA.BLL.Nng
             NngFunction.Check(systemPub.PubListen(ConfigDefine.SystemPubInprocURI));
         }
 
+        private readonly ManualResetEventSlim replied = new ManualResetEventSlim(false);
+        private volatile bool stopped;
+
         /// <summary>
         /// 接收循环：按方法名在 RepCommands 中找到处理函数并执行，处理函数负责回复；
-        /// 未登记的方法名回复 IsOK=false。
+        /// 未登记的方法名与在自身 try 之外抛出的处理函数回复 IsOK=false。
+        /// 下一个请求在上一个请求的回复发出后才接收（async 处理函数在第一个 await 处就返回）。Stop 后返回。
         /// </summary>
         public void Run()
         {
-            while (true)
+            while (!stopped)
             {
                 NngCommMsg msg = null;
                 if (rep.RepRecv(ref msg) != 0)
                     continue;
+                replied.Reset();
                 Dispatch(msg);
+                replied.Wait();
             }
+        }
+
+        /// <summary>
+        /// 关闭三个端点，Run 随之返回。
+        /// </summary>
+        public void Stop()
+        {
+            stopped = true;
+            rep.Close();
+            modulePub.Close();
+            systemPub.Close();
+            replied.Set();
         }
 
         private void Dispatch(NngCommMsg msg)
@@ -57,11 +75,17 @@ namespace ZALVOTRA.BLL.Nng
             catch (Exception ex)
             {
                 Console.Error.WriteLine($"{msg.MethodNameStr}: {ex}");
+                if (!replied.IsSet)
+                    RepSend(msg.GetMethodName(), new NngReplyMsg { IsOK = false, Msg = ex.Message });
             }
         }
 
         public int RepSend<T>(MethodName methodName, T model, SerializeType serializeType = SerializeType.Json)
-            => rep.RepSend(methodName, model, serializeType);
+        {
+            int result = rep.RepSend(methodName, model, serializeType);
+            replied.Set();
+            return result;
+        }
 
         public int ModulePubSend<T>(Topic topic, T model, SerializeType serializeType = SerializeType.Json)
             => modulePub.PubSend(topic, model, serializeType);

@@ -1,5 +1,5 @@
 // Stand-in for the rest of the Windows OS layer the backend calls: buzzer (prompt and over-range alarm
-// switches), system volume (kept in memory),
+// switches, prompts counted), system volume (kept in memory),
 // the local clock (SetLocalTime reports success but does not change this machine's clock),
 // USB storage events (never raised), the monitor count, the serial port list (the port named by the
 // ZALVOTRA_RS232_PORT setting, e.g. a socat pseudo-terminal, else this machine's ports; named as Windows
@@ -25,6 +25,13 @@ namespace Obdalio.OS
         public static bool PromptSoundEnable { get; set; }
         public static bool OverRangeAlarmEnable { get; set; }
         public static bool IsOverRangeAlarming { get; private set; }
+        public static int PromptCount { get; private set; }
+
+        /// <summary>A prompt beep (module online, offline, stable), counted when prompts are on.</summary>
+        public static void PlayPrompt()
+        {
+            if (PromptSoundEnable) PromptCount++;
+        }
 
         public static void StartOverRangeAlarm() => IsOverRangeAlarming = OverRangeAlarmEnable;
         public static void StopOverRangeAlarm() => IsOverRangeAlarming = false;

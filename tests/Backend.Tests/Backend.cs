@@ -22,6 +22,11 @@ namespace Backend.Tests
         private static bool started;
 
         /// <summary>
+        /// The host's Main, once started; it returns when the backend has been told to exit.
+        /// </summary>
+        public static Task Running { get; private set; }
+
+        /// <summary>
         /// Points every config path of this process at a temporary folder.
         /// </summary>
         public static void UseTempConfig()
@@ -53,8 +58,9 @@ namespace Backend.Tests
                 while (dir != null && !Directory.Exists(Path.Combine(dir.FullName, "stubs", "tzutil"))) dir = dir.Parent;
                 if (dir != null)
                     Environment.SetEnvironmentVariable("PATH", Path.Combine(dir.FullName, "stubs", "tzutil") + Path.PathSeparator + Environment.GetEnvironmentVariable("PATH"));
-                // Main runs until the process ends; one that fails at start (e.g. a port in use) throws here.
-                Task.Run(() => Program.Main(Array.Empty<string>())).Wait(3000);
+                // Main runs until the backend is told to exit; one that fails at start (e.g. a port in use) throws here.
+                Running = Task.Run(() => Program.Main(Array.Empty<string>()));
+                Running.Wait(3000);
                 started = true;
             }
         }

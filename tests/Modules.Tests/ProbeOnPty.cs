@@ -6,7 +6,7 @@ namespace Modules.Tests
 {
     /// <summary>
     /// A socat pseudo-terminal pair with the HT probe stand-in (stubs/HTProbe) on one end; the other
-    /// end is PortName. Dispose stops both.
+    /// end is PortName (a fresh temporary name unless given). Dispose stops both.
     /// </summary>
     public sealed class ProbeOnPty : IDisposable
     {
@@ -16,11 +16,11 @@ namespace Modules.Tests
         private readonly string _ProbePort;
         public string PortName { get; }
 
-        public ProbeOnPty()
+        public ProbeOnPty(string portName = null)
         {
             var id = $"{Environment.ProcessId}-{Interlocked.Increment(ref _Next)}";
             _ProbePort = Path.Combine(Path.GetTempPath(), $"htprobe-{id}");
-            PortName = Path.Combine(Path.GetTempPath(), $"htport-{id}");
+            PortName = portName ?? Path.Combine(Path.GetTempPath(), $"htport-{id}");
             _Socat = Process.Start(new ProcessStartInfo("socat", $"pty,raw,echo=0,link={_ProbePort} pty,raw,echo=0,link={PortName}") { UseShellExecute = false });
             for (int i = 0; i < 50 && !(File.Exists(_ProbePort) && File.Exists(PortName)); i++)
                 Thread.Sleep(100);

@@ -3,6 +3,7 @@ using Backend.Tests;
 using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;
+using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
 using Obdalio.OS;
 
@@ -31,17 +32,18 @@ namespace UI.Tests
         }
 
         [Fact]
-        public void OverrangeWarningSwitch_OffSilencesASoundingAlarm()
+        public void OverrangeWarningSwitch_OffSilencesASoundingAlarm_TheSavedToneStays()
         {
             BackendHost.Start();
-            SoundManager.OverRangeAlarmEnable = true;
+            Assert.True(BackendHost.Request(MethodName.SetEnableOverRangeAlarmTone, new NngSetToneToggle { Enable = true }).GetNngModel<NngReplyMsg>().IsOK);
             SoundManager.StartOverRangeAlarm();
 
             var reply = BackendHost.Request(MethodName.OverrangeWarningSwitch, new NngBoolModel(false)).GetNngModel<NngReplyMsg>();
 
             Assert.True(reply.IsOK);
-            Assert.False(SoundManager.OverRangeAlarmEnable);
             Assert.False(SoundManager.IsOverRangeAlarming);
+            Assert.True(SoundManager.OverRangeAlarmEnable);
+            Assert.True(UserConfigManager.GetPersonalizationConfig().EnableOverRangeAlarmTone);
         }
     }
 }

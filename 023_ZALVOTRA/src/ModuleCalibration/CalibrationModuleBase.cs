@@ -1,4 +1,9 @@
 using System.Collections.Generic;
+using System.Globalization;
+using Nng;
+using ZALVOTRA.Common;
+using ZALVOTRA.NngComm.BusinessModel.Calibration;
+using ZALVOTRA.NngComm.CommMsg;
 
 namespace ZALVOTRA.ModuleCalibration
 {
@@ -70,5 +75,83 @@ namespace ZALVOTRA.ModuleCalibration
         /// Cast to int, TwoPointsCal and ThreePointsCal give their point counts directly.
         /// </summary>
         CalibrationPointMode GetCalibrationPointMode();
+    }
+
+    /// <summary>
+    /// What the pressure and the humidity/temperature calibration share: the module Id, the requests
+    /// to the backend, one point read from the stored list, the multipoint mode. Neither module kind
+    /// has stability or temperature parameters to set through the backend, so those calls have
+    /// nothing to do.
+    /// </summary>
+    public abstract class CalibrationModuleBase : ICalibrationModule
+    {
+        protected CalibrationModuleBase(string id)
+        {
+            Id = id;
+        }
+
+        public string Id { get; }
+
+        public abstract List<MultipointCalInfo> ReadCalibrationPoint(out string date, out string unit);
+
+        public abstract List<MultipointCalInfo> ReadDefaultCalibrationPoint(out string unit, out double low, out double high);
+
+        public abstract bool WriteCalibrationPoint(int index, int count, float refVal, float calVal);
+
+        public abstract bool StartCalibration();
+
+        public abstract bool AborbCalibration();
+
+        public abstract bool ConfirmCalibration();
+
+        public bool ReadCalibrationPoint(int index, ref float refVal, ref float calVal)
+        {
+            var points = ReadCalibrationPoint(out _, out _);
+            if (index < 1 || index > points.Count)
+                return false;
+            refVal = (float)points[index - 1].RefValue;
+            calVal = (float)points[index - 1].CalValue;
+            return true;
+        }
+
+        public bool SetStableTempPara() => true;
+
+        public bool ResetStableTempPara() => true;
+
+        public CalibrationPointMode GetCalibrationPointMode() => CalibrationPointMode.MultiPointsCal;
+
+        protected static TReply Request<TReply>(MethodName name, object model) where TReply : class, new()
+        {
+            return NngClient.Entity.ReqSendAndyRecv(name, model).GetNngModel<TReply>();
+        }
+
+        protected static bool Request(MethodName name, object model) => Request<NngReplyMsg>(name, model).IsOK;
+
+        /// <summary>
+        /// The points the backend reads from a module carry the measured value in RefValue and the
+        /// standard value in CalValue. A failed read gives no points and empty texts.
+        /// </summary>
+        protected static List<MultipointCalInfo> ToPoints(NngCalPointList reply, out string date, out string unit)
+        {
+            date = reply.IsOK ? reply.CalDate : string.Empty;
+            unit = reply.IsOK ? reply.UnitText : string.Empty;
+            var points = new List<MultipointCalInfo>();
+            if (reply.IsOK)
+            {
+                for (int i = 0; i < reply.PointList.Count; i++)
+                {
+                    points.Add(new MultipointCalInfo { Index = i + 1, RefValue = Parse(reply.PointList[i].CalValue), CalValue = Parse(reply.PointList[i].RefValue) });
+                }
+            }
+            return points;
+        }
+
+        /// <summary>
+        /// The backend formats values without regard to culture.
+        /// </summary>
+        protected static double Parse(string text)
+        {
+            return double.TryParse(text, NumberStyles.Float, CultureInfo.InvariantCulture, out var value) ? value : double.NaN;
+        }
     }
 }

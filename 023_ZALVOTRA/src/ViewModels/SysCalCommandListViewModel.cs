@@ -132,7 +132,7 @@ namespace ZALVOTRA.ViewModels
                message.Role = NngCalibrationRole.User;
 
                // This call runs on the UI thread, so the window waits for the reply.
-               var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Restore, message).GetNngModel<NngReplyMsg>();
+               var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.ResetZero, message).GetNngModel<NngReplyMsg>();
 
 
                if (((NngReplyMsg)module).IsOK)
