@@ -81,15 +81,20 @@ namespace ZALVOTRA.ViewModels
                     if (_uiVisualizer.ShowDialog(windowKey, altitudeDiffCorr) == true)
                     {
                         Module.HeadHeightCorrection = altitudeDiffCorr.HeadHeightCorrection;
-                        if (!EditedSettings.Contains(NngModuleSettingType.HeightCorrection))
-                            EditedSettings.Add(NngModuleSettingType.HeightCorrection);
+                        MarkEdited(NngModuleSettingType.HeightCorrection);
                     }
                     return;
                 default: return;
             }
             _uiVisualizer.ShowDialog(windowKey, viewModel);
             // The extend info screen sends its own choice.
-            if (setting != NngModuleSettingType.None && !EditedSettings.Contains(setting))
+            if (setting != NngModuleSettingType.None)
+                MarkEdited(setting);
+        }
+
+        private void MarkEdited(NngModuleSettingType setting)
+        {
+            if (!EditedSettings.Contains(setting))
                 EditedSettings.Add(setting);
         }
 
