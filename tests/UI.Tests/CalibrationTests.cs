@@ -99,6 +99,8 @@ namespace UI.Tests
 
             Assert.True(calibration.StartCalibration());
             Assert.True(calibration.WriteCalibrationPoint(1, 3, 10f, 11.5f));
+            // Point 2 edited again: the second value replaces the first.
+            Assert.True(calibration.WriteCalibrationPoint(2, 3, 50f, 60f));
             Assert.True(calibration.WriteCalibrationPoint(2, 3, 50f, 52.25f));
             Assert.True(calibration.WriteCalibrationPoint(3, 3, 90f, 88f));
             Assert.True(calibration.ConfirmCalibration());

@@ -1,5 +1,6 @@
 using PrinoTo.Windows.Mvvm;
 using ZALVOTRA.Models;
+using ZALVOTRA.NngComm.BusinessModel.Module;
 
 namespace ZALVOTRA.ViewModels
 {
@@ -126,6 +127,27 @@ namespace ZALVOTRA.ViewModels
             set
             {
                 SetPropertyValue(ref _TemperatureHigh, value, () => TemperatureHigh);
+            }
+        }
+
+        /// <summary>
+        /// Takes the module's stored correction, in the unit system it was stored in. The
+        /// temperature keeps its text and limits when the module gives no temperature unit.
+        /// </summary>
+        public void Fill(NngHeightCorrection stored)
+        {
+            bool isMetric = stored.IsMetric;
+            IsEnable = stored.Enable;
+            CurrentSystemOfUnit = isMetric ? SystemOfUnit.MetricSystem : SystemOfUnit.ImperialSystem;
+            AltitudeDiff = stored.Height + (isMetric ? " cm" : " in");
+            MediumDensityNum = stored.Density + (isMetric ? " kg/m³" : " lb/ft³");
+            GravitationalAcceleration = stored.Gravity + (isMetric ? " m/s²" : " ft/s²");
+            if (!string.IsNullOrEmpty(stored.TemperatureUnitText))
+            {
+                TemperatureUnit = stored.TemperatureUnitText;
+                Temperature = stored.Temperature + " " + TemperatureUnit;
+                TemperatureLow = stored.TemperatureLow;
+                TemperatureHigh = stored.TemperatureHigh;
             }
         }
     }

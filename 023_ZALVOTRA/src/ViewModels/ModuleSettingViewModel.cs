@@ -13,8 +13,9 @@ namespace ZALVOTRA.ViewModels
     /// <summary>
     /// 模块设置 of one channel card (a copy of it): its title and the setting screens of the card
     /// (tare, stability, extend info, head-height correction, virtual channel calculation). When
-    /// connected, the copy takes the module's channel and its tare and stability settings from the
-    /// service; Save closes with true, and the caller sends the settings edited here (EditedSettings).
+    /// connected, the copy takes the module's channel and its tare, stability and height correction
+    /// settings from the service; Save closes with true, and the caller sends the settings edited
+    /// here (EditedSettings).
     /// </summary>
     public class ModuleSettingViewModel : WindowViewModelBase
     {
@@ -52,6 +53,7 @@ namespace ZALVOTRA.ViewModels
                     Module.StabilityJudgment.StabilityValueInPercent = parameters.Stability.StabilityValueInPercent;
                     Module.StabilityJudgment.StabilityValue = parameters.Stability.StabilityValue;
                     Module.StabilityJudgment.StabilityTime = parameters.Stability.StabilityTime + " s";
+                    Module.HeadHeightCorrection.Fill(parameters.HeightCorrection);
                 }
             }
         }
