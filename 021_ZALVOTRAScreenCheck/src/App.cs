@@ -2,6 +2,7 @@ using System.Windows;
 using ZALVOTRA.Common;
 using ZALVOTRA.NngComm.CommMsg;
 using ZALVOTRA.NngComm.Protocols;
+using ZALVOTRA.ScreenCheck.UI;
 
 namespace ZALVOTRA.ScreenCheck
 {
@@ -42,12 +43,13 @@ namespace ZALVOTRA.ScreenCheck
         }
 
         /// <summary>
-        /// Closes the open test window and opens the one the topic names (none for ScreenCheckBack).
+        /// Ends the open test and opens the one the topic names (none for ScreenCheckBack). A test
+        /// ends through its own close, which puts back what it changed (the light test's backlight).
         /// </summary>
         private void ShowTest(Topic topic)
         {
             foreach (Window window in Windows.Cast<Window>().ToList())
-                window.Close();
+                ((TestViewModelBase)window.DataContext).CloseCommand.Execute(null);
             Window test = topic switch
             {
                 Topic.ScreenCheckLight => new LightWindow(),
