@@ -114,30 +114,29 @@ namespace Backend.Tests
         {
             Start();
             var sub = new Sub();
-            var closed = false;
-            try
+            sub.Subscribe(topic.ToString());
+            Dial(() => sub.SubDial(Local(pubUri)));
+            // The subscriber stays open: Debian's nng 1.5.2 can hang for good in nng_close while a message is part-way
+            // through its TCP read, as the live data always is. Its thread ends at the first message after the wait.
+            T found = null;
+            var done = new ManualResetEventSlim();
+            new Thread(() =>
             {
-                sub.Subscribe(topic.ToString());
-                Dial(() => sub.SubDial(Local(pubUri)));
-                // The receive blocks; closing the socket at the time-out ends it.
-                var wait = Task.Run(() =>
+                while (!done.IsSet)
                 {
-                    while (!closed)
+                    NngPubSubCommMsg msg = null;
+                    if (sub.SubRecv(ref msg) != 0) continue;
+                    var model = msg.GetNngModel<T>();
+                    if (!done.IsSet && condition(model))
                     {
-                        NngPubSubCommMsg msg = null;
-                        if (sub.SubRecv(ref msg) != 0) continue;
-                        var model = msg.GetNngModel<T>();
-                        if (condition(model)) return model;
+                        found = model;
+                        done.Set();
                     }
-                    return null;
-                });
-                return wait.Wait(timeoutMs) ? wait.Result : null;
-            }
-            finally
-            {
-                closed = true;
-                sub.Close();
-            }
+                }
+            }) { IsBackground = true }.Start();
+            done.Wait(timeoutMs);
+            done.Set();
+            return found;
         }
     }
 }

@@ -3,6 +3,7 @@ using Backend.Tests;
 using Xunit;
 using ZALVOTRA.Common;
 using ZALVOTRA.ConfigCenter;
+using ZALVOTRA.NngComm.BusinessModel.Module;
 using ZALVOTRA.NngComm.BusinessModel.SysData;
 using ZALVOTRA.NngComm.CommMsg;
 using Obdalio.OS;
@@ -35,6 +36,11 @@ namespace UI.Tests
         public void OverrangeWarningSwitch_OffSilencesASoundingAlarm_TheSavedToneStays()
         {
             BackendHost.Start();
+            // The live data sounds the alarm again while an online slot is over range: the virtual card's range takes in
+            // whatever calculation an earlier test left it.
+            var range = new NngModuleInfo { Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualChannelRange, Channel = new ModuleChannel { FunctionalItems = { new ModuleFunctionalItem { Range = new NngModuleRange { LRV = -800, URV = 800 } } } } };
+            Assert.True(BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, range).IsOK);
+            Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => !o.Exists(d => d.IsOnline && d.IsOverRange)));
             Assert.True(BackendHost.Request(MethodName.SetEnableOverRangeAlarmTone, new NngSetToneToggle { Enable = true }).GetNngModel<NngReplyMsg>().IsOK);
             SoundManager.StartOverRangeAlarm();
 
