@@ -90,7 +90,8 @@ namespace UI.Tests
         public void Humidity_PointsWrittenAndConfirmedBecomeTheModulesHistory()
         {
             using var probe = new ProbeOnPty(UiPorts.HTPort);
-            var calibration = new HTCalibrationModule(Module(o => o.Name == "CH3").Id, 0, 100);
+            // The probe's module takes its lasting Id when it comes online.
+            var calibration = new HTCalibrationModule(Module(o => o.Name == "CH3" && o.IsOnline).Id, 0, 100);
 
             var defaults = calibration.ReadDefaultCalibrationPoint(out var unit, out var low, out var high);
             Assert.Equal("%RH", unit);
