@@ -24,14 +24,22 @@ namespace UI.Tests
             return BackendHost.Request<NngSetUpParameters, NngModuleInfo>(MethodName.GetModuleByModuleId, para);
         }
 
+        /// <summary>
+        /// The virtual card's range, as its range screen sends it.
+        /// </summary>
+        internal static bool SetVirtualRange(double lrv, double urv)
+        {
+            var range = new NngModuleInfo { Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualChannelRange, Channel = new ModuleChannel { FunctionalItems = { new ModuleFunctionalItem { Range = new NngModuleRange { LRV = lrv, URV = urv } } } } };
+            return BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, range).IsOK;
+        }
+
         [Fact]
         public void Calculation_OfTheVirtualCard_ChangesOnlyTheCalculation()
         {
             // As CalculateTypeViewModel sends the virtual card's module back with the method chosen,
             // after a range was set.
             BackendHost.Start();
-            var range = new NngModuleInfo { Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualChannelRange, Channel = new ModuleChannel { FunctionalItems = { new ModuleFunctionalItem { Range = new NngModuleRange { LRV = -100, URV = 200 } } } } };
-            Assert.True(BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, range).IsOK);
+            Assert.True(SetVirtualRange(-100, 200));
             var before = UserConfigManager.GetVirtualModuleConfig();
             var module = GetModule("PM@Virtual");
             module.ModuleSettingType = NngModuleSettingType.VirtualCHCalculate;

@@ -38,8 +38,7 @@ namespace UI.Tests
             BackendHost.Start();
             // The live data sounds the alarm again while an online slot is over range: the virtual card's range takes in
             // whatever calculation an earlier test left it.
-            var range = new NngModuleInfo { Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.VirtualChannelRange, Channel = new ModuleChannel { FunctionalItems = { new ModuleFunctionalItem { Range = new NngModuleRange { LRV = -800, URV = 800 } } } } };
-            Assert.True(BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, range).IsOK);
+            Assert.True(ModuleSettingTests.SetVirtualRange(-800, 800));
             Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => !o.Exists(d => d.IsOnline && d.IsOverRange)));
             Assert.True(BackendHost.Request(MethodName.SetEnableOverRangeAlarmTone, new NngSetToneToggle { Enable = true }).GetNngModel<NngReplyMsg>().IsOK);
             SoundManager.StartOverRangeAlarm();
