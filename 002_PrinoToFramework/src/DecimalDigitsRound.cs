@@ -902,7 +902,7 @@ namespace PrinoTo.Framework
             // Values with fewer decimals than roundDigits are padded with zeros via the F format;
             // otherwise the full decimal text is kept without rounding, so 1.2345 with 2 digits
             // stays "1.2345".
-            if (numericDigits < roundDigits)
+            if (numericDigits < roundDigits || double.IsNaN(numericValue))
             {
                 strValue = GetBindingValue(numericValue, roundDigits);
             }
