@@ -820,7 +820,7 @@ namespace PrinoTo.Framework
                     break;
                 case KeyboardPattern.IPV4:
                     List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                    TextBox currentTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                    TextBox currentTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                     SubtractInputStr(currentTextBox);
                     break;
                 case KeyboardPattern.UnitRange:
@@ -994,7 +994,7 @@ namespace PrinoTo.Framework
                 case KeyboardPattern.IPV4:
 
                     List<TextBox> inputBoxes = GetIPV4InputBoxes();
-                    TextBox currentTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused);
+                    TextBox currentTextBox = inputBoxes.FirstOrDefault(p => p.IsFocused) ?? inputBoxes.FirstOrDefault(p => p.Name == _ipv4NameFour);
                     currentTextBox.Text = 0.ToString();
                     currentTextBox.CaretIndex = currentTextBox.CaretIndex + 1;
                     break;

@@ -912,7 +912,7 @@ namespace ZALVOTRA.Views
                 if (CurrentPattern == KeyboardPattern.IPV4)
                 {
                     List<TextBox> iPBoxList = GetIPV4InputBoxes();
-                    textBox = iPBoxList.FirstOrDefault(p => p.IsFocused);
+                    textBox = iPBoxList.FirstOrDefault(p => p.IsFocused) ?? iPBoxList.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 }
                 else if (CurrentPattern == KeyboardPattern.UnitValue || CurrentPattern == KeyboardPattern.Time)
                 {
@@ -1215,7 +1215,7 @@ namespace ZALVOTRA.Views
             if (CurrentPattern == KeyboardPattern.IPV4)
             {
                 List<TextBox> iPBoxList = GetIPV4InputBoxes();
-                focusTextBox = iPBoxList.FirstOrDefault(p => p.IsFocused);
+                focusTextBox = iPBoxList.FirstOrDefault(p => p.IsFocused) ?? iPBoxList.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 focusTextBox.Text = 0.ToString();
                 focusTextBox.CaretIndex++;
             }
