@@ -45,7 +45,7 @@ namespace PrinoTo.Framework.AppServices.Boardcast
         private static string GetDeviceInfo(string parameter)
         {
             string iconFilePath = Path.Combine(Environment.CurrentDirectory, _iconName);
-            FileStream fs = new FileStream(iconFilePath, FileMode.Open);
+            FileStream fs = new FileStream(iconFilePath, FileMode.Open, FileAccess.Read, FileShare.Read);
             byte[] bytes = new byte[fs.Length];
             fs.Read(bytes, 0, bytes.Length);
             fs.Close();

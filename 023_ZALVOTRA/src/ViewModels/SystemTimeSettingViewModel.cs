@@ -427,7 +427,7 @@ namespace ZALVOTRA.ViewModels
 
                 if (isPingSuccess)
                 {
-                    using (FileStream file = new FileStream(Path.Combine(GetNTPServerPath(), "NTPServerList.json"), FileMode.Open))
+                    using (FileStream file = new FileStream(Path.Combine(GetNTPServerPath(), "NTPServerList.json"), FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         DataContractJsonSerializer Serializer = new DataContractJsonSerializer(typeof(string[]));
                         // An empty file leaves NTPServerList at whatever it held before.
