@@ -57,7 +57,15 @@ namespace PrinoTo.Framework.AppServices.Boardcast
         {
             //终点
             var endPoint = new IPEndPoint(IPAddress.Any, receiveBoardcastPort);
-            udpReceive = new UdpClient(endPoint);
+            try
+            {
+                udpReceive = new UdpClient(endPoint);
+            }
+            catch (SocketException e)
+            {
+                Console.WriteLine(e.Message);
+                return;
+            }
             while (true)
             {
                 try
