@@ -55,6 +55,7 @@ namespace PrinoTo.Framework.AppServices.DbInstaller
             {
                 //如果PgServer已经有解压好的,直接注册服务,跳过下面到直接再次解压PgServer.zip的步骤
                 bool bIsInstalledPgServerComplete = Directory.Exists(PathConfig.Instance.PgServerBasePath);
+                bool bIsRegistered = false;
                 // An unpacked server folder is tried first without unzipping again. If registering
                 // or starting it fails, the code falls through and unzips over the folder, then
                 // tries again.
@@ -64,6 +65,7 @@ namespace PrinoTo.Framework.AppServices.DbInstaller
                     LogHelper.Debug($"正在安装数据库服务...");
                     if (InstallService(out errorStr))
                     {
+                        bIsRegistered = true;
                         LogHelper.Debug($"正在启动数据库服务...");
                         StartupScreenService.SendShowMessage("正在启动数据库服务...");
                         if (StartPostgreSQLServer(out errorStr))
@@ -83,7 +85,7 @@ namespace PrinoTo.Framework.AppServices.DbInstaller
 
                 LogHelper.Debug("Installing PGService...");
                 StartupScreenService.SendShowMessage("正在安装数据库服务...");
-                if (!InstallService(out errorStr))
+                if (!bIsRegistered && !InstallService(out errorStr))
                 {
                     return false;
                 }
