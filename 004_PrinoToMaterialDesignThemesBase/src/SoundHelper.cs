@@ -270,6 +270,8 @@ namespace PrinoTo.MaterialDesignThemesBase
         /// </summary>
         private static void Play(string file)
         {
+            if (IsEnablePromptTone == false && file != AudioOfKeyTune)
+                return;
             try
             {
                 Application.Current.Dispatcher.Invoke(new Action(() =>
