@@ -32,6 +32,14 @@ namespace Metrology.Tests
         }
 
         [Fact]
+        public void NameLookupPrefersTheSensorOfThatName()
+        {
+            Assert.Equal("Pt10(385)", TSensorConverterHelper.GetConverterBase("Pt10").Name);
+            Assert.Equal("Pt100(385)", TSensorConverterHelper.GetConverterBase("Pt100").Name);
+            Assert.Equal("N", Assert.IsType<TCConverter>(TSensorConverterHelper.GetConverterBase("N")).Name);
+        }
+
+        [Fact]
         public void ThermocoupleConverterAndRange()
         {
             TCConverter k = TSensorConverterHelper.GetTCConversion(SubDUTTypeConstant.T_CHEAP_METAL_TC_K);

@@ -227,10 +227,13 @@ namespace PrinoTo.MetrologyBase.Conversions
 
         public static TSensorConverterBase GetConverterBase(string sensorName)
         {
-            // Matches by case-sensitive substring, and the first hit in list order wins. "Pt10"
-            // finds Pt100(385), because that entry comes before Pt10(385). A null sensorName
-            // throws ArgumentNullException.
-            TSensorConverterBase converter = rtdConversionList.FirstOrDefault(t => t.Name.Contains(sensorName));
+            // An RTD whose name equals sensorName, or equals it followed by "(", is preferred, then
+            // a TC of exactly that name, so "Pt10" finds Pt10(385) and "N" finds type N. Otherwise
+            // matches by case-sensitive substring, and the first hit in list order wins. A null
+            // sensorName throws ArgumentNullException.
+            TSensorConverterBase converter = rtdConversionList.FirstOrDefault(t => t.Name == sensorName || t.Name.StartsWith(sensorName + "("))
+                ?? (TSensorConverterBase)tcConversionList.FirstOrDefault(t => t.Name == sensorName)
+                ?? rtdConversionList.FirstOrDefault(t => t.Name.Contains(sensorName));
             if (converter == null)
             {
                 // TCs are searched only if no RTD name contains the text.
