@@ -252,8 +252,7 @@ namespace PrinoTo.MetrologyBase
             if (double.IsNaN(value))
                 return;
 
-            // MinValue marks that no reading has been timed yet, either at start or just after a
-            // reset.
+            // MinValue marks that no reading has been timed yet.
             if (_lastAddTime == DateTime.MinValue)
             {
                 _lastAddTime = DateTime.Now;
@@ -267,9 +266,9 @@ namespace PrinoTo.MetrologyBase
                 if (span > _limitTimeCapacity)
                 {
                     Clear();
-                    // Resetting to MinValue means the next call takes the first-reading branch and
-                    // does not measure a gap from this one.
-                    _lastAddTime = DateTime.MinValue;
+                    // The time stamp is set to this reading, so the next call measures its gap
+                    // from this one.
+                    _lastAddTime = DateTime.Now;
                 }
                 else
                 {
