@@ -98,8 +98,8 @@ namespace PrinoTo.MetrologyBase{
 		/// <returns></returns>
 		public static bool operator ==(PhysicalQuantityRange r1, PhysicalQuantityRange r2){
 			if ((object)r1 != null && (object)r2 != null){
-				// Ranges of different concrete types throw rather than compare unequal. Equals and
-				// != go through this operator, so they can throw too.
+				// Ranges of different concrete types throw rather than compare unequal. != goes
+				// through this operator, so it can throw too.
 				if (r1.GetType() != r2.GetType())
 					throw new CalculateException(String.Format("Can't compare! {0} and {1} are different!", r1.GetType().ToString(), r2.GetType().ToString()));
 				// Any two empty ranges are equal, whatever their values or units.
@@ -172,7 +172,7 @@ namespace PrinoTo.MetrologyBase{
 
 		#region Object overridings.
 		public bool Equals(PhysicalQuantityRange obj) {
-			return obj == this;
+			return (object)obj != null && obj.GetType() == this.GetType() && obj == this;
 		}
 
 		/// <summary>
@@ -181,7 +181,7 @@ namespace PrinoTo.MetrologyBase{
 		/// <param name="obj"></param>
 		/// <returns></returns>
 		public override bool Equals(object obj) {
-			if (obj is PhysicalQuantityRange) {
+			if (obj is PhysicalQuantityRange && obj.GetType() == this.GetType()) {
 				return ((PhysicalQuantityRange)obj) == (this);
 			}
 			return false;
