@@ -95,6 +95,8 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
             {
                 // 1/T = Σ ai·(lnR)^i ; Steinhart-Hart 形式无二次项
                 int count = calculator.IsSteinhartHart ? calculator.PolynomialOrder : calculator.PolynomialOrder + 1;
+                if (points.Count < count)
+                    return false;
                 double[,] A = new double[points.Count, count];
                 double[] B = new double[points.Count];
                 for (int i = 0; i < points.Count; i++)
@@ -132,6 +134,8 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
             else
             {
                 // ln(Rt) - ln(Rn) = B·(1/T - 1/Tn)
+                if (points.Count == 0)
+                    return false;
                 double[,] A = new double[points.Count, 1];
                 // One unknown, Beta. Rn and Tn come from the calculator and are not fitted.
                 double[] B = new double[points.Count];
@@ -153,8 +157,8 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
                 }
                 return false;
             }
-            // The polynomial branch always returns true. Too few points for the column count make
-            // the normal matrix singular.
+            // The polynomial branch returns true once there are at least as many points as columns;
+            // fewer would make the normal matrix singular and are refused above.
             return true;
         }
     }
