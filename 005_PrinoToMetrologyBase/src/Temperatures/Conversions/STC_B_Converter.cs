@@ -38,6 +38,8 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         public override double EtoT(double e)
         {
             double[] ea = this.GetEA();
+            if (ea == null)
+                return ERROR_VALUE;
 
             // At or below the first point's deviation minus 0.002 mV, the reading is reported as
             // 25 without searching.
@@ -124,8 +126,10 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
             double result = ERROR_VALUE;
             double et = 0;
             double ea = 0;
-            double[] ts = this.SensorParameter.GetTArgs();
             double[] eas = this.GetEA();
+            if (eas == null)
+                return ERROR_VALUE;
+            double[] ts = this.SensorParameter.GetTArgs();
             // The scan uses the first point whose ts[i] + 30 is at or above t, so it depends on
             // the points being in rising order.
             for (int i = 0; i < ts.Length; i++)
