@@ -79,8 +79,21 @@ namespace PrinoTo.Models
             {
                 return false;
             }
-            // Accepts derived types too, and treats equal hash codes as equal.
-            return m.GetHashCode().Equals(GetHashCode());
+            // Accepts derived types too, and compares the point type, the unit and each point in order.
+            if (KVPointType.ToString() != m.KVPointType.ToString() || Unit.ToString() != m.Unit.ToString()
+                || Points.Count != m.Points.Count)
+            {
+                return false;
+            }
+            for (int i = 0; i < Points.Count; i++)
+            {
+                if (Points[i].StandardPoint.ToString() != m.Points[i].StandardPoint.ToString()
+                    || Points[i].CalibrationValue.ToString() != m.Points[i].CalibrationValue.ToString())
+                {
+                    return false;
+                }
+            }
+            return true;
         }
     }
     public class CalibrationPoint : Entity

@@ -38,5 +38,10 @@ namespace PrinoTo.Models
         {
             return (base.GetHashCode() + Data.GetHashCode()).GetHashCode();
         }
+
+        public override bool Equals(object obj)
+        {
+            return base.Equals(obj) && Data.Equals(((PolynomialParameter)obj).Data);
+        }
     }
 }
