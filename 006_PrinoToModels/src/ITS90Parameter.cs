@@ -260,8 +260,8 @@ namespace PrinoTo.Models
             var resultDict = result.ToDictionary(t => t.Key, t => t.Value);
 
             // Keys are matched case-sensitively in lowercase. The first key found wins, and 0 is
-            // used if none is present. D and W660 are never filled here and keep their default 0.
-            parameter.A.CoeffValue = resultDict.ContainsKey("a7")
+            // used if none is present. D and W660 are filled only for range 6 and otherwise stay 0.
+            parameter.A.CoeffValue = resultDict.ContainsKey("a6") ? resultDict["a6"] : resultDict.ContainsKey("a7")
                 ? resultDict["a7"]
                 : (resultDict.ContainsKey("a8")
                     ? resultDict["a8"]
@@ -271,13 +271,15 @@ namespace PrinoTo.Models
                             ? resultDict["a10"]
                             : (resultDict.ContainsKey("a11") ? resultDict["a11"] : 0))));
 
-            parameter.B.CoeffValue = resultDict.ContainsKey("b7")
+            parameter.B.CoeffValue = resultDict.ContainsKey("b6") ? resultDict["b6"] : resultDict.ContainsKey("b7")
                 ? resultDict["b7"]
                 : (resultDict.ContainsKey("b8")
                     ? resultDict["b8"]
                     : (resultDict.ContainsKey("b9") ? resultDict["b9"] : 0));
 
-            parameter.C.CoeffValue = resultDict.ContainsKey("c7") ? resultDict["c7"] : 0;
+            parameter.C.CoeffValue = resultDict.ContainsKey("c6") ? resultDict["c6"] : (resultDict.ContainsKey("c7") ? resultDict["c7"] : 0);
+            parameter.D.CoeffValue = resultDict.ContainsKey("d") ? resultDict["d"] : 0;
+            parameter.W660.CoeffValue = resultDict.ContainsKey("W(Al)") ? resultDict["W(Al)"] : 0;
 
             parameter.NegtiveA.CoeffValue = resultDict.ContainsKey("a4")
                 ? resultDict["a4"]
