@@ -297,16 +297,16 @@ namespace PrinoTo.Models
                 {
                     if (SetPointType == IndicationCalibrationTaskSetPointType.CalPoint)
                     {
-                        // An empty SingleGroupData makes Average/Max throw. A result that is not
+                        // An empty SingleGroupData makes Average/First throw. A result that is not
                         // IndicationCalibrationProbeResult throws on DecimalDigits. Both end in
                         // the catch with Deviation empty and IsPassed false.
                         Deviation = DecimalDigitsRound.Round(SingleGroupData.Cast<IndicationCalibrationProbeSetPointSingleGroupData>().Average(t => t.DDeviation), result.DecimalDigits);
                     }
                     else
                     {
-                        // Max is signed. For group deviations -0.3 and 0.1 the reported value is
-                        // 0.1.
-                        Deviation = DecimalDigitsRound.Round(SingleGroupData.Cast<IndicationCalibrationProbeSetPointSingleGroupData>().Max(t => t.DDeviation), result.DecimalDigits);
+                        // The group deviation with the largest magnitude is reported with its sign.
+                        // For group deviations -0.3 and 0.1 the reported value is -0.3.
+                        Deviation = DecimalDigitsRound.Round(SingleGroupData.Cast<IndicationCalibrationProbeSetPointSingleGroupData>().Select(t => t.DDeviation).OrderByDescending(d => Math.Abs(d)).First(), result.DecimalDigits);
                     }
                     // Compares the rounded value, and the limit is inclusive: with criterion 0.5,
                     // a deviation of -0.5 passes. Infinite or NaN deviations and any set point

@@ -46,6 +46,24 @@ namespace Models.Tests
         }
 
         [Fact]
+        public void CheckPointIsJudgedByItsLargestDeviation()
+        {
+            var check = Point("300", "300.10", "300.40");
+            check.SingleGroupData.Add(Point("300", "300.50", "300.40").SingleGroupData[0]);
+            check.SetPointType = IndicationCalibrationTaskSetPointType.CheckPoint;
+            var result = new IndicationCalibrationProbeResult
+            {
+                DecimalDigits = 2,
+                VerificationPointDeviationCriteria = "0.2",
+                Unit = TemperatureUnit.C,
+                SetPointDatas = new ObservableCollection<CalibrationProbeSetPointDataBase> { check },
+            };
+            result.Calculate();
+            Assert.Equal(-0.3, check.DDeviation, 9);
+            Assert.False(check.IsPassed);
+        }
+
+        [Fact]
         public void NoReadingsNoResult()
         {
             var empty = new IndicationCalibrationProbeSetPointData
