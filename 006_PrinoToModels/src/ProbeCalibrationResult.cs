@@ -147,7 +147,7 @@ namespace PrinoTo.Models
         }
 
         /// <summary>
-        /// Two results are equal when their GetHashCode values match. Anything that is not a
+        /// Two results are equal when the fields used by GetHashCode match. Anything that is not a
         /// ProbeCalibrationResult, including null, is unequal.
         /// </summary>
         public override bool Equals(object obj)
@@ -155,7 +155,17 @@ namespace PrinoTo.Models
             if (obj == null || !(obj is ProbeCalibrationResult))
                 return false;
 
-            return obj.GetHashCode().Equals(this.GetHashCode());
+            ProbeCalibrationResult other = (ProbeCalibrationResult)obj;
+            return other.CalibrationSN == this.CalibrationSN
+                   && other.CalibrationDeviceSN == this.CalibrationDeviceSN
+                   && other.ProbeSN == this.ProbeSN
+                   && other.CalibrationChannelIndex == this.CalibrationChannelIndex
+                   && other.CalibrationType == this.CalibrationType
+                   && other.CalibrationDate == this.CalibrationDate
+                   && other.ExpiryDate == this.ExpiryDate
+                   && other.Operator == this.Operator
+                   && object.Equals(other.CalibrationParameter, this.CalibrationParameter)
+                   && object.Equals(other.RawData, this.RawData);
         }
 
         public override int GetHashCode()
