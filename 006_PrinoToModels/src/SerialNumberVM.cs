@@ -634,11 +634,11 @@ namespace PrinoTo.Models
                     preDateString = DateTime.Now.ToString(dateFormat);
                 }
 
-                // The %EmployeeID% placeholder is replaced in the stored Prefix itself, not in a
-                // copy.
+                // The %EmployeeID% placeholder is replaced in a copy, so the stored Prefix keeps it.
+                string prefix = this.Prefix;
                 if (!string.IsNullOrEmpty(this.Prefix))
                 {
-                    this.Prefix = this.Prefix.Replace("%EmployeeID%", this.EmployeeID);
+                    prefix = this.Prefix.Replace("%EmployeeID%", this.EmployeeID);
                 }
 
                 string preSeparator = "";
@@ -656,19 +656,19 @@ namespace PrinoTo.Models
                     switch (this.CurrentPrefix.PrefixSuffixID)
                     {
                         case 100:
-                            preString = this.Prefix;
+                            preString = prefix;
                             break;
                         case 200:
                             preString = preDateString;
                             break;
                         case 300:
-                            preString = this.Prefix + preDateString;
+                            preString = prefix + preDateString;
                             break;
                         case 400:
                             preString = preDateString + preSeparator;
                             break;
                         case 500:
-                            preString = this.Prefix + preDateString + preSeparator;
+                            preString = prefix + preDateString + preSeparator;
                             break;
                         default:
                             break;
@@ -738,16 +738,18 @@ namespace PrinoTo.Models
                     sufDateString = DateTime.Now.ToString(dateFormat);
                 }
 
+                string suffix = this.Suffix;
                 if (!string.IsNullOrEmpty(this.Suffix))
                 {
-                    // Suffix and SuffSeparator get the placeholder replaced in the stored fields
-                    // themselves.
-                    this.Suffix = this.Suffix.Replace("%EmployeeID%", this.EmployeeID);
+                    // Suffix and SuffSeparator get the placeholder replaced in local copies, so
+                    // the stored fields keep it.
+                    suffix = this.Suffix.Replace("%EmployeeID%", this.EmployeeID);
                 }
 
+                string suffSeparator = this.SuffSeparator;
                 if (!string.IsNullOrEmpty(this.SuffSeparator))
                 {
-                    this.SuffSeparator = this.SuffSeparator.Replace("%EmployeeID%", this.EmployeeID);
+                    suffSeparator = this.SuffSeparator.Replace("%EmployeeID%", this.EmployeeID);
                 }
 
                 string sufString = string.Empty;
@@ -758,19 +760,19 @@ namespace PrinoTo.Models
                     switch (this.CurrentSuffix.PrefixSuffixID)
                     {
                         case 100:
-                            sufString = this.Suffix;
+                            sufString = suffix;
                             break;
                         case 200:
                             sufString = sufDateString;
                             break;
                         case 300:
-                            sufString = this.Suffix + sufDateString;
+                            sufString = suffix + sufDateString;
                             break;
                         case 400:
-                            sufString = sufDateString + this.SuffSeparator;
+                            sufString = sufDateString + suffSeparator;
                             break;
                         case 500:
-                            sufString = this.Suffix + sufDateString + this.SuffSeparator;
+                            sufString = suffix + sufDateString + suffSeparator;
                             break;
                         default:
                             break;

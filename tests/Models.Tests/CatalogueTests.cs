@@ -12,6 +12,12 @@ namespace Models.Tests
             Assert.Equal("SN99", sn.CurrentSerialNumberString);
             Assert.Equal("SN100", sn.NextSerialNumber is SerialNumberVM next ? next.CurrentSerialNumberString : null);
             Assert.Equal("SN099", ((SerialNumberVM)sn.PreviousSerialNumber).CurrentSerialNumberString);
+
+            var byEmployee = new SerialNumberVM { PrefixID = 100, Prefix = "SN%EmployeeID%", DataBegin = 99, DataDigit = 2, DataIncrement = 1 };
+            Assert.Equal("SN99", byEmployee.CurrentSerialNumberString);
+            byEmployee.EmployeeID = "42";
+            Assert.Equal("SN4299", byEmployee.CurrentSerialNumberString);
+            Assert.Equal("SN%EmployeeID%", byEmployee.Prefix);
         }
 
         [Fact]
