@@ -171,7 +171,7 @@ namespace PrinoTo.Models
         private static NegativeTempRangeParam _None = new NegativeTempRangeParam(0, "None", 0, 0, 0);
         public static NegativeTempRangeParam None { get { return _None; } }
 
-        private static NegativeTempRangeParam _A4B4 = new NegativeTempRangeParam(4, "A4B4", 0, -189.8344, 3);
+        private static NegativeTempRangeParam _A4B4 = new NegativeTempRangeParam(4, "A4B4", 0, -189.3442, 3);
         public static NegativeTempRangeParam A4B4 { get { return _A4B4; } }
 
         private static NegativeTempRangeParam _A5B5 = new NegativeTempRangeParam(5, "A5B5", 29.7646, -38.8344, 3);
@@ -196,7 +196,7 @@ namespace PrinoTo.Models
 
         public override string ToString()
         {
-            // For A4B4 this gives "A4B4(-189.8344~0℃)" and for None just "None". The number is
+            // For A4B4 this gives "A4B4(-189.3442~0℃)" and for None just "None". The number is
             // formatted with the current culture's decimal separator.
             return ResxName + (Equals(_None) ? string.Empty : string.Format("({0}~0℃)", LowerRange));
         }
