@@ -134,10 +134,12 @@ namespace PrinoTo.Models
         }
 
         /// <summary>
-        /// A null operand makes reading Id throw, and the catch reports not equal.
+        /// Two null operands are equal; a single null operand makes reading Id throw, and the catch reports not equal.
         /// </summary>
         public static bool operator ==(TemperatureSourceMold p1, TemperatureSourceMold p2)
         {
+            if (ReferenceEquals(p1, p2))
+                return true;
             try
             {
                 return p1.Id == p2.Id ? true : false;
@@ -151,10 +153,12 @@ namespace PrinoTo.Models
         }
 
         /// <summary>
-        /// Mirrors ==: a null operand throws on Id and the catch reports unequal.
+        /// Mirrors ==: two null operands are equal; a single null operand throws on Id and the catch reports unequal.
         /// </summary>
         public static bool operator !=(TemperatureSourceMold p1, TemperatureSourceMold p2)
         {
+            if (ReferenceEquals(p1, p2))
+                return false;
             try
             {
                 return p1.Id != p2.Id ? true : false;
@@ -183,7 +187,7 @@ namespace PrinoTo.Models
 
         public override int GetHashCode()
         {
-            return base.GetHashCode();
+            return Id == null ? 0 : Id.GetHashCode();
         }
 
         public bool IsUnknown()
@@ -195,8 +199,7 @@ namespace PrinoTo.Models
         {
             var dit = GetTypeList();
             var currentTemperatureSourceMold = dit.FirstOrDefault(t => t.Id == id);
-            // object.Equals is used for the null check because the overloaded == would catch the
-            // null dereference and return false.
+            // object.Equals is used for the null check, bypassing the overloaded ==.
             if (Equals(currentTemperatureSourceMold, null))
             {
                 // An unlisted id gives a new mold whose TypeName is that id. Its Id, lists and
