@@ -58,7 +58,7 @@ namespace PrinoTo.UI.Common.Behavior
             this.isDragging = true;
             // The grab point is kept relative to the element, so the element does not jump to put
             // its corner under the pointer.
-            mouseOffset = e.GetPosition(this.AssociatedObject);
+            mouseOffset = e.GetPosition((IInputElement)itemElement);
             // Capturing the mouse keeps move and up events coming even when the pointer leaves the
             // element.
             base.AssociatedObject.CaptureMouse();
@@ -69,7 +69,7 @@ namespace PrinoTo.UI.Common.Behavior
             if (isDragging)
             {
                 // Calculate the current position of the object.
-                var element = sender as FrameworkElement;
+                var element = itemElement as FrameworkElement;
                 Point newPosition = e.GetPosition(canvas);
                 double newTop = newPosition.Y - mouseOffset.Y;
                 double newLeft = newPosition.X - mouseOffset.X;
