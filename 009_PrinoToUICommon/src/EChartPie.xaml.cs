@@ -616,7 +616,10 @@ namespace PrinoTo.UI.Common
                 if (_Theme != "light")
                 {
                     _Theme = "light";
-                    Draw();
+                    if (ItemsSource != null)
+                    {
+                        Draw();
+                    }
                 }
             }
             // Light text means the dark theme.
@@ -625,7 +628,10 @@ namespace PrinoTo.UI.Common
                 if (_Theme != "dark")
                 {
                     _Theme = "dark";
-                    Draw();
+                    if (ItemsSource != null)
+                    {
+                        Draw();
+                    }
                 }
             }
         }
