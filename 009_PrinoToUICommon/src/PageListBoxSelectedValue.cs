@@ -30,6 +30,11 @@ namespace PrinoTo.UI.Common
 
                 new PropertyMetadata((object)null, SelectedValueChanged));
 
+        // Keeps the ItemsSource handler of each ListBox so it is attached only once.
+        private static readonly DependencyProperty ItemsSourceHandlerProperty =
+            DependencyProperty.RegisterAttached("ItemsSourceHandler", typeof(EventHandler), typeof(PageListBoxSelectedValue),
+                new PropertyMetadata(null));
+
         //Cuando cambia el valor seleccionado del ListBox
 
         private static void SelectedValueChanged(DependencyObject d, DependencyPropertyChangedEventArgs e)
@@ -42,18 +47,20 @@ namespace PrinoTo.UI.Common
 
             {
 
-                // The handlers are attached only on the first change from null to a value. Setting
-                // the property back to null and then to a value again adds a second set of
-                // handlers.
+                // The handlers are attached only on the first change from null to a value, and
+                // only once per ListBox.
                 if (e.NewValue != null && e.OldValue == null)
 
                 {
 
                     // When ItemsSource changes, the stored value is selected again, but only if
                     // the new source contains it, compared by Equals.
-                    System.ComponentModel.DependencyPropertyDescriptor.FromProperty(ListBox.ItemsSourceProperty,
+                    if (listBox.GetValue(ItemsSourceHandlerProperty) == null)
+                    {
+                    System.ComponentModel.DependencyPropertyDescriptor descriptor = System.ComponentModel.DependencyPropertyDescriptor.FromProperty(ListBox.ItemsSourceProperty,
 
-                        typeof(ListBox)).AddValueChanged(listBox, (s, es) =>
+                        typeof(ListBox));
+                    EventHandler itemsSourceHandler = (s, es) =>
 
                         {
 
@@ -63,7 +70,18 @@ namespace PrinoTo.UI.Common
 
                                 listBox.SelectedValue = val2;
 
-                        });
+                        };
+                    listBox.SetValue(ItemsSourceHandlerProperty, itemsSourceHandler);
+                    descriptor.AddValueChanged(listBox, itemsSourceHandler);
+                    // The handler is removed while the ListBox is unloaded, and added again and run once
+                    // when it is loaded, so a source replaced meanwhile still gets the stored value.
+                    listBox.Unloaded += (s, es) => descriptor.RemoveValueChanged(listBox, itemsSourceHandler);
+                    listBox.Loaded += (s, es) =>
+                    {
+                        descriptor.RemoveValueChanged(listBox, itemsSourceHandler);
+                        descriptor.AddValueChanged(listBox, itemsSourceHandler);
+                        itemsSourceHandler(listBox, EventArgs.Empty);
+                    };
 
                     //Seleccionar evento de cambio
 
@@ -84,6 +102,7 @@ namespace PrinoTo.UI.Common
                         }
 
                     };
+                    }
                     // This applies the first value straight away, in case ItemsSource is already
                     // filled.
                     object val = PageListBoxSelectedValue.GetSelectedValue(listBox);
