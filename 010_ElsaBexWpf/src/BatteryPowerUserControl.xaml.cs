@@ -13,24 +13,32 @@ namespace ElsaBex.Wpf
     /// </summary>
     public partial class BatteryPowerUserControl : UserControl
     {
+        private CancellationTokenSource _refreshCts;
+
         public BatteryPowerUserControl()
         {
             InitializeComponent();
 
             RefreshChangeValue();
+
+            Loaded += (s, e) => { if (_refreshCts == null) RefreshChangeValue(); };
+            Unloaded += (s, e) => { _refreshCts?.Cancel(); _refreshCts = null; };
         }
 
         /// <summary>
         /// Runs a background loop that steps ChargeValue from 1 to 100 every 100 ms, about 10
-        /// seconds per cycle, until the process ends.
+        /// seconds per cycle, while the control is loaded.
         /// </summary>
         private void RefreshChangeValue()
         {
+            var cts = new CancellationTokenSource();
+            _refreshCts = cts;
+            var token = cts.Token;
             Task.Run(() =>
             {
                 {
                     int i = 0;
-                    while (true)
+                    while (!token.IsCancellationRequested)
                     {
                         i++;
 
