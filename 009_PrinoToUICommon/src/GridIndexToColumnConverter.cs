@@ -40,12 +40,12 @@ namespace PrinoTo.UI.Common
             {
                 pageSize = ResizeService._ColumnCount;
             }
-            // An int in a third binding value overrides both the parameter and the shared count.
-            // This lets the column count be bound live.
+            // A non-zero int in a third binding value overrides both the parameter and the shared
+            // count. This lets the column count be bound live.
             if (values.Count() == 3)
             {
                 object objectPar = values[2];
-                if (objectPar is int)
+                if (objectPar is int && (int)objectPar != 0)
                 {
                     int index = (int)objectPar;
                     pageSize = index;

@@ -41,12 +41,12 @@ namespace PrinoTo.UI.Common
                 pageSize = ResizeService._ColumnCount;
             }
 
-            // An int in a third binding value overrides both sources above, so the row layout can
-            // follow a bound column count.
+            // A non-zero int in a third binding value overrides both sources above, so the row
+            // layout can follow a bound column count.
             if (values.Count()==3)
             {
                 object objectPar=values[2];
-                if (objectPar is int)
+                if (objectPar is int && (int)objectPar != 0)
                 {
                     int index= (int)objectPar;
                     pageSize= index;

@@ -27,9 +27,9 @@ namespace ElsaBex.Wpf.Converters
                 cols = num;
             }
 
-            // When exactly three values are bound and the third is a boxed int, it replaces the
-            // parsed column count as is.
-            if (values.Count() == 3 && (values[2] is int)) { int var = (int)(values[2]); cols = var; }
+            // When exactly three values are bound and the third is a non-zero boxed int, it replaces
+            // the parsed column count as is.
+            if (values.Count() == 3 && (values[2] is int) && (int)(values[2]) != 0) { int var = (int)(values[2]); cols = var; }
 
             var items = values[1] as IEnumerable<object>;
 
