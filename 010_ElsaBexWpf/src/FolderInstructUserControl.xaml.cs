@@ -147,7 +147,9 @@ namespace ElsaBex.Wpf
                     this.qbwj.Visibility = Visibility.Visible;
                     this.lb.Visibility = Visibility.Collapsed;
 
-                    Command.Execute(FolderDatas.Remove(FolderDatas[0]));
+                    Command.Execute(FolderDatas[0]);
+
+                    FolderDatas.Remove(FolderDatas[0]);
 
                 }
                 else
