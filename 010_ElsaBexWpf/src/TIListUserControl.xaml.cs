@@ -121,8 +121,8 @@ namespace ElsaBex.Wpf
         }
         public float MeasureValue
         {
-            get { return (float)GetValue(MeasureValueProperty); }
-            set { SetValue(MeasureValueProperty, value); }
+            get { float result; float.TryParse((string)GetValue(MeasureValueProperty), out result); return result; }
+            set { SetValue(MeasureValueProperty, value.ToString()); }
         }
         public string SN
         {
