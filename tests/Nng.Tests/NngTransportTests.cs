@@ -82,6 +82,15 @@ namespace Nng.Tests
         }
 
         [Fact]
+        public void Reply_ThatDoesNotParse_IsNotOK()
+        {
+            var reply = new NngCommMsg(0, (byte)SerializeType.Json, MethodName.GetVolume.ToString(), System.Text.Encoding.UTF8.GetBytes("{\"GetVolume\":"));
+            var model = reply.GetNngModel<NngVolume>();
+            Assert.False(model.IsOK);
+            Assert.NotEmpty(model.Msg);
+        }
+
+        [Fact]
         public void ReqDial_WithoutListener_Throws()
         {
             var req = new Req();

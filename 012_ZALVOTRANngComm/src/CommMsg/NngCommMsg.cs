@@ -42,7 +42,7 @@ namespace ZALVOTRA.NngComm.CommMsg
 
         /// <summary>
         /// Never throws. When IsOK is false or deserialization fails, it returns a new T, and if T
-        /// derives from NngReplyMsg the status and message are copied onto it.
+        /// derives from NngReplyMsg its IsOK is set to false and Msg carries the reason.
         /// </summary>
         public T? GetNngModel<T>() where T : class, new()
         {
@@ -66,7 +66,7 @@ namespace ZALVOTRA.NngComm.CommMsg
                 m = new T();
                 if (m is NngReplyMsg nng)
                 {
-                    nng.IsOK = IsOK;
+                    nng.IsOK = false;
                     // The exception text replaces Msg so the caller sees why parsing failed.
                     nng.Msg = e.Message;
                 }
