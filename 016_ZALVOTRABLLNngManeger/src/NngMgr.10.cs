@@ -583,7 +583,6 @@ namespace ZALVOTRA.BLL.NngManeger
                     info.CalculateType = config.CalculateType;
                     info.InvolvedDiffChannels = config.InvolvedDiffChannels;
                     info.InvolvedAverageChannels = config.InvolvedAverageChannels;
-                    NngService.Entity.RepSend(msg.GetMethodName(), info);
                     return;
                 }
 
