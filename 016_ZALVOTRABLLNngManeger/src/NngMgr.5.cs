@@ -73,9 +73,8 @@ namespace ZALVOTRA.BLL.NngManeger
                         await Task.Delay(3000);
 
                         // This path runs when the address or mask did not take effect. It also
-                        // runs when the gateway is already reported as in use, even if it was
-                        // written only just now.
-                        if (!(ethernetClass.IpAddress == Model.IpAddress && ethernetClass.SubnetMask == Model.SubnetMask) || CheckGateWayIsUsed(Model.GateWay))
+                        // runs when a gateway was given and is not reported as in use.
+                        if (!(ethernetClass.IpAddress == Model.IpAddress && ethernetClass.SubnetMask == Model.SubnetMask) || !string.IsNullOrEmpty(Model.GateWay) && !CheckGateWayIsUsed(Model.GateWay))
                         {
                             // Turning DHCP on and then off again, with a pause after each, resets
                             // the adapter before the static values are written a second time.
