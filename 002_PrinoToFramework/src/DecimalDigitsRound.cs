@@ -11,15 +11,14 @@ namespace PrinoTo.Framework
             {
                 #region 進位
                 // Negative digits round to tens, hundreds, etc.: -2 scales 1234 to 12.34, rounds
-                // to 12.3, then scales back to 1230. Only one decimal is kept while scaled, so
-                // this is not a whole multiple of 10^-gDigits.
+                // to 12, then scales back to 1200.
                 if (gDigits < 0)
                 {
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
 
                     // decimal.Round uses banker's rounding (half to even), not the 4/5 rule the
-                    // region name suggests: 2.25 at 1 digit gives 2.2.
-                    gValue = decimal.Round(gValue, 1);
+                    // region name suggests: 2.5 gives 2.
+                    gValue = decimal.Round(gValue, 0);
 
                     result = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                 }
@@ -226,12 +225,10 @@ namespace PrinoTo.Framework
                 {
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits));
 
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
 
                     gValue *= Convert.ToDecimal(Math.Pow(10, gDigits * -1));
 
-                    // F0 drops the one decimal kept while scaled, so the string shows a whole
-                    // number even when the double does not.
                     result = gValue.ToString("F0");
                 }
                 #endregion
@@ -388,7 +385,7 @@ namespace PrinoTo.Framework
                 {
                     gValue *= Math.Pow(10, gDigits);
 
-                    decimalFormat = gValue.ToString("F1");
+                    decimalFormat = gValue.ToString("F0");
 
                     gValue = DataConverter.ToDouble(decimalFormat);
 
@@ -476,7 +473,7 @@ namespace PrinoTo.Framework
                 {
                     gValue *= Math.Pow(10, gDigits);
 
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
 
                     gValue *= Math.Pow(10, gDigits * -1);
 
@@ -512,7 +509,7 @@ namespace PrinoTo.Framework
                 {
                     gValue *= Math.Pow(10, gDigits);
 
-                    gValue = DataConverter.ToDouble(gValue.ToString("F1"));
+                    gValue = DataConverter.ToDouble(gValue.ToString("F0"));
 
                     gValue *= Math.Pow(10, gDigits * -1);
 

@@ -69,7 +69,7 @@ namespace ZALVOTRA.BLL.NngManeger
 
         /// <summary>
         /// Applies the time zone to the operating system through tzutil before saving it, so the
-        /// saved selection only changes when the command itself starts without throwing.
+        /// saved selection only changes when the command runs and exits with code zero.
         /// </summary>
         private static void SetTimeZone(NngCommMsg msg)
         {
@@ -91,14 +91,18 @@ namespace ZALVOTRA.BLL.NngManeger
                 pc.StartInfo.RedirectStandardOutput = true;
                 pc.StartInfo.RedirectStandardError = true;
                 pc.StartInfo.CreateNoWindow = true;
-                // Output and error are redirected but never read, and the exit code is not
-                // checked, so a rejected zone name still reaches the save step and reports
-                // success.
+                // Output and error are redirected but never read; a non-zero exit code throws so a
+                // rejected zone name is not saved and the reply reports failure.
                 pc.Start();
                 //等待进程退出
                 pc.WaitForExit();
+                int exitCode = pc.ExitCode;
                 //关闭进程
                 pc.Close();
+                if (exitCode != 0)
+                {
+                    throw new InvalidOperationException("tzutil exit code " + exitCode);
+                }
 
 
                 UserConfigManager.SetTimeZoneConfig(setting);
@@ -266,10 +270,10 @@ namespace ZALVOTRA.BLL.NngManeger
                 var item = mfr.Items.FirstOrDefault(o => o.Name.Trim() == pConfig.Seleced.Trim());
                 if (item == null)
                 {
-                    // When no entry matches, the name falls back to SCPI; item is null here, so
-                    // reading its Dll throws and the reply is sent with only that name set.
+                    // When no entry matches, the name falls back to SCPI and the DLL path is taken
+                    // from the SCPI manufacturer entry, if one exists.
                     pi.Name = "SCPI";
-                    pi.DllPath = item.Dll;
+                    pi.DllPath = mfr.Items.FirstOrDefault(o => o.Name.Trim() == pi.Name)?.Dll;
                 }
                 else
                 {
@@ -360,13 +364,12 @@ namespace ZALVOTRA.BLL.NngManeger
             try
             {
                 // A negative digit count rounds to the left of the point: for -2, 1234.5 becomes
-                // 12.345, then 12.3, then 1230, so one extra decimal place survives the scaling
-                // back.
+                // 12.345, then 12, then 1200.
                 if (gDigits < 0)
                 {
                     // 往前算数
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     result_value = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                 }
                 else
@@ -423,12 +426,12 @@ namespace ZALVOTRA.BLL.NngManeger
             try
             {
                 // Same left-of-point rounding as RoundDecimal, but formatted with no decimals: for
-                // -1, 47.6 gives 4.76, then 4.8, then 48.0, shown as "48".
+                // -1, 47.6 gives 4.76, then 5, then 50, shown as "50".
                 if (gDigits < 0)
                 {
                     // 往前算数
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits));
-                    gValue = decimal.Round(gValue, 1);
+                    gValue = decimal.Round(gValue, 0);
                     gValue = gValue * Convert.ToDecimal(Math.Pow(10, gDigits * -1));
                     result_value = gValue.ToString("F0");
                 }
