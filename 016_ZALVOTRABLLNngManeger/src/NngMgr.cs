@@ -95,13 +95,16 @@ namespace ZALVOTRA.BLL.NngManeger
                     return;
                 }
                 var htModule = (Obdalio.Business.THModule.HTModule)module.Module;
-                // Points are recorded before CalPoint runs and are kept even if it returns false
-                // or throws. HTModuleConfirmCal will then still send them.
-                _ReferanceDatas.Add(para.RefValue);
-                _RealDatas.Add(para.RealValue);
                 // Only the reference value goes to the module here. The real value is used only
                 // later, in the batch that HTModuleConfirmCal sends.
                 reply.IsOK = htModule.HTMCommands.CalPoint(para.RefValue);
+                // Points are recorded only after CalPoint succeeds, so HTModuleConfirmCal sends
+                // only accepted points.
+                if (reply.IsOK)
+                {
+                    _ReferanceDatas.Add(para.RefValue);
+                    _RealDatas.Add(para.RealValue);
+                }
             }
             catch (Exception ex)
             { reply.IsOK = false; reply.Msg = ex.Message; }

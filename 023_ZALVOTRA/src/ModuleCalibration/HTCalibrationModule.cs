@@ -44,12 +44,14 @@ namespace ZALVOTRA.ModuleCalibration
 
         /// <summary>
         /// The module takes the reference of each point as it is written (the backend does not
-        /// take an index); the points kept here go to it together on confirmation.
+        /// take an index); the points it accepted go to it together on confirmation.
         /// </summary>
         public override bool WriteCalibrationPoint(int index, int count, float refVal, float calVal)
         {
+            if (!Request(MethodName.HTModuleCalPoint, new NngHTModuleWritePoint { Id = Id, RefValue = refVal, RealValue = calVal }))
+                return false;
             _Points[index] = (refVal, calVal);
-            return Request(MethodName.HTModuleCalPoint, new NngHTModuleWritePoint { Id = Id, RefValue = refVal, RealValue = calVal });
+            return true;
         }
 
         public override bool StartCalibration()
