@@ -290,9 +290,8 @@ namespace ZALVOTRA.BLL.NngManeger
                 foreach (var item in ports)
                 {
                     // Takes the text from the last '(' onward and strips the brackets, so "USB
-                    // Serial Port (COM7)" gives "COM7". A name with no '(' makes LastIndexOf
-                    // return -1 and Substring throw; the catch below then lets an empty NngRS232
-                    // be published.
+                    // Serial Port (COM7)" gives "COM7". A name with no '(' is skipped.
+                    if (item.LastIndexOf('(') < 0) continue;
                     var fin = item.Substring(item.LastIndexOf('(')).Replace("(", "").Replace(")", "");
                     // COM1 to COM4 are never offered as the RS232 port.
                     if (fin != "COM1"&& fin != "COM2" && fin != "COM3" && fin != "COM4")

@@ -64,9 +64,10 @@ namespace ZALVOTRA.Common
         {
             // When the folder is missing it is created and "" is returned without creating the
             // file. The caller then treats this like an empty file.
-            if (!Directory.Exists(Path.GetDirectoryName(path)))
+            string dir = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                Directory.CreateDirectory(dir);
                 return string.Empty;
             }
             else
@@ -90,9 +91,10 @@ namespace ZALVOTRA.Common
         /// <param name="msg"></param>
         public static void WriteFile(string path, string msg)
         {
-            if (!Directory.Exists(Path.GetDirectoryName(path)))
+            string dir = Path.GetDirectoryName(path);
+            if (!string.IsNullOrEmpty(dir) && !Directory.Exists(dir))
             {
-                Directory.CreateDirectory(Path.GetDirectoryName(path));
+                Directory.CreateDirectory(dir);
             }
 
             // FileMode.Create truncates any existing file, so the file always holds only `msg`
@@ -167,7 +169,7 @@ namespace ZALVOTRA.Common
             // destination is truncated or created before the copy starts.
             try
             {
-                using (FileStream sourceFs = new FileStream(sourcePath, FileMode.OpenOrCreate, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.WriteThrough))
+                using (FileStream sourceFs = new FileStream(sourcePath, FileMode.Open, FileAccess.Read, FileShare.ReadWrite, 4096, FileOptions.WriteThrough))
                 {
                     using (FileStream desFs = new FileStream(desPath, FileMode.Create, FileAccess.ReadWrite, FileShare.ReadWrite, 4096, FileOptions.WriteThrough))
                     {
@@ -297,6 +299,7 @@ namespace ZALVOTRA.Common
                         if (!hardInfo.Properties["Name"].Value.ToString().Contains("WCH USB-SERIAL") && !hardInfo.Properties["Name"].Value.ToString().Contains("USB-SERIAL CH340") && !hardInfo.Properties["Name"].Value.ToString().Contains("Comm Port")) continue;
 
                         string name = hardInfo.Properties["Name"].Value.ToString();
+                        if (name.LastIndexOf('(') < 0) continue;
 
                         // Only the first fragment goes to the USB group. The other two, including
                         // the second USB-named one, go to the second group.
@@ -305,7 +308,7 @@ namespace ZALVOTRA.Common
                             // The name must end in "(port)". Text before the last '(' becomes
                             // Name, keeping its trailing space, and the bracket content becomes
                             // PortName, e.g. "X (COM3)" gives Name "X " and PortName "COM3". A
-                            // name without '(' makes Remove throw, and the whole call fails.
+                            // name without '(' is skipped above.
                             USBComInfos.Add(new COMInfo() { Name = name.Remove(name.LastIndexOf('(')), PortName = name.Substring(name.LastIndexOf('(')).Replace("(", "").Replace(")", "") });
                         }
                         else
@@ -339,7 +342,7 @@ namespace ZALVOTRA.Common
             }
             catch (Exception ex)
             {
-                // Every failure, including WMI errors and malformed names, surfaces as this one
+                // Every failure, including WMI errors, surfaces as this one
                 // exception, with the cause in InnerException.
                 throw new Exception("内部错误", ex);
             }
