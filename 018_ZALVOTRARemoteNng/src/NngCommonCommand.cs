@@ -442,11 +442,11 @@ namespace ZALVOTRA.Remote.Nng
                     {
                         ChannelRangeInfo rangeInfo = new();
                         rangeInfo.Index = i;
-                        // double.Parse and int.Parse throw on malformed text and use the current
-                        // culture, so a decimal-comma culture reads these numbers differently.
+                        // double.Parse and int.Parse throw on malformed text. The range values
+                        // are read with the invariant culture, which matches the device's decimal point.
                         // Unlike the count, they are not checked with TryParse.
-                        rangeInfo.Lrv = double.Parse(strList[5 + i * 4]);
-                        rangeInfo.Urv = double.Parse(strList[6 + i * 4]);
+                        rangeInfo.Lrv = double.Parse(strList[5 + i * 4], System.Globalization.CultureInfo.InvariantCulture);
+                        rangeInfo.Urv = double.Parse(strList[6 + i * 4], System.Globalization.CultureInfo.InvariantCulture);
                         // UnitText becomes null when the unit id is not known to Units. UnitId
                         // still keeps the raw number.
                         rangeInfo.UnitText = Units.GetUnitById(int.Parse(strList[7 + i * 4]))?.CommunicationName;

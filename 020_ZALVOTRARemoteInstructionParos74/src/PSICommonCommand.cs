@@ -224,7 +224,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
                     {
                         for (int i = 0; i < count; i++)
                         {
-                            if (double.TryParse(channelList[0].Item2[i * 4 + 5], out double temp))
+                            if (double.TryParse(channelList[0].Item2[i * 4 + 5], System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out double temp))
                             {
                                 result = temp > result ? temp : result;
                             }
@@ -232,7 +232,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
                     }
                 }
             }
-            return new CommandResponse(result.ToString());
+            return new CommandResponse(result.ToString(System.Globalization.CultureInfo.InvariantCulture));
         }
 
         private CommandResponse GetModelNumber(CommandRequest request)
@@ -813,10 +813,10 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
             // When DL is 1, a numeric value gets a leading "+" if it is not negative and is
             // printed with 8 decimals, left-padded to 10 characters; e.g. 1.5 becomes
             // "+1.50000000". Text that does not parse is returned as it is.
-            if (!string.IsNullOrEmpty(valueStr) && double.TryParse(valueStr, out var value) && _DLConfig == 1)
+            if (!string.IsNullOrEmpty(valueStr) && double.TryParse(valueStr, System.Globalization.NumberStyles.Float, System.Globalization.CultureInfo.InvariantCulture, out var value) && _DLConfig == 1)
             {
                 string headSign = value >= 0 ? "+" : "";
-                result = headSign + value.ToString("0.00000000").PadLeft(10);
+                result = headSign + value.ToString("0.00000000", System.Globalization.CultureInfo.InvariantCulture).PadLeft(10);
             }
             return result;
         }

@@ -41,6 +41,19 @@ namespace Remote.Tests
             _Backend.Replies[NngRemoteCommand.GetOLChannel_ChannelInfo] = new List<string> { "1", "SN1", "V1", "7", "2", "0", "100", "1141", "0.02", "-14", "300", "1141", "0.05" };
 
             Assert.Equal("*0001300", Ask("*0100PF"));
+
+            // The backend writes its numbers with a decimal point, whatever the host's culture.
+            _Backend.Replies[NngRemoteCommand.GetOLChannel_ChannelInfo] = new List<string> { "1", "SN1", "V1", "7", "1", "0", "700.5", "1141", "0.02" };
+            var culture = System.Globalization.CultureInfo.CurrentCulture;
+            System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+            try
+            {
+                Assert.Equal("*0001700.5", Ask("*0100PF"));
+            }
+            finally
+            {
+                System.Globalization.CultureInfo.CurrentCulture = culture;
+            }
         }
 
         [Fact]
