@@ -13,6 +13,8 @@ namespace ZALVOTRA.Remote.Comm
         internal static XSerialServer s_SerialServer;
         public static void Initialzie()
         {
+            s_UdpServer?.Stop();
+            s_TcpServer?.Stop();
             InitializeNetSocket();
             // Removing the handler before adding it keeps repeated Initialzie calls from
             // subscribing twice.
