@@ -83,8 +83,12 @@ namespace ZALVOTRA.Remote
                 int index = message.IndexOf(':');
 
                 // The regex allows up to three digits, so a prefix such as "300:" passes the match
-                // but throws an OverflowException here because it exceeds a byte.
-                byte address = byte.Parse(message.Substring(0, index));
+                // but exceeds a byte; such a message gets an empty response.
+                if (!byte.TryParse(message.Substring(0, index), out byte address))
+                {
+                    request?.Client?.Send(new CommandResponse(string.Empty).OutputString);
+                    return true;
+                }
                 string cmd = message.Substring(index + 1);
                 CommandResponse result;
                 // Address 255 with "R:OVER" is answered locally as "firmware,productId"; if
