@@ -47,8 +47,13 @@ namespace ZALVOTRA.Remote
                 handled = true;
                 int index = message.IndexOf(':');
 
-                // Throws for a prefix from 256 to 999, even though the regex lets it through.
-                byte address = byte.Parse(message.Substring(0, index));
+                // A prefix from 256 to 999 passes the regex but is not a valid address.
+                byte address;
+                if (!byte.TryParse(message.Substring(0, index), out address))
+                {
+                    request.Client.Send(new CommandResponse(string.Empty).OutputString);
+                    return true;
+                }
                 string cmd = message.Substring(index + 1);
                 CommandResponse result;
                 if (address.Equals(255) && cmd.Equals("R:OVER", StringComparison.CurrentCulture))
