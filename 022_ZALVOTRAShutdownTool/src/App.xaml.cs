@@ -25,10 +25,11 @@ namespace ZALVOTRA.ShutdownTool
             string runningFlagName = System.AppDomain.CurrentDomain.FriendlyName;
             bool create;
             // The mutex is named after the executable, so a second copy started while this one
-            // runs finds it already owned and leaves OnStartup without doing anything.
+            // runs finds it already owned and shuts itself down.
             mutex = new System.Threading.Mutex(true, runningFlagName, out create);
             if (!create)
             {
+                Application.Current.Shutdown();
                 return;
             }
             if (e.Args != null && e.Args.Length > 0)
