@@ -101,7 +101,9 @@ namespace ZALVOTRA.ShutdownTool
             var ret = p.Start();
             if (ret)
             {
+                EApi.EApiLibInitialize(true);
                 Backlight.SetBrightness(Brightness);
+                EApi.EApiLibUnInitialize();
 
                 Application.Current.Dispatcher.Invoke(() =>
                 {
