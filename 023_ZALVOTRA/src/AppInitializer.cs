@@ -424,7 +424,7 @@ namespace ZALVOTRA
             }
             else
             {
-                using (FileStream fs = new FileStream(LanguageFile, FileMode.Open))
+                using (FileStream fs = new FileStream(LanguageFile, FileMode.Open, FileAccess.Read))
                 {
                     ResourceDictionary tempResourceDictionary = XamlReader.Load(fs) as ResourceDictionary;
                     tempResourceDictionary.Source = new Uri(LanguageFile);
@@ -439,7 +439,7 @@ namespace ZALVOTRA
             }
             else
             {
-                using (FileStream fs = new FileStream(FontFile, FileMode.Open))
+                using (FileStream fs = new FileStream(FontFile, FileMode.Open, FileAccess.Read))
                 {
                     ResourceDictionary tempResourceDictionary = XamlReader.Load(fs) as ResourceDictionary;
                     tempResourceDictionary.Source = new Uri(FontFile);
@@ -454,7 +454,7 @@ namespace ZALVOTRA
             }
             else
             {
-                using (FileStream fs = new FileStream(FontSizeFile, FileMode.Open))
+                using (FileStream fs = new FileStream(FontSizeFile, FileMode.Open, FileAccess.Read))
                 {
                     ResourceDictionary tempResourceDictionary = XamlReader.Load(fs) as ResourceDictionary;
                     tempResourceDictionary.Source = new Uri(FontSizeFile);

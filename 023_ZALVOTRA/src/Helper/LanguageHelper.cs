@@ -76,7 +76,7 @@ namespace ZALVOTRA.Helper
                 ResourceDictionary dictionary;
                 if (File.Exists(languageFile))
                 {
-                    using (FileStream fs = new FileStream(languageFile, FileMode.Open))
+                    using (FileStream fs = new FileStream(languageFile, FileMode.Open, FileAccess.Read))
                     {
                         dictionary = (ResourceDictionary)XamlReader.Load(fs);
                         dictionary.Source = new Uri(languageFile);
