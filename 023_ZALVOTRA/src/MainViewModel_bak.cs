@@ -914,22 +914,26 @@ namespace ZALVOTRA
         /// <param name="moduleId"></param>
         private void RefreshModuleInfoById(string moduleId)
         {
-            // This locks on this instance. RefreshModuleInfo takes the same monitor again on the
-            // same thread, which is allowed because Monitor is re-entrant.
+            // This locks on this instance. RefreshModuleInfo runs under this monitor and does not
+            // take it itself.
             Monitor.Enter(this);
-
-            //读取 [表格] 单位
-            NngSetUpParameters nnsPara = new NngSetUpParameters();
-            nnsPara.Parameters.Add("Id", moduleId);
-            NngCommMsg nngCommMsg = Entity.ReqSendAndyRecv(MethodName.GetModuleInfoById, nnsPara);
-            NngModuleInfo nngModule = nngCommMsg.GetNngModel<NngModuleInfo>();
-            // The reply's Id finds the entry, and it is updated in place so the view keeps its
-            // bound object. An Id that is no longer listed is ignored.
-            ModuleInfo moduleInfo = ModuleInfoList.FirstOrDefault(m => m != null && m.Id == nngModule.Id);
-            if (moduleInfo != null)
-                RefreshModuleInfo(moduleInfo, nngModule);
-
-            Monitor.Exit(this);
+            try
+            {
+                //读取 [表格] 单位
+                NngSetUpParameters nnsPara = new NngSetUpParameters();
+                nnsPara.Parameters.Add("Id", moduleId);
+                NngCommMsg nngCommMsg = Entity.ReqSendAndyRecv(MethodName.GetModuleInfoById, nnsPara);
+                NngModuleInfo nngModule = nngCommMsg.GetNngModel<NngModuleInfo>();
+                // The reply's Id finds the entry, and it is updated in place so the view keeps its
+                // bound object. An Id that is no longer listed is ignored.
+                ModuleInfo moduleInfo = ModuleInfoList.FirstOrDefault(m => m != null && m.Id == nngModule.Id);
+                if (moduleInfo != null)
+                    RefreshModuleInfo(moduleInfo, nngModule);
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
         }
 
         /// <summary>
@@ -940,9 +944,8 @@ namespace ZALVOTRA
         private void RefreshModuleInfo(ModuleInfo moduleInfo, NngModuleInfo module)
         {
             // This copies backend values into an existing entry. Unlike GetModuleInfo it leaves
-            // ModuleId, MeasureMark and the per-channel enable and pressure flags untouched.
-            Monitor.Enter(this);
-
+            // ModuleId, MeasureMark and the per-channel enable and pressure flags untouched. The
+            // callers hold the monitor.
             moduleInfo.Id = module.Id;
             moduleInfo.SN = module.SN;
             moduleInfo.ChannelName = module.Name;
@@ -985,7 +988,6 @@ namespace ZALVOTRA
             moduleInfo.HeadHeightCorrection.Temperature = module.Channel.ModuleParameters.HeightCorrection.Temperature.ToString() + " " + module.Channel.ModuleParameters.HeightCorrection.TemperatureUnitText;
             moduleInfo.HeadHeightCorrection.TemperatureLow = module.Channel.ModuleParameters.HeightCorrection.TemperatureLow;
             moduleInfo.HeadHeightCorrection.TemperatureHigh = module.Channel.ModuleParameters.HeightCorrection.TemperatureHigh;
-            Monitor.Exit(this);
         }
 
 

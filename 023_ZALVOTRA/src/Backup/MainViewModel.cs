@@ -969,17 +969,21 @@ namespace ZALVOTRA.Backup
         private void RefreshModuleInfoById(string moduleId)
         {
             Monitor.Enter(this);
+            try
+            {
+                NngSetUpParameters model = new NngSetUpParameters();
+                model.Parameters.Add("Id", moduleId);
+                NngCommMsg commMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleInfoById, model);
 
-            NngSetUpParameters model = new NngSetUpParameters();
-            model.Parameters.Add("Id", moduleId);
-            NngCommMsg commMsg = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.GetModuleInfoById, model);
-
-            NngModuleInfo nngModule = commMsg.GetNngModel<NngModuleInfo>();
-            int moduleIndex = _ModuleInfoList.FindIndex(m => m != null && m.Id == nngModule.Id);
-            if (moduleIndex != -1)
-                this.RefreshModuleInfo(_ModuleInfoList[moduleIndex], nngModule);
-
-            Monitor.Exit(this);
+                NngModuleInfo nngModule = commMsg.GetNngModel<NngModuleInfo>();
+                int moduleIndex = _ModuleInfoList.FindIndex(m => m != null && m.Id == nngModule.Id);
+                if (moduleIndex != -1)
+                    this.RefreshModuleInfo(_ModuleInfoList[moduleIndex], nngModule);
+            }
+            finally
+            {
+                Monitor.Exit(this);
+            }
         }
 
         /// <summary>
@@ -1413,6 +1417,15 @@ namespace ZALVOTRA.Backup
                 }
             }
 
+            // Marks are rebuilt from the list so they follow slot order without duplicates.
+            List<MeasureMark> marks = this._ModuleInfoList.Select(m => m.MeasureMark).ToList();
+            DispatcherInvoke(() =>
+            {
+                MeasureMarkList.Clear();
+                foreach (MeasureMark mark in marks)
+                    MeasureMarkList.Add(mark);
+            });
+
             Monitor.Exit(this);
         }
 
@@ -1555,9 +1568,7 @@ namespace ZALVOTRA.Backup
         private void RefreshModuleInfo(ModuleInfo moduleInfo, NngModuleInfo module)
         {
             // Updates fields in place only. The slot, ModuleId, MeasureMark and channel flags are
-            // not touched, even if MType changed.
-            Monitor.Enter(this);
-
+            // not touched, even if MType changed. The callers hold the monitor.
             moduleInfo.Id = module.Id;
             moduleInfo.SN = module.SN;
             moduleInfo.ChannelName = module.Name;
@@ -1601,8 +1612,6 @@ namespace ZALVOTRA.Backup
             moduleInfo.HeadHeightCorrection.Temperature = module.Channel.ModuleParameters.HeightCorrection.Temperature.ToString() + " " + module.Channel.ModuleParameters.HeightCorrection.TemperatureUnitText;
             moduleInfo.HeadHeightCorrection.TemperatureLow = module.Channel.ModuleParameters.HeightCorrection.TemperatureLow;
             moduleInfo.HeadHeightCorrection.TemperatureHigh = module.Channel.ModuleParameters.HeightCorrection.TemperatureHigh;
-
-            Monitor.Exit(this);
         }
 
         private void RefreshModuleEnableSetPType(ModuleInfo moduleInfo, NngModuleInfo module)
