@@ -1451,8 +1451,7 @@ namespace ZALVOTRA
                                 var moduleInfo = GetModuleInfo(liveData);
                                 DispatcherInvoke(() =>
                                 {
-                                    // CH5 is appended rather than placed by InsertModuleInfo.
-                                    ModuleInfoList.Add(moduleInfo);
+                                    InsertModuleInfo(5, moduleInfo);
                                 });
                                 IsShowCH5 = true;
                                 _ModuleIdCh5 = string.Empty;
