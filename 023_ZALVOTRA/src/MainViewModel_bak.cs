@@ -398,6 +398,7 @@ namespace ZALVOTRA
                         {
                             DispatcherInvoke(() =>
                             {
+                                ModuleInfoList.Clear();
                                 RefreshParamInfo();
                             });
                             Thread.Sleep(1000);
