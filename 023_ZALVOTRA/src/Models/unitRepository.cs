@@ -58,7 +58,7 @@ namespace ZALVOTRA.Models
             {   PressureUnit.inHg , 0.0002953  },
             {   PressureUnit.mmH2O_4 , 0.101972  },
             {   PressureUnit.mmH2O_20 , 0.1022  },
-            {   PressureUnit.mH2O_20 , 0.0001  },
+            {   PressureUnit.mH2O_20 , 0.0001022  },
             {   PressureUnit.nH2O_20 , 1  },
             {   PressureUnit.kgf_m2 , 0.1019716  },
             {   PressureUnit.kgf_cm2 , 0.0000102  },
