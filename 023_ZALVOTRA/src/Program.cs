@@ -34,7 +34,7 @@ namespace ZALVOTRA
 
                 Application theApp = appInitializer.Initialize();
                 IUIVisualizer vs = PrinoTo.Core.Services.ServiceLocator.Instance.Resolve<IUIVisualizer>();
-                Application.Current.Startup += Current_Startup;
+                Current_Startup(theApp, null);
                 appInitializer.SettingsInitialize();
                 new ApplicationExitWatcher("UI").Start(ExitApplication);
 
@@ -59,7 +59,7 @@ namespace ZALVOTRA
 
         private static void Current_Startup(object sender, StartupEventArgs e)
         {
-            // These handlers attach in Startup, after the Application created by Initialize
+            // These handlers attach once the Application created by Initialize
             // exists.
             Application.Current.DispatcherUnhandledException += Current_DispatcherUnhandledException;
             System.Threading.Tasks.TaskScheduler.UnobservedTaskException += TaskScheduler_UnobservedTaskException;
