@@ -92,7 +92,7 @@ namespace ZALVOTRA.ViewModels
                 {
                     Code = language.SystemCode,
                     Name = language.Name ?? "",
-                    ShortName = language.Name.Substring(0,1),
+                    ShortName = string.IsNullOrEmpty(language.Name) ? "" : language.Name.Substring(0,1),
                     IsCustom = false,
                     IsSelected = language.SystemCode == current
                 };
@@ -109,7 +109,7 @@ namespace ZALVOTRA.ViewModels
                     {
                         Code = language.CustomCode,
                         Name = language.Name ?? "",
-                        ShortName = language.Name.Substring(0, 1),
+                        ShortName = string.IsNullOrEmpty(language.Name) ? "" : language.Name.Substring(0, 1),
                         IsCustom = true,
                         IsSelected = language.CustomCode == current
                     };
