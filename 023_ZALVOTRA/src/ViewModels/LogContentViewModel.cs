@@ -116,7 +116,10 @@ namespace ZALVOTRA.ViewModels
                 SearchedList.Clear();
                 foreach (var item in copy)
                 {
-                    if (Regex.IsMatch(item.AllContent, td))
+                    bool found;
+                    try { found = Regex.IsMatch(item.AllContent, td); }
+                    catch (ArgumentException) { found = item.AllContent.Contains(td); }
+                    if (found)
                     {
                         SearchedList.Add(item);
                     }
@@ -148,10 +151,10 @@ namespace ZALVOTRA.ViewModels
                 while ((line = sr.ReadLine()) != null)
                 {
                     cnt++;
-                    // For the first eight lines after a separator, the value is the text between
-                    // the first and second colon: "LogType:Error" gives "Error". Each of these
+                    // For the first eight lines after a separator, the value is the text after
+                    // the first colon: "LogType:Error" gives "Error". Each of these
                     // lines must contain a colon, or lines[1] throws.
-                    string[] lines = line.Split(':');
+                    string[] lines = line.Split(new[] { ':' }, 2);
 
                     if (cnt == 1) {
                         if (!Regex.IsMatch(line, patten))
