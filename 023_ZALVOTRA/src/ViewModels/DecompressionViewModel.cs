@@ -313,6 +313,7 @@ namespace ZALVOTRA.ViewModels
             var _reqMsg = NngClient.Entity.ReqSendAndyRecv<object>(MethodName.GetModuleVersions, new object());
             var vsersions = _reqMsg.GetNngModel<NngModuleVsersions>();
             if (vsersions == null || !vsersions.IsOK) return;
+            UpgradeConfig.Instance.ChannelModuleInfos.Clear();
             if (vsersions?.Modules?.Count > 0)
             {
                 foreach (var item in vsersions.Modules)

@@ -232,6 +232,7 @@ namespace ZALVOTRA.ViewModels
             {
                 return;
             }
+            UpgradeConfig.Instance.ChannelModuleInfos.Clear();
             // A null or empty Modules list adds nothing.
             if (nngModuleVsersions != null && nngModuleVsersions.Modules?.Count > 0)
             {
