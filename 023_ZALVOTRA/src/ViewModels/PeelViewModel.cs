@@ -44,7 +44,7 @@ namespace ZALVOTRA.ViewModels
             // shows only the number: "100000 kPa" with unit "kPa" gives "100000".
             string unit = this.Tare._PeelUnit;
             ValueRangeType valueRangeType = new ValueRangeType(-999999, 999999, unit, true, true);
-            var digitalkeyboard = new DigitalKeyboard(CombineMultiLanguage(new List<string>() {Res["Peel"].ToString(),Res["Value"].ToString() }), valueRangeType, this.Tare.PeelValue.Replace(unit, "").Trim(), -1);
+            var digitalkeyboard = new DigitalKeyboard(CombineMultiLanguage(new List<string>() {Res["Peel"].ToString(),Res["Value"].ToString() }), valueRangeType, (string.IsNullOrEmpty(unit) ? this.Tare.PeelValue : this.Tare.PeelValue.Replace(unit, "")).Trim(), -1);
             if (digitalkeyboard.ShowDialog() == true)
             {
                 // Rebuilt in the same number, space, unit form so the next edit can strip it
