@@ -266,6 +266,8 @@ namespace ZALVOTRA.ViewModels
             // Compared by reference, not by unit id. When the reference itself changed, every
             // other entry is recomputed from it and deselected, and the reference keeps its own
             // value. Otherwise only the given entry is recomputed from the reference.
+            if (BasePressureUnitInfo == null)
+                return;
             if (pressureValue == BasePressureUnitInfo)
             {
                 var convertRequest = new NngPUnitConverter();
@@ -279,9 +281,9 @@ namespace ZALVOTRA.ViewModels
                     if (!item.Equals(pressureValue))
                     {
                         double value;
-                        // One converter call per entry. The reference value is rounded to the
-                        // display decimals before it is sent, and the result is rounded again.
-                        value = GetPressureUnitConvertValue(item.ConvertPressureUnitId, pressureValue, PressureUnitDecimal);
+                        // One converter call per entry. The reference value is sent rounded to the
+                        // default six decimals, and the result is rounded to the display decimals.
+                        value = GetPressureUnitConvertValue(item.ConvertPressureUnitId, pressureValue);
                         item.ConvertPressureValue = Math.Round(value, PressureUnitDecimal);
                         item.IsSelected = false;
                     }
@@ -294,7 +296,7 @@ namespace ZALVOTRA.ViewModels
                     if (!item.Equals(pressureValue))
                     {
                         double value;
-                        value = GetPressureUnitConvertValue(item.ConvertPressureUnitId, pressureValue, PressureUnitDecimal);
+                        value = GetPressureUnitConvertValue(item.ConvertPressureUnitId, pressureValue);
                         item.ConvertPressureValue = Math.Round(value, PressureUnitDecimal);
                         item.IsSelected = false;
                     }
