@@ -80,7 +80,7 @@ namespace ZALVOTRA.ViewModels
                 var module = CommonMethod.DeserializeByType<NngModuleInfos>(serializeType, moduleCollectionResponse.Payload);
 
                 // If deserialization yields null, the collection is not replaced and the sort
-                // below works on the previous list.
+                // below works on the previous list, if there is one.
                 if (module !=null)
                 {
                     this.SysCalibrationInfoInfoList = new ObservableCollection<SysCalModuleInfo>();
@@ -128,7 +128,8 @@ namespace ZALVOTRA.ViewModels
                 // Sorts by channel number. Trimming leading P, _, C, H and T leaves only the
                 // digits, so P_CH3 gives 3 and TH_CH5 gives 5. OrderBy is stable, so a pressure
                 // and a temperature channel with the same number keep their device order.
-                this.SysCalibrationInfoInfoList = new ObservableCollection<SysCalModuleInfo>(this.SysCalibrationInfoInfoList.OrderBy(moduleInfo => int.Parse(moduleInfo.SysCalMeasureMark.ToString().TrimStart(new char[] { 'P', '_', 'C', 'H', 'T' }))));
+                if (this.SysCalibrationInfoInfoList != null)
+                    this.SysCalibrationInfoInfoList = new ObservableCollection<SysCalModuleInfo>(this.SysCalibrationInfoInfoList.OrderBy(moduleInfo => int.Parse(moduleInfo.SysCalMeasureMark.ToString().TrimStart(new char[] { 'P', '_', 'C', 'H', 'T' }))));
             }
         }
 
