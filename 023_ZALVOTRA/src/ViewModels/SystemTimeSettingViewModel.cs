@@ -286,6 +286,7 @@ namespace ZALVOTRA.ViewModels
                 // chosen one is marked.
                 Separators.All(p => { p.IsCurrent = false; return true; });
                 newSeparator.IsCurrent = true;
+                DateSeparator = newSeparator.Separator;
             }
         }
 
