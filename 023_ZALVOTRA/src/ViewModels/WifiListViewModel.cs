@@ -274,7 +274,7 @@ namespace ZALVOTRA.ViewModels
 
                 // Confirms with a fresh scan that the connected network is the one chosen. Only
                 // then does the list window close with true.
-                var currentList = GetAllAccessPoints();
+                var currentList = await Task.Run(() => GetAllAccessPoints());
                 var connectWifi = currentList.FirstOrDefault(p => p.IsConnecting);
                 if (connectWifi != null && connectWifi.WifiName == obj.WifiName)
                 {
@@ -299,7 +299,7 @@ namespace ZALVOTRA.ViewModels
         private async void ConnectFail(MyAccessPoint obj)
         {
             LanguageResource language = LanguageHelper.LanguageResource;
-            var currentList = GetAllAccessPoints();
+            var currentList = await Task.Run(() => GetAllAccessPoints());
             var connectWifi = currentList.FirstOrDefault(p => p.IsConnecting);
             // Checked again because the network may have connected after the dialog gave up.
             if (connectWifi != null && connectWifi.WifiName == obj.WifiName)
