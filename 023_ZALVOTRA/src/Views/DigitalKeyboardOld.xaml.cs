@@ -348,6 +348,10 @@ namespace ZALVOTRA.Views
                     UnitListComBox.ItemsSource = new List<TimeUnit> { currentValue.TimeUnit };
                 }
             }
+            else
+            {
+                UnitListComBox.ItemsSource = TimeUnit.GetTypeList(TimeUnit.Second.Id);
+            }
             if (currentValue == null || currentValue.TimeUnit.IsUnknown())
             {
                 UnitListComBox.SelectedItem = TimeUnit.Second;
@@ -726,6 +730,10 @@ namespace ZALVOTRA.Views
             if (!textBox.SelectedText.Equals(string.Empty))
             {
                 int selectLength = textBox.SelectedText.Length;
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length > currentCareIndex)
+                {
+                    CurrentValue = CurrentValue.Remove(currentCareIndex, Math.Min(selectLength, CurrentValue.Length - currentCareIndex));
+                }
                 textBox.Text = textBox.Text.Remove(currentCareIndex, selectLength);
             }
 
@@ -880,6 +888,10 @@ namespace ZALVOTRA.Views
             {
                 if (currentCareIndex > 0)
                 {
+                    if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length >= currentCareIndex)
+                    {
+                        CurrentValue = CurrentValue.Remove(currentCareIndex - 1, 1);
+                    }
                     textBox.Text = textBox.Text.Remove(currentCareIndex - 1, 1);
                     textBox.CaretIndex = currentCareIndex - 1;
                 }
@@ -887,6 +899,10 @@ namespace ZALVOTRA.Views
             else
             {
                 int selectLength = textBox.SelectedText.Length;
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length > currentCareIndex)
+                {
+                    CurrentValue = CurrentValue.Remove(currentCareIndex, Math.Min(selectLength, CurrentValue.Length - currentCareIndex));
+                }
                 textBox.Text = textBox.Text.Remove(currentCareIndex, selectLength);
                 textBox.CaretIndex = currentCareIndex;
             }
