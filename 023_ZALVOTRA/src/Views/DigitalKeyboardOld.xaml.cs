@@ -619,7 +619,7 @@ namespace ZALVOTRA.Views
                     break;
 
                 case Key.Back:
-                    obj = new Image() { Tag = "Backspace" };
+                    SubtractInputStr(sender as TextBox);
                     break;
 
                 case Key.Return:
@@ -627,11 +627,11 @@ namespace ZALVOTRA.Views
                     break;
 
                 case Key.Left:
-                    obj = new Image() { Tag = "LeftMove" };
+                    if ((sender as TextBox).CaretIndex > 0) (sender as TextBox).CaretIndex--;
                     break;
 
                 case Key.Right:
-                    obj = new Image() { Tag = "RightMove" };
+                    if ((sender as TextBox).CaretIndex < (sender as TextBox).Text.Length) (sender as TextBox).CaretIndex++;
                     break;
 
                 case Key.E:
@@ -1180,7 +1180,7 @@ namespace ZALVOTRA.Views
                     if (orderTextBox.Text.StartsWith(_minus))
                     {
                         orderTextBox.Text = orderTextBox.Text.Remove(0, 1);
-                        careIndex = careIndex - 1;
+                        if (careIndex > 0) careIndex = careIndex - 1;
                     }
                     else if (orderTextBox.Text == _zero)
                     {

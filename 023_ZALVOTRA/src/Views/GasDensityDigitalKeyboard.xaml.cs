@@ -298,7 +298,7 @@ namespace ZALVOTRA.Views
                     keyContent = _plusSpritMinus;
                     break;
                 case Key.Back:
-                    keyContent = new Image { Tag = "Backspace" };
+                    SubtractInputStr(InputBox);
                     break;
                 case Key.Return:
                     // Wrapped in an Image tagged like the on-screen Enter key, so
@@ -306,10 +306,16 @@ namespace ZALVOTRA.Views
                     keyContent = new Image { Tag = "Enter" };
                     break;
                 case Key.Left:
-                    keyContent = new Image { Tag = "LeftMove" };
+                    if (InputBox.CaretIndex > 0)
+                    {
+                        InputBox.CaretIndex--;
+                    }
                     break;
                 case Key.Right:
-                    keyContent = new Image { Tag = "RightMove" };
+                    if (InputBox.CaretIndex < InputBox.Text.Length)
+                    {
+                        InputBox.CaretIndex++;
+                    }
                     break;
                 case Key.E:
                     keyContent = _expSymbol;
@@ -647,7 +653,10 @@ namespace ZALVOTRA.Views
                     if (orderTextBox.Text.StartsWith(_minus))
                     {
                         orderTextBox.Text = orderTextBox.Text.Remove(0, 1);
-                        caretIndex--;
+                        if (caretIndex > 0)
+                        {
+                            caretIndex--;
+                        }
                     }
                     else if (orderTextBox.Text == _zero)
                     {
