@@ -96,6 +96,10 @@ namespace ZALVOTRA.Views
             if (SystemStatusManager.Instance.IsChineseInputMethod && !_isOnlyEnglish && !_isPassWord)
             {
                 _keyBoardPattern = KeyBoardPattern.Chinese;
+                if (_imeContent == IntPtr.Zero)
+                {
+                    InitIME();
+                }
             }
 
             // 只有 一种情况    : 数字跟字母键盘和密码.
@@ -451,7 +455,7 @@ namespace ZALVOTRA.Views
             // The byte limit rejects the whole addition rather than trimming it. Example: with a
             // limit of 10 bytes and "abcdefgh" (8 bytes) present, adding "中" (3 bytes in UTF-8)
             // would make 11, so nothing is inserted.
-            if (_maxBytesLength != -1 && UTF8Encoding.UTF8.GetBytes(KeyBoardInput.Text + addValue).Length > _maxBytesLength) {
+            if (_maxBytesLength != -1 && UTF8Encoding.UTF8.GetBytes((_isPassWord ? Result : KeyBoardInput.Text) + addValue).Length > _maxBytesLength) {
                 KeyBoardInput.CaretIndex = index;
             } else if (_isPassWord)
             {
@@ -464,7 +468,7 @@ namespace ZALVOTRA.Views
                 // One mask character stands for each real character. Positions in KeyBoardInput
                 // and Result therefore line up, and the same index is used on both.
                 KeyBoardInput.Text = KeyBoardInput.Text.Insert(index, strAsterisk);
-                Result = Result?.Insert(index, addValue);
+                Result = (Result ?? string.Empty).Insert(index, addValue);
                 KeyBoardInput.CaretIndex = index + strAsterisk.Length;
             }
             else {
@@ -1143,7 +1147,7 @@ namespace ZALVOTRA.Views
             if (_isPassWord)
             {
                 KeyBoardInput.Text = Result;
-                KeyBoardInput.CaretIndex = Result.Length;
+                KeyBoardInput.CaretIndex = KeyBoardInput.Text.Length;
                 _isPassWord = false;
                 (sender as Button).Content = new Image
                 {
