@@ -38,13 +38,14 @@ namespace Obdalio.OS
             }
             catch
             {
+                throw;
             }
         }
 
         /// <summary>
         /// The watcher handles at most one exit request per Start, because the loop always breaks
         /// after the first one. While it waits, the start event is set. After the handler returns,
-        /// start is cleared and stop is set.
+        /// or after Stop ends the wait, start is cleared and stop is set.
         /// </summary>
         public void Start(Action exitHandle)
         {
@@ -57,14 +58,14 @@ namespace Obdalio.OS
                 _CTS = new CancellationTokenSource();
                 while (!_CTS.IsCancellationRequested)
                 {
-                    // Cancellation is checked only before this wait. The wait itself ends only on
-                    // an exit notification.
-                    _ExitNotifyEvent?.WaitOne();
+                    // The wait ends on an exit notification or when Stop cancels the watcher.
+                    if (WaitHandle.WaitAny(new WaitHandle[] { _ExitNotifyEvent, _CTS.Token.WaitHandle }) != 0)
+                        break;
                     exitHandle?.Invoke();
                     break;
                 }
                 // Start is cleared before stop is set, so IsAppExited turns true only after
-                // exitHandle has returned.
+                // exitHandle has returned or Stop has ended the wait.
                 _ExitWatcherStartEvent?.Reset();
                 _ExitWatcherStopEvent?.Set();
                 _CTS = null;
