@@ -74,14 +74,14 @@ namespace ZALVOTRA.Updater
             now = DateTime.Now;
             while (true)
             {
-                // Each query waits one second for the full version line. The IndexOf > 0 test
-                // misses a match at position 0.
+                // Each query waits one second for the full version line. The IndexOf test
+                // matches the device type at any position, including position 0.
                 Write("?\r\n");
                 Thread.Sleep(1000);
                 string data = ReadExisting();
                 if (!string.IsNullOrEmpty(data))
                 {
-                    if (data.IndexOf("LPC546XX") > 0)
+                    if (data.IndexOf("LPC546XX") >= 0)
                     {
                         _MCUType = 1;
                         _ChipErasedTimeoutSeconds = 12;
