@@ -339,6 +339,8 @@ namespace ZALVOTRA.Updater
                 catch (Exception ex)
                 {
                     LogHelper.Logger.Error(ex.Message.ToString());
+                    if ((DateTime.Now - now).TotalMilliseconds > timeoutMilliSeconds)
+                        break;
                 }
 
             }
