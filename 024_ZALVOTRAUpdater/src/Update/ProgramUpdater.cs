@@ -248,7 +248,7 @@ namespace ZALVOTRA.Updater.Update
                 for (int i = 0; i < dirs.Length; i++)
                 {
                     // 0001_v1.1.0.2
-                    string[] seg = dirs[i].Split('_');
+                    string[] seg = Path.GetFileName(dirs[i]).Split('_');
                     // Folders without an underscore, or whose prefix is not a ushort, are ignored.
                     if (seg == null || seg.Length < 2)
                         continue;
