@@ -182,8 +182,11 @@ namespace Selbera.Domain.Formulae.Calculator
                 B = (r100Point.ElectricValue - R0) / (r100Point.SetTemperatureCelsius * R0);
                 // t11 of exactly 1 or 0 (an averaged above-zero point at 100 °C or 0 °C) makes the
                 // divisor zero and C infinite or NaN.
-                double t11 = posPoint.SetTemperatureCelsius / 100;
-                C = (posPoint.SetTemperatureCelsius - ((posPoint.ElectricValue - R0) / (R0 * B))) / ((t11 - 1) * t11);
+                if (posPoint != null)
+                {
+                    double t11 = posPoint.SetTemperatureCelsius / 100;
+                    C = (posPoint.SetTemperatureCelsius - ((posPoint.ElectricValue - R0) / (R0 * B))) / ((t11 - 1) * t11);
+                }
                 alpha = B + B * C / 100;
                 delta = -B * C / 10000;
                 if (negPoint != null)
@@ -193,12 +196,11 @@ namespace Selbera.Domain.Formulae.Calculator
                     beta = -B * A / 100000000;
                 }
                 List<PointValue> allPoints = new List<PointValue>();
-                // AddRange throws on a null array, so every group must be non-null even though the
-                // averaging tolerates null.
+                // The above- and below-zero groups may be null, as the averaging above allows.
                 allPoints.AddRange(r0Points);
                 allPoints.AddRange(r100Points);
-                allPoints.AddRange(posPoints);
-                allPoints.AddRange(negPoints);
+                allPoints.AddRange(posPoints ?? new PointValue[0]);
+                allPoints.AddRange(negPoints ?? new PointValue[0]);
                 cvdSensor = new CVDEquation(string.Empty, string.Empty, string.Empty, R0, alpha, delta, beta);
                 paramDes.Add(new ParamDescription("R0", R0));
                 paramDes.Add(new ParamDescription("A", alpha));
