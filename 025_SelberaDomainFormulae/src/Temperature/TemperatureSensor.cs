@@ -73,6 +73,11 @@ namespace Selbera.Domain.Formulae.Temperature
             return false;
         }
 
+        public override int GetHashCode()
+        {
+            return Name == null ? 0 : StringComparer.OrdinalIgnoreCase.GetHashCode(Name);
+        }
+
         /// <summary>
         /// Renaming changes equality, so a sensor held as a key in a hash-based collection can no
         /// longer be found after this.
