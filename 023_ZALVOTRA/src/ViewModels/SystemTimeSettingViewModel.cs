@@ -286,6 +286,7 @@ namespace ZALVOTRA.ViewModels
                 // chosen one is marked.
                 Separators.All(p => { p.IsCurrent = false; return true; });
                 newSeparator.IsCurrent = true;
+                DateSeparator = newSeparator.Separator;
             }
         }
 
@@ -427,7 +428,7 @@ namespace ZALVOTRA.ViewModels
 
                 if (isPingSuccess)
                 {
-                    using (FileStream file = new FileStream(Path.Combine(GetNTPServerPath(), "NTPServerList.json"), FileMode.Open))
+                    using (FileStream file = new FileStream(Path.Combine(GetNTPServerPath(), "NTPServerList.json"), FileMode.Open, FileAccess.Read, FileShare.Read))
                     {
                         DataContractJsonSerializer Serializer = new DataContractJsonSerializer(typeof(string[]));
                         // An empty file leaves NTPServerList at whatever it held before.

@@ -348,6 +348,10 @@ namespace ZALVOTRA.Views
                     UnitListComBox.ItemsSource = new List<TimeUnit> { currentValue.TimeUnit };
                 }
             }
+            else
+            {
+                UnitListComBox.ItemsSource = TimeUnit.GetTypeList(TimeUnit.Second.Id);
+            }
             if (currentValue == null || currentValue.TimeUnit.IsUnknown())
             {
                 UnitListComBox.SelectedItem = TimeUnit.Second;
@@ -615,7 +619,7 @@ namespace ZALVOTRA.Views
                     break;
 
                 case Key.Back:
-                    obj = new Image() { Tag = "Backspace" };
+                    SubtractInputStr(sender as TextBox);
                     break;
 
                 case Key.Return:
@@ -623,11 +627,11 @@ namespace ZALVOTRA.Views
                     break;
 
                 case Key.Left:
-                    obj = new Image() { Tag = "LeftMove" };
+                    if ((sender as TextBox).CaretIndex > 0) (sender as TextBox).CaretIndex--;
                     break;
 
                 case Key.Right:
-                    obj = new Image() { Tag = "RightMove" };
+                    if ((sender as TextBox).CaretIndex < (sender as TextBox).Text.Length) (sender as TextBox).CaretIndex++;
                     break;
 
                 case Key.E:
@@ -726,6 +730,10 @@ namespace ZALVOTRA.Views
             if (!textBox.SelectedText.Equals(string.Empty))
             {
                 int selectLength = textBox.SelectedText.Length;
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length > currentCareIndex)
+                {
+                    CurrentValue = CurrentValue.Remove(currentCareIndex, Math.Min(selectLength, CurrentValue.Length - currentCareIndex));
+                }
                 textBox.Text = textBox.Text.Remove(currentCareIndex, selectLength);
             }
 
@@ -880,6 +888,10 @@ namespace ZALVOTRA.Views
             {
                 if (currentCareIndex > 0)
                 {
+                    if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length >= currentCareIndex)
+                    {
+                        CurrentValue = CurrentValue.Remove(currentCareIndex - 1, 1);
+                    }
                     textBox.Text = textBox.Text.Remove(currentCareIndex - 1, 1);
                     textBox.CaretIndex = currentCareIndex - 1;
                 }
@@ -887,6 +899,10 @@ namespace ZALVOTRA.Views
             else
             {
                 int selectLength = textBox.SelectedText.Length;
+                if (CurrentPattern == KeyboardPattern.OnlyDigitalPassWord && CurrentValue.Length > currentCareIndex)
+                {
+                    CurrentValue = CurrentValue.Remove(currentCareIndex, Math.Min(selectLength, CurrentValue.Length - currentCareIndex));
+                }
                 textBox.Text = textBox.Text.Remove(currentCareIndex, selectLength);
                 textBox.CaretIndex = currentCareIndex;
             }
@@ -912,7 +928,7 @@ namespace ZALVOTRA.Views
                 if (CurrentPattern == KeyboardPattern.IPV4)
                 {
                     List<TextBox> iPBoxList = GetIPV4InputBoxes();
-                    textBox = iPBoxList.FirstOrDefault(p => p.IsFocused);
+                    textBox = iPBoxList.FirstOrDefault(p => p.IsFocused) ?? iPBoxList.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 }
                 else if (CurrentPattern == KeyboardPattern.UnitValue || CurrentPattern == KeyboardPattern.Time)
                 {
@@ -1164,7 +1180,7 @@ namespace ZALVOTRA.Views
                     if (orderTextBox.Text.StartsWith(_minus))
                     {
                         orderTextBox.Text = orderTextBox.Text.Remove(0, 1);
-                        careIndex = careIndex - 1;
+                        if (careIndex > 0) careIndex = careIndex - 1;
                     }
                     else if (orderTextBox.Text == _zero)
                     {
@@ -1215,7 +1231,7 @@ namespace ZALVOTRA.Views
             if (CurrentPattern == KeyboardPattern.IPV4)
             {
                 List<TextBox> iPBoxList = GetIPV4InputBoxes();
-                focusTextBox = iPBoxList.FirstOrDefault(p => p.IsFocused);
+                focusTextBox = iPBoxList.FirstOrDefault(p => p.IsFocused) ?? iPBoxList.FirstOrDefault(p => p.Name == _ipv4NameFour);
                 focusTextBox.Text = 0.ToString();
                 focusTextBox.CaretIndex++;
             }
