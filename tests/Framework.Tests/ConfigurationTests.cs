@@ -4,6 +4,8 @@ using Xunit;
 
 namespace Framework.Tests
 {
+    // UserConfig.Instance is made on first use; classes that use it run one after the other.
+    [Collection("UserConfig")]
     public class ConfigurationTests
     {
         [Fact]

@@ -3,6 +3,7 @@ using Xunit;
 
 namespace Framework.Tests
 {
+    [Collection("UserConfig")]
     public class UpgradeConfigTests
     {
         /// <summary>
