@@ -1,5 +1,5 @@
-// Stand-in for the humidity/temperature probe (the device 026 Obdalio.Business.THModule drives). It
-// answers 026's serial protocol on a port, normally one end of a socat pseudo-terminal pair:
+// Stand-in for the humidity/temperature probe (the device Obdalio.Business.THModule drives). It
+// answers its serial protocol on a port, normally one end of a socat pseudo-terminal pair:
 //   request  "{F<addr><CMD>[ <args>]}" + CR LF LF, reply one line "{F<addr><cmd> <data>}" + CR
 //   RDD            live data: ";"-separated fields, 1-3 humidity value/unit/alarm, 5-7 temperature
 //                  value/unit/alarm, 15 firmware version, 16 serial number

@@ -1,5 +1,5 @@
 // Stand-in for NAudio.Wave.WaveOut (NAudio.WinForms package, not served here): the window-callback
-// player is replaced by WinMM's event-callback player, which plays the same way. Only what 004's
+// player is replaced by WinMM's event-callback player, which plays the same way. Only what PrinoTo.MaterialDesignThemesBase's
 // SoundHelper calls.
 namespace NAudio.Wave
 {

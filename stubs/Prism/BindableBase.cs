@@ -1,4 +1,4 @@
-// Stand-in for Prism.Mvvm.BindableBase (Prism.Core, not served here): 022's view model only derives from it.
+// Stand-in for Prism.Mvvm.BindableBase (Prism.Core, not served here): ZALVOTRA.ShutdownTool's view model only derives from it.
 using System.ComponentModel;
 
 namespace Prism.Mvvm

@@ -1,5 +1,5 @@
 // Stand-in for Prism.Ioc (Prism.Core, not served here): a container that builds the class asked for
-// (022 registers nothing and resolves only its shell, which has a parameterless constructor).
+// (ZALVOTRA.ShutdownTool registers nothing and resolves only its shell, which has a parameterless constructor).
 namespace Prism.Ioc
 {
     public interface IContainerProvider

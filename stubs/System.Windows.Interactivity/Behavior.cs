@@ -1,5 +1,5 @@
 // Stand-in for System.Windows.Interactivity Behavior/Behavior<T> (Blend SDK, not served here): the base
-// 009's DragInCanvasBehavior derives from. No XAML here attaches a behaviour (Interaction.Behaviors is
+// PrinoTo.UI.Common's DragInCanvasBehavior derives from. No XAML here attaches a behaviour (Interaction.Behaviors is
 // not used), so attaching is not stood in.
 using System.Windows;
 

@@ -8,7 +8,7 @@ using ZALVOTRA.NngComm.Protocols;
 namespace Remote.Tests
 {
     /// <summary>
-    /// A backend on loopback ports 17201-17203 answering the Remote's requests as 016 does
+    /// A backend on loopback ports 17201-17203 answering the Remote's requests as ZALVOTRA.BLL.NngManeger does
     /// (remote commands in MessagePack) from canned replies; the Remote's NngClient dials it once.
     /// </summary>
     sealed class LoopbackBackend

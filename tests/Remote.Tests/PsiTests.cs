@@ -6,7 +6,7 @@ using ZALVOTRA.Remote.Instruction.Paros745;
 namespace Remote.Tests
 {
     /// <summary>
-    /// The Paros 745 set (020) as the Remote runs it, against backend replies.
+    /// The Paros 745 set (ZALVOTRA.Remote.Instruction.Paros745) as the Remote runs it, against backend replies.
     /// </summary>
     [Collection("backend")]
     public class PsiTests

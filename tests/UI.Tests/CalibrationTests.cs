@@ -15,7 +15,7 @@ using ZALVOTRA.NngComm.CommMsg;
 namespace UI.Tests
 {
     /// <summary>
-    /// The UI's two calibrations (023 ModuleCalibration) through its own NNG client against the running
+    /// The UI's two calibrations (ZALVOTRA.UI ModuleCalibration) through its own NNG client against the running
     /// backend: a simulated pressure module (CH1) and the humidity/temperature probe stand-in on CH3.
     /// </summary>
     public class CalibrationTests

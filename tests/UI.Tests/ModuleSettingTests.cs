@@ -12,7 +12,7 @@ using ZALVOTRA.ViewModels;
 namespace UI.Tests
 {
     /// <summary>
-    /// The card's settings dialog (023 ModuleSettingViewModel and the screens it opens) as it reads
+    /// The card's settings dialog (ZALVOTRA.UI ModuleSettingViewModel and the screens it opens) as it reads
     /// a module with GetModuleByModuleId and sends it back with SetModuleInfo.
     /// </summary>
     public class ModuleSettingTests

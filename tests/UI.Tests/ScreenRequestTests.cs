@@ -15,7 +15,7 @@ using ZALVOTRA.NngComm.CommMsg;
 namespace UI.Tests
 {
     /// <summary>
-    /// Each screen's request, named and built as 023 builds it, reaches a backend handler that
+    /// Each screen's request, named and built as ZALVOTRA.UI builds it, reaches a backend handler that
     /// answers with the model the screen reads.
     /// </summary>
     public class ScreenRequestTests

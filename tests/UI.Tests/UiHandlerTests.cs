@@ -11,7 +11,7 @@ using Obdalio.OS;
 namespace UI.Tests
 {
     /// <summary>
-    /// The handlers written for the UI's own requests (016 NngMgr.UI.cs).
+    /// The handlers written for the UI's own requests (ZALVOTRA.BLL.NngManeger's NngMgr.UI.cs).
     /// </summary>
     public class UiHandlerTests
     {

@@ -4,7 +4,7 @@ namespace ZALVOTRA.ConfigCenter.Config.System
 {
     /// <summary>
     /// 厂家指令集列表（Mfr/Instruction）：名称、是否可用、指令集程序集路径（空为内置 SCPI）。
-    /// 出厂：内置 SCPI 与 020 的 Paros 745 指令集。
+    /// 出厂：内置 SCPI 与 ZALVOTRA.Remote.Instruction.Paros745 的 Paros 745 指令集。
     /// </summary>
     public class InstructionConfig
     {
