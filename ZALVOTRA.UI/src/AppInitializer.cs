@@ -111,7 +111,7 @@ namespace ZALVOTRA
                     // The flag stays set for the whole charge check, because ShowDialog in
                     // CheckChargeStatus blocks until the charge screen closes.
                     UserConfig.Instance.IsInChargePage = true;
-                    // init network - LOGUI-686
+                    // init network
                     SystemStatusManager.Instance.EthernetNetworkAvailable += OnEthernetNetworkAvailable;
 
                     CheckChargeStatus();
