@@ -154,7 +154,7 @@ namespace ZALVOTRA
                     {
                         Application.Current.Dispatcher.Invoke(() =>
                         {
-                            ((ViewModel)awaitViewModel).RaiseCloseRequest(true);
+                            awaitViewModel.RaiseCloseRequest(true);
                             // Cleared inside the same Invoke, which blocks the polling thread, so
                             // the next poll already sees null.
                             awaitViewModel = null;

@@ -1230,7 +1230,7 @@ namespace ZALVOTRA
                     case NngModuleSettingType.None:
                         break;
                     case NngModuleSettingType.Ptype:
-                        module.Channel.FunctionalItems[module.Channel.selectIndex].Range.PType = (NngPressureType)moduleInfo.PressureType;
+                        module.Channel.FunctionalItems[module.Channel.selectIndex].Range.PType = moduleInfo.PressureType;
                         break;
                     case NngModuleSettingType.Unit:
                         module.Channel.FunctionalItems[module.Channel.selectIndex].Range.UnitId = moduleInfo.UnitId;

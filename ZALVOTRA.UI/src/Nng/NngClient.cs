@@ -420,9 +420,7 @@ namespace Nng
         public NngCommMsg ReqSendAndyRecv(MethodName methodName, SerializeType serializeType = SerializeType.Json)
         {
             // Methods without arguments send an empty object as the model.
-            NngCommMsg reply = ReqSendAndyRecv(methodName, new object(), serializeType);
-
-            return reply;
+            return ReqSendAndyRecv(methodName, new object(), serializeType);
         }
 
         /// <summary>

@@ -158,8 +158,7 @@ namespace ZALVOTRA.Views
             }
             if (KeyboardTitle is string)
             {
-                TextBlock titleBlock = new TextBlock { Text = KeyboardTitle.ToString() };
-                Title = titleBlock.Text;
+                Title = KeyboardTitle.ToString();
             }
             else
             {

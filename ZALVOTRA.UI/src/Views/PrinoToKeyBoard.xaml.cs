@@ -282,7 +282,7 @@ namespace ZALVOTRA.Views
             {
                 for (int i = 0; i < _currentValue.Length; i++)
                 {
-                    inputText += "●";
+                    inputText += _replaceStr;
                 }
             }
             else
@@ -462,7 +462,7 @@ namespace ZALVOTRA.Views
                 string strAsterisk = string.Empty;
                 for (int i = 0; i < addValue.Length; i++)
                 {
-                    strAsterisk += "●";
+                    strAsterisk += _replaceStr;
                 }
 
                 // One mask character stands for each real character. Positions in KeyBoardInput
@@ -1162,7 +1162,7 @@ namespace ZALVOTRA.Views
                 string strAsterisk = string.Empty;
                 for (int i = 0; i < Result.Length; i++)
                 {
-                    strAsterisk += "●";
+                    strAsterisk += _replaceStr;
                 }
                 KeyBoardInput.Text = strAsterisk;
                 KeyBoardInput.CaretIndex = strAsterisk.Length;

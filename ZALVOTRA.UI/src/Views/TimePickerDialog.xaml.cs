@@ -21,8 +21,7 @@ namespace ZALVOTRA.Views
             {
                 // This makes bound dates and times format with the OS culture instead of the WPF
                 // default. On failure the error is logged and the default language stays.
-                System.Windows.Markup.XmlLanguage format = XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag);
-                Language = format;
+                Language = XmlLanguage.GetLanguage(CultureInfo.CurrentCulture.IetfLanguageTag);
             }
             catch (Exception ex)
             {
