@@ -461,19 +461,19 @@ namespace ZALVOTRA
         /// disabled: remove the card and clear the channel's enable flag. If the channel was hidden
         /// by the user, it is marked shown again so it reappears on its next online report.
         /// </summary>
-        private void ModuleOnOrOff(NngLiveData moduleInfo)
+        private void ModuleOnOrOff(NngLiveData liveData)
         {
-            if (moduleInfo.IsOnline && moduleInfo.Enabled)
+            if (liveData.IsOnline && liveData.Enabled)
             {
-                var existModule = ModuleInfoList.FirstOrDefault(m => m != null && m.ChannelName == moduleInfo.Name);
+                var existModule = ModuleInfoList.FirstOrDefault(m => m != null && m.ChannelName == liveData.Name);
                 // The cap of five counts every card, the virtual one included, so with five cards
                 // present any further channel is skipped until a card is removed.
-                if (existModule == null && ModuleInfoList.Count < 5 && GetHiddenChannelNames().Contains(moduleInfo.Name) == false)
+                if (existModule == null && ModuleInfoList.Count < 5 && GetHiddenChannelNames().Contains(liveData.Name) == false)
                 {
-                    LogHelper.Info($"online -- channelName: {moduleInfo.Name}, time: {DateTime.Now.ToString("HH:mm:ss.fff")}");
+                    LogHelper.Info($"online -- channelName: {liveData.Name}, time: {DateTime.Now.ToString("HH:mm:ss.fff")}");
                     // GetModuleInfo also sets the IsEnableCHx and CHxIsP flags, and it does so on
                     // the calling thread before the card is inserted on the dispatcher.
-                    var module = GetModuleInfo(moduleInfo);
+                    var module = GetModuleInfo(liveData);
                     DispatcherInvoke(() =>
                     {
                         InsertModuleInfo(module.ModuleId, module);
@@ -486,18 +486,18 @@ namespace ZALVOTRA
                         // The hidden check runs again inside the dispatched action, so a channel
                         // hidden after the lookup is dropped here. AnalysisLiveData then finds no
                         // card for it, and because the channel is hidden it does nothing more.
-                        if (GetHiddenChannelNames().Contains(moduleInfo.Name))
+                        if (GetHiddenChannelNames().Contains(liveData.Name))
                         {
                             ModuleInfoList.Remove(existModule);
                         }
 
-                        AnalysisLiveData(moduleInfo);
+                        AnalysisLiveData(liveData);
                     });
                 }
             }
             else
             {
-                var existModule = ModuleInfoList.FirstOrDefault(m => m != null && m.ChannelName == moduleInfo.Name);
+                var existModule = ModuleInfoList.FirstOrDefault(m => m != null && m.ChannelName == liveData.Name);
                 if (existModule != null)
                 {
                     LogHelper.Info($"outline -- channelName: {existModule.ChannelName}, time: {DateTime.Now.ToString("HH:mm:ss.fff")}");
@@ -540,32 +540,32 @@ namespace ZALVOTRA
                     // saved when hiding it, and the Id and name must both match. Setting the shown
                     // flag back to true lets the next online report add the card again. The saved
                     // Id is left as it is.
-                    if (_ModuleIdCh1 == moduleInfo.Id && moduleInfo.Name == "CH1")
+                    if (_ModuleIdCh1 == liveData.Id && liveData.Name == "CH1")
                     {
                         IsShowCH1 = true;
                         IsEnableCH1 = false;
                     }
-                    else if (_ModuleIdCh2 == moduleInfo.Id && moduleInfo.Name == "CH2")
+                    else if (_ModuleIdCh2 == liveData.Id && liveData.Name == "CH2")
                     {
                         IsShowCH2 = true;
                         IsEnableCH2 = false;
                     }
-                    else if (_ModuleIdCh3 == moduleInfo.Id && moduleInfo.Name == "CH3")
+                    else if (_ModuleIdCh3 == liveData.Id && liveData.Name == "CH3")
                     {
                         IsShowCH3 = true;
                         IsEnableCH3 = false;
                     }
-                    else if (_ModuleIdCh4 == moduleInfo.Id && moduleInfo.Name == "CH4")
+                    else if (_ModuleIdCh4 == liveData.Id && liveData.Name == "CH4")
                     {
                         IsShowCH4 = true;
                         IsEnableCH4 = false;
                     }
-                    else if (_ModuleIdCh5 == moduleInfo.Id && moduleInfo.Name == "CH5")
+                    else if (_ModuleIdCh5 == liveData.Id && liveData.Name == "CH5")
                     {
                         IsShowCH5 = true;
                         IsEnableCH5 = false;
                     }
-                    else if (_ModuleIdChVirtual == moduleInfo.Id && moduleInfo.Name == "Virtual")
+                    else if (_ModuleIdChVirtual == liveData.Id && liveData.Name == "Virtual")
                     {
                         IsShowCHVirtual = true;
                         IsEnableCHVirtual = false;
@@ -1493,12 +1493,12 @@ namespace ZALVOTRA
         }
 
         /// <summary>
-        /// Keeps ModuleInfoList in ascending ModuleId order. index is the ModuleId being inserted,
+        /// Keeps ModuleInfoList in ascending ModuleId order. moduleId is the card's ModuleId,
         /// not a list position. The card goes before the first card with a larger ModuleId, or at
         /// the end. Example: ids [1, 3, 99] plus 2 gives [1, 2, 3, 99]. With five cards present
         /// nothing is inserted.
         /// </summary>
-        private void InsertModuleInfo(int index, ModuleInfo moduleInfo)
+        private void InsertModuleInfo(int moduleId, ModuleInfo moduleInfo)
         {
             if (ModuleInfoList.Count == 0)
             {
@@ -1508,7 +1508,7 @@ namespace ZALVOTRA
             {
                 for (var i = 0; i < ModuleInfoList.Count; i++)
                 {
-                    if (ModuleInfoList[i].ModuleId > index)
+                    if (ModuleInfoList[i].ModuleId > moduleId)
                     {
                         ModuleInfoList.Insert(i, moduleInfo);
                         return;

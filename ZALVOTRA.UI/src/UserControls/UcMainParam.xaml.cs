@@ -237,13 +237,13 @@ namespace ZALVOTRA.UserControls
                 //已選擇後auto 亦是選擇index 前 會沒有註解AUTO
                 for (int i = 0; i < moduleInfo.ChannelInfo.FunctionItems.Count; i++)
                 {
-                    var readElectricRange = new MenuItem();
-                    readElectricRange.Header = moduleInfo.ChannelInfo.FunctionItems[i].RangeText;
+                    var item = new MenuItem();
+                    item.Header = moduleInfo.ChannelInfo.FunctionItems[i].RangeText;
                     // The index is stored as text and parsed back in MenuItem_Click, so every Tag
                     // must be an integer string.
-                    readElectricRange.Tag = i.ToString();
-                    readElectricRange.Style = this.FindResource("CustomMenuItem") as System.Windows.Style;
-                    readElectricRange.Click += MenuItem_Click;
+                    item.Tag = i.ToString();
+                    item.Style = this.FindResource("CustomMenuItem") as System.Windows.Style;
+                    item.Click += MenuItem_Click;
 
                     //IsChecked受Click影響
                     if (i == moduleInfo.ChannelInfo.selectIndex)
@@ -253,29 +253,29 @@ namespace ZALVOTRA.UserControls
                         // checks item 1 and auto mode checks the fourth item, Auto. If selectIndex
                         // is outside 0..Count-1, no range is checked.
                         if (moduleInfo.IsAutoRange)
-                            readElectricRange.IsChecked = false;
+                            item.IsChecked = false;
                         else
-                            readElectricRange.IsChecked = true;
+                            item.IsChecked = true;
                     }
 
-                    cmSwitchRange.Items.Add(readElectricRange);
+                    cmSwitchRange.Items.Add(item);
                 }
 
                 // Auto is offered only when there are at least two ranges. A single range gives
                 // one item and no Auto.
                 if (moduleInfo.ChannelInfo.FunctionItems.Count > 1)
                 {
-                    var readElectricRange = new MenuItem();
-                    readElectricRange.Header = "Auto";
+                    var item = new MenuItem();
+                    item.Header = "Auto";
                     // "-1" marks automatic ranging and reaches the command as SelectIndex.
-                    readElectricRange.Tag = "-1";
-                    readElectricRange.Style = this.FindResource("CustomMenuItem") as System.Windows.Style;
-                    readElectricRange.Click += MenuItem_Click;
+                    item.Tag = "-1";
+                    item.Style = this.FindResource("CustomMenuItem") as System.Windows.Style;
+                    item.Click += MenuItem_Click;
 
                     if (moduleInfo.IsAutoRange)
-                        readElectricRange.IsChecked = true;
+                        item.IsChecked = true;
 
-                    cmSwitchRange.Items.Add(readElectricRange);
+                    cmSwitchRange.Items.Add(item);
                 }
             }
         }

@@ -1297,7 +1297,7 @@ namespace ZALVOTRA.Views
         /// </summary>
         private void RefreshStandardCandidateList(List<string> candidateStrs)
         {
-            double countInRow = (CandidateList.ActualWidth - 50) / 10;
+            double unitWidth = (CandidateList.ActualWidth - 50) / 10;
 
             int itemCount = candidateStrs.Count;
             if (candidateStrs.Count - CandidateList.Items.Count > _candidatePreviewLoad)
@@ -1315,7 +1315,7 @@ namespace ZALVOTRA.Views
                     // For example, with CandidateList.ActualWidth 1050 one unit is (1050 - 50) /
                     // 10 = 100. A 2-character word is then 100 wide and a 7-character word is 200
                     // wide.
-                    double itemWidth = (int)(singleCount + 1) * countInRow;
+                    double itemWidth = (int)(singleCount + 1) * unitWidth;
                     _candidates.Add(
                         new CandidateItemInfo()
                         {
