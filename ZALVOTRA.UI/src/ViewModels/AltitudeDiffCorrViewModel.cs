@@ -195,8 +195,7 @@ namespace ZALVOTRA.ViewModels
             // unit carries a leading space, matching the "<number> <unit>" form of the stored
             // string.
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard(title, valueRange, HeadHeightCorrection.AltitudeDiff.Replace(unit, "").Trim(), -1, true, false, "AltitudeDiff");
-            var window = digitalKeyboard as Window;
-            var dialogResult = window.ShowDialog();
+            var dialogResult = digitalKeyboard.ShowDialog();
             if (dialogResult.HasValue && dialogResult.Value)
             {
                 // double.Parse throws if ReturnValue is not a number in the current culture.
@@ -227,14 +226,13 @@ namespace ZALVOTRA.ViewModels
                 unit = " lb/ft³";
                 // Rounding, not Floor/Ceiling: the bounds are the converted metric limits rounded
                 // to 3 places. They can lie a little inside or outside the exact conversions.
-                valueRange = new ValueRangeType(Math.Round(HeadHeightUnitsHelper.ToBIDensity((double)0.01), 3), Math.Round(HeadHeightUnitsHelper.ToBIDensity((double)2000), 3), unit);
+                valueRange = new ValueRangeType(Math.Round(HeadHeightUnitsHelper.ToBIDensity(0.01), 3), Math.Round(HeadHeightUnitsHelper.ToBIDensity((double)2000), 3), unit);
                 air = Math.Round(HeadHeightUnitsHelper.ToBIDensity(1.293), 3);
                 nitrogen = Math.Round(HeadHeightUnitsHelper.ToBIDensity(1.251), 3);
             }
             GasDensityDigitalKeyboard digitalKeyboard = new GasDensityDigitalKeyboard(title, valueRange, HeadHeightCorrection.MediumDensityNum.Replace(unit, ""),
                 air, nitrogen);
-            var window = digitalKeyboard as Window;
-            var dialogResult = window.ShowDialog();
+            var dialogResult = digitalKeyboard.ShowDialog();
 
             if (dialogResult.HasValue && dialogResult.Value)
             {
@@ -297,8 +295,7 @@ namespace ZALVOTRA.ViewModels
                 valueRange = new ValueRangeType(Math.Floor(HeadHeightUnitsHelper.ToBIGravity(9)), Math.Ceiling(HeadHeightUnitsHelper.ToBIGravity(10)), unit);
             }
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard(title, valueRange, HeadHeightCorrection.GravitationalAcceleration.Replace(unit, ""));
-            var window = digitalKeyboard as Window;
-            var dialogResult = window.ShowDialog();
+            var dialogResult = digitalKeyboard.ShowDialog();
             if (dialogResult.HasValue && dialogResult.Value)
             {
                 _Gravity = double.Parse(digitalKeyboard.ReturnValue);
@@ -318,8 +315,7 @@ namespace ZALVOTRA.ViewModels
             // The range comes from the model and is expressed in TemperatureUnit.
             ValueRangeType valueRange = new ValueRangeType(HeadHeightCorrection.TemperatureLow, HeadHeightCorrection.TemperatureHigh, unit);
             DigitalKeyboard digitalKeyboard = new DigitalKeyboard(title, valueRange, HeadHeightCorrection.Temperature.Replace(unit, ""));
-            var window = digitalKeyboard as Window;
-            var dialogResult = window.ShowDialog();
+            var dialogResult = digitalKeyboard.ShowDialog();
             if (dialogResult.HasValue && dialogResult.Value)
             {
                 HeadHeightCorrection.Temperature = $"{digitalKeyboard.ReturnValue}{unit}";

@@ -87,7 +87,7 @@ namespace ZALVOTRA.ViewModels
         private async void BackToDesktop(object obj)
         {
             var rd = LanguageHelper.LanguageResource;
-            QuestionDialog dialog = new QuestionDialog(rd[string.Format("Tip")].ToString(),
+            QuestionDialog dialog = new QuestionDialog(rd["Tip"].ToString(),
                 rd["ExitToDesktopTip"].ToString());
             var result = dialog.ShowDialog();
             if (result.Value)

@@ -242,15 +242,15 @@ namespace ZALVOTRA.ViewModels
                 // Id 1000 hides the error-type selector. 1001 and 1002 reload it with their own
                 // list and reset the choice to 0, which means no error-type filter. Other ids
                 // leave the previous state as it was.
-                case 1000:
+                case DiagnosticModule.ALLMODULE:
                     IsShowSecondType = false;
                     break;
-                case 1001:                      //SBC
+                case DiagnosticModule.SYSTEMBOARD:      //SBC
                     IsShowSecondType = true;
                     ModuleParameterSelectIndex = 0;
                     ModuleParameterType = new ObservableCollection<DiagnosticModuleParameters>(DiagnosticModuleParameters.GetSystemBoardList());
                     break;
-                case 1002:                      //IPC
+                case DiagnosticModule.IPCBOARD:         //IPC
                     IsShowSecondType = true;
                     ModuleParameterSelectIndex = 0;
                     ModuleParameterType = new ObservableCollection<DiagnosticModuleParameters>(DiagnosticModuleParameters.GetIPCBoardList());
@@ -277,11 +277,11 @@ namespace ZALVOTRA.ViewModels
                 DiagnosticModule diagnosticModule = ModuleType[ModuleTypeSelectIndex];
                 switch (diagnosticModule.Id)
                 {
-                    case 1001:   // SBC
+                    case DiagnosticModule.SYSTEMBOARD:   // SBC
 
                         queryParameters.Add(new QueryParameter("ErrorModule", DiagnosticModule.SystemBoard));
                         break;
-                    case 1002:   // IPC
+                    case DiagnosticModule.IPCBOARD:   // IPC
 
                         queryParameters.Add(new QueryParameter("ErrorModule", DiagnosticModule.IPCBoard));
                         break;
@@ -330,8 +330,7 @@ namespace ZALVOTRA.ViewModels
 
         private async void ValidityTimeTo(object obj)
         {
-            var to = DueEndDate != default ? DueEndDate : default;
-            DatePickerDialogViewModel viewModel = new DatePickerDialogViewModel(to);
+            DatePickerDialogViewModel viewModel = new DatePickerDialogViewModel(DueEndDate);
 
             // The dialog result is applied only when it is a boxed true. Cancel or any other value
             // keeps the current end date. The list is not refiltered until the next refresh.
@@ -342,8 +341,7 @@ namespace ZALVOTRA.ViewModels
         }
         private async void ValidityTimeFrom(object obj)
         {
-            var from = DueStartDate != default ? DueStartDate : default;
-            DatePickerDialogViewModel viewModel = new DatePickerDialogViewModel(from);
+            DatePickerDialogViewModel viewModel = new DatePickerDialogViewModel(DueStartDate);
 
             // Same rule as ValidityTimeTo, for the start date.
             if (await ShowMaterialDialog(viewModel) is bool confirmed && confirmed)

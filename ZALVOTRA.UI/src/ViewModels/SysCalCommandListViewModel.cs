@@ -132,10 +132,10 @@ namespace ZALVOTRA.ViewModels
                message.Role = NngCalibrationRole.User;
 
                // This call runs on the UI thread, so the window waits for the reply.
-               var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.ResetZero, message).GetNngModel<NngReplyMsg>();
+               var reply = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.ResetZero, message).GetNngModel<NngReplyMsg>();
 
 
-               if (((NngReplyMsg)module).IsOK)
+               if (reply.IsOK)
                {
                    InformationDialog dialog = new InformationDialog(rd["CancelZero"].ToString(), rd["CancelZeroDone"].ToString(), true);
                    dialog.ShowDialog();
@@ -170,8 +170,8 @@ namespace ZALVOTRA.ViewModels
                 setting.Role = CalibrationInfo.IsMfc
                     ? NngCalibrationRole.Manufacturer
                     : NngCalibrationRole.User;
-                var module = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Restore, setting).GetNngModel<NngReplyMsg>();
-                if (((NngReplyMsg)module).IsOK)
+                var reply = Nng.NngClient.Entity.ReqSendAndyRecv(MethodName.Restore, setting).GetNngModel<NngReplyMsg>();
+                if (reply.IsOK)
                 {
                     InformationDialog dialog = new InformationDialog(RestoreCommandName,
                         CombineMultiLanguage(new List<string>(){RestoreCommandName,rd["Completed"].ToString()} ), true);

@@ -76,7 +76,7 @@ namespace ZALVOTRA.ViewModels
             {
                 // The low four bits of Flag carry the serialization type. For example, Flag 0x21
                 // gives type 1.
-                SerializeType serializeType = (SerializeType)((byte)moduleCollectionResponse.Flag & 15);
+                SerializeType serializeType = (SerializeType)(moduleCollectionResponse.Flag & 15);
                 var module = CommonMethod.DeserializeByType<NngModuleInfos>(serializeType, moduleCollectionResponse.Payload);
 
                 // If deserialization yields null, the collection is not replaced and the sort
