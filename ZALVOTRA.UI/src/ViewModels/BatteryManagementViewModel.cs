@@ -269,7 +269,7 @@ namespace ZALVOTRA.ViewModels
             BackLightValue = GetCurrentLowPowerTimeMode(GetAutoBackLightList(), lowPower.AutoBacklightOffTimeSeconds);
             DormancyValue = GetCurrentLowPowerTimeMode(GetAutoDormancyList(), lowPower.AutoSleepTimeoutSeconds);
             ShutDownValue = GetCurrentLowPowerTimeMode(GetAutoShutDownList(), lowPower.AutoPowerOffSeconds);
-            GetEnergyConservationCurrentState();
+            UpdateEnergyConservationEnableState();
             if (SystemConfig.TargetHost == TargetHost.ARM)
             {
                 // Writes the field directly so that loading the current brightness does not send
@@ -360,7 +360,7 @@ namespace ZALVOTRA.ViewModels
                     ShutDownValue = dialog.Result;
                     // The enable flags are recalculated before sending so the dependent options
                     // match the new value.
-                    GetEnergyConservationCurrentState();
+                    UpdateEnergyConservationEnableState();
                     // The set request carries all three timeouts together, so the two unchanged
                     // values are sent again from the current properties.
                     var model = new NngLowPower();
@@ -383,7 +383,7 @@ namespace ZALVOTRA.ViewModels
                 if (result is bool success && success)
                 {
                     DormancyValue = dialog.Result;
-                    GetEnergyConservationCurrentState();
+                    UpdateEnergyConservationEnableState();
                     var model = new NngLowPower();
                     model.AutoBacklightOffTimeSeconds = BackLightValue.ItemId;
                     model.AutoSleepTimeoutSeconds = DormancyValue.ItemId;
@@ -404,7 +404,7 @@ namespace ZALVOTRA.ViewModels
                 if (result is bool success && success)
                 {
                     BackLightValue = dialog.Result;
-                    GetEnergyConservationCurrentState();
+                    UpdateEnergyConservationEnableState();
                     var model = new NngLowPower();
                     model.AutoBacklightOffTimeSeconds = BackLightValue.ItemId;
                     model.AutoSleepTimeoutSeconds = DormancyValue.ItemId;
@@ -417,7 +417,7 @@ namespace ZALVOTRA.ViewModels
         /// Sleep and shutdown depend on the options before them: a default backlight value disables
         /// both, and a default sleep value disables shutdown. Backlight is always enabled.
         /// </summary>
-        private void GetEnergyConservationCurrentState()
+        private void UpdateEnergyConservationEnableState()
         {
             if (BackLightValue == LowPowerTimeMode.GetDefaultValue())
             {
@@ -539,21 +539,19 @@ namespace ZALVOTRA.ViewModels
         private string GetTimeStr(int time)
         {
             LanguageResource res = LanguageHelper.LanguageResource;
-            int hour = time % 60;
-            int minute = time / 60;
+            int minute = time % 60;
+            int hour = time / 60;
             // Negative input is shown as 0 in both parts.
-            if (hour < 0)
-            {
-                hour = 0;
-            }
             if (minute < 0)
             {
                 minute = 0;
             }
+            if (hour < 0)
+            {
+                hour = 0;
+            }
             // The plural unit is used only for values above 1, so 0 and 1 take the singular.
-            var resultdatachinese = CombineMultiLanguage(new List<string> { minute.ToString(), minute > 1 ? res["Hours"] : res["Hour"], hour.ToString(), hour > 1 ? res["Minutes"] : res["Minute"] });
-
-            return resultdatachinese;
+            return CombineMultiLanguage(new List<string> { hour.ToString(), hour > 1 ? res["Hours"] : res["Hour"], minute.ToString(), minute > 1 ? res["Minutes"] : res["Minute"] });
         }
         /// <summary>
         /// 设置亮度

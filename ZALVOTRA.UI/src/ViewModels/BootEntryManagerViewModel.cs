@@ -191,15 +191,15 @@ namespace ZALVOTRA.ViewModels
         /// </summary>
         private void KillProcess(string strProcessesByName)
         {
-            Process[] prs = Process.GetProcesses();
-            foreach (Process prssigle in prs)
+            Process[] processes = Process.GetProcesses();
+            foreach (Process process in processes)
             {
-                if (prssigle.ProcessName.ToUpper().Contains(strProcessesByName.ToUpper()))
+                if (process.ProcessName.ToUpper().Contains(strProcessesByName.ToUpper()))
                 {
                     try
                     {
-                        prssigle.Kill();
-                        prssigle.WaitForExit(); //这里是为了等线杀死的
+                        process.Kill();
+                        process.WaitForExit(); //这里是为了等线杀死的
                     }
                     catch (Win32Exception ex)
                     {

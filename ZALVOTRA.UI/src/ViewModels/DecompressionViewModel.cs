@@ -108,8 +108,8 @@ namespace ZALVOTRA.ViewModels
         public bool Extract()
         {
             //关闭升级器进程
-            Process[] processIds = Process.GetProcesses();
-            foreach (var process in processIds)
+            Process[] processes = Process.GetProcesses();
+            foreach (var process in processes)
             {
                 if (process.ProcessName.ToUpper().Contains(_updateName.ToUpper()))
                 {
@@ -368,8 +368,8 @@ namespace ZALVOTRA.ViewModels
                             tick = Environment.TickCount;
                             try
                             {
-                                Process[] processIds = Process.GetProcesses();
-                                foreach (var process in processIds)
+                                Process[] processes = Process.GetProcesses();
+                                foreach (var process in processes)
                                 {
                                     if (process.ProcessName.ToUpper().Contains(_updateName.ToUpper()))
                                     {

@@ -53,7 +53,7 @@ namespace ZALVOTRA.ViewModels
             // Unsubscribed in OnClosed. Without that, the event would keep this view model alive
             // and refresh a closed screen.
             Entity.OnIPAddressChanged += EthernetClass_OnIPAddressChanged;
-            GetEthernetInfo();
+            LoadEthernetInfo();
         }
 
         public override void OnClosed(EventArgs e)
@@ -64,10 +64,10 @@ namespace ZALVOTRA.ViewModels
 
         private void EthernetClass_OnIPAddressChanged()
         {
-            GetEthernetInfo();
+            LoadEthernetInfo();
         }
 
-        private void GetEthernetInfo()
+        private void LoadEthernetInfo()
         {
             // On EDSIMS the list order is reversed: index 1 is shown first. Neither adapter is set
             // unless at least two exist.
@@ -114,7 +114,7 @@ namespace ZALVOTRA.ViewModels
                 // Refreshes only when the settings dialog returns true.
                 if (DialogBoolResult.HasValue && DialogBoolResult.Value)
                 {
-                    GetEthernetInfo();
+                    LoadEthernetInfo();
                 }
             }
         }
@@ -132,7 +132,7 @@ namespace ZALVOTRA.ViewModels
                 var DialogBoolResult = _uiVisualizer.ShowDialog("EthernetSettingsWindow", viewmodel);
                 if (DialogBoolResult.HasValue && DialogBoolResult.Value)
                 {
-                    GetEthernetInfo();
+                    LoadEthernetInfo();
                 }
             }
         }

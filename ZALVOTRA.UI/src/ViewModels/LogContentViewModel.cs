@@ -110,15 +110,15 @@ namespace ZALVOTRA.ViewModels
                 }
             }
             //正则表达式匹配搜索
-            foreach (string td in SearchList)
+            foreach (string keyword in SearchList)
             {
                 copy = new ObservableCollection<LogStorageViewModel>(SearchedList);
                 SearchedList.Clear();
                 foreach (var item in copy)
                 {
                     bool found;
-                    try { found = Regex.IsMatch(item.AllContent, td); }
-                    catch (ArgumentException) { found = item.AllContent.Contains(td); }
+                    try { found = Regex.IsMatch(item.AllContent, keyword); }
+                    catch (ArgumentException) { found = item.AllContent.Contains(keyword); }
                     if (found)
                     {
                         SearchedList.Add(item);

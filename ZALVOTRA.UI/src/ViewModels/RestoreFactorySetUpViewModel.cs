@@ -83,8 +83,7 @@ namespace ZALVOTRA.ViewModels
                     {
                         this.DispatcherInvoke(() =>
                         {
-                            var nngClientMdel = rd;
-                            InformationDialog dialog = new InformationDialog(nngClientMdel["RSettingsOnly"].ToString(), nngClientMdel["ResetIsDone"].ToString(), true );
+                            InformationDialog dialog = new InformationDialog(rd["RSettingsOnly"].ToString(), rd["ResetIsDone"].ToString(), true );
                             dialog.ShowDialog();
                         });
                     }
@@ -129,8 +128,7 @@ namespace ZALVOTRA.ViewModels
                     {
                         this.DispatcherInvoke(() =>
                         {
-                            var nngClientMdel = rd;
-                            InformationDialog dialog = new InformationDialog(nngClientMdel["RSettingsAndData"].ToString(), nngClientMdel["ResetIsDone"].ToString() , true);
+                            InformationDialog dialog = new InformationDialog(rd["RSettingsAndData"].ToString(), rd["ResetIsDone"].ToString() , true);
                             dialog.ShowDialog();
                         });
                     }

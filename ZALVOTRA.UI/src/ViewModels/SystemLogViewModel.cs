@@ -232,7 +232,7 @@ namespace ZALVOTRA.ViewModels
 
         public SystemLogViewModel()
         {
-            ShowLogCommand = new DelegateCommand<MaintenanceInformation>(ShowLogAsync);
+            ShowLogCommand = new DelegateCommand<MaintenanceInformation>(ShowLog);
             OperationModelChangeCommand = new DelegateCommand(OperationModelChange);
             DeleteLogCommand = new DelegateCommand(DeleteLog);
             DownLoadCommand = new DelegateCommand(DownLoadAsync);
@@ -329,8 +329,8 @@ namespace ZALVOTRA.ViewModels
             string path = string.Empty;
             // A TestLogs.txt one directory above the base directory selects the layout where
             // Logs/UI is also one level up. Otherwise Logs/UI is looked for three levels up.
-            string outputDirectory= System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\", "TestLogs.txt");
-            if (File.Exists(outputDirectory))
+            string testLogsFile= System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\", "TestLogs.txt");
+            if (File.Exists(testLogsFile))
             {
                 path = System.IO.Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "..\\", "Logs/UI");
             }
@@ -430,8 +430,8 @@ namespace ZALVOTRA.ViewModels
                 // while enumerating the Where query would throw. Each file is deleted before its
                 // row is removed. If File.Delete throws, that row stays and later rows in this
                 // list are not processed.
-                List<MaintenanceInformation> HHList = List.Where(p => p.IsChecked == true).ToList();
-                foreach (var item in HHList)
+                List<MaintenanceInformation> checkedLogs = List.Where(p => p.IsChecked == true).ToList();
+                foreach (var item in checkedLogs)
                 {
                     File.Delete(System.IO.Path.Combine(path,  item.Name));
                     List.Remove(item);
@@ -499,9 +499,9 @@ namespace ZALVOTRA.ViewModels
             }
         }
 
-        public void CopyLog(IEnumerable<MaintenanceInformation> hh,String Path1)
+        public void CopyLog(IEnumerable<MaintenanceInformation> logs,String Path1)
         {
-            foreach (var data in hh)
+            foreach (var data in logs)
             {
                 Path1 = System.IO.Path.Combine(SystemStatusManager.Instance.UDiskDrive, data.Name);
                 // An existing file of the same name on the stick is overwritten. Clearing
@@ -513,7 +513,7 @@ namespace ZALVOTRA.ViewModels
         /// <summary>
         /// 显示日志的内容
         /// </summary>
-        private void ShowLogAsync(MaintenanceInformation obj)
+        private void ShowLog(MaintenanceInformation obj)
         {
             // In operation mode a tap toggles the row's selection, which delete and export then
             // use. Outside it, the tap opens the file for reading.

@@ -149,8 +149,8 @@ namespace ZALVOTRA.ViewModels
 
             // Must run after DateSeparator and Separators are set above, because it matches one
             // against the other.
-            GetCurrentDateSeparator();
-            GetCurrentTimeZone();
+            MarkCurrentDateSeparator();
+            LoadCurrentTimeZone();
 
         }
 
@@ -168,7 +168,7 @@ namespace ZALVOTRA.ViewModels
         /// Marks the separator equal to DateSeparator as current and clears the rest.
         /// GetItemsAndSelect relies on one being current.
         /// </summary>
-        private void GetCurrentDateSeparator()
+        private void MarkCurrentDateSeparator()
         {
             string dateSeparator = DateSeparator;
             for (int i = 0; i < Separators.Count; i++)
@@ -184,7 +184,7 @@ namespace ZALVOTRA.ViewModels
             }
         }
 
-        private void GetCurrentTimeZone()
+        private void LoadCurrentTimeZone()
         {
             NTPServerIsConnecting = false;
             ListTimeZone();
@@ -212,7 +212,7 @@ namespace ZALVOTRA.ViewModels
 
             TimeZoneDic = new Dictionary<string, string>();
             TimeZoneKeyList = new List<string>();
-            // This is the device's selected zone code. GetCurrentTimeZone maps it back to a
+            // This is the device's selected zone code. LoadCurrentTimeZone maps it back to a
             // display key.
             TimeZoneSelectKey = z.SelectCode;
 
@@ -484,13 +484,13 @@ namespace ZALVOTRA.ViewModels
                                     // The server time is UTC. It is converted to the local zone
                                     // because the device date and time requests below take local
                                     // wall-clock fields.
-                                    DateTime utcTime = TimeZoneInfo.ConvertTimeFromUtc(new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(dwMS), tzi);
+                                    DateTime localTime = TimeZoneInfo.ConvertTimeFromUtc(new DateTime(1900, 1, 1, 0, 0, 0, DateTimeKind.Utc).AddMilliseconds(dwMS), tzi);
 
                                     // Date and time go out as two separate requests, date first.
                                     // The replies are not checked, so reaching the success dialog
                                     // only means that no exception was thrown.
-                                    var model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemDate, new NngSystemDate() { Year = utcTime.Year, Month = utcTime.Month, Day = utcTime.Day }).GetNngModel<NngReplyMsg>();
-                                    model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemTime, new NngSystemTime() { Hour = utcTime.Hour, Minute = utcTime.Minute, Second = utcTime.Second }).GetNngModel<NngReplyMsg>();
+                                    var model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemDate, new NngSystemDate() { Year = localTime.Year, Month = localTime.Month, Day = localTime.Day }).GetNngModel<NngReplyMsg>();
+                                    model = NngClient.Entity.ReqSendAndyRecv(MethodName.SetSystemTime, new NngSystemTime() { Hour = localTime.Hour, Minute = localTime.Minute, Second = localTime.Second }).GetNngModel<NngReplyMsg>();
                                     DateTime a;
                                     if (DateTime.TryParse(Entity.NngSystemInfoEntity.DateTimeNowStr, out a))
                                     {

@@ -83,7 +83,7 @@ namespace ZALVOTRA.ViewModels
 
                         // TickCount is in milliseconds. Subtracting wraps in unchecked int
                         // arithmetic, so the elapsed value stays right across a counter rollover.
-                        var id_begin = Environment.TickCount;
+                        var beginTick = Environment.TickCount;
                         while (true)
                         {
                             // Waits up to 1000 ms, so this also serves as the poll interval. A
@@ -99,7 +99,7 @@ namespace ZALVOTRA.ViewModels
                                 Application.Current.Dispatcher.Invoke(new Action(() => { DialogHost.CloseDialog(DialogIdentifier, true); }));
                                 return;
                             }
-                            if (Environment.TickCount - id_begin > 20000)
+                            if (Environment.TickCount - beginTick > 20000)
                             {
                                 //忽略期间的任何错误
                                 var re = NngClient.Entity.ReqSendAndyRecv(MethodName.DisConnectPoint, para).GetNngModel<NngReplyMsg>();

@@ -178,7 +178,7 @@ namespace ZALVOTRA.ViewModels
             {
                 // Cancel is the default. Delete maps to No and Connect to Yes, which the checks
                 // below depend on.
-                var shutDownButtons = new List<MessageDialogButtonInfo>()
+                var profileButtons = new List<MessageDialogButtonInfo>()
                 {
                     new MessageDialogButtonInfo()
                     {
@@ -201,7 +201,7 @@ namespace ZALVOTRA.ViewModels
                     }
                 };
 
-                var btndialogresult = await PrinoToMessageDialog.ShowDialogCustom(this, string.Empty, obj.WifiName, 0, "indication_inquiry_iconDrawingImage", MessageDialogButton.Three_Button, shutDownButtons);
+                var btndialogresult = await PrinoToMessageDialog.ShowDialogCustom(this, string.Empty, obj.WifiName, 0, "indication_inquiry_iconDrawingImage", MessageDialogButton.Three_Button, profileButtons);
                 // Cancel or any other result does nothing.
                 if ((MessageBoxResult)btndialogresult == MessageBoxResult.No)
                 {
@@ -262,12 +262,12 @@ namespace ZALVOTRA.ViewModels
             bool isHasProfile = obj.HasProfile;
 
             // The constructor already starts the connect on a background thread.
-            var connectright = new WifiConnectingViewModel(obj);
-            var result = await ShowMaterialDialog(connectright);
+            var connectingViewModel = new WifiConnectingViewModel(obj);
+            var result = await ShowMaterialDialog(connectingViewModel);
             // True covers both a connection and a cancel, so IsCancel is checked first.
             if (result is bool issucess && issucess==true)
             {
-                if (connectright.IsCancel)
+                if (connectingViewModel.IsCancel)
                 {
                     return;
                 }
@@ -316,7 +316,7 @@ namespace ZALVOTRA.ViewModels
             Refresh();
         }
 
-        private void ls()
+        private void CloseWithTrueResult()
         {
             this.RaiseCloseRequest(true);
         }

@@ -68,7 +68,7 @@ namespace ZALVOTRA.ViewModels
         public WifiManagerViewModel()
         {
             ShowWifiListCommand = new DelegateCommand(ShowWifiList);
-            EnabledOrNotWifiCommand = new DelegateCommand(EnabledOrNotWifiWithTokenAsynic);
+            EnabledOrNotWifiCommand = new DelegateCommand(EnabledOrNotWifiAsync);
             AdvancedSetupCommand = new DelegateCommand(AdvancedSetup);
 
             // The current snapshot is applied before subscribing, so the screen has a state before
@@ -137,7 +137,7 @@ namespace ZALVOTRA.ViewModels
         /// calling context. Errors inside OpenWifi and CloseWifi are logged there and do not skip
         /// the reset.
         /// </summary>
-        public async void EnabledOrNotWifiWithTokenAsynic()
+        public async void EnabledOrNotWifiAsync()
         {
             IsExecuteIO = false;
             // The request runs on a worker thread so the window keeps responding while it waits
