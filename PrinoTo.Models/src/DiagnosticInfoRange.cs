@@ -67,13 +67,13 @@ namespace PrinoTo.Models
 		{
 			// Bounds are nominal ±5%: 27 V gives 25.65~28.35, and 800 mV gives 760~840. The unit
 			// is never converted, so readings must arrive in the preset's unit.
-			double num = DecimalDigitsRound.RoundDouble(standardValue - standardValue * 0.05, 2);
-			double num2 = DecimalDigitsRound.RoundDouble(standardValue + standardValue * 0.05, 2);
+			double lower = DecimalDigitsRound.RoundDouble(standardValue - standardValue * 0.05, 2);
+			double upper = DecimalDigitsRound.RoundDouble(standardValue + standardValue * 0.05, 2);
 			StandardValue = standardValue;
-			RangeLower = num;
-			RangeUpper = num2;
+			RangeLower = lower;
+			RangeUpper = upper;
 			Unit = unit;
-			RangeDesc = "正常范围" + DecimalDigitsRound.Round(num, 2) + "~" + DecimalDigitsRound.Round(num2, 2) + unit;
+			RangeDesc = "正常范围" + DecimalDigitsRound.Round(lower, 2) + "~" + DecimalDigitsRound.Round(upper, 2) + unit;
 		}
 
 		public bool IsError(string currentValue)

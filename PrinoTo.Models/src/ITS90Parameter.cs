@@ -310,8 +310,8 @@ namespace PrinoTo.Models
         /// </summary>
         public override int GetHashCode()
         {
-            var parameter = this.Rtp.ToString() + this.A.ToString() + this.B.ToString() + this.C.ToString() + this.D.ToString() + this.W660.ToString() + this.PositiveParameter.ToString() + this.NegtiveA.ToString() + this.NegtiveB.ToString() + this.NegativeParameter.ToString();
-            return (base.GetHashCode() + parameter.GetHashCode()).GetHashCode();
+            var values = this.Rtp.ToString() + this.A.ToString() + this.B.ToString() + this.C.ToString() + this.D.ToString() + this.W660.ToString() + this.PositiveParameter.ToString() + this.NegtiveA.ToString() + this.NegtiveB.ToString() + this.NegativeParameter.ToString();
+            return (base.GetHashCode() + values.GetHashCode()).GetHashCode();
         }
     }
 

@@ -142,13 +142,13 @@ namespace PrinoTo.Models
                     // A set point that is not IndicationCalibrationProbeSetPointData, or whose
                     // IsPassed is still null, throws here. The catch then returns false and leaves
                     // IsPassed and CalibrationParameter as they were.
-                    var select = SetPointDatas.Where(p =>
+                    var failedSetPoints = SetPointDatas.Where(p =>
                     {
                         var vm = p as IndicationCalibrationProbeSetPointData;
                         return !vm.IsPassed.Value;
                     }).ToList();
                     // An empty SetPointDatas has nothing that failed, so it counts as passed.
-                    IsPassed = (select.Count == 0);
+                    IsPassed = (failedSetPoints.Count == 0);
 
                     LinearParameter linearParameter = new LinearParameter();
                     ObservableCollection<CalibrationPoint> calibrationPoints = new ObservableCollection<CalibrationPoint>();

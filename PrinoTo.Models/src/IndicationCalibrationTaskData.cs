@@ -105,20 +105,20 @@ namespace PrinoTo.Models
         {
             // Set once any progress entry has a set point that has left ToBeExecuted. An entry
             // with an empty list never sets it.
-            var hasSetPointToBeExecute = false;
+            var hasSetPointStarted = false;
             // Cleared when any entry still has a relevant set point pending or running.
             var isAllFinish = true;
-            // An empty ProgressInfo leaves hasSetPointToBeExecute false and isAllFinish true. No
+            // An empty ProgressInfo leaves hasSetPointStarted false and isAllFinish true. No
             // branch below matches, and StateID stays as it was.
             foreach (var progressInfo in ProgressInfo)
             {
                 if (progressInfo.SetPointStateList.Where(p => p.SetPointState == CalibrationTaskSetPointState.ToBeExecuted).ToList()
                        .Count != progressInfo.SetPointStateList.Count)
                 {
-                    hasSetPointToBeExecute = true;
+                    hasSetPointStarted = true;
                 }
 
-                var distinct = false;
+                var isProgressFinished = false;
                 // After test, only check points count. Other set points may stay pending without
                 // holding the task open.
                 if (TaskType == IndicationCalibrationType.AfterTest)
@@ -132,7 +132,7 @@ namespace PrinoTo.Models
                     }).Select(p => p.ID).ToList();
 
                     // True when no check point in this entry is ToBeExecuted or Executing.
-                    distinct = progressInfo.SetPointStateList.Where(p =>
+                    isProgressFinished = progressInfo.SetPointStateList.Where(p =>
                     {
                         var checkpoint = checkPointList.Where(q => q == p.SetPointID).FirstOrDefault();
                         var state = (p.SetPointState == CalibrationTaskSetPointState.ToBeExecuted ||
@@ -143,29 +143,29 @@ namespace PrinoTo.Models
                 }
                 else
                 {
-                    distinct = progressInfo.SetPointStateList.Where(q => (q.SetPointState == CalibrationTaskSetPointState.ToBeExecuted || q.SetPointState == CalibrationTaskSetPointState.Executing)).ToList().Count == 0;
+                    isProgressFinished = progressInfo.SetPointStateList.Where(q => (q.SetPointState == CalibrationTaskSetPointState.ToBeExecuted || q.SetPointState == CalibrationTaskSetPointState.Executing)).ToList().Count == 0;
                 }
 
-                if (!distinct)
+                if (!isProgressFinished)
                 {
                     isAllFinish = false;
                 }
             }
 
             //任务未开始（任务里面项点都没有执行）
-            if (!hasSetPointToBeExecute && !isAllFinish)
+            if (!hasSetPointStarted && !isAllFinish)
             {
                 StateID = CalibrationTaskState.TOBEEXECUTED;
             }
             //执行中（任务里面至少一个项点还没有完成）
-            else if (hasSetPointToBeExecute && !isAllFinish)
+            else if (hasSetPointStarted && !isAllFinish)
             {
                 // Example: one entry holding a passed set point and a ToBeExecuted one gives true
                 // and false here, so the task is Executing.
                 StateID = CalibrationTaskState.EXECUTING;
             }
             //执行完毕：经过结果检查可以判定不通过或者通过。
-            else if (hasSetPointToBeExecute && isAllFinish)
+            else if (hasSetPointStarted && isAllFinish)
             {
                 // Any UnPass in any entry makes the task Unqualified, and DueDate is then left as
                 // it was.

@@ -37,20 +37,20 @@ namespace PrinoTo.Models
 
                 TSensorConverterBase converter = TSensorConverterHelper.GetConverterBase(result.Graduation);
 
-                double refTtoE = ProbeData.Average(p =>
+                double probeElectricity = ProbeData.Average(p =>
                 {
                     // An item that is not RTDCollectionData is null here, and the resulting
                     // exception makes Calculate return false.
                     var vm = p as RTDCollectionData;
                     return vm.DElectricityValue;
                 });
-                double probeData = RefData.Average(p => p.DValue);
+                double refTemp = RefData.Average(p => p.DValue);
 
                 //标准器用于校准的温度区间的微分系数
                 double C = converter.DC(SetPoint);
                 // With readings 100.39, RefData mean 0.05, SetPoint 0.01 and C 0.39: 100.39 - 0.04
                 // × 0.39 = 100.3744, rounded to 5 decimals.
-                double value = refTtoE - ((probeData - SetPoint) * C);
+                double value = probeElectricity - ((refTemp - SetPoint) * C);
                 e = DecimalDigitsRound.Round(value, _decimalDigits);
                 return true;
             }

@@ -112,8 +112,8 @@ namespace PrinoTo.Models
         /// </summary>
         public static SensorTypeVM Parse(int id)
         {
-            var dit = GetTypeList();
-            return dit.FirstOrDefault(t => t.Id == id);
+            var typeList = GetTypeList();
+            return typeList.FirstOrDefault(t => t.Id == id);
         }
         #endregion
     }

@@ -270,11 +270,11 @@ namespace PrinoTo.Models
             };
             year.IdentifierStyleList = yearStyles;
 
-            var date = new Identifier();
-            date.IdentifierID = 200;
-            date.Name = "SN_Year_Month";
+            var yearMonth = new Identifier();
+            yearMonth.IdentifierID = 200;
+            yearMonth.Name = "SN_Year_Month";
 
-            var dateStyles = new ObservableCollection<IdentifierStyle>
+            var yearMonthStyles = new ObservableCollection<IdentifierStyle>
             {
                 new IdentifierStyle { Name = "yyMM", IdentifierStyleID = 200100 },
                 new IdentifierStyle { Name = "yyyyMM", IdentifierStyleID = 200200 },
@@ -282,16 +282,16 @@ namespace PrinoTo.Models
                 new IdentifierStyle { Name = "MMyyyy", IdentifierStyleID = 200400 },
 
             };
-            date.IdentifierStyleList = dateStyles;
+            yearMonth.IdentifierStyleList = yearMonthStyles;
 
 
-            var month = new Identifier();
-            month.IdentifierID = 300;
-            month.Name = "SN_Year_Month_Day";
+            var yearMonthDay = new Identifier();
+            yearMonthDay.IdentifierID = 300;
+            yearMonthDay.Name = "SN_Year_Month_Day";
 
             // These ids follow list position, not the order of the date parts, so 300200 is
             // "MMddyy" and 300300 is "yyyyMMdd".
-            var monthStyles = new ObservableCollection<IdentifierStyle>
+            var yearMonthDayStyles = new ObservableCollection<IdentifierStyle>
             {
                 new IdentifierStyle { Name = "yyMMdd", IdentifierStyleID = 300100 },
                 new IdentifierStyle { Name = "MMddyy", IdentifierStyleID = 300200 },
@@ -299,11 +299,11 @@ namespace PrinoTo.Models
                 new IdentifierStyle { Name = "MMddyyyy", IdentifierStyleID = 300400 },
 
             };
-            month.IdentifierStyleList = monthStyles;
+            yearMonthDay.IdentifierStyleList = yearMonthDayStyles;
             // The list order is year, year+month, year+month+day.
             _IdentifierList.Add(year);
-            _IdentifierList.Add(date);
-            _IdentifierList.Add(month);
+            _IdentifierList.Add(yearMonth);
+            _IdentifierList.Add(yearMonthDay);
             return _IdentifierList;
         }
         /// <summary>

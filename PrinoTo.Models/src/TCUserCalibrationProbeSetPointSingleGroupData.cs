@@ -117,7 +117,7 @@ namespace PrinoTo.Models
 
                 // Each item must be TCCollectionData. Otherwise the null cast throws and Calculate
                 // returns false.
-                double refTtoE = ProbeData.Average(p =>
+                double probeElectricity = ProbeData.Average(p =>
                 {
                     var vm = p as TCCollectionData;
                     return vm.DElectricityValue;
@@ -129,14 +129,14 @@ namespace PrinoTo.Models
                     var vm = p as TCCollectionData;
                     return vm.DCoolEndTemperatureData;
                 });
-                double probeData = RefData.Average(p => p.DValue);
+                double refTemp = RefData.Average(p => p.DValue);
 
                 //标准器用于校准的温度区间的微分系数
                 double C = converter.DC(SetPoint);
                 // Set-point-corrected electrical value plus converter.TtoE of the mean cold-end
                 // temperature. With mean 4096, RefData mean 100.2, SetPoint 100, C 41, and
                 // TtoE(coolTemp) = 1000: 4096 - 0.2 × 41 + 1000 = 5087.8.
-                double value = (refTtoE - (probeData - SetPoint) * C) + converter.TtoE(coolTemp);
+                double value = (probeElectricity - (refTemp - SetPoint) * C) + converter.TtoE(coolTemp);
                 e = DecimalDigitsRound.Round(value, _decimalDigits);
                 return true;
             }

@@ -136,8 +136,8 @@ namespace PrinoTo.Models
         /// </summary>
         public static TaskImportState Parse(int id)
         {
-            var dit = GetTypeList();
-            return dit.FirstOrDefault(t => t.Id == id);
+            var typeList = GetTypeList();
+            return typeList.FirstOrDefault(t => t.Id == id);
         }
         #endregion
     }

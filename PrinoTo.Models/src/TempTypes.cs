@@ -212,8 +212,8 @@ namespace PrinoTo.Models
         {
             try
             {
-                NegativeTempRangeParam indicationCalibrationTaskType = (NegativeTempRangeParam)obj;
-                return Id == indicationCalibrationTaskType.Id;
+                NegativeTempRangeParam other = (NegativeTempRangeParam)obj;
+                return Id == other.Id;
             }
             catch
             {
@@ -314,8 +314,8 @@ namespace PrinoTo.Models
         {
             try
             {
-                PositiveTempRangeParam indicationCalibrationTaskType = (PositiveTempRangeParam)obj;
-                return Id == indicationCalibrationTaskType.Id;
+                PositiveTempRangeParam other = (PositiveTempRangeParam)obj;
+                return Id == other.Id;
             }
             catch
             {
@@ -400,8 +400,8 @@ namespace PrinoTo.Models
             foreach (var progress in ProgressInfo)
             {
                 // True as soon as any set point in this progress has left ToBeExecuted.
-                bool isExistAnyToBeExecuted = progress.SetPointStateList.Where(p => p.SetPointState == CalibrationTaskSetPointState.ToBeExecuted).ToList().Count != progress.SetPointStateList.Count;
-                if (isExistAnyToBeExecuted)
+                bool isAnySetPointStarted = progress.SetPointStateList.Where(p => p.SetPointState == CalibrationTaskSetPointState.ToBeExecuted).ToList().Count != progress.SetPointStateList.Count;
+                if (isAnySetPointStarted)
                 {
                     isCalibrationting = true;
                 }

@@ -197,8 +197,8 @@ namespace PrinoTo.Models
 
         public static TemperatureSourceMold Parse(string id)
         {
-            var dit = GetTypeList();
-            var currentTemperatureSourceMold = dit.FirstOrDefault(t => t.Id == id);
+            var typeList = GetTypeList();
+            var currentTemperatureSourceMold = typeList.FirstOrDefault(t => t.Id == id);
             // object.Equals is used for the null check, bypassing the overloaded ==.
             if (Equals(currentTemperatureSourceMold, null))
             {
