@@ -193,7 +193,7 @@ namespace PrinoTo.Models
         /// </summary>
         public CalibrationTaskDataBase()
         {
-            this.StateID = 100;
+            this.StateID = CalibrationTaskState.TOBEEXECUTED;
         }
 
         /// <summary>

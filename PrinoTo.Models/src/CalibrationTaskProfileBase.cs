@@ -43,8 +43,7 @@ namespace PrinoTo.Models
         {
             get
             {
-                bool tryresult = double.TryParse(this.TempControlDeviation, out double result);
-                return tryresult ? result : double.NaN;
+                return double.TryParse(this.TempControlDeviation, out double result) ? result : double.NaN;
             }
         }
         public string TempControlDeviation
@@ -76,8 +75,7 @@ namespace PrinoTo.Models
         {
             get
             {
-                bool tryresult = double.TryParse(this.RefStabilityCriteria, out double result);
-                return tryresult ? result : double.NaN;
+                return double.TryParse(this.RefStabilityCriteria, out double result) ? result : double.NaN;
             }
         }
         public string RefStabilityCriteria
@@ -95,8 +93,7 @@ namespace PrinoTo.Models
         {
             get
             {
-                bool tryresult = double.TryParse(this.ProbeStabilityCriteria, out double result);
-                return tryresult ? result : double.NaN;
+                return double.TryParse(this.ProbeStabilityCriteria, out double result) ? result : double.NaN;
             }
         }
 

@@ -63,8 +63,7 @@ namespace PrinoTo.Models
         {
             get
             {
-                bool tryresult = double.TryParse(this._SetPointValue, out double result);
-                return tryresult ? result : double.NaN;
+                return double.TryParse(this._SetPointValue, out double result) ? result : double.NaN;
             }
         }
         public string SetPointValue

@@ -41,8 +41,8 @@ namespace PrinoTo.Models
 
         static CalibrationTaskState()
         {
-            // Built with the literal 0, which matches UNKNOWNID, so IsUnknown and Parse(0) agree.
-            _Unknown = new CalibrationTaskState(0, "Unknown");
+            // Built with UNKNOWNID (0), so IsUnknown and Parse(0) agree.
+            _Unknown = new CalibrationTaskState(UNKNOWNID, "Unknown");
             _ToBeExecuted = new CalibrationTaskState(TOBEEXECUTED, "ToBeExecuted");
             _UnDone = new CalibrationTaskState(UNDONE, "Undone");
             _Done = new CalibrationTaskState(DONE, "Finish");

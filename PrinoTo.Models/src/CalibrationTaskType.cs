@@ -38,7 +38,7 @@ namespace PrinoTo.Models
 
         static CalibrationTaskType()
         {
-            _Unknown = new CalibrationTaskType(0, "Unknown", "Unknown");
+            _Unknown = new CalibrationTaskType(UNKNOWNID, "Unknown", "Unknown");
             _Indication =
                 new CalibrationTaskType(INDICATION,
                     MultiLanguageBase.CombineMultiLanguage(new List<string> {"Indication", "Calibration"}),

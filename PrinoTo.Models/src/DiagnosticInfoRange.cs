@@ -13,25 +13,25 @@ namespace PrinoTo.Models
 
 		private const string _Millivolt = "mV";
 
-		private static DiagnosticInfoRange _Sys24VPowerVoltage = new DiagnosticInfoRange(27.0, "V");
+		private static DiagnosticInfoRange _Sys24VPowerVoltage = new DiagnosticInfoRange(27.0, _VoltageUnit);
 
-		private static DiagnosticInfoRange _Dg3p3VPowerVoltage = new DiagnosticInfoRange(3.3, "V");
+		private static DiagnosticInfoRange _Dg3p3VPowerVoltage = new DiagnosticInfoRange(3.3, _VoltageUnit);
 
-		private static DiagnosticInfoRange _IPCCpuVoltage = new DiagnosticInfoRange(800.0, "mV");
+		private static DiagnosticInfoRange _IPCCpuVoltage = new DiagnosticInfoRange(800.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPCVBATVoltage = new DiagnosticInfoRange(3000.0, "mV");
+		private static DiagnosticInfoRange _IPCVBATVoltage = new DiagnosticInfoRange(3000.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPC12VVoltage = new DiagnosticInfoRange(12000.0, "mV");
+		private static DiagnosticInfoRange _IPC12VVoltage = new DiagnosticInfoRange(12000.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPC5VVoltage = new DiagnosticInfoRange(5000.0, "mV");
+		private static DiagnosticInfoRange _IPC5VVoltage = new DiagnosticInfoRange(5000.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPCDIMMVoltage = new DiagnosticInfoRange(1300.0, "mV");
+		private static DiagnosticInfoRange _IPCDIMMVoltage = new DiagnosticInfoRange(1300.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPC3p3VVoltage = new DiagnosticInfoRange(3300.0, "mV");
+		private static DiagnosticInfoRange _IPC3p3VVoltage = new DiagnosticInfoRange(3300.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPC5VSBVoltage = new DiagnosticInfoRange(5000.0, "mV");
+		private static DiagnosticInfoRange _IPC5VSBVoltage = new DiagnosticInfoRange(5000.0, _Millivolt);
 
-		private static DiagnosticInfoRange _IPC3VSBVoltage = new DiagnosticInfoRange(3300.0, "mV");
+		private static DiagnosticInfoRange _IPC3VSBVoltage = new DiagnosticInfoRange(3300.0, _Millivolt);
 
 		public double StandardValue { get; private set; }
 

@@ -77,15 +77,15 @@ namespace PrinoTo.Models
 		public static DiagnosticModule CommunicationModule => _CommunicationModule;
 
 		/// <summary>
-		/// The Ids here repeat the constants above as literals, so keep both in step.
+		/// The Ids here are the constants above.
 		/// DiagnosticModuleParameters reads these instances in its own static constructor.
 		/// </summary>
 		static DiagnosticModule()
 		{
-			_SystemBoard = new DiagnosticModule(1001, "系统板");
-			_IPCBoard = new DiagnosticModule(1002, "工控板");
-			_CommunicationModule = new DiagnosticModule(1003, "通信组件");
-			_AllModule = new DiagnosticModule(1000, "全部");
+			_SystemBoard = new DiagnosticModule(SYSTEMBOARD, "系统板");
+			_IPCBoard = new DiagnosticModule(IPCBOARD, "工控板");
+			_CommunicationModule = new DiagnosticModule(COMMUNICATIONID, "通信组件");
+			_AllModule = new DiagnosticModule(ALLMODULE, "全部");
 		}
 
 		private DiagnosticModule(int id, string resxName)

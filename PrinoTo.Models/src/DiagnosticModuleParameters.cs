@@ -453,49 +453,48 @@ namespace PrinoTo.Models
 		public static DiagnosticModuleParameters External485CreateInstance => _External485CreateInstance;
 
 		/// <summary>
-		/// The Ids below repeat the constants above as literals, so a change to one must be made to
-		/// the other. Reading DiagnosticModule's static properties runs its static constructor
-		/// first, so Module is never the default here.
+		/// The Ids below are the constants above. Reading DiagnosticModule's static properties runs
+		/// its static constructor first, so Module is never the default here.
 		/// </summary>
 		static DiagnosticModuleParameters()
 		{
-			_AllModuleParameters = new DiagnosticModuleParameters(1000, "全部", DiagnosticModule.AllModule);
+			_AllModuleParameters = new DiagnosticModuleParameters(_IdOfAllModuleParameters, "全部", DiagnosticModule.AllModule);
 			// Entries 1001–1009 carry an error text. From 1010 on, the system-board entries pass
 			// none and get an empty message.
-			_SystemPowerVoltage = new DiagnosticModuleParameters(1001, "系统总电源电压", DiagnosticModule.SystemBoard, "系统总电源电压异常");
-			_System12VPowerVoltage = new DiagnosticModuleParameters(1002, "系统12V电源电压", DiagnosticModule.SystemBoard, "系统12V电源电压异常");
-			_System3Dot3VPowerVoltage = new DiagnosticModuleParameters(1003, "系统3.3V电源电压", DiagnosticModule.SystemBoard, "系统3.3V电源电压异常");
-			_System5VAPowerVoltage = new DiagnosticModuleParameters(1004, "系统5VA电源电压", DiagnosticModule.SystemBoard, "系统5VA电源电压异常");
-			_System5VBPowerVoltage = new DiagnosticModuleParameters(1005, "系统5VB电源电压", DiagnosticModule.SystemBoard, "系统5VB电源电压异常");
-			_EmbBoxA5VPower = new DiagnosticModuleParameters(1006, "内嵌盒A通道5V", DiagnosticModule.SystemBoard, "内嵌盒A通道5V过载故障");
-			_EmbBoxB5VPower = new DiagnosticModuleParameters(1007, "内嵌盒B通道5V", DiagnosticModule.SystemBoard, "内嵌盒B通道5V过载故障");
-			_EmbBox24VPower = new DiagnosticModuleParameters(1008, "内嵌盒通道系统24V", DiagnosticModule.SystemBoard, "内嵌盒通道系统24V过载电源故障");
-			_OReBox24VPower = new DiagnosticModuleParameters(1009, "外联盒通道系统24V", DiagnosticModule.SystemBoard, "外联盒通道系统24V过载电源故障");
-			_Sys24VPowerVoltage = new DiagnosticModuleParameters(1010, "系统24V电源电压", DiagnosticModule.SystemBoard);
-			_Dg3p3VPowerVoltage = new DiagnosticModuleParameters(1011, "数字3.3V电源电压", DiagnosticModule.SystemBoard);
-			_McuTemperature = new DiagnosticModuleParameters(1012, "MCU温度", DiagnosticModule.SystemBoard);
-			_Sys12VPowerVoltage = new DiagnosticModuleParameters(1013, "系统12V电源电压", DiagnosticModule.SystemBoard);
-			_SysEmbBoxA5VPowerVoltage = new DiagnosticModuleParameters(1014, "系统内嵌A通道5V电源电压", DiagnosticModule.SystemBoard);
-			_SysEmbBoxB5VPowerVoltage = new DiagnosticModuleParameters(1015, "系统内嵌B通道5V电源电压", DiagnosticModule.SystemBoard);
-			_IPCVCoreVoltage = new DiagnosticModuleParameters(1016, "CPU电压", DiagnosticModule.IPCBoard);
-			_IPCVCC5VVoltage = new DiagnosticModuleParameters(1017, "5.5V电压", DiagnosticModule.IPCBoard);
-			_IPCVCC3VVoltage = new DiagnosticModuleParameters(1018, "3.3V电压", DiagnosticModule.IPCBoard);
-			_IPCVBATVoltage = new DiagnosticModuleParameters(1019, "BIOS电压", DiagnosticModule.IPCBoard);
-			_IPCV5Voltage = new DiagnosticModuleParameters(1020, "5V电压", DiagnosticModule.IPCBoard);
-			_IPCVSB5VVoltage = new DiagnosticModuleParameters(1021, "5VSB电压", DiagnosticModule.IPCBoard);
-			_IPCV12Voltage = new DiagnosticModuleParameters(1022, "总电源电压", DiagnosticModule.IPCBoard);
-			_IPCVDIMMVoltage = new DiagnosticModuleParameters(1023, "内存电压", DiagnosticModule.IPCBoard);
-			_IPCVSB3VVoltage = new DiagnosticModuleParameters(1024, "3VSB电压", DiagnosticModule.IPCBoard);
-			_IPCCPUTemperature = new DiagnosticModuleParameters(1025, "CPU温度", DiagnosticModule.IPCBoard);
-			_IPCChipsetTemperature = new DiagnosticModuleParameters(1026, "芯片组温度", DiagnosticModule.IPCBoard);
+			_SystemPowerVoltage = new DiagnosticModuleParameters(_IdOfSystemPowerVoltage, "系统总电源电压", DiagnosticModule.SystemBoard, "系统总电源电压异常");
+			_System12VPowerVoltage = new DiagnosticModuleParameters(_IdOfSystem12VPowerVoltage, "系统12V电源电压", DiagnosticModule.SystemBoard, "系统12V电源电压异常");
+			_System3Dot3VPowerVoltage = new DiagnosticModuleParameters(_IdOfSystem3Dot3VPowerVoltage, "系统3.3V电源电压", DiagnosticModule.SystemBoard, "系统3.3V电源电压异常");
+			_System5VAPowerVoltage = new DiagnosticModuleParameters(_IdOfSystem5VAPowerVoltage, "系统5VA电源电压", DiagnosticModule.SystemBoard, "系统5VA电源电压异常");
+			_System5VBPowerVoltage = new DiagnosticModuleParameters(_IdOfSystem5VBPowerVoltage, "系统5VB电源电压", DiagnosticModule.SystemBoard, "系统5VB电源电压异常");
+			_EmbBoxA5VPower = new DiagnosticModuleParameters(_IdOfEmbBoxA5VPower, "内嵌盒A通道5V", DiagnosticModule.SystemBoard, "内嵌盒A通道5V过载故障");
+			_EmbBoxB5VPower = new DiagnosticModuleParameters(_IdOfEmbBoxB5VPower, "内嵌盒B通道5V", DiagnosticModule.SystemBoard, "内嵌盒B通道5V过载故障");
+			_EmbBox24VPower = new DiagnosticModuleParameters(_IdOfEmbBox24VPower, "内嵌盒通道系统24V", DiagnosticModule.SystemBoard, "内嵌盒通道系统24V过载电源故障");
+			_OReBox24VPower = new DiagnosticModuleParameters(_IdOfOReBox24VPower, "外联盒通道系统24V", DiagnosticModule.SystemBoard, "外联盒通道系统24V过载电源故障");
+			_Sys24VPowerVoltage = new DiagnosticModuleParameters(_IdOfSys24VPowerVoltage, "系统24V电源电压", DiagnosticModule.SystemBoard);
+			_Dg3p3VPowerVoltage = new DiagnosticModuleParameters(_IdOfDg3p3VPowerVoltage, "数字3.3V电源电压", DiagnosticModule.SystemBoard);
+			_McuTemperature = new DiagnosticModuleParameters(_IdOfMcuTemperature, "MCU温度", DiagnosticModule.SystemBoard);
+			_Sys12VPowerVoltage = new DiagnosticModuleParameters(_IdOfSys12VPowerVoltage, "系统12V电源电压", DiagnosticModule.SystemBoard);
+			_SysEmbBoxA5VPowerVoltage = new DiagnosticModuleParameters(_IdOfSysEmbBoxA5VPowerVoltage, "系统内嵌A通道5V电源电压", DiagnosticModule.SystemBoard);
+			_SysEmbBoxB5VPowerVoltage = new DiagnosticModuleParameters(_IdOfSysEmbBoxB5VPowerVoltage, "系统内嵌B通道5V电源电压", DiagnosticModule.SystemBoard);
+			_IPCVCoreVoltage = new DiagnosticModuleParameters(_IdOfIPCVCoreVoltage, "CPU电压", DiagnosticModule.IPCBoard);
+			_IPCVCC5VVoltage = new DiagnosticModuleParameters(_IdOfIPCVCC5VVoltage, "5.5V电压", DiagnosticModule.IPCBoard);
+			_IPCVCC3VVoltage = new DiagnosticModuleParameters(_IdOfIPCVCC3VVoltage, "3.3V电压", DiagnosticModule.IPCBoard);
+			_IPCVBATVoltage = new DiagnosticModuleParameters(_IdOfIPCVBATVoltage, "BIOS电压", DiagnosticModule.IPCBoard);
+			_IPCV5Voltage = new DiagnosticModuleParameters(_IdOfIPCV5Voltage, "5V电压", DiagnosticModule.IPCBoard);
+			_IPCVSB5VVoltage = new DiagnosticModuleParameters(_IdOfIPCVSB5VVoltage, "5VSB电压", DiagnosticModule.IPCBoard);
+			_IPCV12Voltage = new DiagnosticModuleParameters(_IdOfIPCV12Voltage, "总电源电压", DiagnosticModule.IPCBoard);
+			_IPCVDIMMVoltage = new DiagnosticModuleParameters(_IdOfIPCVDIMMVoltage, "内存电压", DiagnosticModule.IPCBoard);
+			_IPCVSB3VVoltage = new DiagnosticModuleParameters(_IdOfIPCVSB3VVoltage, "3VSB电压", DiagnosticModule.IPCBoard);
+			_IPCCPUTemperature = new DiagnosticModuleParameters(_IdOfIPCCPUTemperature, "CPU温度", DiagnosticModule.IPCBoard);
+			_IPCChipsetTemperature = new DiagnosticModuleParameters(_IdOfIPCChipsetTemperature, "芯片组温度", DiagnosticModule.IPCBoard);
 			// The four Zigbee steps share the display name and differ only in Id and error text.
-			_ZigbeeBuildingCreateInstance = new DiagnosticModuleParameters(2000, "Zigbee建网", DiagnosticModule.CommunicationModule, "创建通信实例失败");
-			_ZigbeeBuildingGetConfig = new DiagnosticModuleParameters(2001, "Zigbee建网", DiagnosticModule.CommunicationModule, "获取芯片配置失败");
-			_ZigbeeBuildingSetConfig = new DiagnosticModuleParameters(2002, "Zigbee建网", DiagnosticModule.CommunicationModule, "设置芯片失败");
-			_ZigbeeBuildingResetChip = new DiagnosticModuleParameters(2003, "Zigbee建网", DiagnosticModule.CommunicationModule, "重置芯片失败");
+			_ZigbeeBuildingCreateInstance = new DiagnosticModuleParameters(_IdOfZigbeeBuildingCreateInstance, "Zigbee建网", DiagnosticModule.CommunicationModule, "创建通信实例失败");
+			_ZigbeeBuildingGetConfig = new DiagnosticModuleParameters(_IdOfZigbeeBuildingGetConfig, "Zigbee建网", DiagnosticModule.CommunicationModule, "获取芯片配置失败");
+			_ZigbeeBuildingSetConfig = new DiagnosticModuleParameters(_IdOfZigbeeBuildingSetConfig, "Zigbee建网", DiagnosticModule.CommunicationModule, "设置芯片失败");
+			_ZigbeeBuildingResetChip = new DiagnosticModuleParameters(_IdOfZigbeeBuildingResetChip, "Zigbee建网", DiagnosticModule.CommunicationModule, "重置芯片失败");
 			// The 485 entries sit at 2100 and 2200, apart from the 2000-range Zigbee steps.
-			_Embed485CreateInstance = new DiagnosticModuleParameters(2100, "内部485", DiagnosticModule.CommunicationModule, "初始化内部485失败");
-			_External485CreateInstance = new DiagnosticModuleParameters(2200, "外部485", DiagnosticModule.CommunicationModule, "初始化外部485失败");
+			_Embed485CreateInstance = new DiagnosticModuleParameters(_IdOfEmbed485CreateInstance, "内部485", DiagnosticModule.CommunicationModule, "初始化内部485失败");
+			_External485CreateInstance = new DiagnosticModuleParameters(_IdOfExternal485CreateInstance, "外部485", DiagnosticModule.CommunicationModule, "初始化外部485失败");
 		}
 
 		/// <summary>

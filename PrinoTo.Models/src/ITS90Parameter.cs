@@ -181,7 +181,7 @@ namespace PrinoTo.Models
             ObservableCollection<CalibrationCoeff> coeffs = new ObservableCollection<CalibrationCoeff>();
             int id = positiveCoeff.Id;
 
-            if (id == 6)
+            if (id == PositiveTempRangeParam.IDA6B6C6D6W660)
             {
                 W660.CoeffName = "W660";
                 W660.CoeffValue = 0;
@@ -191,14 +191,14 @@ namespace PrinoTo.Models
                 coeffs.Add(D);
             }
 
-            if (id == 6 || id == 7)
+            if (id == PositiveTempRangeParam.IDA6B6C6D6W660 || id == PositiveTempRangeParam.IDA7B7C7)
             {
                 C.CoeffName = string.Format("C{0}", positiveCoeff.Id);
                 C.CoeffValue = -0.0000112269;
                 coeffs.Add(C);
             }
 
-            if (id >= 6 && id <= 9)
+            if (id >= PositiveTempRangeParam.IDA6B6C6D6W660 && id <= PositiveTempRangeParam.IDA9B9)
             {
                 B.CoeffName = string.Format("B{0}", positiveCoeff.Id);
                 B.CoeffValue = 0.0000178924;
@@ -250,8 +250,8 @@ namespace PrinoTo.Models
 
             // The range id is shifted to the converter enum: id 6 becomes 0 and id 8 becomes 2.
             // Negative ids below 4 map to None, and id 5 becomes 1.
-            var positiveSprtType = (SPRT_HR_Type)(positiveCoeffType.Id - 6);
-            var negativeSprtTypes = negativeCoeffType.Id >= 4 ? (SPRT_LR_Type)(negativeCoeffType.Id - 4) : SPRT_LR_Type.None;
+            var positiveSprtType = (SPRT_HR_Type)(positiveCoeffType.Id - PositiveTempRangeParam.IDA6B6C6D6W660);
+            var negativeSprtTypes = negativeCoeffType.Id >= NegativeTempRangeParam.IDA4B4 ? (SPRT_LR_Type)(negativeCoeffType.Id - NegativeTempRangeParam.IDA4B4) : SPRT_LR_Type.None;
 
             var result = SPRTConverterV3.SetOverdeterminedEquationsAndSolve(positiveSprtType, negativeSprtTypes, tw);
             // ToDictionary throws if the solver result contains a duplicate key, including its own

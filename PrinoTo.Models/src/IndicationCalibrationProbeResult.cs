@@ -154,7 +154,6 @@ namespace PrinoTo.Models
                     ObservableCollection<CalibrationPoint> calibrationPoints = new ObservableCollection<CalibrationPoint>();
                     foreach (var item in SetPointDatas)
                     {
-                        var vm = item as IndicationCalibrationProbeSetPointData;
                         var setpointData = item as IndicationCalibrationProbeSetPointData;
                         // Check points only take part in the pass/fail verdict. They never enter
                         // the curve.
@@ -164,8 +163,8 @@ namespace PrinoTo.Models
                             // at set point 100 gives the point (100, -0.12).
                             var calibrationPoint = new CalibrationPoint()
                             {
-                                StandardPoint = vm.DSetPoint,
-                                CalibrationValue = -vm.DDeviation
+                                StandardPoint = setpointData.DSetPoint,
+                                CalibrationValue = -setpointData.DDeviation
                             };
                             calibrationPoints.Add(calibrationPoint);
                         }

@@ -177,12 +177,10 @@ namespace PrinoTo.Models
             // Null strings and null dates concatenate as empty text. The hash changes whenever any
             // listed field changes, so a result should not be mutated while it is a key in a
             // hashed collection.
-            int hashcode = (this.CalibrationSN + this.CalibrationDeviceSN + this.ProbeSN 
+            return (this.CalibrationSN + this.CalibrationDeviceSN + this.ProbeSN 
                    + this.CalibrationChannelIndex.ToString() + this.CalibrationType.ToString()
                    + this.CalibrationDate.ToString() + this.ExpiryDate.ToString()  + this.Operator
                    + paramHashCode + rowdataHashCode).GetHashCode();
-
-            return hashcode;
         }
 
     }

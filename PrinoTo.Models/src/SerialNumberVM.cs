@@ -87,7 +87,7 @@ namespace PrinoTo.Models
                 // getter alone changes SerialTypeID.
                 if (this.SerialTypeID.HasValue == false)
                 {
-                    this.SerialTypeID = 100;
+                    this.SerialTypeID = SerialType.DUT;
                     return SerialNumberHelper.GetSerialType(this.SerialTypeID.Value);
                 }
                 else
@@ -783,9 +783,7 @@ namespace PrinoTo.Models
 
                 // The result is prefix part, then padded counter, then suffix part. For example,
                 // "AB" + "00042" + "XY" with text-only layouts on both sides.
-                string result = string.Format("{0}{1}{2}", preString, dataString, sufString);
-
-                return result;
+                return string.Format("{0}{1}{2}", preString, dataString, sufString);
             }
             set { }
         }

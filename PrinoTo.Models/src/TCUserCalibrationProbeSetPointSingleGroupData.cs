@@ -286,7 +286,7 @@ namespace PrinoTo.Models
                 {
 
                     //取得0.01点结果作为参比电势
-                    CalibrationProbeSetPointDataBase dataBase = SetPointDatas.FirstOrDefault(t => t.SetPoint == "0.01");
+                    CalibrationProbeSetPointDataBase dataBase = SetPointDatas.FirstOrDefault(t => t.SetPoint == ITS90Parameter.WATERTRIPLEPOINT);
                     UserCalibrationProbeSetPointData basePoint = dataBase as UserCalibrationProbeSetPointData;
                     if (basePoint == null)
                     {
@@ -296,7 +296,7 @@ namespace PrinoTo.Models
                     System.Collections.Generic.Dictionary<double, double> temps = new System.Collections.Generic.Dictionary<double, double>();
                     foreach (var item in SetPointDatas)
                     {
-                        if (item.SetPoint == "0.01")
+                        if (item.SetPoint == ITS90Parameter.WATERTRIPLEPOINT)
                         {
                             continue;
                         }

@@ -35,7 +35,7 @@ namespace PrinoTo.Models
         /// The Id must stay equal to UNKNOWN, so that default(T) and Parse misses count as Unknown
         /// in IsUnknown.
         /// </summary>
-        private static IndicationCalibrationTaskSetPointType _Unknown = new IndicationCalibrationTaskSetPointType(0, "Unknown", "Unknown");
+        private static IndicationCalibrationTaskSetPointType _Unknown = new IndicationCalibrationTaskSetPointType(UNKNOWN, "Unknown", "Unknown");
         /// <summary>
         /// The static getters return copies of the struct, so callers cannot alter the shared
         /// instances through them.
@@ -168,13 +168,13 @@ namespace PrinoTo.Models
 
         public int SetPointLimit { get; set; }
 
-        private static NegativeTempRangeParam _None = new NegativeTempRangeParam(0, "None", 0, 0, 0);
+        private static NegativeTempRangeParam _None = new NegativeTempRangeParam(NONE, "None", 0, 0, 0);
         public static NegativeTempRangeParam None { get { return _None; } }
 
-        private static NegativeTempRangeParam _A4B4 = new NegativeTempRangeParam(4, "A4B4", 0, -189.3442, 3);
+        private static NegativeTempRangeParam _A4B4 = new NegativeTempRangeParam(IDA4B4, "A4B4", 0, -189.3442, 3);
         public static NegativeTempRangeParam A4B4 { get { return _A4B4; } }
 
-        private static NegativeTempRangeParam _A5B5 = new NegativeTempRangeParam(5, "A5B5", 29.7646, -38.8344, 3);
+        private static NegativeTempRangeParam _A5B5 = new NegativeTempRangeParam(IDA5B5, "A5B5", 29.7646, -38.8344, 3);
         public static NegativeTempRangeParam A5B5 { get { return _A5B5; } }
 
         private NegativeTempRangeParam(int id, string resxName, double upperRange, double lowerRange, int setPointLimit)
@@ -263,19 +263,19 @@ namespace PrinoTo.Models
         private static PositiveTempRangeParam _A6B6C6D6W660;
         public static PositiveTempRangeParam A6B6C6D6W660 { get { return _A6B6C6D6W660; } }
 
-        private static PositiveTempRangeParam _A7B7C7 = new PositiveTempRangeParam(7, "A7_B7_C7", 660.323, 0, 4);
+        private static PositiveTempRangeParam _A7B7C7 = new PositiveTempRangeParam(IDA7B7C7, "A7_B7_C7", 660.323, 0, 4);
         public static PositiveTempRangeParam A7B7C7 { get { return _A7B7C7; } }
 
-        private static PositiveTempRangeParam _A8B8 = new PositiveTempRangeParam(8, "A8_B8", 419.527, 0, 3);
+        private static PositiveTempRangeParam _A8B8 = new PositiveTempRangeParam(IDA8B8, "A8_B8", 419.527, 0, 3);
         public static PositiveTempRangeParam A8B8 { get { return _A8B8; } }
 
-        private static PositiveTempRangeParam _A9B9 = new PositiveTempRangeParam(9, "A9_B9", 231.928, 0, 3);
+        private static PositiveTempRangeParam _A9B9 = new PositiveTempRangeParam(IDA9B9, "A9_B9", 231.928, 0, 3);
         public static PositiveTempRangeParam A9B9 { get { return _A9B9; } }
 
-        private static PositiveTempRangeParam _A10 = new PositiveTempRangeParam(10, "A10", 156.5985, 0, 2);
+        private static PositiveTempRangeParam _A10 = new PositiveTempRangeParam(IDA10, "A10", 156.5985, 0, 2);
         public static PositiveTempRangeParam A10 { get { return _A10; } }
 
-        private static PositiveTempRangeParam _A11 = new PositiveTempRangeParam(11, "A11", 29.7646, 0, 2);
+        private static PositiveTempRangeParam _A11 = new PositiveTempRangeParam(IDA11, "A11", 29.7646, 0, 2);
 
         public static PositiveTempRangeParam A11 { get { return _A11; } }
 
@@ -414,11 +414,11 @@ namespace PrinoTo.Models
 
             if (!isCalibrationting && !isAllFinished)   //都为false
             {
-                StateID = 100;  //未完成
+                StateID = CalibrationTaskState.TOBEEXECUTED;  //未完成
             }
             else if (isCalibrationting && !isAllFinished)   //第一个为true
             {
-                StateID = 600;   //检定中
+                StateID = CalibrationTaskState.EXECUTING;   //检定中
             }
             else if (isCalibrationting && isAllFinished)   //全为true
             {
@@ -449,7 +449,7 @@ namespace PrinoTo.Models
                             break;
                     }
                 }
-                StateID = 300;    //已完成
+                StateID = CalibrationTaskState.DONE;    //已完成
             }
         }
 
@@ -471,7 +471,7 @@ namespace PrinoTo.Models
         {
             // A null EnabledPeriod counts as disabled. Only completed tasks (StateID 300) can be
             // overdue.
-            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == 300)
+            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == CalibrationTaskState.DONE)
             {
                 if (DueDate < DateTime.Now)
                 {
@@ -488,7 +488,7 @@ namespace PrinoTo.Models
         {
             // Returns a zero span when the period is disabled, the task is not completed, or the
             // due date has passed. At most one of RemainValidTime and ExpiredTime is nonzero.
-            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == 300)
+            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == CalibrationTaskState.DONE)
             {
                 if (DueDate >= DateTime.Now)
                 {
@@ -504,7 +504,7 @@ namespace PrinoTo.Models
         public override TimeSpan ExpiredTime()
         {
             // Returns a zero span unless the completed task's due date is already in the past.
-            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == 300)
+            if (EnabledPeriod != null && EnabledPeriod.Value && StateID == CalibrationTaskState.DONE)
             {
                 if (DueDate < DateTime.Now)
                 {
