@@ -559,10 +559,10 @@ namespace PrinoTo.Framework
             {
                 switch (keyContent.ToString())
                 {
-                    case ".":
+                    case _dot:
                         DotHandler();
                         break;
-                    case "+/-":
+                    case _plusSpritMinus:
                         PlusSpritMinusHandler();
                         break;
                     case "C":
@@ -704,7 +704,7 @@ namespace PrinoTo.Framework
                     int selectTextLength = currentTextBox.SelectedText.Length;
                     currentTextBox.Text = currentTextBox.Text.Remove(caretIndex, selectTextLength);
                 }
-                if (currentTextBox.Text.Length < 3)
+                if (currentTextBox.Text.Length < _ipv4ValueMaxLength)
                 {
                     int addInt = Convert.ToInt32(currentTextBox.Text.Insert(caretIndex, addStr));
                     if (addInt > _ipv4ValueMax)
@@ -716,7 +716,7 @@ namespace PrinoTo.Framework
                 }
 
             }
-            if ((addStr == _dot) || (IPV4NumberRegex.IsMatch(addStr) && (currentTextBox.Text.Length == _ipv4ValueMaxLength)) || (addStr == "\r") || addStr == _ipv4Right)
+            if ((addStr == _dot) || (IPV4NumberRegex.IsMatch(addStr) && (currentTextBox.Text.Length == _ipv4ValueMaxLength)) || (addStr == _enterSymbol) || addStr == _ipv4Right)
             {
                 if (currentIndex < _ipv4InputNumberMax)
                 {

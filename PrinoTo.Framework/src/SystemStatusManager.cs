@@ -49,7 +49,6 @@ namespace PrinoTo.Framework
         public object Lock = new object();
         private int _OneSecondInterval = 1000;
         private int _TwoSecondInterval = 2000;
-        private int _ThreeSecondInterval = 2000;
 
         private CancellationTokenSource _cancellationTokenSource;
 
@@ -390,7 +389,7 @@ namespace PrinoTo.Framework
             // next one.
             _SystemTimeTimer = new Timer(RefreshTime);
             _SystemTimeTimer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
-            _WIFIStatusTimer = new Timer(GetWiFiSignalStrength);
+            _WIFIStatusTimer = new Timer(RefreshWiFiStatus);
             _WIFIStatusTimer.Change(TimeSpan.Zero, Timeout.InfiniteTimeSpan);
 
             _EthernetStatusTimer = new Timer(RefreshEthernetStatus);
@@ -700,7 +699,7 @@ namespace PrinoTo.Framework
             }
             // This poll re-arms without checking the cancellation token and has no exception
             // handling of its own.
-            _EthernetStatusTimer.Change(_ThreeSecondInterval, Timeout.Infinite);
+            _EthernetStatusTimer.Change(_TwoSecondInterval, Timeout.Infinite);
         }
         #endregion
 
@@ -724,9 +723,9 @@ namespace PrinoTo.Framework
         }
 
         /// <summary>
-        /// 获取WIFI信号强度
+        /// 更新WIFI状态
         /// </summary>
-        private void GetWiFiSignalStrength(object state)
+        private void RefreshWiFiStatus(object state)
         {
             try
             {
@@ -784,7 +783,7 @@ namespace PrinoTo.Framework
 
             if (_cancellationTokenSource != null && !_cancellationTokenSource.Token.IsCancellationRequested)
             {
-                _WIFIStatusTimer.Change(_ThreeSecondInterval, Timeout.Infinite);
+                _WIFIStatusTimer.Change(_TwoSecondInterval, Timeout.Infinite);
             }
         }
 

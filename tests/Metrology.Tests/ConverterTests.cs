@@ -112,7 +112,7 @@ namespace Metrology.Tests
         [Fact]
         public void OverdeterminedEquationSolvesLeastSquares()
         {
-            Assert.True(OverdeterminedEquation.ITest(new double[,] { { 1, 0 }, { 1, 1 }, { 1, 2 } }, new double[] { 1, 3, 5 }, out var x));
+            Assert.True(OverdeterminedEquation.Solve(new double[,] { { 1, 0 }, { 1, 1 }, { 1, 2 } }, new double[] { 1, 3, 5 }, out var x));
             Assert.Equal(1, x[0], 9);
             Assert.Equal(2, x[1], 9);
         }

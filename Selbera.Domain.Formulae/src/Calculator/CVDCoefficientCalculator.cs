@@ -109,7 +109,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 // sum is at least 1 here because r0Points is non-empty, so this division never
                 // divides by zero.
                 double R0 = temp / sum;
-                bool isNegatived = false;
+                bool isPositiveFitted = false;
                 
                 double temp1=0;
                 double temp2=0;
@@ -126,7 +126,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 // C stay 0.
                 if (GetPositivePointsCoefficients(posPoints, R0, out temp1, out temp2))
                 {
-                    isNegatived = true;
+                    isPositiveFitted = true;
                     if (isNeedNeghitive)
                     {
                         // A failed below-zero fit leaves C at 0, so the sensor is still built with
@@ -155,7 +155,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 paramDes.Add(new ParamDescription("β", beta)); 
                 // The result is true only when the above-zero fit succeeded, whatever happened to
                 // the below-zero fit.
-                return isNegatived;
+                return isPositiveFitted;
             }
             return false;
         }

@@ -32,8 +32,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 
 
                     Temperature lightTemp = new Temperature(result, TemperatureUnit.K);
-                    Temperature lightK = lightTemp.ToUnit(TemperatureUnit.C);
-                    return lightK;
+                    return lightTemp.ToUnit(TemperatureUnit.C);
                 }
             }
             catch

@@ -32,9 +32,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
                 var result = Math.Sqrt(temp1);
 
                 Temperature lightTemp = new Temperature(result, TemperatureUnit.K);
-                Temperature lightK = lightTemp.ToUnit(TemperatureUnit.C);
-
-                return lightK;
+                return lightTemp.ToUnit(TemperatureUnit.C);
             }
             catch
             {

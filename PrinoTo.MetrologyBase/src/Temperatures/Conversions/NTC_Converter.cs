@@ -114,7 +114,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
                 }
 
                 double[] result;
-                if (OverdeterminedEquation.ITest(A, B, out result))
+                if (OverdeterminedEquation.Solve(A, B, out result))
                 {
                     for (int j = 0; j < result.Length; j++)
                     {
@@ -150,7 +150,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
                 coefficient.Tn = calculator.Tn;
 
                 double[] result;
-                if (OverdeterminedEquation.ITest(A, B, out result))
+                if (OverdeterminedEquation.Solve(A, B, out result))
                 {
                     coefficient.Beta = result[0];
                     return true;

@@ -11,7 +11,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         /// zero pivot, and result then stays all zeros. Example: with rows [1,0],[1,1],[1,2] and
         /// B=1,3,5, AᵀA=[[3,3],[3,5]] and AᵀB=[9,13], so x=[1,2].
         /// </summary>
-        public static bool ITest(double[,] A, double[] B, out double[] result)
+        public static bool Solve(double[,] A, double[] B, out double[] result)
         {
             result = new double[A.GetLength(1)];
             double[,] a = new double[0, 0]; double[,] b = new double[0, 0];

@@ -115,7 +115,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 				start[i] = y / r0 - 1 - A * x - B * Math.Pow(x,2);
 			}
 			var res = new double[1];
-			if (OverdeterminedEquation.ITest( k, start, out res))
+			if (OverdeterminedEquation.Solve( k, start, out res))
 			{
 				C = res[0];
 				return true;
@@ -158,7 +158,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 				start[i] = goodPoints[i].Value / r0 - 1;
 			}
 			var res = new double[2];
-			if (OverdeterminedEquation.ITest(k, start, out res))
+			if (OverdeterminedEquation.Solve(k, start, out res))
 			{
 				A = res[0];
 				B = res[1];

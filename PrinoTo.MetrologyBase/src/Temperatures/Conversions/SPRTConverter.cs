@@ -1,3 +1,4 @@
+using Selbera.Domain.Formulae.Calculator;
 using Selbera.Domain.Formulae.Temperature.SPRTS;
 
 namespace PrinoTo.MetrologyBase.Temperatures.Conversions
@@ -22,7 +23,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
             {
                 var p = SensorParameter;
                 return new SPRT(string.Empty, string.Empty, string.Empty, string.Empty, Selbera.Domain.Electricity.ResistanceUnit.Ohm.Id,
-                    -189.3442, 961.78, p.Rtp, p.W660_323, p.a, p.b, p.c, p.d, p.a4, p.b4, p.LRType, p.HRType);
+                    FixedPoints.Ar_TP, FixedPoints.Ag_FP, p.Rtp, p.W660_323, p.a, p.b, p.c, p.d, p.a4, p.b4, p.LRType, p.HRType);
             }
         }
 
