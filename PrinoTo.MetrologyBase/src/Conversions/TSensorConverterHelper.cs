@@ -31,7 +31,7 @@ namespace PrinoTo.MetrologyBase.Conversions
             rtdConversionList = new List<RTDConverterBase>();
             Dictionary<int, TC> dic = new Dictionary<int, TC>()
             {
-                {20000001, TC.S }, {20000002, TC.R }, {20000003, TC.B }, {20010001, TC.K },{20010002, TC.N }, {20010003, TC.E }, {20010004, TC.J }, {20010005, TC.T }, {20011002, TC.C },{20011003, TC.D }, {20011004, TC.G }, {20011006, TC.LR }, {20011005, TC.L }, {20011007, TC.U }, {20011001,TC.A}
+                {SubDUTTypeConstant.T_NOBLE_METAL_TC_S, TC.S }, {SubDUTTypeConstant.T_NOBLE_METAL_TC_R, TC.R }, {SubDUTTypeConstant.T_NOBLE_METAL_TC_B, TC.B }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_K, TC.K },{SubDUTTypeConstant.T_CHEAP_METAL_TC_N, TC.N }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_E, TC.E }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_J, TC.J }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_T, TC.T }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_C, TC.C },{SubDUTTypeConstant.T_CHEAP_METAL_TC_D, TC.D }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_G, TC.G }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_LR, TC.LR }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_L, TC.L }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_U, TC.U }, {SubDUTTypeConstant.T_CHEAP_METAL_TC_A, TC.A}
             };
 
             // Each dictionary key becomes the converter's TypeID. Limits come from the TC
@@ -53,51 +53,51 @@ namespace PrinoTo.MetrologyBase.Conversions
             // 20022xxx for Cu, 20023xxx for Ni.
             IEnumerable<RTDConverterBase> rtds = new List<RTDConverterBase>()
             {
-                new RTD_Pt3850_Converter(sensorTypeID:20020000,name:"Pt100(385)", officalName:"Pt100(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT100_385,name:"Pt100(385)", officalName:"Pt100(385)",
                                         eMin:18.0786, eMax: 390.7737, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3910_Converter(sensorTypeID:20020020,name:"Pt100(3910)", officalName:"Pt100(3910)",
+                new RTD_Pt3910_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT100_3910,name:"Pt100(3910)", officalName:"Pt100(3910)",
                                         eMin:18.8213, eMax: 395.4168, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001),
-                new RTD_Pt3910_Converter(sensorTypeID:20020025,name:"Pt100(3911)", officalName:"Pt100(3911)",
+                new RTD_Pt3910_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT100_3911,name:"Pt100(3911)", officalName:"Pt100(3911)",
                                         eMin:18.8213, eMax: 395.4168, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001),
-                new RTD_Pt3916_Converter(sensorTypeID:20020030,name:"Pt100(3916)", officalName:"Pt100(3916)",
+                new RTD_Pt3916_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT100_3916,name:"Pt100(3916)", officalName:"Pt100(3916)",
                                         eMin:16.5563, eMax:396.5959, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001),
-                new RTD_Pt3926_Converter(sensorTypeID:20020040,name:"Pt100(3926)", officalName:"Pt100(3926)",
+                new RTD_Pt3926_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT100_3926,name:"Pt100(3926)", officalName:"Pt100(3926)",
                                         eMin:16.8049, eMax:395.4613, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001),
-                new RTD_Pt3850_Converter(sensorTypeID:20021010,name:"Pt10(385)", officalName:"Pt10(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT10,name:"Pt10(385)", officalName:"Pt10(385)",
                                         eMin:1.8088, eMax: 39.0774, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 10, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021015,name:"Pt25(385)", officalName:"Pt50(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT25,name:"Pt25(385)", officalName:"Pt50(385)",
                                         eMin:11, eMax: 100, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 25, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021020,name:"Pt50(385)", officalName:"Pt50(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT50,name:"Pt50(385)", officalName:"Pt50(385)",
                                         eMin:9.044, eMax: 195.387, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 50, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021030,name:"Pt200(385)", officalName:"Pt200(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT200,name:"Pt200(385)", officalName:"Pt200(385)",
                                         eMin:36.176, eMax: 781.548, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 200, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021040,name:"Pt300(385)", officalName:"Pt300(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT300,name:"Pt300(385)", officalName:"Pt300(385)",
                                         eMin:56.8567, eMax: 1170.5652, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 300, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021050,name:"Pt400(385)", officalName:"Pt400(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT400,name:"Pt400(385)", officalName:"Pt400(385)",
                                         eMin:72.352, eMax: 1563.096, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 400, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021060,name:"Pt500(385)", officalName:"Pt500(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT500,name:"Pt500(385)", officalName:"Pt500(385)",
                                         eMin:90.4378, eMax: 1953.8687, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 500, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021070,name:"Pt1000(385)", officalName:"Pt1000",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT1000,name:"Pt1000(385)", officalName:"Pt1000",
                                         eMin:180.8756, eMax: 3907.7373, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 1000, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021080,name:"Pt2000(385)", officalName:"Pt2000(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT2000,name:"Pt2000(385)", officalName:"Pt2000(385)",
                                         eMin:379.0446, eMax: 7803.7682, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 2000, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Cu428_Converter_94(sensorTypeID:20022010,name:"Cu50(428)", officalName:"Cu50(428)",
+                new RTD_Cu428_Converter_94(sensorTypeID:SubDUTTypeConstant.T_RTD_CU50,name:"Cu50(428)", officalName:"Cu50(428)",
                                         eMin:39.026, eMax: 82.3497, electricalUnit: ResistanceUnit.Ohm, tMin:-50, tMax:150, temperatureUnit: TemperatureUnit.C, r0: 50, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Cu428_Converter_94(sensorTypeID:20022020,name:"Cu100(428)", officalName:"Cu100(428)",
+                new RTD_Cu428_Converter_94(sensorTypeID:SubDUTTypeConstant.T_RTD_CU100,name:"Cu100(428)", officalName:"Cu100(428)",
                                         eMin:78.052, eMax: 164.6993, electricalUnit: ResistanceUnit.Ohm, tMin:-50, tMax:150, temperatureUnit: TemperatureUnit.C, r0: 100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Cu427_Converter(sensorTypeID:20022030,name:"Cu10(427)", officalName:"Cu10(427)",
+                new RTD_Cu427_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_CU10,name:"Cu10(427)", officalName:"Cu10(427)",
                                         eMin:1.0161, eMax:19.1547, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:260, temperatureUnit: TemperatureUnit.C, r0: 9.035, isConvertible: true, precisionLimit:0.0000001) ,
 
-                new RTD_Ni617_Converter(sensorTypeID:20023010,name:"Ni100(617)", officalName:"Ni100(617)",
+                new RTD_Ni617_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI100_617,name:"Ni100(617)", officalName:"Ni100(617)",
                                         eMin:68.9863, eMax:224.0565, electricalUnit: ResistanceUnit.Ohm, tMin:-60, tMax:180, temperatureUnit: TemperatureUnit.C, r0:100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni618_Converter(sensorTypeID:20023020,name:"Ni100(618)", officalName:"Ni100(618)",
+                new RTD_Ni618_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI100_618,name:"Ni100(618)", officalName:"Ni100(618)",
                                         eMin:51.6749, eMax:300.8433, electricalUnit: ResistanceUnit.Ohm, tMin:-100, tMax:260, temperatureUnit: TemperatureUnit.C, r0:100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni672_Converter(sensorTypeID:20023030,name:"Ni120(617)", officalName:"Ni120(617)",
+                new RTD_Ni672_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI120_672,name:"Ni120(617)", officalName:"Ni120(617)",
                                         eMin:65.9499, eMax:381.7089, electricalUnit: ResistanceUnit.Ohm, tMin:-80, tMax:260, temperatureUnit: TemperatureUnit.C, r0: 120, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni500_Converter(sensorTypeID:20023040, name:"Ni1000", officalName:"Ni1000",
+                new RTD_Ni500_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI1000, name:"Ni1000", officalName:"Ni1000",
                                         eMin:786.900, eMax:1805.600, electricalUnit: ResistanceUnit.Ohm, tMin:-50, tMax:150, temperatureUnit: TemperatureUnit.C, r0: 1000, isConvertible: true, precisionLimit:0.0000001) ,
 
-                new CVDEquation(sensorTypeID:20029999,name:"CVD", officalName:"CVD", electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, isConvertible: true, precisionLimit:0.0000001)
+                new CVDEquation(sensorTypeID:SubDUTTypeConstant.T_RTD_CVD,name:"CVD", officalName:"CVD", electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, isConvertible: true, precisionLimit:0.0000001)
             };
 
             rtdConversionList.AddRange(rtds);
@@ -168,29 +168,29 @@ namespace PrinoTo.MetrologyBase.Conversions
         {
             List<RTDConverterBase> rtds = new List<RTDConverterBase>()
                 {
-                     new RTD_Pt3850_Converter(sensorTypeID:20021030,name:"Pt200(385)", officalName:"Pt200(385)",
+                     new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT200,name:"Pt200(385)", officalName:"Pt200(385)",
                                         eMin:36.176, eMax: 781.548, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 200, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021040,name:"Pt300(385)", officalName:"Pt300(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT300,name:"Pt300(385)", officalName:"Pt300(385)",
                                         eMin:56.8567, eMax: 1170.5652, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 300, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021050,name:"Pt400(385)", officalName:"Pt400(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT400,name:"Pt400(385)", officalName:"Pt400(385)",
                                         eMin:72.352, eMax: 1563.096, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 400, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021060,name:"Pt500(385)", officalName:"Pt500(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT500,name:"Pt500(385)", officalName:"Pt500(385)",
                                         eMin:90.4378, eMax: 1953.8687, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 500, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021070,name:"Pt1000(385)", officalName:"Pt1000",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT1000,name:"Pt1000(385)", officalName:"Pt1000",
                                         eMin:180.8756, eMax: 3907.7373, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 1000, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Pt3850_Converter(sensorTypeID:20021080,name:"Pt2000(385)", officalName:"Pt2000(385)",
+                new RTD_Pt3850_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_PT2000,name:"Pt2000(385)", officalName:"Pt2000(385)",
                                         eMin:379.0446, eMax: 7803.7682, electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, r0: 2000, isConvertible: true, precisionLimit:0.0000001) ,
 
-                  new RTD_Ni617_Converter(sensorTypeID:20023010,name:"Ni100(617)", officalName:"Ni100(617)",
+                  new RTD_Ni617_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI100_617,name:"Ni100(617)", officalName:"Ni100(617)",
                                         eMin:68.9863, eMax:224.0565, electricalUnit: ResistanceUnit.Ohm, tMin:-60, tMax:180, temperatureUnit: TemperatureUnit.C, r0:100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni618_Converter(sensorTypeID:20023020,name:"Ni100(618)", officalName:"Ni100(618)",
+                new RTD_Ni618_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI100_618,name:"Ni100(618)", officalName:"Ni100(618)",
                                         eMin:51.6749, eMax:300.8433, electricalUnit: ResistanceUnit.Ohm, tMin:-100, tMax:260, temperatureUnit: TemperatureUnit.C, r0:100, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni672_Converter(sensorTypeID:20023030,name:"Ni120(617)", officalName:"Ni120(617)",
+                new RTD_Ni672_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI120_672,name:"Ni120(617)", officalName:"Ni120(617)",
                                         eMin:65.9499, eMax:381.7089, electricalUnit: ResistanceUnit.Ohm, tMin:-80, tMax:260, temperatureUnit: TemperatureUnit.C, r0: 120, isConvertible: true, precisionLimit:0.0000001) ,
-                new RTD_Ni500_Converter(sensorTypeID:20023040, name:"Ni1000", officalName:"Ni1000",
+                new RTD_Ni500_Converter(sensorTypeID:SubDUTTypeConstant.T_RTD_NI1000, name:"Ni1000", officalName:"Ni1000",
                                         eMin:786.900, eMax:1805.600, electricalUnit: ResistanceUnit.Ohm, tMin:-50, tMax:150, temperatureUnit: TemperatureUnit.C, r0: 1000, isConvertible: true, precisionLimit:0.0000001) ,
 
-                new CVDEquation(sensorTypeID:20029999,name:"CVD", officalName:"CVD", electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, isConvertible: true, precisionLimit:0.0000001)
+                new CVDEquation(sensorTypeID:SubDUTTypeConstant.T_RTD_CVD,name:"CVD", officalName:"CVD", electricalUnit: ResistanceUnit.Ohm, tMin:-200, tMax:850, temperatureUnit: TemperatureUnit.C, isConvertible: true, precisionLimit:0.0000001)
                 };
 
             // Pt200, Pt300, Pt400, Pt500, Pt1000, Pt2000, 

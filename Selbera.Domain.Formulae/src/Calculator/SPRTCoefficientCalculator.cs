@@ -99,7 +99,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 // SPRT constructor.
                 double a4 = 0, b4 = 0, a = 0, b = 0, c = 0, d = 0, w660 = 0;
                 //计算低温区参数
-                double lMaxTemp = 0.01, hMaxTemp = 0.01;
+                double lMaxTemp = FixedPoints.TPW, hMaxTemp = FixedPoints.TPW;
                 // The result is false if any requested range fails, but the sensor is still built
                 // from whatever was fitted.
                 bool r = true;
@@ -114,7 +114,7 @@ namespace Selbera.Domain.Formulae.Calculator
                         {
                             paramDes.Add(new ParamDescription("a4", a4));
                             paramDes.Add(new ParamDescription("b4", b4));
-                            lMaxTemp = -189.3442;
+                            lMaxTemp = FixedPoints.Ar_TP;
                         }
                         else
                         {
@@ -128,7 +128,7 @@ namespace Selbera.Domain.Formulae.Calculator
                         {
                             paramDes.Add(new ParamDescription("a5", a4));
                             paramDes.Add(new ParamDescription("b5", b4));
-                            lMaxTemp = -38.8344;
+                            lMaxTemp = FixedPoints.Hg_TP;
                         }
                         else
                         {
@@ -151,7 +151,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             paramDes.Add(new ParamDescription("c6", c));
                             paramDes.Add(new ParamDescription("d", d));
                             paramDes.Add(new ParamDescription("W(Al)", w660));
-                            hMaxTemp = 961.78;
+                            hMaxTemp = FixedPoints.Ag_FP;
                         }
                         else
                         {
@@ -166,7 +166,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             paramDes.Add(new ParamDescription("a7", a));
                             paramDes.Add(new ParamDescription("b7", b));
                             paramDes.Add(new ParamDescription("c7", c));
-                            hMaxTemp = 660.323;
+                            hMaxTemp = FixedPoints.Al_FP;
                         }
                         else
                         {
@@ -184,19 +184,19 @@ namespace Selbera.Domain.Formulae.Calculator
                             {
                                 paramDes.Add(new ParamDescription("a8", a));
                                 paramDes.Add(new ParamDescription("b8", b));
-                                hMaxTemp = 419.527;
+                                hMaxTemp = FixedPoints.Zn_FP;
                             }
                             else if (hrType == SPRT_HR_Type.A9B9)
                             {
                                 paramDes.Add(new ParamDescription("a9", a));
                                 paramDes.Add(new ParamDescription("b9", b));
-                                hMaxTemp = 231.928;
+                                hMaxTemp = FixedPoints.Sn_FP;
                             }
                             else
                             {
                                 paramDes.Add(new ParamDescription("a5", a));
                                 paramDes.Add(new ParamDescription("b5", b));
-                                hMaxTemp = 29.7646;
+                                hMaxTemp = FixedPoints.Ga_TP;
                             }
                         }
                         else
@@ -213,12 +213,12 @@ namespace Selbera.Domain.Formulae.Calculator
                             if (hrType == SPRT_HR_Type.A10)
                             {
                                 paramDes.Add(new ParamDescription("a10", a));
-                                hMaxTemp = 156.5985;
+                                hMaxTemp = FixedPoints.In_FP;
                             }
                             else
                             {
                                 paramDes.Add(new ParamDescription("a11", a));
-                                hMaxTemp = 29.7646;
+                                hMaxTemp = FixedPoints.Ga_TP;
                             }
                         }
                         else
@@ -286,7 +286,7 @@ namespace Selbera.Domain.Formulae.Calculator
 
                 double a4 = 0, b4 = 0, a = 0, b = 0, c = 0, d = 0, w660 = 0;
                 //计算低温区参数
-                double lMaxTemp = 0.01, hMaxTemp = 0.01;
+                double lMaxTemp = FixedPoints.TPW, hMaxTemp = FixedPoints.TPW;
                 bool r = true;
 
                 //生成匹配集合
@@ -414,7 +414,7 @@ namespace Selbera.Domain.Formulae.Calculator
                         {
                             paramDes.Add(new ParamDescription("a4", a4));
                             paramDes.Add(new ParamDescription("b4", b4));
-                            lMaxTemp = -189.3442;
+                            lMaxTemp = FixedPoints.Ar_TP;
                         }
                         else
                         {
@@ -426,7 +426,7 @@ namespace Selbera.Domain.Formulae.Calculator
                         {
                             paramDes.Add(new ParamDescription("a5", a4));
                             paramDes.Add(new ParamDescription("b5", b4));
-                            lMaxTemp = -38.8344;
+                            lMaxTemp = FixedPoints.Hg_TP;
                         }
                         else
                         {
@@ -449,7 +449,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             paramDes.Add(new ParamDescription("c6", c));
                             paramDes.Add(new ParamDescription("d", d));
                             paramDes.Add(new ParamDescription("W(Al)", w660));
-                            hMaxTemp = 961.78;
+                            hMaxTemp = FixedPoints.Ag_FP;
                         }
                         else
                         {
@@ -462,7 +462,7 @@ namespace Selbera.Domain.Formulae.Calculator
                             paramDes.Add(new ParamDescription("a7", a));
                             paramDes.Add(new ParamDescription("b7", b));
                             paramDes.Add(new ParamDescription("c7", c));
-                            hMaxTemp = 660.323;
+                            hMaxTemp = FixedPoints.Al_FP;
                         }
                         else
                         {
@@ -478,19 +478,19 @@ namespace Selbera.Domain.Formulae.Calculator
                             {
                                 paramDes.Add(new ParamDescription("a8", a));
                                 paramDes.Add(new ParamDescription("b8", b));
-                                hMaxTemp = 419.527;
+                                hMaxTemp = FixedPoints.Zn_FP;
                             }
                             else if (hrType == SPRT_HR_Type.A9B9)
                             {
                                 paramDes.Add(new ParamDescription("a9", a));
                                 paramDes.Add(new ParamDescription("b9", b));
-                                hMaxTemp = 231.928;
+                                hMaxTemp = FixedPoints.Sn_FP;
                             }
                             else
                             {
                                 paramDes.Add(new ParamDescription("a5", a));
                                 paramDes.Add(new ParamDescription("b5", b));
-                                hMaxTemp = 29.7646;
+                                hMaxTemp = FixedPoints.Ga_TP;
                             }
                         }
                         else
@@ -505,12 +505,12 @@ namespace Selbera.Domain.Formulae.Calculator
                             if (hrType == SPRT_HR_Type.A10)
                             {
                                 paramDes.Add(new ParamDescription("a10", a));
-                                hMaxTemp = 156.5985;
+                                hMaxTemp = FixedPoints.In_FP;
                             }
                             else
                             {
                                 paramDes.Add(new ParamDescription("a11", a));
-                                hMaxTemp = 29.7646;
+                                hMaxTemp = FixedPoints.Ga_TP;
                             }
                         }
                         else
@@ -866,7 +866,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 double a = a7, b = b7, c = c7;
 
                 //求wr660
-                double wrAl = GetWr(660.323);
+                double wrAl = GetWr(FixedPoints.Al_FP);
                 // The root x is the W that, after the fitted deviation is removed, equals the
                 // reference value Wr at 660.323 °C.
                 Func<double, double> fx = x => a * (x - 1) + b * Math.Pow((x - 1), 2) + c * Math.Pow((x - 1), 3) + wrAl - x;
@@ -944,7 +944,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 c6 = result[2];
                 double a = a6, b = b6, c = c6;
                 //求wr660
-                double wrAl = GetWr(660.323);
+                double wrAl = GetWr(FixedPoints.Al_FP);
                 Func<double, double> fx = x => a * (x - 1) + b * Math.Pow((x - 1), 2) + c * Math.Pow((x - 1), 3) + wrAl - x;
                 Func<double, double> dx = x => a + 2 * b * (x - 1) + 3 * c * Math.Pow((x - 1), 2) - 1;
                 int iterCount;
@@ -1186,7 +1186,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 c7 = result[2];
                 double a = a7, b = b7, c = c7;
                 //求wr660
-                double wrAl = GetWr(660.323);
+                double wrAl = GetWr(FixedPoints.Al_FP);
                 Func<double, double> fx = x => a * (x - 1) + b * Math.Pow((x - 1), 2) + c * Math.Pow((x - 1), 3) + wrAl - x;
                 Func<double, double> dx = x => a + 2 * b * (x - 1) + 3 * c * Math.Pow((x - 1), 2) - 1;
                 int iterCount;
@@ -1259,7 +1259,7 @@ namespace Selbera.Domain.Formulae.Calculator
                 c6 = result[2];
                 double a = a6, b = b6, c = c6;
                 //求wr660
-                double wrAl = GetWr(660.323);
+                double wrAl = GetWr(FixedPoints.Al_FP);
                 Func<double, double> fx = x => a * (x - 1) + b * Math.Pow((x - 1), 2) + c * Math.Pow((x - 1), 3) + wrAl - x;
                 Func<double, double> dx = x => a + 2 * b * (x - 1) + 3 * c * Math.Pow((x - 1), 2) - 1;
                 int iterCount;
