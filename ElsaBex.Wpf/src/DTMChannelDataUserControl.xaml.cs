@@ -210,7 +210,7 @@ namespace ElsaBex.Wpf
         /// </summary>
         public object SelectSensorCommandParameter
         {
-            get { return (object)GetValue(SelectSensorCommandParameterProperty); }
+            get { return GetValue(SelectSensorCommandParameterProperty); }
             set { SetValue(SelectSensorCommandParameterProperty, value); }
         }
 
@@ -228,7 +228,7 @@ namespace ElsaBex.Wpf
         /// </summary>
         public object DeleteSensorInfoCommandParameter
         {
-            get { return (object)GetValue(DeleteSensorInfoCommandParameterProperty); }
+            get { return GetValue(DeleteSensorInfoCommandParameterProperty); }
             set { SetValue(DeleteSensorInfoCommandParameterProperty, value); }
         }
 

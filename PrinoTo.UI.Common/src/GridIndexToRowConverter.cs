@@ -48,8 +48,7 @@ namespace PrinoTo.UI.Common
                 object objectPar=values[2];
                 if (objectPar is int && (int)objectPar != 0)
                 {
-                    int index= (int)objectPar;
-                    pageSize= index;
+                    pageSize= (int)objectPar;
                 }
 
             }

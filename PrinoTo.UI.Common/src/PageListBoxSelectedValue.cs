@@ -14,7 +14,7 @@ namespace PrinoTo.UI.Common
         public static object GetSelectedValue(DependencyObject obj)
 
         {
-            return (object)obj.GetValue(SelectedValueProperty);
+            return obj.GetValue(SelectedValueProperty);
 
         }
 

@@ -143,7 +143,7 @@ namespace ZALVOTRA.ShutdownTool
             cds.cbData = CmdMsg.Length + 1;
             cds.lpData = CmdMsg;
 
-            IntPtr bufferPtr = Marshal.AllocHGlobal((int)Marshal.SizeOf(cds));
+            IntPtr bufferPtr = Marshal.AllocHGlobal(Marshal.SizeOf(cds));
             Marshal.StructureToPtr(cds, bufferPtr, false);
 
             // SendMessage waits until the window has handled the message. A return value of 0 is

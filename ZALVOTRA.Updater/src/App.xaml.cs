@@ -204,11 +204,9 @@ namespace ZALVOTRA.Updater
 
         private string SimulateArgs()
         {
-            string? args = string.Empty;
             // Pairs are separated by ';'. Channel values are brace-wrapped, with comma-separated
             // FW, COM and SN fields.
-            args = "DeployRoot=C:\\ZALVOTRA\\; Language=zh-TW; Theme=Light; HostApp=ZALVOTRA V1.0.0.0;CH3={FW:DPS-EXV00.00.00.19,COM:COM9,SN:DPSE0230250008};CH1={FW:CDPV08.09,COM:COM11,SN:CDPR240030008}";
-            return args;
+            return "DeployRoot=C:\\ZALVOTRA\\; Language=zh-TW; Theme=Light; HostApp=ZALVOTRA V1.0.0.0;CH3={FW:DPS-EXV00.00.00.19,COM:COM9,SN:DPSE0230250008};CH1={FW:CDPV08.09,COM:COM11,SN:CDPR240030008}";
         }
 
         private void AnalysisArgs(string arg)

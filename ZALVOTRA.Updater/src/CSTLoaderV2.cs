@@ -296,7 +296,7 @@ namespace ZALVOTRA.Updater
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.Logger.Error(ex.Message.ToString());
+                    LogHelper.Logger.Error(ex.Message);
                 }
 
             }
@@ -338,7 +338,7 @@ namespace ZALVOTRA.Updater
                 }
                 catch (Exception ex)
                 {
-                    LogHelper.Logger.Error(ex.Message.ToString());
+                    LogHelper.Logger.Error(ex.Message);
                     if ((DateTime.Now - now).TotalMilliseconds > timeoutMilliSeconds)
                         break;
                 }

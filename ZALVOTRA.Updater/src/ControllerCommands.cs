@@ -34,22 +34,19 @@ namespace ZALVOTRA.Updater
 
         public bool StartTransparentTransmission(int baudRate)
         {
-            var b = true;
-            return b;
+            return true;
         }
 
 
 
         public bool PressureModulePowerOn()
         {
-            var b = false;
-            return b;
+            return false;
         }
 
         public bool PressureModulePowerOff()
         {
-            var retu = true;
-            return retu;
+            return true;
         }
 
         public bool GetPressureModuleSPRC(out string sprc)
@@ -87,8 +84,7 @@ namespace ZALVOTRA.Updater
         /// <returns></returns>
         internal bool ExitControllerForwardingMode()
         {
-            var result = true;
-            return result;
+            return true;
         }
 
         internal bool WriteForwardData(byte[] telegram, int v, out List<byte> respBytes)

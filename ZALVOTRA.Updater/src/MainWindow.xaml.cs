@@ -148,7 +148,7 @@ namespace ZALVOTRA.Updater
             }
 
 
-            UpdateProgressMessage(((string)Application.Current.Resources["LoadingUpgrade"]).ToString());
+            UpdateProgressMessage(Application.Current.Resources["LoadingUpgrade"].ToString());
             await Task.Run(() =>
             {
                 // Fixed pause after the kill attempts, before any component is touched.
@@ -199,7 +199,7 @@ namespace ZALVOTRA.Updater
         private double GetExtractPercent(double allLength, double readLength)
         {
             // For example, allLength 300 and readLength 100 give 33.33.
-            double percent = readLength / allLength * (double)100.0;
+            double percent = readLength / allLength * 100.0;
             percent = Math.Round(percent, 2);
             Application.Current.Dispatcher.Invoke(() =>
             {

@@ -12,8 +12,7 @@ namespace ZALVOTRA.Updater
         /// </summary>
         public string GetVersionStr()
         {
-            var sprc = FirmwareVersion.ToString();
-            return sprc;
+            return FirmwareVersion.ToString();
         }
 
         /// <summary>

@@ -50,8 +50,7 @@ namespace ZALVOTRA
             var handle = new WindowInteropHelper(this).Handle;
             NativeMethods.ForceForegroundWindow(handle);
 
-            var hwnd = new WindowInteropHelper(this).Handle;
-            HwndSource.FromHwnd(hwnd).AddHook(new HwndSourceHook(WndProc));
+            HwndSource.FromHwnd(handle).AddHook(new HwndSourceHook(WndProc));
         }
 
         //自动重播动画

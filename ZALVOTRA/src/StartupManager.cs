@@ -230,11 +230,11 @@ namespace ZALVOTRA
                     }
                     catch (Win32Exception w32ex)
                     {
-                        MessageBox.Show(w32ex.Message.ToString());
+                        MessageBox.Show(w32ex.Message);
                     }
                     catch (InvalidOperationException ioe)
                     {
-                        MessageBox.Show(ioe.Message.ToString());
+                        MessageBox.Show(ioe.Message);
                     }
                 }
             }

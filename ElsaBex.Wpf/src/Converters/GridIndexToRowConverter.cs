@@ -29,7 +29,7 @@ namespace ElsaBex.Wpf.Converters
 
             // When exactly three values are bound and the third is a non-zero boxed int, it replaces
             // the parsed column count as is.
-            if (values.Count() == 3 && (values[2] is int) && (int)(values[2]) != 0) { int var = (int)(values[2]); cols = var; }
+            if (values.Count() == 3 && (values[2] is int) && (int)(values[2]) != 0) { cols = (int)(values[2]); }
 
             var items = values[1] as IEnumerable<object>;
 
@@ -66,10 +66,7 @@ namespace ElsaBex.Wpf.Converters
             var objValue = values[0];
             int indexValue = itemsList.IndexOf(objValue);
             // Index 7 with 3 columns gives Floor(7 / 3.0) = 2, the third row.
-            int row_ = int.Parse(Math.Floor(indexValue / (double)cols).ToString());
-
-
-            return row_;
+            return int.Parse(Math.Floor(indexValue / (double)cols).ToString());
         }
 
         public object[] ConvertBack(object value, Type[] targetTypes, object parameter, CultureInfo culture)

@@ -34,8 +34,7 @@ namespace PrinoTo.Framework.AppServices.Boardcast
                 return string.Empty;
 
             Func<string, string> handler = msgHandlers[command];
-            var replyStr = handler.Invoke(command);
-            return replyStr;
+            return handler.Invoke(command);
         }
 
         /// <summary>

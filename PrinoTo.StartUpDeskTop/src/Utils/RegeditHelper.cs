@@ -114,15 +114,13 @@ namespace PrinoTo.Utils
         /// <returns></returns>
         public static object ReadRegeditKey(RegistryKey baseDir, string url, string key)
         {
-            object result;
             RegistryKey RegBoot = baseDir;
             RegistryKey regSubBoot;
             // Opened writable even though it only reads, so it needs write access to the subkey. A
             // missing value name returns null.
             using (regSubBoot = RegBoot = RegBoot.OpenSubKey(url, true))
             {
-                result = regSubBoot.GetValue(key);
-                return result;
+                return regSubBoot.GetValue(key);
             }
         }
 
