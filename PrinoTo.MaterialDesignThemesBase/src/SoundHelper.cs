@@ -147,8 +147,8 @@ namespace PrinoTo.MaterialDesignThemesBase
             // Debounce example: taps 30 ms apart produce one tone, taps 60 ms apart produce two.
             // The time is recorded before the enable checks, so taps advance the window even while
             // tones are off.
-            var seconds = new TimeSpan(DateTime.Now.Ticks - lastSendTime.Ticks);
-            var ms = seconds.TotalMilliseconds;
+            var elapsed = new TimeSpan(DateTime.Now.Ticks - lastSendTime.Ticks);
+            var ms = elapsed.TotalMilliseconds;
             if (ms > 50) //防止按一次发送两次消息
             {
                 lastSendTime = DateTime.Now;

@@ -44,7 +44,7 @@ namespace ZALVOTRA.Updater
         /// <summary>
         /// Each call writes a new extensionless file under Logs, and any error is swallowed.
         /// </summary>
-        private void WF(string msg)
+        private void WriteLogFile(string msg)
         {
             try
             {
@@ -90,11 +90,11 @@ namespace ZALVOTRA.Updater
                 return;
             }
             LogHelper.Info("解析主题:" + arg);
-            string? tsrg = string.Empty;
-            if (dic.TryGetValue("Theme", out tsrg))
+            string? themeStr = string.Empty;
+            if (dic.TryGetValue("Theme", out themeStr))
             {
                 // Enum.Parse throws on a name that ThemeType does not define.
-                ThemeType type = (ThemeType)Enum.Parse(typeof(ThemeType), tsrg);
+                ThemeType type = (ThemeType)Enum.Parse(typeof(ThemeType), themeStr);
                 InitialAppTheme(type);
             }
             LogHelper.Info("解析语言");

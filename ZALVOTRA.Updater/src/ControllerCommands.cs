@@ -87,7 +87,7 @@ namespace ZALVOTRA.Updater
             return true;
         }
 
-        internal bool WriteForwardData(byte[] telegram, int v, out List<byte> respBytes)
+        internal bool WriteForwardData(byte[] telegram, int timeoutMilliseconds, out List<byte> respBytes)
         {
             respBytes = new List<byte>();
             return true;

@@ -21,7 +21,7 @@ namespace ZALVOTRA
             switch (command)
             {
                 case "RESTART":
-                    ResetLog();
+                    ResetLogo();
                     StartupManager.Restart();
                     break;
                 case "EXIT":

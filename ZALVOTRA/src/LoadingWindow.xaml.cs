@@ -98,7 +98,7 @@ namespace ZALVOTRA
             }
         }
 
-        private void ResetLog()
+        private void ResetLogo()
         {
             ShowLoadingProgressImage(true);
         }

@@ -16,13 +16,13 @@ namespace ZALVOTRA.Updater.Update
 
         private readonly string _PortName = string.Empty;
         private readonly PressureModuleLoaderMode _LoaderMode = PressureModuleLoaderMode.CSTV2;
-        private readonly UpgradeChannelNumber _ModuleType = UpgradeChannelNumber.Unknown;
+        private readonly UpgradeChannelNumber _Channel = UpgradeChannelNumber.Unknown;
 
         private readonly bool _IsForbidUpgrade = false;
-        public PressureModuleUpdater(PressureModuleLoaderMode loaderMode, UpgradeChannelNumber moduleType, bool isForbidUpgrade, string portName)
+        public PressureModuleUpdater(PressureModuleLoaderMode loaderMode, UpgradeChannelNumber channel, bool isForbidUpgrade, string portName)
         {
             _LoaderMode = loaderMode;
-            _ModuleType = moduleType;
+            _Channel = channel;
             _IsForbidUpgrade = isForbidUpgrade;
             _PortName = portName;
         }
@@ -32,7 +32,7 @@ namespace ZALVOTRA.Updater.Update
             if (string.IsNullOrEmpty(UpgradeFilePath))
                 return false;
 
-            updateInfo?.Invoke(_ModuleType.ToString());
+            updateInfo?.Invoke(_Channel.ToString());
             updateProgress?.Invoke(100, 0);
 
             bool isSuccess = false;
@@ -227,7 +227,7 @@ namespace ZALVOTRA.Updater.Update
             return updatePackage;
         }
 
-        private static bool AnalysisParam(Dictionary<string, string> args, UpgradeChannelNumber moduleType, out string modulePort, out string moduleVersionStr,  out string moduleSNStr)
+        private static bool AnalysisParam(Dictionary<string, string> args, UpgradeChannelNumber channel, out string modulePort, out string moduleVersionStr,  out string moduleSNStr)
         {
             moduleVersionStr = string.Empty;
             moduleSNStr = string.Empty;

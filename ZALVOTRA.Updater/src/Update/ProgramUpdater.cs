@@ -119,7 +119,7 @@ namespace ZALVOTRA.Updater.Update
                 {
                     // The bootloader processes are killed before their files are overwritten, so
                     // the files are not held open during the copy.
-                    CheckProgram("Bootloader");
+                    KillProgram("Bootloader");
                     updateInfo.Invoke(System.Windows.Application.Current.Resources["UpgradeBootSW"].ToString());
                     if (!this.CopyUpdatingProgramToCurrent(UpdatingBootPath, BootPath, updateProgress))
                     {
@@ -158,7 +158,7 @@ namespace ZALVOTRA.Updater.Update
         /// <summary>
         /// 確認程式關閉
         /// </summary>
-        private bool CheckProgram(string processName)
+        private bool KillProgram(string processName)
         {
             // GetProcessesByName matches the name without the ".exe" extension.
             Process[] processArray = Process.GetProcessesByName(processName);
