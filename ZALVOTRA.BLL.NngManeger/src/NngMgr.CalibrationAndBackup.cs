@@ -125,8 +125,8 @@ namespace ZALVOTRA.BLL.NngManeger
                 replyMsg.Low = pressureModule.Channel.SelectedPressureFunctionalItem.InnerRange.LRV;
                 replyMsg.High = pressureModule.Channel.SelectedPressureFunctionalItem.InnerRange.URV;
                 // get value
-                var einfo = PressureHelper.GetDefaultCalibrationPointsWithkPa(pressureModule.Channel);
-                foreach (var item in einfo)
+                var points = PressureHelper.GetDefaultCalibrationPointsWithkPa(pressureModule.Channel);
+                foreach (var item in points)
                 {
                     replyMsg.PointList.Add(XConvert.ToString(Units.Convert(item, PressureUnit.kPa, pressureModule.Channel.PUnit), 
                         pressureModule.Channel.SelectedPressureFunctionalItem.Range.Digits, 

@@ -182,12 +182,12 @@ namespace ZALVOTRA.BLL.NngManeger
             liveData.Channel.selectIndex = service.HTModule.Channel.SelectedFunctionalIndex;
             foreach (var item in service.HTModule.Channel.FunctionalItems)
             {
-                LiveDataFuncitonItem eidtIr = new LiveDataFuncitonItem();
-                eidtIr.RangeText = item.RangeText;
-                eidtIr.URV = item.Range.URV;
-                eidtIr.LRV = item.Range.LRV;
+                LiveDataFuncitonItem functionItem = new LiveDataFuncitonItem();
+                functionItem.RangeText = item.RangeText;
+                functionItem.URV = item.Range.URV;
+                functionItem.LRV = item.Range.LRV;
 
-                liveData.Channel.FunctionItems.Add(eidtIr);
+                liveData.Channel.FunctionItems.Add(functionItem);
             }
             return liveData;
         }
@@ -297,15 +297,15 @@ namespace ZALVOTRA.BLL.NngManeger
                 liveData.Channel.selectIndex = module.Channel.SelectedFunctionalIndex;
                 foreach (var item in module.Channel.FunctionalItems)
                 {
-                    LiveDataFuncitonItem eidtIr = new LiveDataFuncitonItem();
+                    LiveDataFuncitonItem functionItem = new LiveDataFuncitonItem();
                     // The first assignment only picks the unit label. The next line prefixes the
                     // range so the result looks like "<range> <unit>".
-                    eidtIr.RangeText = serviceConfig.IsPressureTypeDisplayFullName ? item.VarMgr.Ref.PV.Unit.Name : item.VarMgr.Ref.PV.UnitText;
-                    eidtIr.RangeText = item.Range.RangeTextWithoutUnit + " " + eidtIr.RangeText;
-                    eidtIr.URV = item.Range.URV;
-                    eidtIr.LRV = item.Range.LRV;
+                    functionItem.RangeText = serviceConfig.IsPressureTypeDisplayFullName ? item.VarMgr.Ref.PV.Unit.Name : item.VarMgr.Ref.PV.UnitText;
+                    functionItem.RangeText = item.Range.RangeTextWithoutUnit + " " + functionItem.RangeText;
+                    functionItem.URV = item.Range.URV;
+                    functionItem.LRV = item.Range.LRV;
 
-                    liveData.Channel.FunctionItems.Add(eidtIr);
+                    liveData.Channel.FunctionItems.Add(functionItem);
                 }
             }
 

@@ -465,19 +465,19 @@ namespace ZALVOTRA.BLL.NngManeger
                 // The language setting exists in two configs: the manufacturer product-feature
                 // config and the user personalization config. The product-feature value wins when
                 // it is set.
-                var personalizationConfig = MfrConfigManager.GetProductFeatureConfig();
-                if (string.IsNullOrEmpty(personalizationConfig.Language))
+                var productFeatureConfig = MfrConfigManager.GetProductFeatureConfig();
+                if (string.IsNullOrEmpty(productFeatureConfig.Language))
                 {
                     // When the product-feature language is empty, it is filled in once from the
                     // user config. Later reads then find it already set.
-                    var ctrlPersonalizationConfig = UserConfigManager.GetPersonalizationConfig();
-                    res.Language = ctrlPersonalizationConfig.Language;
-                    personalizationConfig.Language = ctrlPersonalizationConfig.Language;
-                    MfrConfigManager.SetProductFeatureConfig(personalizationConfig);
+                    var personalizationConfig = UserConfigManager.GetPersonalizationConfig();
+                    res.Language = personalizationConfig.Language;
+                    productFeatureConfig.Language = personalizationConfig.Language;
+                    MfrConfigManager.SetProductFeatureConfig(productFeatureConfig);
                 }
                 else
                 {
-                    res.Language = personalizationConfig.Language;
+                    res.Language = productFeatureConfig.Language;
                 }
             }
             catch (Exception)
@@ -501,10 +501,10 @@ namespace ZALVOTRA.BLL.NngManeger
             try
             {
                 var paras = msg.GetNngModel<NngLanguage>();
-                var personalizationConfig = MfrConfigManager.GetProductFeatureConfig();
+                var productFeatureConfig = MfrConfigManager.GetProductFeatureConfig();
                 // Only a language in the configured list is accepted. If it is not listed, the
                 // method returns, and finally still sends the failure reply.
-                if (!personalizationConfig.Languages.Contains(paras.Language))
+                if (!productFeatureConfig.Languages.Contains(paras.Language))
                 {
                     res.IsOK = false;
                     return ;
@@ -512,13 +512,13 @@ namespace ZALVOTRA.BLL.NngManeger
                 // Both configs are updated so they stay the same. The product-feature config is
                 // saved first, so if the user-config save then throws, only the first one holds
                 // the new language.
+                productFeatureConfig.Language = paras.Language;
+                MfrConfigManager.SetProductFeatureConfig(productFeatureConfig);
+
+
+                var personalizationConfig = UserConfigManager.GetPersonalizationConfig();
                 personalizationConfig.Language = paras.Language;
-                MfrConfigManager.SetProductFeatureConfig(personalizationConfig);
-
-
-                var ctrlPersonalizationConfig = UserConfigManager.GetPersonalizationConfig();
-                ctrlPersonalizationConfig.Language = paras.Language;
-                UserConfigManager.SetPersonalizationConfig(ctrlPersonalizationConfig);
+                UserConfigManager.SetPersonalizationConfig(personalizationConfig);
             }
             catch (Exception)
             {
@@ -539,8 +539,8 @@ namespace ZALVOTRA.BLL.NngManeger
             NngLanguages res = new NngLanguages();
             try
             {
-                var personalizationConfig = MfrConfigManager.GetProductFeatureConfig();
-                res.Languages = string.Join(',', personalizationConfig.Languages);
+                var productFeatureConfig = MfrConfigManager.GetProductFeatureConfig();
+                res.Languages = string.Join(',', productFeatureConfig.Languages);
             }
             catch (Exception)
             {
@@ -562,11 +562,11 @@ namespace ZALVOTRA.BLL.NngManeger
             try
             {
                 var paras = msg.GetNngModel<NngLanguages>();
-                var personalizationConfig = MfrConfigManager.GetProductFeatureConfig();
+                var productFeatureConfig = MfrConfigManager.GetProductFeatureConfig();
                 // Splitting on commas keeps empty entries and spaces exactly as sent. For example,
                 // "en,,zh" is stored as three items, one of them empty.
-                personalizationConfig.Languages = paras.Languages.Split(",").ToList();
-                MfrConfigManager.SetProductFeatureConfig(personalizationConfig);
+                productFeatureConfig.Languages = paras.Languages.Split(",").ToList();
+                MfrConfigManager.SetProductFeatureConfig(productFeatureConfig);
             }
             catch (Exception)
             {

@@ -699,13 +699,13 @@ namespace ZALVOTRA.BLL.NngManeger
                         {
                             batteryEntity.AvailableRatio = 1;
                         }
-                        double dd = RoundDouble(batteryEntity.AvailableRatio * 100.0, 2);
+                        double percent = RoundDouble(batteryEntity.AvailableRatio * 100.0, 2);
                         // Guards the percent string against values above 100 after rounding.
-                        if (dd > 100)
+                        if (percent > 100)
                         {
-                            dd = 100;
+                            percent = 100;
                         }
-                        batteryEntity.AvailablePercent = Round(dd, 0);
+                        batteryEntity.AvailablePercent = Round(percent, 0);
                         // AvailablePercent is a string. An empty rounding result falls back to "0"
                         // so clients always get a number.
                         if (string.IsNullOrEmpty(batteryEntity.AvailablePercent))

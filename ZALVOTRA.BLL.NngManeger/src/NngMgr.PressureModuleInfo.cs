@@ -169,23 +169,23 @@ namespace ZALVOTRA.BLL.NngManeger
         static void SavePressureModuleConfig(TelveriaPressureModule pModule, PressureFunctionalItem funItem)
         {
             // The range text is trimmed so the lookup key matches the key it is saved under.
-            var pmodule = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, funItem.InnerRange.RangeText.Trim());
-            pmodule.PressureType = funItem.PType;
-            pmodule.Unit = funItem.PUnit;
-            pmodule.Resolution = funItem.PRange.Digits;
-            pmodule.ReadingRate = funItem.ReadingRate.Item2;
-            UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, funItem.InnerRange.RangeText.Trim(), pModule.ModuleCategory.ToString(), pmodule);
+            var pressureModuleConfig = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, funItem.InnerRange.RangeText.Trim());
+            pressureModuleConfig.PressureType = funItem.PType;
+            pressureModuleConfig.Unit = funItem.PUnit;
+            pressureModuleConfig.Resolution = funItem.PRange.Digits;
+            pressureModuleConfig.ReadingRate = funItem.ReadingRate.Item2;
+            UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, funItem.InnerRange.RangeText.Trim(), pModule.ModuleCategory.ToString(), pressureModuleConfig);
         }
 
 
         static void SavePressureModuleConfig(TelveriaPressureModule pModule)
         {
-            var pmodule = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, pModule.Channel.GetSelectFunctionItemInnerRangeText().Trim());
-            pmodule.PressureType = pModule.Channel.SelectedPressureFunctionalItem.PType;
-            pmodule.Unit = pModule.Channel.SelectedPressureFunctionalItem.PUnit;
-            pmodule.Resolution = pModule.Channel.SelectedPressureFunctionalItem.PRange.Digits;
-            pmodule.ReadingRate = pModule.Channel.SelectedPressureFunctionalItem.ReadingRate.Item2;
-            UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, pModule.Channel.GetSelectFunctionItemInnerRangeText().Trim(), pModule.ModuleCategory.ToString(), pmodule);
+            var pressureModuleConfig = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, pModule.Channel.GetSelectFunctionItemInnerRangeText().Trim());
+            pressureModuleConfig.PressureType = pModule.Channel.SelectedPressureFunctionalItem.PType;
+            pressureModuleConfig.Unit = pModule.Channel.SelectedPressureFunctionalItem.PUnit;
+            pressureModuleConfig.Resolution = pModule.Channel.SelectedPressureFunctionalItem.PRange.Digits;
+            pressureModuleConfig.ReadingRate = pModule.Channel.SelectedPressureFunctionalItem.ReadingRate.Item2;
+            UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, pModule.Channel.GetSelectFunctionItemInnerRangeText().Trim(), pModule.ModuleCategory.ToString(), pressureModuleConfig);
         }
 
         /// <summary>
@@ -195,12 +195,12 @@ namespace ZALVOTRA.BLL.NngManeger
         {
             if (item?.Channel?.Module is TelveriaPressureModule pModule && item != null)
             {
-                var pmodule = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, item.InnerRange.RangeText.Trim());
-                pmodule.PressureType = item.PType;
-                pmodule.Unit = item.PUnit;
-                pmodule.Resolution = item.PRange.Digits;
-                pmodule.ReadingRate = item.ReadingRate.Item2;
-                UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, item.InnerRange.RangeText.Trim(), pModule.ModuleCategory.ToString(), pmodule);
+                var pressureModuleConfig = UserConfigManager.GetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, item.InnerRange.RangeText.Trim());
+                pressureModuleConfig.PressureType = item.PType;
+                pressureModuleConfig.Unit = item.PUnit;
+                pressureModuleConfig.Resolution = item.PRange.Digits;
+                pressureModuleConfig.ReadingRate = item.ReadingRate.Item2;
+                UserConfigManager.SetPressureModuleConfig(pModule.IsInnerModule ? pModule.Name : pModule.SN, item.InnerRange.RangeText.Trim(), pModule.ModuleCategory.ToString(), pressureModuleConfig);
             }
         }
 

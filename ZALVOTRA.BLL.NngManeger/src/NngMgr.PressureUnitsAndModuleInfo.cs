@@ -207,9 +207,9 @@ namespace ZALVOTRA.BLL.NngManeger
 
                 // The incoming list replaces the stored one entirely; an empty list clears it, and
                 // the readers then fall back to the default units.
-                var modules = msg.GetNngModel<NngUnits>();
+                var units = msg.GetNngModel<NngUnits>();
                 List<string> unitIds = new List<string>();
-                foreach (var item in modules.Units)
+                foreach (var item in units.Units)
                 {
                     // Ids are stored as strings and compared as strings when read back.
                     unitIds.Add(item.Id.ToString());

@@ -233,8 +233,8 @@ namespace ZALVOTRA.BLL.NngManeger
                     // time, not the total, so the loop stops once that part reaches 100, which on
                     // the first pass is about 100 ms after the write; each pass sleeps 20 ms
                     // first, so about five polls are made.
-                    var ticks_1 = TimeSpan.FromTicks(dt).Milliseconds;
-                    if (ticks_1 >= 100) break;
+                    var milliseconds = TimeSpan.FromTicks(dt).Milliseconds;
+                    if (milliseconds >= 100) break;
                 }
                 // No framing is checked: whatever arrived inside the window is the reply, and an
                 // empty string means either no answer or a read error.

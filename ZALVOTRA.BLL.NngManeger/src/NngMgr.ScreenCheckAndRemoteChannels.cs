@@ -614,13 +614,13 @@ public partial class NngMgr
                     // NngExtendInfos list held by nld in place.
                     nld.NngExtendInfos.Sort((a, b) => a.Tag.CompareTo(b.Tag));
 
-                    foreach (var ex in nld.NngExtendInfos)
+                    foreach (var nngExtendInfo in nld.NngExtendInfos)
                     {
-                        if (ex.IsCheck)
+                        if (nngExtendInfo.IsCheck)
                         {
-                            result.ResponseData.Add(GetEnumValueStr<ExtendInfoType>(ex.Tag));
-                            result.ResponseData.Add(ex.Value);
-                            result.ResponseData.Add(ex.UnitId.ToString());
+                            result.ResponseData.Add(GetEnumValueStr<ExtendInfoType>(nngExtendInfo.Tag));
+                            result.ResponseData.Add(nngExtendInfo.Value);
+                            result.ResponseData.Add(nngExtendInfo.UnitId.ToString());
                         }
                     }
                 }

@@ -571,8 +571,8 @@ namespace ZALVOTRA.BLL.NngManeger
                 var density = UnitsConverter.ToDensity(para.Density, unitsType, UnitsType.Metric); //kg / m ^ 3
                 var gravity = UnitsConverter.ToGravity(para.Gravity, unitsType, UnitsType.Metric); //m / s ^ 2
                 var transducerHeight = UnitsConverter.ToHeight(para.Height, unitsType, UnitsType.Metric); //m
-                var pRange = Units.GetUnitById(para.PressureUnitID);
-                var pressurekPa = Units.Convert(para.Pressure, pRange, PressureUnit.kPa); //kPa
+                var pUnit = Units.GetUnitById(para.PressureUnitID);
+                var pressurekPa = Units.Convert(para.Pressure, pUnit, PressureUnit.kPa); //kPa
                 // The result is the input pressure minus the computed correction, in kPa.
                 hc = pressurekPa - HeightCorrection.CalculateHeightCorrection(false, type, pressurekPa, density, gravity, transducerHeight, para.Temperature, pressurekPa, true);        //单位kPa
                 // Three decimals are kept, e.g. 101.3254 becomes "101.325 kPa".

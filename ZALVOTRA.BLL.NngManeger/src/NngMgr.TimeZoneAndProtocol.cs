@@ -42,28 +42,28 @@ namespace ZALVOTRA.BLL.NngManeger
         private static void GetTimeZoneList(NngCommMsg msg)
         {
             var setting = UserConfigManager.GetTimeZoneConfig();
-            NngTimeZoneList gtr = new NngTimeZoneList();
+            NngTimeZoneList reply = new NngTimeZoneList();
             try
             {
                 foreach (var o in setting.Settings)
                 {
-                    gtr.TimeZoneList.Add(new NngTimeZone()
+                    reply.TimeZoneList.Add(new NngTimeZone()
                     {
                         Key = o.Key,
                         UTC = o.UTC,
                         Code = o.Code
                     });
                 }
-                gtr.SelectCode = setting.Seleced;
+                reply.SelectCode = setting.Seleced;
             }
             catch (Exception ex)
             {
-                gtr.IsOK = false;
-                gtr.Msg = ex.Message;
+                reply.IsOK = false;
+                reply.Msg = ex.Message;
             }
             finally
             {
-                NngService.Entity.RepSend(msg.GetMethodName(), gtr);
+                NngService.Entity.RepSend(msg.GetMethodName(), reply);
             }
         }
 
@@ -73,7 +73,7 @@ namespace ZALVOTRA.BLL.NngManeger
         /// </summary>
         private static void SetTimeZone(NngCommMsg msg)
         {
-            NngReplyMsg stp = new NngReplyMsg();
+            NngReplyMsg reply = new NngReplyMsg();
             var setting = UserConfigManager.GetTimeZoneConfig();
             try
             {
@@ -113,11 +113,11 @@ namespace ZALVOTRA.BLL.NngManeger
             }
             catch (Exception ex)
             {
-                stp.IsOK = false;
+                reply.IsOK = false;
             }
             finally
             {
-                NngService.Entity.RepSend(msg.GetMethodName(), stp);
+                NngService.Entity.RepSend(msg.GetMethodName(), reply);
             }
         }
 
@@ -128,14 +128,14 @@ namespace ZALVOTRA.BLL.NngManeger
         /// </summary>
         private static void GetRS232(NngCommMsg msg)
         {
-            NngRS232 stp = new NngRS232();
+            NngRS232 reply = new NngRS232();
             try
             {
                 var config = UserConfigManager.GetRS232Config();
-                stp.BaudRate = config.BaudRate; // 波特率
-                stp.DataBits = config.DataBits; // 数据位个数 
-                stp.COMStopBits = config.COMStopBits; // 停止位
-                stp.COMParity = config.COMParity;
+                reply.BaudRate = config.BaudRate; // 波特率
+                reply.DataBits = config.DataBits; // 数据位个数 
+                reply.COMStopBits = config.COMStopBits; // 停止位
+                reply.COMParity = config.COMParity;
             }
             catch (Exception ex)
             {
@@ -145,7 +145,7 @@ namespace ZALVOTRA.BLL.NngManeger
 
             finally
             {
-                NngService.Entity.RepSend(msg.GetMethodName(), stp);
+                NngService.Entity.RepSend(msg.GetMethodName(), reply);
             }
         }
 
@@ -235,10 +235,10 @@ namespace ZALVOTRA.BLL.NngManeger
                     // created.
                     if (para.EnableSetting)
                     {
-                        var subPu = p_config?.Settings?.FirstOrDefault(o => o.Name.Trim() == para.Name.Trim());
-                        if (subPu != null)
+                        var setting = p_config?.Settings?.FirstOrDefault(o => o.Name.Trim() == para.Name.Trim());
+                        if (setting != null)
                         {
-                            subPu.Address = para.Address;
+                            setting.Address = para.Address;
                         }
                         UserConfigManager.SetProtocolConfig(p_config);
                     }
@@ -325,7 +325,7 @@ namespace ZALVOTRA.BLL.NngManeger
         /// </summary>
         private static void GetUDiskList(NngCommMsg msg)
         {
-            NngStringModel stp = new NngStringModel();
+            NngStringModel reply = new NngStringModel();
             var diskNameList = new List<string>();
             DriveInfo.GetDrives()
                 .Where(o=>o.DriveType == DriveType.Removable)
@@ -333,8 +333,8 @@ namespace ZALVOTRA.BLL.NngManeger
             {
                 diskNameList.Add(o.Name);
             });
-            stp.StringValue = string.Join(";", diskNameList);
-            NngService.Entity.RepSend(msg.GetMethodName(), stp);
+            reply.StringValue = string.Join(";", diskNameList);
+            NngService.Entity.RepSend(msg.GetMethodName(), reply);
         }
 
         /// <summary>
@@ -452,21 +452,21 @@ namespace ZALVOTRA.BLL.NngManeger
 
         private static NngEthernet ConvertNngEthernet(EthernetClass ethernet)
         {
-            NngEthernet stp = new NngEthernet();
+            NngEthernet nngEthernet = new NngEthernet();
 
-            stp.AdapterName = ethernet.AdapterName;
-            stp.PhysicalAddress = ethernet.PhysicalAddress;
-            stp.IPEnabled = ethernet.IPEnabled;
-            stp.DhcpEnabled = ethernet.DhcpEnabled;
-            stp.DhcpIpAddress = ethernet.DhcpIpAddress;
-            stp.DhcpSubnetMask = ethernet.DhcpSubnetMask;
-            stp.DhcpGateway = ethernet.DhcpGateway;
-            stp.IpAddress = ethernet.IpAddress;
-            stp.SubnetMask = ethernet.SubnetMask;
-            stp.Gateway = ethernet.Gateway;
-            stp.AdapterEnabled = ethernet.AdapterEnabled;
+            nngEthernet.AdapterName = ethernet.AdapterName;
+            nngEthernet.PhysicalAddress = ethernet.PhysicalAddress;
+            nngEthernet.IPEnabled = ethernet.IPEnabled;
+            nngEthernet.DhcpEnabled = ethernet.DhcpEnabled;
+            nngEthernet.DhcpIpAddress = ethernet.DhcpIpAddress;
+            nngEthernet.DhcpSubnetMask = ethernet.DhcpSubnetMask;
+            nngEthernet.DhcpGateway = ethernet.DhcpGateway;
+            nngEthernet.IpAddress = ethernet.IpAddress;
+            nngEthernet.SubnetMask = ethernet.SubnetMask;
+            nngEthernet.Gateway = ethernet.Gateway;
+            nngEthernet.AdapterEnabled = ethernet.AdapterEnabled;
 
-            return stp;
+            return nngEthernet;
         }
 
         /// <summary>
@@ -543,7 +543,7 @@ namespace ZALVOTRA.BLL.NngManeger
             if (ps != null)
             {
 
-                var pu = ConfigCenter.UserConfigManager.GetPersonalizationConfig();
+                var personalizationConfig = ConfigCenter.UserConfigManager.GetPersonalizationConfig();
                 liveData.NngExtendInfos.Add(new NngExtendInfo
                 {
                     Tag = ExtendInfoType.Max,
@@ -556,9 +556,9 @@ namespace ZALVOTRA.BLL.NngManeger
                 liveData.NngExtendInfos.Add(new NngExtendInfo
                 {
                     Tag = ExtendInfoType.RateMax,
-                    UnitId = pu.RUnit.Id,
-                    Unit = liveData.UnitText.Trim() + pu.RUnit.Name.Replace("1", ""),
-                    Value = XConvert.ToString(Units.Convert(ps.ChangeRate, RateUnit._1_s, pu.RUnit), liveData.Digits, liveData.Decimals, maxdigits),
+                    UnitId = personalizationConfig.RUnit.Id,
+                    Unit = liveData.UnitText.Trim() + personalizationConfig.RUnit.Name.Replace("1", ""),
+                    Value = XConvert.ToString(Units.Convert(ps.ChangeRate, RateUnit._1_s, personalizationConfig.RUnit), liveData.Digits, liveData.Decimals, maxdigits),
                     IsCheck = cfg.AuxiliaryInfo.Exists(o => o == ExtendInfoType.RateMax.ToString()),
 
                 });
@@ -605,13 +605,13 @@ namespace ZALVOTRA.BLL.NngManeger
             foreach (var item in service.PModule.Channel.FunctionalItems)
             {
 
-                var tmpSubi = new LiveDataFuncitonItem();
+                var functionItem = new LiveDataFuncitonItem();
                 var unitText = serviceconfig.IsPressureTypeDisplayFullName ? item.VarMgr.Ref.PV.Unit.Name : item.VarMgr.Ref.PV.UnitText;
-                tmpSubi.RangeText = item.Range.RangeTextWithoutUnit + " " + unitText;
-                tmpSubi.URV = item.Range.URV;
-                tmpSubi.LRV = item.Range.LRV;
+                functionItem.RangeText = item.Range.RangeTextWithoutUnit + " " + unitText;
+                functionItem.URV = item.Range.URV;
+                functionItem.LRV = item.Range.LRV;
 
-                liveData.Channel.FunctionItems.Add(tmpSubi);
+                liveData.Channel.FunctionItems.Add(functionItem);
             }
             return liveData;
         }

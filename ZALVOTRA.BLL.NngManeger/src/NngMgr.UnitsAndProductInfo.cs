@@ -164,12 +164,12 @@ namespace ZALVOTRA.BLL.NngManeger
             var commMsg = new NngReplyMsg();
             try
             {
-                var unit = msg.GetNngModel<NngSetUpParameters>();
+                var paras = msg.GetNngModel<NngSetUpParameters>();
 
                 var personalizationConfig = UserConfigManager.GetPersonalizationConfig();
                 // A missing "Id", a non-integer Id, or an Id of another unit kind throws. In that
                 // case nothing is saved and an error reply is sent.
-                personalizationConfig.TUnit = (TemperatureUnit)Units.GetUnitById(int.Parse(unit.Parameters["Id"]));
+                personalizationConfig.TUnit = (TemperatureUnit)Units.GetUnitById(int.Parse(paras.Parameters["Id"]));
                 // Only modules whose channel measures temperature have the new unit pushed to
                 // them.
                 var modules = ModuleManager.Instance.GetServices().Where(o => (o.Module as HTModule) != null && (o.Module as HTModule).Channel.Signal == SignalCategory.Temperature);
@@ -205,10 +205,10 @@ namespace ZALVOTRA.BLL.NngManeger
             var commMsg = new NngReplyMsg();
             try
             {
-                var unit = msg.GetNngModel<NngSetUpParameters>();
+                var paras = msg.GetNngModel<NngSetUpParameters>();
                 var personalizationConfig = UserConfigManager.GetPersonalizationConfig();
                 // Only the setting is stored. No module is updated here.
-                personalizationConfig.RUnit = (RateUnit)Units.GetUnitById(int.Parse(unit.Parameters["Id"]));
+                personalizationConfig.RUnit = (RateUnit)Units.GetUnitById(int.Parse(paras.Parameters["Id"]));
                 UserConfigManager.SetPersonalizationConfig(personalizationConfig);
             }
             catch (Exception ex)
@@ -527,11 +527,11 @@ namespace ZALVOTRA.BLL.NngManeger
                             var fin = (PressureFunctionalItem)fi;
                             // With full names on, ranges show the unit's full name. Otherwise they
                             // show the unit text of the reading.
-                            var t_up = service.IsPressureTypeDisplayFullName ? fin.InnerRange.PUnit.Name : fin.VarMgr.Ref.PV.UnitText;
+                            var unitText = service.IsPressureTypeDisplayFullName ? fin.InnerRange.PUnit.Name : fin.VarMgr.Ref.PV.UnitText;
                             string range = string.Empty;
                             if (service.IsPressureTypeDisplayFullName)
                             {
-                                range = fin.InnerRange.RangeTextWithoutUnit + " " + t_up;
+                                range = fin.InnerRange.RangeTextWithoutUnit + " " + unitText;
                             }
                             else
                             {

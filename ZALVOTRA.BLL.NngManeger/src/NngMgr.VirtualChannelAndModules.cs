@@ -219,8 +219,8 @@ namespace ZALVOTRA.BLL.NngManeger
                 // If the "Id" key is missing from the parameters, the indexer throws. The catch
                 // block turns that into a failed reply.
                 var Id = msgModel.Parameters["Id"];
-                var nngbase = ModuleManager.Instance.GetServices();
-                var myModle = nngbase.FirstOrDefault(o => o.Module.Id == Id);
+                var modules = ModuleManager.Instance.GetServices();
+                var myModle = modules.FirstOrDefault(o => o.Module.Id == Id);
                 if (myModle == null)
                 {
                     nngmodule.IsOK = false;
@@ -314,17 +314,17 @@ namespace ZALVOTRA.BLL.NngManeger
                         // the first item that rejects its parameters.
                         foreach (IFunctionalItem item in aplm.Channel.FunctionalItems)
                         {
-                            var Betem = item as PressureFunctionalItem;
-                            if (Betem != null)
+                            var pressureItem = item as PressureFunctionalItem;
+                            if (pressureItem != null)
                             {
                                 // This return leaves the handler before any range is selected, but
                                 // the finally block still sends the reply.
-                                if (!Betem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, Betem.Channel.SelectedFunctionalItem.Range.Digits)) return;
+                                if (!pressureItem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, pressureItem.Channel.SelectedFunctionalItem.Range.Digits)) return;
                                 if (selunit != nselunit)
                                 {
                                     aplm.Channel.SelectedPressureFunctionalItem.Statistics?.Reset();
                                 }
-                                SavePressureModuleConfig(Betem);
+                                SavePressureModuleConfig(pressureItem);
                             }
                         }
                     }
@@ -371,23 +371,23 @@ namespace ZALVOTRA.BLL.NngManeger
                 }
                 if (myModle.Module.ModuleCategory == ModuleCategory.压力模块)
                 {
-                    var male = myModle.Module as TelveriaPressureModule;
-                    var temp = new ModuleSelectRangeConfig(male.Channel.SelectedFunctionalItem.RangeText);
+                    var pm = myModle.Module as TelveriaPressureModule;
+                    var temp = new ModuleSelectRangeConfig(pm.Channel.SelectedFunctionalItem.RangeText);
                     // An inner module's range choice is stored under its name, and any other
                     // module's under its serial number.
-                    UserConfigManager.SetModuleSelectRangeConfig(male.IsInnerModule ? male.Name : male.SN, male.ModuleCategory.ToString(), temp);
-                    SetPressureModuleConfig(male, temp);
+                    UserConfigManager.SetModuleSelectRangeConfig(pm.IsInnerModule ? pm.Name : pm.SN, pm.ModuleCategory.ToString(), temp);
+                    SetPressureModuleConfig(pm, temp);
                     // On success, the reply is replaced by a fresh description of the module, so
                     // the earlier failure fields no longer apply.
-                    nngmodule = PressureModuleToNngModuleInfo(male);
+                    nngmodule = PressureModuleToNngModuleInfo(pm);
                 }
                 else if (myModle.Module.ModuleCategory == ModuleCategory.温湿度模块)
                 {
-                    var male = myModle.Module as HTModule;
-                    var temp = new ModuleSelectRangeConfig(male.Channel.SelectedFunctionalItem.RangeText);
-                    UserConfigManager.SetModuleSelectRangeConfig(male.SN, male.ModuleCategory.ToString(), temp);
-                    SetHTModuleConfig(male, temp);
-                    nngmodule = HTModuleToNngModuleInfo(male);
+                    var htm = myModle.Module as HTModule;
+                    var temp = new ModuleSelectRangeConfig(htm.Channel.SelectedFunctionalItem.RangeText);
+                    UserConfigManager.SetModuleSelectRangeConfig(htm.SN, htm.ModuleCategory.ToString(), temp);
+                    SetHTModuleConfig(htm, temp);
+                    nngmodule = HTModuleToNngModuleInfo(htm);
                 }
                 else
                 {
