@@ -134,10 +134,9 @@ namespace NngInteractiveFramework
 
         public void UpdateNngDIO(NngPubSubCommMsg msg)
         {
-            var dio = msg.GetNngModel<NngDIO>();
             // DIO and power are replaced as whole objects and raise no event, so code holding the
             // old instance will not see updates.
-            NngDIOEntity = dio;
+            NngDIOEntity = msg.GetNngModel<NngDIO>();
         }
 
         public void PowerOnHandle()
@@ -152,8 +151,7 @@ namespace NngInteractiveFramework
 
         public void UpdateNngPower(NngPubSubCommMsg msg)
         {
-            var power = msg.GetNngModel<NngPower>();
-            NngPowerEntity = power;
+            NngPowerEntity = msg.GetNngModel<NngPower>();
         }
 
         public event Action<NngWifi> OnWifiReceivedChange;

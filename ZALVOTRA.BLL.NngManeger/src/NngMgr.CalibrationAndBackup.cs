@@ -49,7 +49,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     replyMsg.CalDate = calDate;
                 }
                 // get text
-                var serviceConfig = (ServiceConfig)UserConfigManager.GetServiceConfig();
+                var serviceConfig = UserConfigManager.GetServiceConfig();
                 replyMsg.UnitText = pressureModule.Channel.SelectedPressureFunctionalItem.VarMgr.Ref.PV.UnitText;
                 if (serviceConfig.IsPressureTypeDisplayFullName)
                 {
@@ -115,7 +115,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 }
                 var pressureModule = (TelveriaPressureModule)service.Module;
                 var calRole = Enum.Parse<CalibrationRole>(para.Role.ToString());
-                var serviceConfig = (ServiceConfig)UserConfigManager.GetServiceConfig();
+                var serviceConfig = UserConfigManager.GetServiceConfig();
                 replyMsg.UnitText = pressureModule.Channel.SelectedPressureFunctionalItem.VarMgr.Ref.PV.UnitText;
                 if (serviceConfig.IsPressureTypeDisplayFullName)
                 {

@@ -57,9 +57,9 @@ namespace ZALVOTRA.BLL.NngManeger
             // The cast with "as" followed by member access throws if the selected item does not
             // derive from BaseFunctionalItem.
             liveData.IsStabled = (service.HTModule.Channel.SelectedFunctionalItem as Obdalio.Business.BaseFunctionalItem).IsStabled;
-            // -1 is outside the pressure type values. It marks this channel as having no pressure
-            // type.
-            liveData.PType = (NngPressureType)(-1);
+            // Unkown (-1) is outside the pressure type values. It marks this channel as having no
+            // pressure type.
+            liveData.PType = NngPressureType.Unkown;
             liveData.EnableZero = false;
 
             // MaxDigits caps the length of every statistic string formatted below, together with
@@ -124,7 +124,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     Tag = ExtendInfoType.Tare,
                     UnitId = liveData.UnitID,
                     Unit = liveData.UnitText.Trim() ?? "",
-                    Value = Obdalio.Core.Unit.Convert(statistics.TareValue, ((ProcessFunction)statistics).Unit, service.HTModule.Channel.SelectedFunctionalItem.VarMgr.Ref.PV.Unit).ToString(liveData.Digits, liveData.Decimals, maxDigits),
+                    Value = Obdalio.Core.Unit.Convert(statistics.TareValue, statistics.Unit, service.HTModule.Channel.SelectedFunctionalItem.VarMgr.Ref.PV.Unit).ToString(liveData.Digits, liveData.Decimals, maxDigits),
                     IsCheck = htModuleConfig.AuxiliaryInfo.Exists(o => o == ExtendInfoType.Tare.ToString())
                 });
                 liveData.NngExtendInfos.Add(new NngExtendInfo

@@ -475,11 +475,10 @@ namespace ZALVOTRA.BLL.NngManeger
                         // The same config object is applied to every pressure item, so all ranges
                         // share one stability setting.
                         pfi.FuncMgr.configHelper.SetStabilityConfig(stabilityConfig, pm.Channel.Range);
-                        Obdalio.Core.Range stabilityRange = pfi.InnerRange;
                         // Persisted per module key and per item range text. Inner modules are
                         // keyed by name and external ones by serial number, so each range of each
                         // module restores its own setting.
-                        UserConfigManager.SetStabilityConfig(pm.IsInnerModule ? pm.Name : pm.SN, stabilityRange.RangeText, pm.ModuleCategory.ToString(), stabilityConfig);
+                        UserConfigManager.SetStabilityConfig(pm.IsInnerModule ? pm.Name : pm.SN, pfi.InnerRange.RangeText, pm.ModuleCategory.ToString(), stabilityConfig);
                     }
                 }
                 else

@@ -590,11 +590,11 @@ namespace ZALVOTRA.BLL.NngManeger
                         var list = wlanInterface.GetAvailableNetworkListNotScan(Obdalio.OS.WIFI.Win_32.Interop.WlanGetAvailableNetworkFlags.IncludeAllManualHiddenNetworks);
                         if (list != null)
                         {
-                            // Picks the first network entry with bit 0 of flags set. The entry is
+                            // Picks the first network entry with the Connected flag set. The entry is
                             // a struct, so when none matches, FirstOrDefault returns a default
                             // value with flags 0. The check below relies on that and treats it as
                             // not connected.
-                            var info = list.FirstOrDefault(o => ((int)o.flags & 1) == 1);
+                            var info = list.FirstOrDefault(o => (o.flags & Obdalio.OS.WIFI.Win_32.Interop.WlanAvailableNetworkFlags.Connected) == Obdalio.OS.WIFI.Win_32.Interop.WlanAvailableNetworkFlags.Connected);
                             if (info.flags != 0)
                             {
                                 entity.WiFiIsConnected = true;
@@ -652,7 +652,7 @@ namespace ZALVOTRA.BLL.NngManeger
             {
                 batteryEntity.IsOnline = BatteryManager.IsOnline;
                 batteryEntity.Temperature = BatteryManager.Temperature;
-                batteryEntity.TemperatureText = Round((double)batteryEntity.Temperature, 2) + "℃";
+                batteryEntity.TemperatureText = Round((double)batteryEntity.Temperature, BatteryAmendmentDigit) + BatteryTemperatureUnit;
                 // With no battery online, current, voltage, capacities, charging current and cycle
                 // count are forced to 0. Temperature, charging state and the time estimates are
                 // still read from BatteryManager as they are.
@@ -661,7 +661,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 batteryEntity.MilliVoltage = batteryEntity.IsOnline ? BatteryManager.MilliVoltage : 0;
                 // MilliVoltage is in mV and is shown in volts with two decimals. Example: 12345 mV
                 // gives 12.35 V if Round rounds half up.
-                batteryEntity.VoltageText = Round(batteryEntity.MilliVoltage / 1000.0, 2) + "V";
+                batteryEntity.VoltageText = Round(batteryEntity.MilliVoltage / 1000.0, BatteryAmendmentDigit) + BatteryVoltageUnit;
                 batteryEntity.RemainingCapacity = batteryEntity.IsOnline ? BatteryManager.RemainingCapacity : 0;
                 batteryEntity.RemainingCapacityText = $"{batteryEntity.RemainingCapacity}{BatteryElectricQuantityUnit}";
                 batteryEntity.FullCapacity = batteryEntity.IsOnline ? BatteryManager.FullCapacity : 0;

@@ -168,14 +168,14 @@ namespace ZALVOTRA.BLL.NngManeger
                 {
                     if (module.Module is TelveriaPressureModule)
                     {
-                        TelveriaPressureModule pressModule = (TelveriaPressureModule)module.Module as TelveriaPressureModule;
+                        TelveriaPressureModule pressModule = (TelveriaPressureModule)module.Module;
                         pressModule.PMCommands.ForwardCommand(command, out raw1, out raw2);
                         response.ResponseData.Add(raw1);
                         response.ResponseData.Add(raw2);
                     }
                     else if (module.Module is HTModule)
                     {
-                        HTModule ht = (HTModule)module.Module as HTModule;
+                        HTModule ht = (HTModule)module.Module;
                         ht.HTMCommands.ForwardCommand(command, out raw1, out raw2);
                         response.ResponseData.Add(raw1);
                         response.ResponseData.Add(raw2);
@@ -299,7 +299,7 @@ namespace ZALVOTRA.BLL.NngManeger
                 response.ResponseData.Add(BatteryManager.RemainingCapacity.ToString());
                 // The battery reports millivolts; it is sent as volts rounded to two places, so
                 // 7425 mV becomes 7.43.
-                response.ResponseData.Add(Round(BatteryManager.MilliVoltage / 1000.0, 2));
+                response.ResponseData.Add(Round(BatteryManager.MilliVoltage / 1000.0, BatteryAmendmentDigit));
                 response.ResponseData.Add(BatteryManager.Current.ToString());
             }
             catch (Exception ex)

@@ -140,8 +140,7 @@ public partial class NngMgr
             myProcess.StartInfo.FileName = ConfigDefine.ScreenCheckPath + "//ZALVOTRA.ScreenCheck.exe";
             myProcess.StartInfo.WorkingDirectory = ConfigDefine.ScreenCheckPath;
             myProcess.StartInfo.CreateNoWindow = true;
-            var OK = myProcess.Start();
-            if (!OK)
+            if (!myProcess.Start())
             {
                 LogHelper.Warn("StartUp Screen Check  Fail");
             }

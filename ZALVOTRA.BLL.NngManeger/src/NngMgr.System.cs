@@ -55,7 +55,7 @@ namespace ZALVOTRA.BLL.NngManeger
                         // type changes.
                         if (pm.Channel.SelectedPressureFunctionalItem.PType != PressureType.Ambient)
                         {
-                            if (!pm.Channel.SelectedPressureFunctionalItem.SetParameters(PressureType.Ambient, pm.Channel.SelectedPressureFunctionalItem.PRange.PUnit, ((TRange)pm.Channel.SelectedPressureFunctionalItem.PRange).Digits)) { repMsg.IsOK = false; repMsg.Msg = "Set Error"; return; }
+                            if (!pm.Channel.SelectedPressureFunctionalItem.SetParameters(PressureType.Ambient, pm.Channel.SelectedPressureFunctionalItem.PRange.PUnit, pm.Channel.SelectedPressureFunctionalItem.PRange.Digits)) { repMsg.IsOK = false; repMsg.Msg = "Set Error"; return; }
                         }
                         // Stop any earlier publisher before starting this one, so only one module
                         // publishes on the ATM topic at a time.
@@ -119,7 +119,7 @@ namespace ZALVOTRA.BLL.NngManeger
                         // serial number, so the choice can be restored and shown later.
                         cfg.ATMModuleId = para.Id;
                         cfg.ATMModuleCh = pm.Name;
-                        cfg.ATMModuleRangeText = ((TRange)pm.Channel.SelectedPressureFunctionalItem.InnerRange).RangeText;
+                        cfg.ATMModuleRangeText = pm.Channel.SelectedPressureFunctionalItem.InnerRange.RangeText;
                         cfg.ATMModulePressureUnit = pm.Channel.PUnit;
                         cfg.ATMModuleSN = pm.SN;
                         // The last filtered reading is stored. PMOnlineSetATM falls back to it
@@ -283,7 +283,7 @@ namespace ZALVOTRA.BLL.NngManeger
                     // Modules that come online later then fall back to this value.
                     cfg.ATMModuleId = pm.Id;
                     cfg.ATMModuleCh = pm.Name;
-                    cfg.ATMModuleRangeText = ((TRange)pm.Channel.SelectedPressureFunctionalItem.InnerRange).RangeText;
+                    cfg.ATMModuleRangeText = pm.Channel.SelectedPressureFunctionalItem.InnerRange.RangeText;
                     cfg.ATMModulePressureUnit = pm.Channel.PUnit;
                     cfg.ATMModuleSN = pm.SN;
                     var tpVar = pm.Channel.SelectedPressureFunctionalItem.VarMgr["Filtered"] as TPressureVar;
@@ -371,7 +371,7 @@ namespace ZALVOTRA.BLL.NngManeger
                         {
                             Id = e.Id,
                             ChannelId = e.Name,
-                            RangeText = ((TRange)e.Channel.SelectedPressureFunctionalItem.InnerRange).RangeText
+                            RangeText = e.Channel.SelectedPressureFunctionalItem.InnerRange.RangeText
                         });
                     }
                 }

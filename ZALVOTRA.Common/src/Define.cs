@@ -577,8 +577,7 @@ namespace ZALVOTRA.Common
         {
             System.Security.Cryptography.MD5CryptoServiceProvider crypt = new System.Security.Cryptography.MD5CryptoServiceProvider();
             byte[] hash = crypt.ComputeHash(byteData);
-            string b = BitConverter.ToString(hash);
-            return b.Replace("-", "");
+            return BitConverter.ToString(hash).Replace("-", "");
         }
 
         /// <summary>
@@ -592,8 +591,7 @@ namespace ZALVOTRA.Common
             // Hashes from the stream's current position to its end and leaves the stream at the
             // end.
             byte[] hash = md5.ComputeHash(stream);
-            string b = BitConverter.ToString(hash);
-            return b.Replace("-", "");
+            return BitConverter.ToString(hash).Replace("-", "");
         }
     }
 

@@ -13,7 +13,7 @@ namespace ZALVOTRA.NngComm.CommMsg
         public NngPubSubCommMsg(byte headerLen, byte flag, string topic, byte[] payLoad)
         {
             TopicStr = topic;
-            HeaderLen = Convert.ToByte(headerLen);
+            HeaderLen = headerLen;
             Flag = flag;
             Payload = payLoad;
         }
