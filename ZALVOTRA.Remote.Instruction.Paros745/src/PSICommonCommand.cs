@@ -181,14 +181,14 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
                                 new PSICommand("VR", GetFirmwareVersion,true),
                                 new PSICommand("MN", GetModelNumber,true),
                                 new PSICommand("PF", GetFullScale,true),
-                                new PSICommand("PO", SetPressureType,true),
+                                new PSICommand("PO", GetPressureType,true),
                             });
 
             // The result is discarded; the line only touches the library's unit table.
             var _l = Obdalio.Core.PressureUnit.GPa.Name;
         }
 
-        private CommandResponse SetPressureType(CommandRequest request)
+        private CommandResponse GetPressureType(CommandRequest request)
         {
             string result = string.Empty;
             // 获取通道类型

@@ -111,9 +111,9 @@ namespace ZALVOTRA.Remote.Nng
                 int total = 2;
                 for (int i = 0; i < reply.ResponseData.Count / total; i++)
                 {
-                    (string channel, string range) item;
+                    (string channel, string resolutionIndex) item;
                     item.channel = reply.ResponseData[i * total];
-                    item.range = reply.ResponseData[i * total + 1];
+                    item.resolutionIndex = reply.ResponseData[i * total + 1];
                     result.Add(item);
                 }
                 return true;
@@ -352,7 +352,7 @@ namespace ZALVOTRA.Remote.Nng
         /// The reply is pairs of the first field and the module type. An odd trailing item is
         /// dropped.
         /// </summary>
-        public static bool GetOnlineChannelModuleCategory(out List<(string register, string type)> result)
+        public static bool GetOnlineChannelModuleCategory(out List<(string channel, string type)> result)
         {
             result = new();
             NngRemoteRequest request = new(NngRemoteCommand.GetOLChannel_ModuleType);
@@ -872,27 +872,27 @@ namespace ZALVOTRA.Remote.Nng
             return false;
         }
 
-        public static bool GetDiagnosticID(out string Factory)
+        public static bool GetDiagnosticID(out string ID)
         {
             var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
-            Factory = string.Empty;
+            ID = string.Empty;
             if (data.IsOK)
             {
-                Factory = data.ProductID;
+                ID = data.ProductID;
                 return true;
             }
             return false;
         }
-        public static bool SetDiagnosticID(string Factory)
+        public static bool SetDiagnosticID(string ID)
         {
             var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetProductInfo);
             var data = recv.GetNngModel<NngProductAbout>();
             // Only "PPIa" and "PPIb" are accepted, compared case-sensitively. A null argument
             // throws.
-            if (data.IsOK && (Factory.Equals("PPIa") || Factory.Equals("PPIb")))
+            if (data.IsOK && (ID.Equals("PPIa") || ID.Equals("PPIb")))
             {
-                data.ProductID = Factory;
+                data.ProductID = ID;
                 {
                     var recv2 = NngClient.Entity.ReqSendAndyRecv(MethodName.SetProductInfo, data);
                     return recv2.IsOK;
@@ -1404,10 +1404,10 @@ namespace ZALVOTRA.Remote.Nng
         {
             volume = 0;
             var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetVolume);
-            var nam = recv.GetNngModel<NngVolume>();
-            if (nam.IsOK)
+            var data = recv.GetNngModel<NngVolume>();
+            if (data.IsOK)
             {
-                volume = nam.GetVolume;
+                volume = data.GetVolume;
                 return true;
             }
             return false;
@@ -1415,8 +1415,8 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetSystemVolume(int volume)
         {
-            var nam = new NngVolume() { SetVolume = volume };
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetVolume, nam);
+            var nngVolume = new NngVolume() { SetVolume = volume };
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetVolume, nngVolume);
             return recv.IsOK;
         }
 
@@ -1468,10 +1468,10 @@ namespace ZALVOTRA.Remote.Nng
         {
             brightness = 0;
             var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.GetBright);
-            var nla = recv.GetNngModel<NngBright>();
-            if (nla.IsOK)
+            var data = recv.GetNngModel<NngBright>();
+            if (data.IsOK)
             {
-                brightness = nla.BrightValue;
+                brightness = data.BrightValue;
                 return true;
             }
             return false;
@@ -1479,8 +1479,8 @@ namespace ZALVOTRA.Remote.Nng
 
         public static bool SetSystemBrightness(int brightness)
         {
-            var nname = new NngBright() { BrightValue = brightness };
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetBright, nname);
+            var nngBright = new NngBright() { BrightValue = brightness };
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SetBright, nngBright);
             return recv.IsOK;
         }
 
@@ -1556,8 +1556,8 @@ namespace ZALVOTRA.Remote.Nng
         /// </summary>
         public static bool ResetToUserFactorySetting()
         {
-            var nname = new NngSystemReset() { Role = PasswordRole.User };
-            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SystemReset, nname);
+            var nngReset = new NngSystemReset() { Role = PasswordRole.User };
+            var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.SystemReset, nngReset);
             return recv.IsOK;
         }
         #endregion

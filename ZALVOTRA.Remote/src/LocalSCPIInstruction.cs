@@ -132,12 +132,12 @@ namespace ZALVOTRA.Remote
         {
             try
             {
-                string errorCode = string.Empty;
+                string data = string.Empty;
                 string reply = string.Empty;
                 // Module addresses start at 128: address 130 maps to slot 2, and addresses below
                 // 128 give negative slots.
                 int slot = address - 128;
-                if (Nng.NngCommonCommand.Forward(cmd, slot, out errorCode, out reply))
+                if (Nng.NngCommonCommand.Forward(cmd, slot, out data, out reply))
                 {
                     if (!string.IsNullOrEmpty(reply))
                         return new CommandResponse(reply);

@@ -82,11 +82,11 @@ namespace ZALVOTRA.Remote
         {
             try
             {
-                string errorCode = string.Empty;
+                string data = string.Empty;
                 string reply = string.Empty;
                 // Module addresses start at 128, so 129 maps to slot 1.
                 int slot = address - 128;
-                if (Nng.NngCommonCommand.Forward(cmd, slot, out errorCode, out reply))
+                if (Nng.NngCommonCommand.Forward(cmd, slot, out data, out reply))
                 {
                     if (!string.IsNullOrEmpty(reply))
                         return new CommandResponse(reply);
