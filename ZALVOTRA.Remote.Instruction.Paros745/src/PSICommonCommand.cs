@@ -265,8 +265,6 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
 
         private CommandResponse TemperaturePeriodIntegrationTime(CommandRequest request)
         {
-            int remainder;
-            int TRTime;
             // The value is only written after an EW command has set IsEnableWrite; otherwise, or
             // when the parameter does not parse, the current value is echoed back unchanged.
             if (CommandRequest.IsEnableWrite && double.TryParse(request.Param, out double RXTimeDouble))
@@ -274,9 +272,7 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
                 // Rounds to the nearest multiple of 10 by scaling down, rounding and scaling back
                 // up; e.g. "1234" gives 123.4, rounds to 123, and is stored as 1230. Math.Round
                 // uses banker's rounding, so 125 becomes 120 and 135 becomes 140.
-                remainder = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
-                TRTime = remainder;
-                _TRTime = TRTime;
+                _TRTime = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
             }
 
             return new CommandResponse(_TRTime.ToString());
@@ -284,12 +280,9 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
 
         private CommandResponse PressurePeriodIntegrationTime(CommandRequest request)
         {
-            int remainder;
-            int PRTime;
             if (CommandRequest.IsEnableWrite && double.TryParse(request.Param, out double RXTimeDouble))
             {
-                remainder = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
-                PRTime = remainder;
+                var PRTime = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
                 // Setting the pressure period integration time also sets the temperature period
                 // time to four times the same rounded value; e.g. "250" gives PR 250 and TR 1000.
                 var TRTime = 40 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
@@ -302,13 +295,9 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
 
         private CommandResponse TemperatureTimeIntegrationTime(CommandRequest request)
         {
-            int remainder;
-            int TITime;
             if (CommandRequest.IsEnableWrite && double.TryParse(request.Param, out double RXTimeDouble))
             {
-                remainder = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
-                TITime =remainder;
-                _TITime = TITime;
+                _TITime = 10 * Convert.ToInt32(Math.Round(RXTimeDouble / 10, 1));
             }
 
             return new CommandResponse(_TITime.ToString());
@@ -316,17 +305,14 @@ namespace ZALVOTRA.Remote.Instruction.Paros745.Commands
 
         private CommandResponse PressureTimeIntegrationTime(CommandRequest request)
         {
-            int remainder;
-            int PITime, TITime;
+            int rounded;
             if (CommandRequest.IsEnableWrite && double.TryParse(request.Param, out double RXTimeDouble))
             {
                 // Both pressure and temperature time integration times take the same rounded
                 // value, so a PI write overwrites any earlier TI write.
-                remainder = 10 * Convert.ToInt32(Math.Round(RXTimeDouble/10, 1));
-                PITime = remainder;
-                TITime = remainder;
-                _PITime = PITime;
-                _TITime = TITime;
+                rounded = 10 * Convert.ToInt32(Math.Round(RXTimeDouble/10, 1));
+                _PITime = rounded;
+                _TITime = rounded;
             }
 
             return new CommandResponse(_PITime.ToString());

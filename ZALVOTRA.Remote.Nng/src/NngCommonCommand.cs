@@ -708,8 +708,7 @@ namespace ZALVOTRA.Remote.Nng
             try
             {
                 var recv = NngClient.Entity.ReqSendAndyRecv(MethodName.NngRemoteCommandExecute, request);
-                var data = recv.GetNngModel<NngRemoteResponse>();
-                return data;
+                return recv.GetNngModel<NngRemoteResponse>();
             }
             catch
             {
@@ -1547,8 +1546,7 @@ namespace ZALVOTRA.Remote.Nng
         }
         public static bool SetRS232Infomation(NngRS232 nngRS232)
         {
-            var ok = NngClient.Entity.ReqSendAndyRecv(MethodName.SetRS232, nngRS232).GetNngModel<NngReplyMsg>().IsOK;
-            return ok;
+            return NngClient.Entity.ReqSendAndyRecv(MethodName.SetRS232, nngRS232).GetNngModel<NngReplyMsg>().IsOK;
         }
 
         /// <summary>
