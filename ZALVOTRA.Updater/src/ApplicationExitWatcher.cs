@@ -30,16 +30,9 @@ namespace Obdalio.OS
 
         public ApplicationExitWatcher(string appName)
         {
-            try
-            {
-                _ExitNotifyEvent = OpenEvent(EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
-                _ExitWatcherStartEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
-                _ExitWatcherStopEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
-            }
-            catch
-            {
-                throw;
-            }
+            _ExitNotifyEvent = OpenEvent(EventResetMode.AutoReset, GetExitNotifyEventNameByAppName(appName));
+            _ExitWatcherStartEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStartEventPrefixNameByAppName(appName));
+            _ExitWatcherStopEvent = OpenEvent(EventResetMode.ManualReset, GetExitWatcherStopEventPrefixNameByAppName(appName));
         }
 
         /// <summary>
