@@ -32,6 +32,10 @@ namespace ZALVOTRA.BLL.NngManeger
                 if (id.Equals(ModuleManager.Instance.VirtualPressureModule.Id))
                 {
                     SetPressureModuleInfo(nngModuleInfo, nngModuleInfoParams, ModuleManager.Instance.VirtualPressureModule);
+                    if (nngModuleInfo.IsOK == false)
+                    {
+                        return;
+                    }
                     nngModuleInfo = PressureModuleToNngModuleInfo(ModuleManager.Instance.VirtualPressureModule);
                     VirtualModuleConfig virtualModuleConfig = UserConfigManager.GetVirtualModuleConfig();
 					// Enabled, calculation type and involved channels come from the saved user
@@ -41,7 +45,6 @@ namespace ZALVOTRA.BLL.NngManeger
                     nngModuleInfo.CalculateType = virtualModuleConfig.CalculateType;
                     nngModuleInfo.InvolvedDiffChannels = virtualModuleConfig.InvolvedDiffChannels;
                     nngModuleInfo.InvolvedAverageChannels = virtualModuleConfig.InvolvedAverageChannels;
-                    ZALVOTRA.BLL.Nng.NngService.Entity.RepSend<NngModuleInfo>(msg.GetMethodName(), nngModuleInfo, SerializeType.Json);
                     return;
                 }
                 // An unknown id is answered with an error, and no setter runs.

@@ -210,6 +210,14 @@ namespace Backend.Tests
         }
 
         [Fact]
+        public void VirtualModuleSetting_ThatIsRefused_IsReportedAsFailed()
+        {
+            var reply = BackendHost.Request<NngModuleInfo, NngModuleInfo>(MethodName.SetModuleInfo, new NngModuleInfo { Id = "PM@Virtual", ModuleSettingType = NngModuleSettingType.None });
+            Assert.False(reply.IsOK);
+            Assert.Equal("Module Setting Type Error", reply.Msg);
+        }
+
+        [Fact]
         public void LiveData_KeepsComingWhenTheVirtualChannelListIsEmpty()
         {
             Assert.NotNull(BackendHost.WaitTopic<List<NngLiveData>>(ConfigDefine.ModulePubTcpURI, Topic.LiveData, o => o.Count == 6 && o[0].IsOnline));
