@@ -317,9 +317,14 @@ namespace ZALVOTRA.BLL.NngManeger
                             var pressureItem = item as PressureFunctionalItem;
                             if (pressureItem != null)
                             {
-                                // This return leaves the handler before any range is selected, but
-                                // the finally block still sends the reply.
-                                if (!pressureItem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, pressureItem.Channel.SelectedFunctionalItem.Range.Digits)) return;
+                                // This return leaves the handler before any range is selected, and
+                                // the finally block sends the failed reply.
+                                if (!pressureItem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, pressureItem.Channel.SelectedFunctionalItem.Range.Digits))
+                                {
+                                    nngmodule.IsOK = false;
+                                    nngmodule.Msg = "Set Functional Error";
+                                    return;
+                                }
                                 if (selunit != nselunit)
                                 {
                                     aplm.Channel.SelectedPressureFunctionalItem.Statistics?.Reset();
@@ -330,7 +335,12 @@ namespace ZALVOTRA.BLL.NngManeger
                     }
                     else
                     {
-                        if (!aplm.Channel.SelectedPressureFunctionalItem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, aplm.Channel.SelectedFunctionalItem.Range.Digits)) return;
+                        if (!aplm.Channel.SelectedPressureFunctionalItem.SetParameters(aplm.Channel.SelectedPressureFunctionalItem.PType, Units.GetUnitById(selunit) as PressureUnit, aplm.Channel.SelectedFunctionalItem.Range.Digits))
+                        {
+                            nngmodule.IsOK = false;
+                            nngmodule.Msg = "Set Functional Error";
+                            return;
+                        }
                         if (selunit != nselunit)
                         {
                             aplm.Channel.SelectedPressureFunctionalItem.Statistics?.Reset();
