@@ -311,8 +311,8 @@ namespace ZALVOTRA.BLL.NngManeger
             NngReplyMsg repmsg = new NngReplyMsg();
             try
             {
-                NngSetStability nngSetStability = msg.GetNngModel<NngSetStability>();
-                string mId = nngSetStability.Id;
+                NngSetFilter nngSetFilter = msg.GetNngModel<NngSetFilter>();
+                string mId = nngSetFilter.Id;
                 var services = ZALVOTRA.BLL.Modules.ModuleManager.Instance.GetServices();
                 var service = services.FirstOrDefault(o => o.Module.Id == mId);
                 if (service == null)
