@@ -89,6 +89,16 @@ namespace Metrology.Tests
         }
 
         [Fact]
+        public void ThermistorsWithBOfT_InvertTheirOwnTable()
+        {
+            // PTC_Converter hands TtoB kelvin, NTC_Converter degrees Celsius.
+            var ptc = new PTC_Converter(1, "PTC", "PTC", 0, 0, null, -40, 125, TemperatureUnit.C, true, 1E-7, 100, 298.15, 0.01, k => 0.01 + 1E-5 * (k - 298.15));
+            Assert.Equal(80, ptc.EtoT(ptc.TtoE(80)), 6);
+            var ntc = new NTC_Converter(1, "NTC", "NTC", 0, 0, null, -40, 125, TemperatureUnit.C, true, 1E-7, 10000, 25, 3950, c => 3950 + 2 * (c - 25));
+            Assert.Equal(80, ntc.EtoT(ntc.TtoE(80)), 6);
+        }
+
+        [Fact]
         public void NtcBySteinhartHart()
         {
             // 1/T = A + B·ln R + C·(ln R)³ with ln R = 8: 1E-3 + 2.5E-4·8 + 1E-7·512 = 3.0512E-3 /K.

@@ -19,7 +19,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         public double Tn { get; set; }
         public double Bp { get; set; }
         /// <summary>
-        /// When set, this replaces Bp in TtoR. It receives the temperature in °C, whereas
+        /// When set, this replaces Bp in TtoR and EtoT. It receives the temperature in °C, whereas
         /// PTC_Converter passes kelvin.
         /// </summary>
         public Func<double, double> TtoB = null;  // 支持Bp(t)函数
@@ -54,6 +54,14 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         public override double EtoT(double ohm)
         {
             double R = RtoT(ohm, Rtn, Tn, Bp);
+            // With TtoB set, B is taken at the last estimate until the temperature settles.
+            for (int i = 0; TtoB != null && i < 100; i++)
+            {
+                double last = R;
+                R = RtoT(ohm, Rtn, Tn, TtoB(R));
+                if (Math.Abs(R - last) <= PrecisionLimit)
+                    break;
+            }
             if (double.IsNaN(R) || double.IsNegativeInfinity(R) || double.IsPositiveInfinity(R))
             {
                 return double.NaN;

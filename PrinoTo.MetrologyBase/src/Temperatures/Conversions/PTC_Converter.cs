@@ -11,7 +11,7 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
         public double Tn { get; set; }
         public double Bp { get; set; }
         /// <summary>
-        /// When set, this replaces Bp in TtoR. It receives the temperature in kelvin, not Celsius.
+        /// When set, this replaces Bp in TtoR and EtoT. It receives the temperature in kelvin, not Celsius.
         /// </summary>
         public Func<double, double> TtoB = null;  // 支持BP(t)函数
 
@@ -43,7 +43,16 @@ namespace PrinoTo.MetrologyBase.Temperatures.Conversions
 
         public override double EtoT(double ohm)
         {
-            return RtoT(ohm, Rtn, Tn, Bp);
+            double t = RtoT(ohm, Rtn, Tn, Bp);
+            // With TtoB set, B is taken at the last estimate until the temperature settles.
+            for (int i = 0; TtoB != null && i < 100; i++)
+            {
+                double last = t;
+                t = RtoT(ohm, Rtn, Tn, TtoB(t - AbsoluteZero));
+                if (Math.Abs(t - last) <= PrecisionLimit)
+                    break;
+            }
+            return t;
         }
 
         public static readonly double AbsoluteZero = -273.15;  // 绝对零度的摄氏温度
