@@ -10,6 +10,10 @@ namespace PrinoTo.Models
     /// </summary>
     public class Identifier : INotifyPropertyChanged
     {
+        public Identifier()
+        {
+            this.RegisterPropertyChangedHandler(() => PropertyChanged);
+        }
         /// <summary>
         /// Uses 100 for year, 200 for year+month and 300 for year+month+day. Each style id in
         /// IdentifierStyleList starts with this id, as in 200100.

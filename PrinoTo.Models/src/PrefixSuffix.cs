@@ -9,6 +9,10 @@ namespace PrinoTo.Models
     /// </summary>
     public class PrefixSuffix : INotifyPropertyChanged
     {
+        public PrefixSuffix()
+        {
+            this.RegisterPropertyChangedHandler(() => PropertyChanged);
+        }
         /// <summary>
         /// The built-in list uses 100, 200, 300, 400 and 500; SerialNumber.PrefixID and SuffixID
         /// store these values.

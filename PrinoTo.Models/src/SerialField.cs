@@ -15,6 +15,10 @@ namespace PrinoTo.Models
         /// </summary>
         public const int CustomNumber = 100;
         public const int ReferenceNo = 200;
+        public SerialField()
+        {
+            this.RegisterPropertyChangedHandler(() => PropertyChanged);
+        }
         public int SerialFieldID
         {
 

@@ -15,6 +15,10 @@ namespace PrinoTo.Models
         /// </summary>
         public const int DUT = 100;
         public const int ReferenceSensor = 200;
+        public SerialType()
+        {
+            this.RegisterPropertyChangedHandler(() => PropertyChanged);
+        }
 
         public int SerialTypeID
         {
