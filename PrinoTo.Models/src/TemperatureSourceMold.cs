@@ -202,10 +202,11 @@ namespace PrinoTo.Models
             // object.Equals is used for the null check, bypassing the overloaded ==.
             if (Equals(currentTemperatureSourceMold, null))
             {
-                // An unlisted id gives a new mold whose TypeName is that id. Its Id, lists and
+                // An unlisted id gives a new mold whose Id and TypeName are that id. Its lists and
                 // config stay null, and IsAutoScan is false.
                 return new TemperatureSourceMold
                 {
+                    Id = id,
                     TypeName = id
                 };
             }

@@ -18,6 +18,12 @@ namespace Models.Tests
             byEmployee.EmployeeID = "42";
             Assert.Equal("SN4299", byEmployee.CurrentSerialNumberString);
             Assert.Equal("SN%EmployeeID%", byEmployee.Prefix);
+
+            var field = new SerialField();
+            string changed = null;
+            field.PropertyChanged += (o, e) => changed = e.PropertyName;
+            field.Name = "Lot";
+            Assert.Equal(nameof(SerialField.Name), changed);
         }
 
         [Fact]
@@ -59,6 +65,7 @@ namespace Models.Tests
             Assert.Equal("Zn", label);
             Assert.False(SetPointRecommend.IsRecommendSetPoint("419.5270", out label));
             Assert.Equal(TemperatureSourceMold.ConST, TemperatureSourceMold.Parse(TemperatureSourceMold.ConST.Id));
+            Assert.Equal("0123456789abcdef", TemperatureSourceMold.Parse("0123456789abcdef").Id);
             Assert.Equal(TemperatureSourceUsbConfig.RTC, TemperatureSourceUsbConfig.Parse(TemperatureSourceUsbConfig.RTC.Id));
             Assert.Equal(LowPowerTimeMode.GetDefaultValue(), LowPowerTimeMode.Parse(-12345));
             Assert.Equal(ReferenceSensorType.STC, ReferenceSensorType.GetConfigurableDeviceByID("10003"));
