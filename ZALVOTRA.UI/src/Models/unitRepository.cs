@@ -59,7 +59,7 @@ namespace ZALVOTRA.Models
             {   PressureUnit.mmH2O_4 , 0.101972  },
             {   PressureUnit.mmH2O_20 , 0.1022  },
             {   PressureUnit.mH2O_20 , 0.0001022  },
-            {   PressureUnit.nH2O_20 , 1  },
+            {   PressureUnit.nH2O_20 , 0.004022  },
             {   PressureUnit.kgf_m2 , 0.1019716  },
             {   PressureUnit.kgf_cm2 , 0.0000102  },
             {   PressureUnit.mtOrr , 7.5006  },
