@@ -137,7 +137,6 @@ namespace PrinoTo.UI.Common
                         value=params.value;
                      }
                      result.value=value;
-alert(JSON.stringify(result));
                      WebNative.ShowMsg(JSON.stringify(result));
                  });
                myChart.setOption(option);
